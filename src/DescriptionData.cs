@@ -1,0 +1,8 @@
+/// <summary>
+/// Maps a description ID to its text.
+/// </summary>
+public class DescriptionData
+{
+    public uint ID;
+    public string DescString;
+}
