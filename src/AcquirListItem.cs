@@ -92,7 +92,7 @@ public class AcquirListItem : MonoBehaviour {
 					m_eAcquireSpecial = 0;
 					if( GameFramework.Instance._StageTable.GetData((uint)m_iGotoIndex, out m_kStageData) )
 					{
-						if( DungeonType.NORMAL == m_kStageData.dungeonType )
+						if( DungeonType.Normal == m_kStageData.dungeonType )
 						{
 							strIcon = "icon_map_00";
 							// The map icon name comes from the 0-based category. For example,
@@ -210,7 +210,7 @@ public class AcquirListItem : MonoBehaviour {
 		{
 			if( null != m_kStageData )
 			{
-				if( DungeonType.NORMAL == m_kStageData.dungeonType )
+				if( DungeonType.Normal == m_kStageData.dungeonType )
 				{
 					// The open state is checked again at tap time because progress or the schedule
 					// may have changed since the row was built.

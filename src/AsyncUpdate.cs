@@ -127,7 +127,7 @@ public class AsyncUpdate : MonoBehaviour
 		Client.ConnectLoginServer_Async(strIp, iPort);
 	}
 
-	public static void ConnectChatServerSmart(int iWantRoom)
+	public static void ConnectChatServerSmart(int iWantRoom = -1)
 	{
 		ResetTimer();
 

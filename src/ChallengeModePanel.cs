@@ -329,10 +329,10 @@ public class ChallengeModePanel : MonoBehaviour
 	{
 		// NONE and Match_Ing both stop here with a practice prompt. Only the other statuses
 		// request match info and go on into the lobby.
-		if( (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.NONE) ||
+		if( (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Normal) ||
 			(RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Match_Ing))
 		{
-			if(RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.NONE)
+			if(RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Normal)
 			{
 				DynamicUIManager.ShowMessageBox( StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_GUILD_BATTLE_START_TUTOLIAL_2), eMessageBox.MSG_TYPE_YES_NO, new OkButtonCallbackFun(Dummy), null);
 			}

@@ -1,4 +1,3 @@
-using TcpProtocol;
 using UnityEngine;
 
 public class ChattingPanel : MonoBehaviour

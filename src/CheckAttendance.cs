@@ -57,7 +57,7 @@ public class CheckAttendance : MonoBehaviour
     }
 
     /// <summary>
-    /// Rewards come from consecutive global entries starting at ATTENDANC01, one per item in the
+    /// Rewards come from consecutive global entries starting at GLOBAL_Attendance_First_Day, one per item in the
     /// list.
     /// </summary>
     void StartViewSet(Transform[] itemList)
@@ -70,7 +70,7 @@ public class CheckAttendance : MonoBehaviour
 
         for (int i = 0; i < itemList.Length; i++)
         {
-            SetItem((GlobalContentsDefine)((int)GlobalContentsDefine._EVENT_DB_ATTENDANC01 + i), itemList[i]);
+            SetItem((GlobalContentsDefine)((int)GlobalContentsDefine.GLOBAL_Attendance_First_Day + i), itemList[i]);
         }
 
         // Marks the first g_attend_cnt days as done; a count larger than the list length throws.

@@ -115,7 +115,7 @@ public class CommonWebPacketProcess : MonoBehaviour
     /// 캐릭정보를 요청합니다.
     /// 조건등에 사용되는 packet이기 때문에 이 함수는 꼭 필요합니다.
     /// </summary>
-    public void Send_Packet_CharInfo(PacketLogicCallbackFun func)
+    public void Send_Packet_CharInfo(PacketLogicCallbackFun func = null)
     {        
         DataLoadingIcon.ShowLoadingIcon(true);
         string protocol = "Packet_CharInfo";
@@ -1381,7 +1381,7 @@ public class CommonWebPacketProcess : MonoBehaviour
                     DynamicUIManager.ShowMessageBox(eGameMessage.MESSAGE_Packet_GuildBattleApply_11);
                     // Only a guild leader or sub-master re-checks the battle state after -11,
                     // passing along the pending apply callback.
-                    if (RecvGlobalValue.g_RecvGuildCheckData.guild_grid == GuildGridType.GuildLeader ||
+                    if (RecvGlobalValue.g_RecvGuildCheckData.guild_grid == GuildGridType.Master ||
                         RecvGlobalValue.g_RecvGuildCheckData.guild_grid == GuildGridType.SubMaster)
                     {
                         Send_Packet_GuildBattleCheck(m_funcGuildBattleApplyCallBack, null, null);

@@ -202,20 +202,6 @@ public class CutSceneTable : CSVParser
         }
     }
 
-	public class CutSceneData
-	{
-		public int skipTutorialType = 0;
-
-		public int group;
-		
-		public FireCondition fireCondition;
-		public int fireConditionValue;
-		
-		public int gotoScene;
-		
-		public List<Command> commandList;
-	}
-
 	/// <summary>
 	/// Group currently being skipped; 0 means none, so a real group numbered 0 would be skipped
 	/// too.

@@ -92,7 +92,7 @@ public class DataLoadingIcon : MonoBehaviour
 	/// Counted: each show must be matched by a hide, and the icon hides only when the count reaches
 	/// zero, which is clamped so extra hides do not go negative.
 	/// </summary>
-	public static void	ShowLoadingIcon( bool bActive, int _iLayer = -100 )
+	public static void	ShowLoadingIcon( bool bActive = true, int _iLayer = -100 )
 	{
 		if( instance == null )
 		{			

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using KakaoFriends;
+using static KakaoFriends;
 using System.Collections;
 
 /// <summary>

@@ -3,14 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using ClientCommon;
 
 public class DungeonMapPanel : MonoBehaviour
 {
     #region Member Variables
 
     const int MinusCount = 3;
-    public static DungeonDifficulty DifficultyValue = DungeonDifficulty.Simple;
+    public static DungeonDifficulty DifficultyValue = DungeonDifficulty.Normal;
     public bool autoClear = false;
     public static PanelType reservedPanel = PanelType.None;
 

@@ -80,7 +80,7 @@ public class DynamicUIManager
         m_CurSmartPopup.transform.localPosition = Vector3.zero;
 
         //월드 맵 이면
-        if (GameManager.g_eGameMode == GameMode.WORLD && GameManager.g_bGameStart == true)
+        if (GameManager.g_eGameMode == eGAMEMODE.Dungeon && GameManager.g_bGameStart == true)
         {
             NGUITools.SetLayer(m_CurSmartPopup, LayerMask.NameToLayer("UI_2"));
         }
@@ -162,7 +162,7 @@ public class DynamicUIManager
         m_CurSmartPopup.transform.localPosition = Vector3.zero;
 
         //월드 맵 이면
-        if (GameManager.g_eGameMode == GameMode.WORLD && GameManager.g_bGameStart == true)
+        if (GameManager.g_eGameMode == eGAMEMODE.Dungeon && GameManager.g_bGameStart == true)
         {
             NGUITools.SetLayer(m_CurSmartPopup, LayerMask.NameToLayer("UI_2"));
         }
@@ -254,7 +254,7 @@ public class DynamicUIManager
         m_CurSmartPopup.transform.localPosition = Vector3.zero;
 
         //월드 맵 이면
-        if (GameManager.g_eGameMode == GameMode.WORLD && GameManager.g_bGameStart == true)
+        if (GameManager.g_eGameMode == eGAMEMODE.Dungeon && GameManager.g_bGameStart == true)
         {
             NGUITools.SetLayer(m_CurSmartPopup, LayerMask.NameToLayer("UI_2"));
         }

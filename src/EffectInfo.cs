@@ -329,7 +329,7 @@ public class EffectInfo : EffectInfoField
             {                                
                 // Picks the message by the caster's team. Unlike the other cases, the format gets
                 // no target text, so the duration sits in the third slot.
-                messageType = attacker.team == Team.B ? eGameMessage.PROVOKE_ALL : eGameMessage.PROVOKE_COUNTER;
+                messageType = attacker.team == Team.B ? eGameMessage.HUD_TYPE_26_TeamB : eGameMessage.HUD_TYPE_26_TeamOther;
                 
                 szFormat	= StringManager.GetGameMessage(messageType);
                 szMessage	= string.Format(szFormat, casterName, skill.Name, effectTime.ToString("N1"));                

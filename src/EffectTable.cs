@@ -161,9 +161,9 @@ public class EffectTable : CSVParser
             }
             case EffectType.ChangeCoolTime:
             {
-                // For ChangeCoolTime the allowed kinds depend on the sign: Plus allows once or
+                // For ChangeCoolTime the allowed kinds depend on the sign: Add allows once or
                 // duration, the other sign permanence or duration.
-                if(info.signFlag == EffectInfo.SignFlag.Plus)
+                if(info.signFlag == EffectInfo.SignFlag.Add)
                 {
                     return (info.kind == EffectInfo.Kind.Onece || 
                             info.kind == EffectInfo.Kind.Duration);

@@ -162,16 +162,16 @@ public partial class Entity : MonoBehaviour {
 
       setDataConditionImmune(attacker, defender, effectTarget, skill, effectInfo, isFirstEffectInfo, applyEffect);
 
-      // Linear max HP/MP changes are applied to the defender right away. Every other type only
+      // Permanent max HP/MP changes are applied to the defender right away. Every other type only
       // stores its starting value, evaluated at time 0.
       switch(effectInfo.type) {
       case EffectType.ChangeMaxHP :
-        if (effectInfo.kind == EffectInfo.Kind.Linear) {
+        if (effectInfo.kind == EffectInfo.Kind.Permanence) {
           defender.excuteChangeMaxHp(this);
         }
         break;
       case EffectType.ChangeMaxMP :
-        if (effectInfo.kind == EffectInfo.Kind.Linear) {
+        if (effectInfo.kind == EffectInfo.Kind.Permanence) {
           defender.excuteChangeMaxMp(this);
         }
         break;
@@ -480,7 +480,7 @@ public partial class Entity : MonoBehaviour {
     public Entity pivotEntity = null;
     public bool useSkillKnockback = true;
 
-    public ApplyEffectUnitInfo(Entity _attacker, Skill _skill, EffectInfo _effectInfo, bool _istForHUDMessage, bool _isFirstEntityTarget, int _targetEntityCount, EffectContainer _effectContainer, bool _calledDotCoroutine, Entity _pivotEntity, bool _useSkillKnockback) {		
+    public ApplyEffectUnitInfo(Entity _attacker, Skill _skill, EffectInfo _effectInfo, bool _istForHUDMessage, bool _isFirstEntityTarget, int _targetEntityCount, EffectContainer _effectContainer, bool _calledDotCoroutine, Entity _pivotEntity = null, bool _useSkillKnockback = true) {		
       attacker = _attacker;
       skill = _skill;
       effectInfo = _effectInfo;
@@ -655,7 +655,7 @@ public partial class Entity : MonoBehaviour {
 
   public bool isDefender()
   {
-    NoxNpcRow npc = GetNpcData();
+    NPCData npc = GetNpcData();
     if (npc != null)
       return GetUniqueData().eTroopClassType == TroopClassType.Defender;
 

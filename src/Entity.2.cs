@@ -310,7 +310,7 @@ public partial class Entity : MonoBehaviour
 			// Guard and StandBy keep a fixed leash of 10 units. TowerAttack never returns.
 			returnDist = 10f;
 		}
-		else if (battleStrategy == BattleStrategy.Normal)
+		else if (battleStrategy == BattleStrategy.Default)
 		{
 			if( ( GetIsPlayer() && ( leader == null ) ) ||
 				GetIsDynamicNpc() ||
@@ -1144,7 +1144,7 @@ public partial class Entity : MonoBehaviour
 			if (GameManager.GLOBAL_GlobalCoolTimeSecForMob > 0f)	// 이 상수 값이 있는지 보고...
 			{
 				Entity.GlobalCool globalCoolType = getGlobalCool();
-				if (globalCoolType == GlobalCool.Mob)	//  글로벌쿨의 타입이 몹이면?
+				if (globalCoolType == GlobalCool.Enemy)	//  글로벌쿨의 타입이 몹이면?
 				{
 					if (GameManager.instance.globalCoolRemainTimeForMobs > 0f)	// 그 타입에 따른 시간 값이 남아 있는지 보고...
 					{
@@ -1213,7 +1213,7 @@ public partial class Entity : MonoBehaviour
 			if (GameManager.GLOBAL_GlobalCoolTimeSecForMob > 0f)	//  몹 글로벌쿨 체크
 			{
 				Entity.GlobalCool globalCoolType = getGlobalCool();
-				if (globalCoolType == GlobalCool.Mob && !isBoss)	// 몹이고 보스가 아니면
+				if (globalCoolType == GlobalCool.Enemy && !isBoss)	// 몹이고 보스가 아니면
 				{
 					if (GameManager.instance.globalCoolRemainTimeForMobs > 0f)
 					{

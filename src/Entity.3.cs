@@ -245,7 +245,7 @@ public float DoDamage(DoDamageInfo damageParam)
         }
         // Aggro is damage as a share of max HP. With 50 damage, 1000 MaxHP and a factor of 2, the
         // gain is 0.1. The call is made even when the attacker is null.
-        this.AddAggroPoint(damageParam.attacker, num2 / this.MaxHP * this.damageToAggroFactor);
+        this.AddAggroPoint(damageParam.attacker, num2 / this.MaxHP * Entity.damageToAggroFactor);
         List<Entity> entityList = GameManager.instance.FindEntities();
         using (List<Entity>.Enumerator enumerator = entityList.GetEnumerator())
         {
@@ -257,11 +257,11 @@ public float DoDamage(DoDamageInfo damageParam)
               // Followers gain aggro in proportion to their leader's damage. Summons from
               // SummonEntity are linked this way.
               if ((UnityEngine.Object) current.leader == (UnityEngine.Object) this)
-                current.AddAggroPoint(damageParam.attacker, num2 / this.MaxHP * this.leaderDamageToAggroFactor);
+                current.AddAggroPoint(damageParam.attacker, num2 / this.MaxHP * Entity.leaderDamageToAggroFactor);
               // A companion whose hero is on Guard gets a flat aggro gain per hit, whatever the
               // damage.
               if ((UnityEngine.Object) current.hero == (UnityEngine.Object) this && this.battleStrategy == BattleStrategy.Guard)
-                current.AddAggroPoint(damageParam.attacker, this.heroDamageToAggroFactor);
+                current.AddAggroPoint(damageParam.attacker, Entity.heroDamageToAggroFactor);
             }
           }
         }
@@ -329,7 +329,7 @@ public float DoDamage(DoDamageInfo damageParam)
       float num3 = EntityStatusHelper.PropertyLowerFactorNormal;
       // The dungeon table is read here before its null check below, so the check cannot stop a
       // null access.
-      if (GameManager.g_eGameMode == AeGameMode.eGameMode_Normal && RecvGlobalValue.g_kStartDungeonTable.dungeonType == 0)
+      if (GameManager.g_eGameMode == eGAMEMODE.Normal && RecvGlobalValue.g_kStartDungeonTable.dungeonType == 0)
       {
         if (RecvGlobalValue.g_kStartDungeonTable != null)
         {
@@ -625,7 +625,7 @@ public float DoDamage(DoDamageInfo damageParam)
       return this.DoSkillEffectToTarget(skillData, (Transform) null, false, (AudioClip) null);
     }
 
-    public bool DoDamageToTarget(Transform damageEffect, AudioClip hitSound, bool bSkill, bool bBullet)
+    public bool DoDamageToTarget(Transform damageEffect, AudioClip hitSound, bool bSkill, bool bBullet = false)
     {
       if (this.lockState)
         return false;

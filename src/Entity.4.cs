@@ -660,7 +660,7 @@ public partial class Entity : MonoBehaviour
 				{
 					// Cooldown reduction runs only for the Integer sign flag; other flags leave
 					// cooldowns unchanged.
-					if (applyEffectInfo.effectInfo.signFlag == EffectInfo.SignFlag.Integer)
+					if (applyEffectInfo.effectInfo.signFlag == EffectInfo.SignFlag.Add)
                     {
 						if (null != skillRemainTimes)
 						{
@@ -678,7 +678,7 @@ public partial class Entity : MonoBehaviour
 								}
 							}
 						}
-					} // if( applyEffectInfo.effectInfo.signFlag == EffectInfo.SignFlag.Integer ) 
+					} // if( applyEffectInfo.effectInfo.signFlag == EffectInfo.SignFlag.Add ) 
 				} // case EffectType.ChangeCoolTime:
 				break;
 

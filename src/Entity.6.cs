@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Tcp4;
 
 public partial class Entity : MonoBehaviour
 {
@@ -315,7 +314,7 @@ public partial class Entity : MonoBehaviour
         noramlAttackDefenseType = m_NpcData.attackDefenseType;
         // Troop-setting NPCs skip the skill setup here, so skillDatas and skillRemainTimes stay as
         // they were.
-        if (UniqueStatus.eTroopsSetting == m_UniqueData.troopSetType)
+        if (TroopSetType.eTroopsSetting == m_UniqueData.troopSetType)
         {
         }
         else
@@ -452,7 +451,7 @@ public partial class Entity : MonoBehaviour
     }
 
     /// <summary>
-    /// Applies set bonuses from synergyInfoList. ME_OR_TROOP sets apply to players only, and Troop
+    /// Applies set bonuses from synergyInfoList. Hero sets apply to players only, and Troop
     /// sets apply to NPCs only.
     /// </summary>
     private void setDataToAddStatus(ref AddedStatus ref_addedStatus)
@@ -465,7 +464,7 @@ public partial class Entity : MonoBehaviour
             SetData pSetData = null;
             if (GameFramework.Instance._SetTable.GetData(info.setTableID, out pSetData) == false)
                 continue;
-            if (SetData.Target.ME_OR_TROOP == pSetData.target && false == GetIsPlayer())
+            if (SetData.Target.Hero == pSetData.target && false == GetIsPlayer())
                 continue;
             if (SetData.Target.Troop == pSetData.target && false == GetIsNpc())
                 continue;

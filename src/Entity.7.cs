@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.AI;
 
-using GameTable = GameData.Table;
 
 public partial class Entity : MonoBehaviour
 {

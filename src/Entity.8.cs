@@ -436,7 +436,7 @@ public partial class Entity : MonoBehaviour
     /// Colour tags use the [rrggbb]...[-] markup; players and Team B units are green, others are
     /// pink.
     /// </summary>
-    public string GetCasterName( bool useColor )
+    public string GetCasterName( bool useColor = false )
     {
         if( GetIsPlayer() )
         {
@@ -537,7 +537,7 @@ public partial class Entity : MonoBehaviour
         // 현재 조작중인 캐릭터라면, 적이 발견되면 멈추고 AttackTarget을 설정한다.
         if (this == GameManager.instance.GetControlTarget())
         {
-            if (GameManager.instance.useAutoPlay || battleStrategy != BattleStrategy.auto)
+            if (GameManager.instance.useAutoPlay || battleStrategy != BattleStrategy.Default)
             {
                 StartCoroutine("ProcessFindTarget");
 
@@ -699,7 +699,7 @@ public partial class Entity : MonoBehaviour
             yield return new WaitForSeconds(GameManager.instance.controlMoveWaitTime);
         }
 
-        if (battleStrategy != BattleStrategy.auto)
+        if (battleStrategy != BattleStrategy.Default)
         {
             if (MoveToReturnPosition(true))
                 yield break;
@@ -1133,7 +1133,7 @@ public partial class Entity : MonoBehaviour
 
             // In PVE auto mode without a fixed target, the target is re-picked each cycle; a
             // frozen unit only looks within attack range.
-            if (fixTarget == false && battleStrategy == BattleStrategy.auto &&GameManager.g_eGameMode == GameMode.PVE)
+            if (fixTarget == false && battleStrategy == BattleStrategy.Default &&GameManager.g_eGameMode == eGAMEMODE.Dungeon)
             {
                 // 둔화될 경우 사거리 안에 적이 없으면 가만히 있는다.(덤벙거림 현상 해결)
                 if (Freeze)

@@ -32,7 +32,7 @@ public partial class Entity : MonoBehaviour
                 }
             }   break;
 
-        case GlobalCool.Mobs:
+        case GlobalCool.Enemy:
             {
                 if(GameManager.GLOBAL_GlobalCoolTimeSecForMob > 0.0f) {
                     GameManager.instance.globalCoolRemainTimeForMobs = GameManager.GLOBAL_GlobalCoolTimeSecForMob;
@@ -56,7 +56,7 @@ public partial class Entity : MonoBehaviour
 
         // For a boss in the mob group, a 10 s cooldown becomes 5 s. This happens after the minimum
         // is applied, so the minimum is halved too.
-        if (getGlobalCool() == GlobalCool.Mobs && isBoss)
+        if (getGlobalCool() == GlobalCool.Enemy && isBoss)
             cool *= 0.5f; // 보스 노티 쿨타임은 일반 몬스터 쿨타임의 50%가 적용
         
 
@@ -98,7 +98,7 @@ public partial class Entity : MonoBehaviour
             cool = ms_fMinCoolTime; // 제대로 알면서 설계한건 아니라서 이런 허접한 방식으로 처리 함.
         }
 
-        if (globalcool == GlobalCool.Mobs && isBoss)
+        if (globalcool == GlobalCool.Enemy && isBoss)
             cool *= 0.5f; // 보스 노티 쿨타임은 일반 몬스터 쿨타임의 50%가 적용
         
 
@@ -1148,7 +1148,7 @@ public partial class Entity : MonoBehaviour
 
         // Duration effects are marked cancelled before the map is emptied, so anything still
         // holding them stops.
-        Dictionary<int, EffectContainer> effectContainerDuration = effectContainerMap[(int)EffectBuffType.Duration];
+        Dictionary<int, EffectContainer> effectContainerDuration = effectContainerMap[(int)EffectInfo.Kind.Duration];
         foreach (KeyValuePair<int, EffectContainer> pair in effectContainerDuration)
         {
             pair.Value.IsCanceled = true;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Tcp4;
 
 public partial class Entity : MonoBehaviour
 {
@@ -206,7 +205,7 @@ public partial class Entity : MonoBehaviour
         return (PropertyType)((int)(property) % 4 + 1);
     }
 
-    public void RecoverHP(int hp, Entity healer, bool isTransfer)
+    public void RecoverHP(int hp, Entity healer, bool isTransfer = false)
     {
         if (IsDead)
             return;

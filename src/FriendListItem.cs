@@ -437,7 +437,7 @@ public class FriendListItem : MonoBehaviour
             jsonObject.Add("FLAG", (JSONValue) 1);
             jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
             string str = jsonObject.ToString();
-            WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_InviteGameFriend_Ack), (object) null, true, true);
+            WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_InviteGameFriend_Ack), (RecvCallbackFun) null, true, true);
             break;
           }
           break;
@@ -458,7 +458,7 @@ public class FriendListItem : MonoBehaviour
             jsonObject.Add("FLAG", (JSONValue) 2);
             jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
             string str = jsonObject.ToString();
-            WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_Delete_Req), (object) null, true, true);
+            WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_Delete_Req), (RecvCallbackFun) null, true, true);
             break;
           }
           break;
@@ -472,7 +472,7 @@ public class FriendListItem : MonoBehaviour
           jsonObject.Add("FRIENDKEY", (JSONValue) this.userKey);
           jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
           string str = jsonObject.ToString();
-          WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_FriendVisitSelect), (object) null, true, true);
+          WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_FriendVisitSelect), (RecvCallbackFun) null, true, true);
           break;
         }
         break;
@@ -509,7 +509,7 @@ public class FriendListItem : MonoBehaviour
     jsonObject.Add("FLAG", (JSONValue) 5);
     jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
     string str = jsonObject.ToString();
-    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_KakaoInvite), (object) null, true, true);
+    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_KakaoInvite), (RecvCallbackFun) null, true, true);
   }
 
   /// <summary>
@@ -655,7 +655,7 @@ public class FriendListItem : MonoBehaviour
     jsonObject.Add("FLAG", (JSONValue) 3);
     jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
     string str = jsonObject.ToString();
-    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_Delete_Ack), (object) null, true, true);
+    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_Delete_Ack), (RecvCallbackFun) null, true, true);
   }
 
   private void OnButtonCancel()
@@ -986,7 +986,7 @@ public class FriendListItem : MonoBehaviour
             if (RecvGlobalValue.g_listRecvRecommendFriends.ContainsKey(this.userKey))
               RecvGlobalValue.g_listRecvRecommendFriends.Remove(this.userKey);
           }
-          FriendLoad.FriendLoadAll(2, (FriendLoadCallback) null, string.Empty);
+          FriendLoad.FriendLoadAll(2, (FriendLoadFunc) null, string.Empty);
           DynamicUIManager.ShowMessageBox(eGameMessage.MESSAGE_GAMEFRIEND_ALREADY, (OkButtonCallbackFun) null, (OkButtonCallbackFun) null);
         }
         else if (number == 60.0)
@@ -1328,7 +1328,7 @@ public class FriendListItem : MonoBehaviour
     jsonObject.Add("FLAG", (JSONValue) 0);
     jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
     string str = jsonObject.ToString();
-    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_InviteGameFriend_Req), (object) null, true, true);
+    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_InviteGameFriend_Req), (RecvCallbackFun) null, true, true);
   }
 
   private void SendKakaoInviteMessage()
@@ -1392,7 +1392,7 @@ public class FriendListItem : MonoBehaviour
       jsonObject.Add("KAKAOID", (JSONValue) string.Empty);
     jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
     string str = jsonObject.ToString();
-    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_FriendShipPoint), (object) null, true, true);
+    WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_Packet_FriendCall_FriendShipPoint), (RecvCallbackFun) null, true, true);
   }
 
   /// <summary>
@@ -1432,7 +1432,7 @@ public class FriendListItem : MonoBehaviour
       jsonObject.Add("FLAG", (JSONValue) 6);
       jsonObject.Add("FRIENDDB", (JSONValue) this.friendDB);
       string str = jsonObject.ToString();
-      WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_FriendCall_GiftPlease), (object) null, true, true);
+      WebPacketModule.kInst.SendPacket(kPacketName, str, new RecvCallbackFun(this.Recv_Packet_FriendCall_GiftPlease), (RecvCallbackFun) null, true, true);
     }
   }
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
 
-using Network;
 
 using System.IO;
 
@@ -37,7 +36,7 @@ public static class FriendLoad
 	/// Call From EventTrigger
 	/// </summary>
 	/// <param name="type">Type.</param>
-	public static void SelectFriendLoad(int type, FriendLoadFunc fun, string searchName = "")
+	public static void SelectFriendLoad(int type, FriendLoadFunc fun = null, string searchName = "")
 	{
 		// The local settings file is read once, on the first friend load, before any delete count
 		// or invite is used.
@@ -522,7 +521,7 @@ public static class FriendLoad
 	/// Call From EventTrigger
 	/// </summary>
 	/// <param name="type">Type.</param>
-	public static void FriendLoadAll(int type, FriendLoadFunc fun, string searchName = "")
+	public static void FriendLoadAll(int type, FriendLoadFunc fun = null, string searchName = "")
 	{
 		if (bFriendSavedDataLoad == false)
 		{

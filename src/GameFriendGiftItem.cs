@@ -74,9 +74,9 @@ public class GameFriendGiftItem : MonoBehaviour
         {
             GlobalData pData;
             CashShopData data;
-            // Tier i reads the global key i steps after GLOBAL_PESTER_PACKAGE_GOLD, so those table
+            // Tier i reads the global key i steps after GLOBAL_Reward_GiftPlease_3, so those table
             // keys must stay consecutive and in tier order.
-            if (GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)((int)GlobalContentsDefine.GLOBAL_PESTER_PACKAGE_GOLD + i), out pData) == true)
+            if (GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)((int)GlobalContentsDefine.GLOBAL_Reward_GiftPlease_3 + i), out pData) == true)
             {
                 // A missing global or shop entry leaves that tier's labels and icon as they were.
                 if (GameFramework.Instance._CashShopTable.GetData((uint)pData.ValueInt, out data) == true)

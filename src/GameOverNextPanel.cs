@@ -112,7 +112,7 @@ public class GameOverNextPanel : MonoBehaviour {
 		// The list button leads to the dungeon list in story mode and to PVP in every other mode.
 		if( nextPanelType == PanelType.DungeonList )
 		{
-            if (GameManager.g_eGameMode == GameMode.STORY)
+            if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
 			{
 				nextPanelType = PanelType.DungeonList;
 			}
@@ -157,7 +157,7 @@ public class GameOverNextPanel : MonoBehaviour {
     
     void CloseCallBack()
     {
-        if (GameManager.g_eGameMode == GameMode.STORY)
+        if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
         {
             string strResult = "F";
             ServiceManager.kInst.MarbleLog_GameEnd(strResult, 0);

@@ -5,9 +5,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using Boomlagoon.JSON;
-using GameDefine;
-using GamePacket;
-using TcpProtocol;
 
 public class GamePanel : MonoBehaviour {
 

@@ -1508,7 +1508,7 @@ public class GameResultGuide : MonoBehaviour
     {
         PanelType panelType;
 
-        if (GameManager.g_eGameMode == dungeonMode.TOWER)
+        if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
         {
             panelType = PanelType.DungeonList;
         }

@@ -140,7 +140,7 @@ public class GameResultGuildBattle : MonoBehaviour
         // With no guild battle request, or while matching is still in progress, go back to the
         // main scene and destroy this result object. Otherwise fetch match info first and enter
         // the guild lobby from its callback.
-        if (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Not_Request ||
+        if (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Normal ||
             RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Match_Ing)
         {
             GameFramework.Instance.GotoScene(SceneMain.sceneName, false);

@@ -465,7 +465,7 @@ public class GameResultInfoSpecialCoin : MonoBehaviour
         PanelType type;
         // A failed cut scene returns to the dungeon list in dungeon mode, and to the PVP panel in
         // every other mode.
-        if (GameManager.g_eGameMode == eBATTLE_TYPE.DUNGEON)
+        if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
         {
             type = PanelType.DungeonList;
         }
@@ -517,7 +517,7 @@ public class GameResultInfoSpecialCoin : MonoBehaviour
         if (DungeonMapPanel.isLastStagePlay)
         {
             // 스페셜이 아니라면, 던전 난이도를 저장해준다.
-            if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.DUNGEON_STAGE)
+            if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.Normal)
             {
                 // 재도전을 눌렀을때 다음스테이지가 있다면, 난이도가 되도록
                 if (RecvGlobalValue.g_kStartDungeonTable.NextDungeon1 > 0)
@@ -587,7 +587,7 @@ public class GameResultInfoSpecialCoin : MonoBehaviour
             {
                 RecvGlobalValue.g_iStartDungeonTableID = (int)stageData.StageNo;
 
-                if (stageData.dungeonType != DungeonType.DUNGEON_STAGE)
+                if (stageData.dungeonType != DungeonType.Normal)
                 {
                     // Non-stage dungeons are keyed by category. Normal stages below are keyed by
                     // difficulty.
@@ -661,7 +661,7 @@ public class GameResultInfoSpecialCoin : MonoBehaviour
         if (DungeonMapPanel.isLastStagePlay)
         {
             // 스페셜이 아니라면, 던전 난이도를 저장해준다.
-            if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.DUNGEON_STAGE)
+            if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.Normal)
             {
                 if (RecvGlobalValue.g_kStartDungeonTable.NextDungeon1 > 0)
                 {

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using UI.Tutorial;
-using Guild;
 
 public class GameResultInfo_new : MonoBehaviour
 {
@@ -164,7 +162,7 @@ public class GameResultInfo_new : MonoBehaviour
 			{
 				if (toNextStageButton != null)
 				{
-					if (kStageTable.dungeonType == Def.DUNGEON_INFO_TYPE.STORY)
+					if (kStageTable.dungeonType == DungeonType.Normal)
 					{
 						// A story stage hides Next only at the last stage of a theme that has no
 						// follow-up. Other dungeon types hide it at any last stage and otherwise
@@ -426,7 +424,7 @@ public class GameResultInfo_new : MonoBehaviour
 
 			// kStageTable is only assigned when the lookup above succeeds. A missing stage row
 			// makes this read fail.
-			if (kStageTable.dungeonType == Def.DUNGEON_INFO_TYPE.STORY)
+			if (kStageTable.dungeonType == DungeonType.Normal)
 			{
 				TutorialStep();
 			}
@@ -463,7 +461,7 @@ public class GameResultInfo_new : MonoBehaviour
 	{
 		PanelType panelType;
 
-		if (GameManager.g_eGameMode == GameMode.GAMEMODE_MAIN)
+		if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
 		{
 			panelType = PanelType.DungeonList;
 		}
@@ -696,7 +694,7 @@ public class GameResultInfo_new : MonoBehaviour
 		{
 			StageData table = RecvGlobalValue.g_kStartDungeonTable;
 
-			if (table.dungeonType == Def.DUNGEON_INFO_TYPE.STORY)
+			if (table.dungeonType == DungeonType.Normal)
 			{
 				if (table.NextDungeon1 > 0)
 				{
@@ -762,7 +760,7 @@ public class GameResultInfo_new : MonoBehaviour
 			{
 				RecvGlobalValue.g_iStartDungeonTableID = (int)nextStageTable.StageNo;
 
-				if (nextStageTable.dungeonType != Def.DUNGEON_INFO_TYPE.STORY)
+				if (nextStageTable.dungeonType != DungeonType.Normal)
 				{
 					// Non-story dungeons key the remembered stage by category, while story
 					// dungeons key it by difficulty.
@@ -843,7 +841,7 @@ public class GameResultInfo_new : MonoBehaviour
 		{
 			StageData table = RecvGlobalValue.g_kStartDungeonTable;
 
-			if (table.dungeonType == Def.DUNGEON_INFO_TYPE.STORY)
+			if (table.dungeonType == DungeonType.Normal)
 			{
 				// 다음 층 존재
 				if (table.NextDungeon1 > 0)
@@ -1609,7 +1607,7 @@ public class GameResultInfo_new : MonoBehaviour
 		{
 			int iResult = (int)jsonRecv.GetNumber("result");
 			
-			if(iResult == (int)Protocol.Code.Code_Success)
+			if(iResult == (int)GlobalDefineCode.WEB_RESULT_NORMALLY)
 			{
 				//150807수정
 				if(jsonRecv.ContainsKey("resultsend"))
@@ -1651,7 +1649,7 @@ public class GameResultInfo_new : MonoBehaviour
 			{
 				TutorialStep();
 			}
-			else if(iResult == (int)Protocol.Code.Code_IfNotExist)
+			else if(iResult == (int)GlobalDefineCode.WEB_RESULT_NOT_CONNECT)
 			{
 				GameFramework.Instance.ExceptionCall(eGameMessage.MESSAGE_NEW_CONNECT);
 			}

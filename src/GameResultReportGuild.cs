@@ -545,7 +545,7 @@ public class GameResultReportGuild : MonoBehaviour
 		PanelType panelType;
 		// In Play mode a failed run returns to the dungeon list. Any other mode goes to the PVP
 		// panel.
-		if (GameManager.g_eGameMode == GameManager.GameMode.Play)
+		if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
 		{
 			panelType = PanelType.DungeonList;
 			
@@ -672,7 +672,7 @@ public class GameResultReportGuild : MonoBehaviour
 			// 보관함에서 넘어왔을때는 보관함으로
 			if (DungeonMapPanel.isLastStagePlay)
 			{
-				if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == StageData.DungeonType.STORY)
+				if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.Normal)
 				{
 					if (RecvGlobalValue.g_kStartDungeonTable.NextDungeon1 > 0)
 					{

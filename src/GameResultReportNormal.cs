@@ -126,7 +126,7 @@ public class GameResultReportNormal : MonoBehaviour
 	{
 		if (this.m_transButtonNextStage != null)
 		{
-			if (stageData.dungeonType == DungeonType.STORY)
+			if (stageData.dungeonType == DungeonType.Normal)
 			{
 				if (stageData.iLastStage > 0 && stageData.NextDungeon1 <= 0)
 				{
@@ -486,7 +486,7 @@ public class GameResultReportNormal : MonoBehaviour
 
 	public void PlayTutorial(StageData stageData)
 	{
-		if (stageData.dungeonType == DungeonType.STORY)
+		if (stageData.dungeonType == DungeonType.Normal)
 		{
 			this.TutorialStep();
 		}
@@ -1088,7 +1088,7 @@ public class GameResultReportNormal : MonoBehaviour
 	private void StageFailCutSceneNextFunc()
 	{
 		PanelType pType;
-		if (GameManager.g_eGameMode == GameMode.DUNGEON)
+		if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
 		{
 			pType = PanelType.DungeonList;
 		}
@@ -1130,7 +1130,7 @@ public class GameResultReportNormal : MonoBehaviour
 			// Max when the theme is finished. The flag is then cleared.
 			if (DungeonMapPanel.isLastStagePlay)
 			{
-				if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.STORY)
+				if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.Normal)
 				{
 					if (RecvGlobalValue.g_kStartDungeonTable.NextDungeon1 > 0)
 					{
@@ -1151,7 +1151,7 @@ public class GameResultReportNormal : MonoBehaviour
 				}
 				DungeonMapPanel.isLastStagePlay = false;
 			}
-			else if (RecvGlobalValue.g_kStartDungeonTable.dungeonType != DungeonType.STORY)
+			else if (RecvGlobalValue.g_kStartDungeonTable.dungeonType != DungeonType.Normal)
 			{
 				this.SetEtherPPL();
 			}
@@ -1196,7 +1196,7 @@ public class GameResultReportNormal : MonoBehaviour
 						RecvGlobalValue.g_iStartDungeonTableID = (int)stageData.StageNo;
 						// This relies on the enum order: any dungeon type above STORY is treated
 						// as a special dungeon, keyed by its category, not by its difficulty.
-						if (stageData.dungeonType > DungeonType.STORY)
+						if (stageData.dungeonType > DungeonType.Normal)
 						{
 							RecvGlobalValue.g_dicStartDungeonThemeAndStage[(int)stageData.Category] = (int)stageData.StageNo;
 							this.SetEtherPPL();
@@ -1296,7 +1296,7 @@ public class GameResultReportNormal : MonoBehaviour
 				DungeonMapPanel.isReady = false;
 				if (DungeonMapPanel.isLastStagePlay)
 				{
-					if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.STORY)
+					if (RecvGlobalValue.g_kStartDungeonTable.dungeonType == DungeonType.Normal)
 					{
 						if (RecvGlobalValue.g_kStartDungeonTable.NextDungeon1 > 0)
 						{
@@ -1336,7 +1336,7 @@ public class GameResultReportNormal : MonoBehaviour
 						this.SetEtherPPL();
 					}
 				}
-				else if (RecvGlobalValue.g_kStartDungeonTable.dungeonType != DungeonType.STORY)
+				else if (RecvGlobalValue.g_kStartDungeonTable.dungeonType != DungeonType.Normal)
 				{
 					this.SetEtherPPL();
 				}

@@ -276,7 +276,7 @@ public class GameResultReportPVP : MonoBehaviour
     //PLAY AGAIN
     public void OnPlayAgain()
     {
-        if (RecvGlobalValue.g_PVPInfo[(int)PLAYER_INFO.PVP_LIFE] > 0)
+        if (RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Life] > 0)
         {
             bool success = true;
 
@@ -545,7 +545,7 @@ public class GameResultReportPVP : MonoBehaviour
             {
                 ActionManager.kInst.Play(eGameEventAction.Action_PVP);
 
-                RecvGlobalValue.g_PVPInfo[(int)PLAYER_INFO.PVP_LIFE] = (int)packetData3.GetNumber("pvplife");
+                RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Life] = (int)packetData3.GetNumber("pvplife");
 
                 if (packetData3.ContainsKey("lastpvplifedate") == true)
                 {

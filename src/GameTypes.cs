@@ -198,6 +198,7 @@ public enum DungeonType
     Special_STONE_FIRE = 6,
     Special_STONE_WATER = 7,
     Special_STONE_WIND = 8,
+    Channeling = 9,
     Guild = 20,
 }
 
@@ -269,10 +270,6 @@ public enum EffectValueType
     MaxMP = 12,
     Max = 13,
 }
-
-public delegate void EventOffFunc();
-
-public delegate void EventOnFunc();
 
 public enum EvolutionClassType
 {

@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Text;
-using UI;
 
-using UnityEngine.SocialPlatforms;
 
 public class GameUtil : MonoBehaviour
 {
@@ -157,8 +155,8 @@ public class GameUtil : MonoBehaviour
         GlobalData globalData = null;
 
         // Per-grade caps are consecutive global keys starting at grade 1. For example, grade 3
-        // reads GLOBAL_Unit_MaxLevel_1_Normal + 2. Grade 0 or lower reads a key before that block.
-        if (!GameFramework.Instance._GlobalTable.GetData(GlobalContentsDefine.GLOBAL_Unit_MaxLevel_1_Normal + grade - 1, out globalData))
+        // reads GLOBAL_FirstGrade_MaxLevel + 2. Grade 0 or lower reads a key before that block.
+        if (!GameFramework.Instance._GlobalTable.GetData(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel + grade - 1, out globalData))
         {
             // A missing row gives 0, and IsGradeMaxLevel then reports every level as maxed.
             return 0;
@@ -297,7 +295,7 @@ public class GameUtil : MonoBehaviour
         if (enchant > 0)
         {
             // The enchant bonus keys start at enchant 1. Enchant 0 adds nothing.
-            GlobalContentsDefine textTableKind = (GlobalContentsDefine)(GlobalContentsDefine.GLOBAL_ENCHANT_ADD_PERCENTAGE + enchant - 1);
+            GlobalContentsDefine textTableKind = (GlobalContentsDefine)(GlobalContentsDefine.GLOBAL_NpcEnchant_AbilityRatio_Enchant1 + enchant - 1);
             if (GameFramework.Instance._GlobalTable.GetData(textTableKind, out GlobalData enchantData))
             {
                 ratio += enchantData.Value * 0.01f; // 수치가 실수이므로 100으로 나눈다!
@@ -621,7 +619,7 @@ public class GameUtil : MonoBehaviour
     public static int GetNpcMaxLevel(int grade)
     {
         int maxLevel = 30;
-        int startTableId = (int)GlobalContentsDefine.GLOBAL_Unit_MaxLevel_1_Normal;
+        int startTableId = (int)GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel;
         GlobalData globalData = null;
 
         // Unlike GetGradeMaxLevel, this adds the grade with no -1, so the same grade reads the

@@ -526,10 +526,23 @@ public enum GlobalContentsDefine
     GLOBAL_FirstPackSet_Set01 = 427,
     GLOBAL_FirstPackSet_Set02 = 428,
     GLOBAL_FirstPackSet_Set03 = 429,
+    /// <summary>
+    /// Enchant level shown for collection NPCs, one key per grade: grade g is 429 + g.
+    /// </summary>
+    GLCD_COLL_NPC1_ENCHANT = 430,
+
+    /// <summary>
+    /// Bases of runs that callers read as base + grade: grade g of a common NPC is
+    /// GLOBAL_ValueFactor_Normal g (81 + g), of a boss GLOBAL_ValueFactor_Boss g (89 + g), and the
+    /// base level of grade g is 259 + g.
+    /// </summary>
+    GLOBAL_COMMON_NPC_GRADE_ADD_PERCENT = 81,
+    GLOBAL_BOSS_NPC_GRADE_ADD_PERCENT = 89,
+    GLOBAL_NPC_GARDE_ADD_LEVEL = 261,
     
     /// <summary>
-    /// This is one past the last key, 429, so it counts every slot from 0. Raise it when a key is
-    /// added.
+    /// This is one past the last key, 437 (the last grade of GLCD_COLL_NPC1_ENCHANT), so it counts
+    /// every slot from 0. Raise it when a key is added.
     /// </summary>
-    GLOBAL_Max = 430
+    GLOBAL_Max = 438
 }

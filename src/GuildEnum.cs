@@ -33,6 +33,18 @@ public class GuildEnum
         GUILD_BOARD_INS = 16,	// 길드 게시판 글 작성
         GUILD_BOARD_DEL = 17,	// 길드 게시판 글 삭제
         GUILD_JOIN_CANCEL_ALL = 18, // 가입요청에 대한 모두 취소
+        GUILD_SUB_MASTER_DEL = 19,
+    }
+
+    /// <summary>
+    /// A member's join state as SetLeft names it (GrildMemberMemberJoinFlagType's numbers); a
+    /// pending leave is 3.
+    /// </summary>
+    public enum GuildMemberStatus
+    {
+        GuildJoinAgreeFlag = (int)GrildMemberMemberJoinFlagType.JoinWaiting,
+        GuildMember = (int)GrildMemberMemberJoinFlagType.JoinCompletion,
+        GuildSecesionFlag = 3,
     }
     public enum GrildSeqType
     {

@@ -158,7 +158,7 @@ public class GuildItem : MonoBehaviour
                 AdminMode();
 
                 // The kick button is enabled only for members whose grade value is greater than
-                // the viewer's. This compares raw grade numbers, so the order of eGuildMemberGrade
+                // the viewer's. This compares raw grade numbers, so the order of GuildGridType
                 // matters.
                 if (RecvGlobalValue.g_lMyGuildMemberData.MemberGrade < MemberData.MemberGrade)
                 {
@@ -244,12 +244,12 @@ public class GuildItem : MonoBehaviour
             }
 
             // 멤버 그레이드
-            if( member_data.MemberGrade == (int)eGuildMemberGrade.GuildMaster )
+            if( member_data.MemberGrade == (int)GuildGridType.Master )
             {
                 GameUtil.SetActive(Master, true);
                 GameUtil.SetActive(MasterSub, false);
             }
-            else if( member_data.MemberGrade == (int)eGuildMemberGrade.SubMaster )
+            else if( member_data.MemberGrade == (int)GuildGridType.SubMaster )
             {
                 GameUtil.SetActive(Master, false);
                 GameUtil.SetActive(MasterSub, true);

@@ -266,7 +266,7 @@ public class GuildMainPanel : MonoBehaviour
 	
 	
 	// 길드 검색
-	public void Send_Packet_GuildSearch(string name, GuildRecommendFunc func)
+	public void Send_Packet_GuildSearch(string name, GuildRecommendFunc func = null)
 	{		
 		if(GlobalVersionDefine.g_bIsNetwork)
 		{
@@ -637,7 +637,7 @@ public class GuildMainPanel : MonoBehaviour
 					// Any join flag other than Normal fills the waiting-member list, and Normal
 					// fills the member list. A visit always fills the visit list, so the player's
 					// own guild lists are left untouched.
-					if(MemberSelectJoinFlag != (int)GuildEnum.GuildMemberJoinFlag.Normal)
+					if(MemberSelectJoinFlag != (int)GuildEnum.GrildMemberMemberJoinFlagType.JoinCompletion)
 					{
 						list = RecvGlobalValue.g_lMyGuildWaitMemberDataList; 
 					}
@@ -1118,7 +1118,7 @@ public class GuildMainPanel : MonoBehaviour
 		DataLoadingIcon.ShowLoadingIcon(false);
 	}
 	
-	public void UpdateTab(List<RecvGuildData> Guildlist, List<RecvGuildMemberData> memberlist)
+	public void UpdateTab(List<RecvGuildData> Guildlist = null, List<RecvGuildMemberData> memberlist = null)
 	{
 		// During a PvP visit the tabs are not built, so there is nothing to update.
 		if(isGuildPvPVisit) return;

@@ -42,6 +42,8 @@ public enum GuildType
 {
     My = 0,
     Enemy = 1,
+    GUILD = 2,
+    GUILDBATTLE = 3,
 }
 
 public enum GuildDungeonGoPenelType

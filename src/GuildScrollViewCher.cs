@@ -121,7 +121,7 @@ public class GuildScrollViewCher : MonoBehaviour
                     if (UIPanel_StageInfo.instance.rewardData != null)
                     {
                         if (RecvGlobalValue.g_iShowStageForPropertyRelation <= UIPanel_StageInfo.instance.rewardData.stageNo)
-                            note.ShowPropertyRelation(true, GameUtil.GetStageProperty(UIPanel_StageInfo.instance.rewardData.stageNo));
+                            note.ShowPropertyRelation(true, GameUtil.GetStageProperty((int)UIPanel_StageInfo.instance.rewardData.stageNo));
                         else
                         {
                             note.ShowPropertyRelation(false, PropertyType.None);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using GuildEnum;
+using static GuildEnum;
 
 /// <summary>
 /// Detail pane for the selected guild shop item. It holds the chosen id, package and both prices

@@ -18,18 +18,18 @@ public class GuildWarCommand : MonoBehaviour {
 		commandGrid = Grid_Command.GetComponent<UIGrid>();
 		// The button array is indexed by the BattleStrategy enum value, so its order must match
 		// the enum.
-		commandButtons = new UIButton[(int)BattleStrategy.BATTLE_STRATEGY_COUNT];
-		commandButtons[(int)BattleStrategy.BATTLE_STRATEGY_DEFAULT] = Grid_Command.Find("Button_Default").GetComponent<UIButton>();
-		commandButtons[(int)BattleStrategy.BATTLE_STRATEGY_GUARD] = Grid_Command.Find("Button_Guard").GetComponent<UIButton>();
-		commandButtons[(int)BattleStrategy.BATTLE_STRATEGY_STAND_BY] = Grid_Command.Find("Button_StandBy").GetComponent<UIButton>();
-		commandButtons[(int)BattleStrategy.BATTLE_STRATEGY_TOWER_ATTACK] = Grid_Command.Find("Button_TowerAttack").GetComponent<UIButton>();
-		commandButtons[(int)BattleStrategy.BATTLE_STRATEGY_TARGET_ATTACK] = Grid_Command.Find("Button_TargetAttack").GetComponent<UIButton>();
+		commandButtons = new UIButton[(int)BattleStrategy.Count];
+		commandButtons[(int)BattleStrategy.Default] = Grid_Command.Find("Button_Default").GetComponent<UIButton>();
+		commandButtons[(int)BattleStrategy.Guard] = Grid_Command.Find("Button_Guard").GetComponent<UIButton>();
+		commandButtons[(int)BattleStrategy.StandBy] = Grid_Command.Find("Button_StandBy").GetComponent<UIButton>();
+		commandButtons[(int)BattleStrategy.TowerAttack] = Grid_Command.Find("Button_TowerAttack").GetComponent<UIButton>();
+		commandButtons[(int)BattleStrategy.TargetAttack] = Grid_Command.Find("Button_TargetAttack").GetComponent<UIButton>();
 		
 		expandButton = transform.Find("Button_Expand").GetComponent<UIButton>();
 	}
 	
 	void Start() {
-		for(int i = 0; i < (int)BattleStrategy.BATTLE_STRATEGY_COUNT; ++i) {
+		for(int i = 0; i < (int)BattleStrategy.Count; ++i) {
 			UIButton button = commandButtons[i];
 			
 			// At start every button sits at the origin. Only the one for the default-initialised
@@ -53,7 +53,7 @@ public class GuildWarCommand : MonoBehaviour {
 	}
 	
 	void OnAnimationFinished() {
-		for(int i = 0; i < (int)BattleStrategy.BATTLE_STRATEGY_COUNT; ++i) {
+		for(int i = 0; i < (int)BattleStrategy.Count; ++i) {
 			// After collapsing, this hides every button except the chosen one. After expanding, it
 			// keeps them all visible.
 			commandButtons[i].gameObject.SetActive(isExpanded || i == (int)battleStrategy);
@@ -63,7 +63,7 @@ public class GuildWarCommand : MonoBehaviour {
 	public void OnClickExpand() {
 		isExpanded = true;
 		int current = 0;
-		for(int i = 0; i < (int)BattleStrategy.BATTLE_STRATEGY_COUNT; ++i) {
+		for(int i = 0; i < (int)BattleStrategy.Count; ++i) {
 			commandButtons[i].gameObject.SetActive(true);
 			TweenPosition tweenPosition = commandButtons[i].gameObject.GetComponent<TweenPosition>();
 			// The selected button stays at row 0. The others fill rows 1, 2, … downward in array

@@ -683,7 +683,7 @@ public class GuildWarLobby_VS : MonoBehaviour {
 				GameUtil.SetActive( nMember._Status_Button_Enemy_Attack, true );
 			}
 		}
-		else if( nGuildUserData.guild_user_status_type == GuildBattleUserStatus.BEFORE_BATTLE ) { // 신규로 준비 상태....
+		else if( nGuildUserData.guild_user_status_type == GuildBattleUserStatus.NOT_READY ) { // 신규로 준비 상태....
 			GameUtil.SetActive( nMember._Status_NotReady, true );
 		}
 		else if( nGuildUserData.guild_user_status_type == GuildBattleUserStatus.READY ) {
@@ -720,7 +720,7 @@ public class GuildWarLobby_VS : MonoBehaviour {
 		}
 		
 		//아직 대전상대가 정해지지 않음.				// 대전시간이 아님.         
-		if( mainData.status_type == GuildBattleStatusType.Ready_Ing || mainData.status_type == GuildBattleStatusType.None || mainData.status_type == GuildBattleStatusType.Match_Ing ) {
+		if( mainData.status_type == GuildBattleStatusType.Ready_Ing || mainData.status_type == GuildBattleStatusType.Normal || mainData.status_type == GuildBattleStatusType.Match_Ing ) {
 			return;
 		}
 		

@@ -2,13 +2,7 @@ using UnityEngine;
 using System;
 using Boomlagoon.JSON;
 
-using NMSDKHelper;
 
-#if UNITY_ANDROID
-using Soomla.Store;
-#else
-using Soomla.Store.IOSStore;
-#endif
 
 public class KakaoLogin : MonoBehaviour
 {

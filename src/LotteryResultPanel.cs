@@ -264,7 +264,7 @@ public class LotteryResultPanel : MonoBehaviour
 	/// ResourceID : Key of the lottery item <br>
 	/// _defaultGrade : Base grade of the drawn card <br>
 	/// </summary>
-	public void ShowEffect(RecvNpcData _npcData, int ResourceID, int _defaultGrade, SceneShop _sceneShop, int _payBackGold = 0)
+	public void ShowEffect(RecvNpcData _npcData, int ResourceID, int _defaultGrade, SceneShop _sceneShop = null, int _payBackGold = 0)
 	{
 		GameFramework.Instance.Panel_add(this.gameObject);
 		

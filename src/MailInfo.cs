@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DataSheet;
 
 /// <summary>
 /// Plain data for one mail entry. Which fields are filled depends on itemType and resourceID;

@@ -1114,7 +1114,7 @@ public class MailPanel : MonoBehaviour
                                         }
 
                                         // max level : global data
-                                        int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_CashShop_NPC_GradeSuccessLevel_General);
+                                        int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel);
                                         // Max-level keys are laid out one per grade, starting at
                                         // the General entry. Grade 1 maps to General itself, and
                                         // grade 3 maps to General + 2. If the key is missing from
@@ -1656,7 +1656,7 @@ public class MailPanel : MonoBehaviour
 
                                         NpcUniqueData uniqueData = NPCUtil.GetNpcUniqueData(npcData.iUnique);
                                         // max level : global data
-                                        int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_CashShop_NPC_GradeSuccessLevel_General);
+                                        int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel);
                                         // Same grade-to-key mapping as in the post handler:
                                         // General + grade - 1, with 30 as the fallback.
                                         int gradeMaxLevelIndex = maxLevelDefineIndex + npcData.iGrade - 1;
@@ -2497,7 +2497,7 @@ public class MailPanel : MonoBehaviour
                         }
 
                         // max level : global data
-                        int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_CashShop_NPC_GradeSuccessLevel_General);
+                        int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel);
                         // Same grade offset into the global table: a grade 2 NPC reads the entry
                         // right after General.
                         int gradeMaxLevelIndex = maxLevelDefineIndex + npcData.iGrade - 1;

@@ -62,7 +62,7 @@ public class MissionTable : CSVParser
 
         // Removed rows stop here, before the remaining columns are read, and never enter either
         // map.
-        if (data.eMainCategoryNo == MissionData.MissionMainCategory.Remove) return;
+        if (data.eMainCategoryNo == MissionData.MissionMainCategory.Skip) return;
 
         data.SubCategoryNo = Convert.ToInt32(inputData[i++]);
         data.MissionOrder = Convert.ToInt32(inputData[i++]);

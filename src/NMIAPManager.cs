@@ -6,7 +6,6 @@ using System.Collections;
 using Boomlagoon.JSON;
 using LitJson;
 using System.Text;
-using DownloadXML;
 
 public class NMIAPManager : MonoBehaviour
 {

@@ -258,7 +258,7 @@ public class NPCAdmin : MonoBehaviour {
         }
     }
 
-    public bool Reset3DRender(string prefabName, int tableID) {
+    public bool Reset3DRender(string prefabName, int tableID = 0) {
         // The same table ID returns early and keeps the current model. m_iModelTableID starts at
         // 0, so a table ID of 0 would never be rendered on first use.
         if (m_iModelTableID == tableID) {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Boomlagoon.JSON;
 
 public delegate void NoviceGuideCloseNextFunc();
 public class NoviceGuidePanel : MonoBehaviour

@@ -37,6 +37,11 @@ public class ObjectManager : MonoBehaviour
         return transform;
     }
 
+    public Transform CreateInstance(Transform source)
+    {
+        return null == source ? null : Instantiate(source) as Transform;
+    }
+
     public Transform CreateParticle(Transform source, Vector3 position, Quaternion rotation, Transform parent = null, bool autoDestroy = true, int layer = 0)
     {
         Transform prefab = CreateInstance(source, position, rotation, parent);

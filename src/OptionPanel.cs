@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using GameDefine;
-using Mathd;
-using GameData;
 using Boomlagoon.JSON;
 
 /// <summary>
@@ -164,7 +161,7 @@ public class OptionPanel : MonoBehaviour
 		// Only the most recent panel is reachable through Instance.
 		Instance = this;
 		// The region is read before SetGroupinfo and SetLabelString, because both branch on it.
-		region = NMSDKPlugin.instance.GetRegionEnum();
+		region = (CDNcountry)NMSDKPlugin.instance.GetRegionEnum();
 
 		// This must run before anything else here, so that the panel's depth and layer are in
 		// place before child setup.

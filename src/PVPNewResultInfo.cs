@@ -103,7 +103,7 @@ public class PVPNewResultInfo : MonoBehaviour
     {
         // With no battle or only matching in progress, the flow returns to the main scene;
         // otherwise match info is fetched before entering the lobby.
-        if (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.NONE || RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Match_Ing)
+        if (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Normal || RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Match_Ing)
         {
             GameFramework.Instance.GotoScene(SceneMain.sceneName, false, false);
             Destroy(gameObject);

@@ -211,7 +211,7 @@ public class PVPResultInfo : MonoBehaviour
 
         // A match costs one life; with none left the player is offered the shop instead of a
         // request.
-        if (RecvGlobalValue.g_PVPInfo[(int)ePVPINFO.PVPINFO_LIFE] > 0)
+        if (RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Life] > 0)
         {
             // Guards against sending a second pool request while one is pending; cleared again by
             // ResetButton or when the scene starts.
@@ -345,7 +345,7 @@ public class PVPResultInfo : MonoBehaviour
             {
                 ActionManager.kInst.Play(eGameEventAction.Action_PVP, 0, 0, 0, 0);
 
-                RecvGlobalValue.g_PVPInfo[(int)ePVPINFO.PVPINFO_LIFE] = (int)Object.GetNumber("pvplife");
+                RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Life] = (int)Object.GetNumber("pvplife");
 
                 if (Object.ContainsKey("lastpvplifedate") == true)
                     RecvGlobalValue.g_tPVPLifeRegenTime = DateTime.Parse(Object.GetString("lastpvplifedate"));

@@ -312,9 +312,9 @@ public class PVPRewardListItem : MonoBehaviour {
 			
 			if (GameFramework.Instance._AccessoryTable.GetData((uint)kRewardInfo.iTableID, out accData)) {
 				
-				// Only Weapon and Item use types are shown here. Any other accessory removes the
+				// Only Wing and Item use types are shown here. Any other accessory removes the
 				// row.
-				if (accData.CashUseType != CashUseType.Weapon && accData.CashUseType != CashUseType.Item) {
+				if (accData.CashUseType != CashUseType.Wing && accData.CashUseType != CashUseType.Item) {
 					DestroyImmediate(gameObject);
 					return;
 				}

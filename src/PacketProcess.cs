@@ -356,7 +356,7 @@ public class PacketProcess
         if (ChatListBox.m_kInst != null)
         {
             string strChat = (strTooltip != null) ? strTooltip : strDisplay;
-            ChatListBox.m_kInst.AddChatItem(strChat, strType: strSpriteName, kKey: kPopupKey);
+            ChatListBox.m_kInst.AddChatItem(strChat, strIconName: strSpriteName, itemKey: kPopupKey);
         }
         if (MiniChatView.m_kInst != null)
         {

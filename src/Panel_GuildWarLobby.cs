@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Boomlagoon.JSON;
 using System.Collections.Generic;
-using DataTable;
 
 public class Panel_GuildWarLobby : MonoBehaviour
 {
@@ -336,7 +335,7 @@ public class Panel_GuildWarLobby : MonoBehaviour
         if (data == null)
             return true;
         bool bRet = false;
-        if (data.my_guild_user_status_type == GuildBattleUserStatus.READY)
+        if (data.my_guild_user_status_type == GuildUserStatusType.Ready)
         {
             bRet = true;
         }

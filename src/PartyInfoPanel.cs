@@ -235,7 +235,7 @@ public class PartyInfoPanel : MonoBehaviour
         #region 스킬강화 오픈단계 체크 
         // The campaign must be cleared strictly past the open stage. Being exactly on that stage
         // still greys the button.
-        if (GameFramework.Instance.GetLastStage((int)eGameFlag.GAMEFLAG_CAMPAIGN) > m_kMainPanel.m_iSkillUpOpenStage)
+        if (GameFramework.Instance.GetLastStage((int)DungeonDifficulty.Normal) > m_kMainPanel.m_iSkillUpOpenStage)
         {
             m_buttonSkillUp.defaultColor = Color.white;
             labelButtonSkillLevelUp.color = new Color(210.0f / 255.0f, 200.0f / 255.0f, 173.0f / 255.0f, 255.0f);
@@ -247,7 +247,7 @@ public class PartyInfoPanel : MonoBehaviour
         }
         #endregion
         #region 제련 오픈단계 체크 
-        if (GameFramework.Instance.GetLastStage((int)eGameFlag.GAMEFLAG_CAMPAIGN) > m_kMainPanel.m_iEnchantOpenStage)
+        if (GameFramework.Instance.GetLastStage((int)DungeonDifficulty.Normal) > m_kMainPanel.m_iEnchantOpenStage)
         {
             m_buttonEnchant.defaultColor = Color.white;
             labelButtonEnchant.color = new Color(210.0f / 255.0f, 200.0f / 255.0f, 173.0f / 255.0f, 255.0f);

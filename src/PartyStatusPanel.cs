@@ -3159,7 +3159,7 @@ public class PartyStatusPanel : MonoBehaviour
                         NPCCard npcCard = charInven.FindCardObject(g_listTutorialRewardNpcSeq[j]);
                         // Logs every reward hero until the highlighted one is found.
                         // FindCardObject returning null is not handled.
-                        ServiceManager.kInst.MarbleLog_NpcTake(npcCard.charKey, (int)eRewardType.NPC_SLOT_UNLOCK);
+                        ServiceManager.kInst.MarbleLog_NpcTake(npcCard.charKey, (int)CardTakeType.NPC_SLOT_UNLOCK);
 
 
                         if (npcCard.charKey.TableID == iNpcID && 
@@ -3271,7 +3271,7 @@ public class PartyStatusPanel : MonoBehaviour
                     for (int j = 0; j < g_listTutorialRewardNpcSeq.Count; ++j)
                     {
                         NPCCard npcCard = charInven.FindCardObject(g_listTutorialRewardNpcSeq[j]);
-                        ServiceManager.kInst.MarbleLog_NpcTake(npcCard.charKey, (int)eRewardType.NPC_SLOT_UNLOCK);
+                        ServiceManager.kInst.MarbleLog_NpcTake(npcCard.charKey, (int)CardTakeType.NPC_SLOT_UNLOCK);
 
                         if (npcCard.charKey.TableID == iNpcID &&
                             npcCard.charKey.iLevel == icLv)

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
 using System.Globalization;
-using MiniJSON;
 using System.Text;
 
 public static class RecvGlobalValue
@@ -1040,7 +1039,7 @@ public static class RecvGlobalValue
                 continue;
 
             // Entries with no stage data are not skipped here and are still considered.
-            if(stage.stageData != null && stage.stageData.dungeonType != DungeonType._Stage)
+            if(stage.stageData != null && stage.stageData.dungeonType != DungeonType.Normal)
                 continue;
 			
             // A positive lap time marks a stage as cleared. With "<=", a later entry with an equal
@@ -1096,7 +1095,7 @@ public static class RecvGlobalValue
 			if (g_listRecvDungeons.ContainsKey(iStagetableID) && GameFramework.Instance._StageTable.GetData((uint)iStagetableID, out stageData) == true)
 			{
                 int iStarCount = System.Convert.ToInt32(row[1]);
-                if (stageData.dungeonType > DungeonType._Stage)
+                if (stageData.dungeonType > DungeonType.Normal)
                     iStarCount = 0;
 
 			    // The star count is capped at 3. Non-stage dungeon types always store 0 whatever
@@ -1188,7 +1187,7 @@ public static class RecvGlobalValue
                     setData.iItemSetStatus = (int)kObject.GetNumber("collection_states");
 
                     if (setData.iItemSetStatus == 1)
-                        CollectionPanel.CategoryNewIcon[(int)CollectionPanel.eCATEGORY_NEW_MARK.ITEM_SET] = true;
+                        CollectionPanel.CategoryNewIcon[(int)CollectionPanel.CollectionTab.Armor] = true;
 
                     string strRecvNPCList = kObject.GetString("item_list");
                     string[] strArray = strRecvNPCList.Split(',');
@@ -1207,7 +1206,7 @@ public static class RecvGlobalValue
 
                             if (data.iStatus == 0) {
                                 CollectionPanel.newItemCount++;
-                                CollectionPanel.CategoryNewIcon[(int)CollectionPanel.eCATEGORY_NEW_MARK.ITEM_SET] = true;
+                                CollectionPanel.CategoryNewIcon[(int)CollectionPanel.CollectionTab.Armor] = true;
                             }
 
                             if (setData.ItemList.ContainsKey(data.iTableID) == false) {

@@ -107,7 +107,7 @@ public class ReserveSkillManager {
 	/// Pressing the same skill on the already reserved unit, or any skill while it has none queued,
 	/// toggles the reservation off.
 	/// </summary>
-	public void Reservation(Entity targetEntity, GameObject skillButtonUI, int selectSkillIndex) {
+	public void Reservation(Entity targetEntity, GameObject skillButtonUI, int selectSkillIndex = 0) {
 
 		if(ReservedEntity != null) {
 

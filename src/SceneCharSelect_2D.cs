@@ -5,6 +5,7 @@ public class SceneCharSelect_2D : MonoBehaviour
 {
 	// Singleton
 	public static SceneCharSelect_2D instance;
+	public static string sceneName = "SceneCharSelect_2D";
 	
 	private GameObject m_kOldLoopFX;
 	private GameObject m_kOldFrontLoopFX;

@@ -2670,7 +2670,7 @@ public class SceneMain : MonoBehaviour {
 			// The main-NPC highlight is kept out of friend view, since g_iMainNpc refers to the
 			// local player's own NPC.
 			bool isMainNpc = charKey.genericID == RecvGlobalValue.g_iMainNpc && !m_bFriendViewMode;
-			nameCard.SetNameCardType(isMainNpc ? LobbyNameCard.NameCardType.MainNpc : LobbyNameCard.NameCardType.Npc);
+			nameCard.SetNameCardType(isMainNpc ? LobbyNameCard.NameCardType.MainTroop : LobbyNameCard.NameCardType.Default);
 			nameCard.SetLevel(charKey.iLevel);
 			nameCard.SetName(NameStringTable.GetNameString(npcData.iNameCode));
 			nameCard.SetGrade(charKey.grade);
@@ -2687,7 +2687,7 @@ public class SceneMain : MonoBehaviour {
 		
 		// Gives every ordinary troop (not the main NPC) the same floor effect that empty slots
 		// use, parented to the model so that it moves with formation changes.
-		if(m_transEmptyTroopEffect != null && entityInfo.nameCard.GetNameCardType() == LobbyNameCard.NameCardType.Npc)
+		if(m_transEmptyTroopEffect != null && entityInfo.nameCard.GetNameCardType() == LobbyNameCard.NameCardType.Default)
 		{
 			Transform entityTransform = entityInfo.entity.transform;
 			entityInfo.transEmptyEffect = ObjectManager.instance.CreateParticle(m_transEmptyTroopEffect, entityTransform.position, entityGroup.rotation, entityTransform, false, entityInfo.entity.gameObject.layer);

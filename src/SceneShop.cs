@@ -11,6 +11,7 @@ public class SceneShop : MonoBehaviour {
 	const uint CASH_SHOP_ID_GACHA_LUXURY_NPC_10_TIMES = 65;
 	const uint CASH_SHOP_ID_GACHA_LUXURY_NPC_10_TIMES_2 = 114;
 	public static SceneShop instance = null;
+	public static string sceneName = "SceneShop";
 	// 할인 관련 변수
 	public static int DiscountValue = 0;
 
@@ -1533,7 +1534,7 @@ public class SceneShop : MonoBehaviour {
 			RecvGlobalValue.g_kRecvUserData.iJuwel = (int)jsonObject.GetNumber("juwel");		// 유료 캐시
 			RecvGlobalValue.g_kRecvUserData.iFriendPoint = (int)jsonObject.GetNumber("heart");	// 무료 캐시
 			RecvGlobalValue.g_kRecvUserData.iSpecialCoin = (int)jsonObject.GetNumber("special_coin");
-			RecvGlobalValue.g_PVPInfo[(int)GlobalUserData.eGlobalContents.Life] = (int)jsonObject.GetNumber("pvp_life");	// pvp 생명
+			RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Life] = (int)jsonObject.GetNumber("pvp_life");	// pvp 생명
 			RecvGlobalValue.g_kRecvUserData.iSpecialPoint = (int)jsonObject.GetNumber("s_point");	// 특별마일리지
 			RecvGlobalValue.g_kRecvUserData.iLifeCount = (int)jsonObject.GetNumber("lifecount");	// 생명
 

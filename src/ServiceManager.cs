@@ -57,6 +57,7 @@ public class ServiceManager : UnityEngine.MonoBehaviour
 
 		// Plugin 초기화
 		GOHPlugin.InitPlugin();
+		gohPlugin = new GOHPlugin();
 	}
 	
 	///////////////////////////////////////////////////
@@ -1848,7 +1849,7 @@ public class ServiceManager : UnityEngine.MonoBehaviour
 
 		if(playmode.Equals("M"))
         {
-            logBuffer_.Add("Ranking", RecvGlobalValue.g_PVPInfo[(int)eIndex.nowRank]);
+            logBuffer_.Add("Ranking", RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Rank]);
 		}
         else if(playmode.Equals("G"))
 		{
@@ -1859,7 +1860,7 @@ public class ServiceManager : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-            logBuffer_.Add("Ranking", RecvGlobalValue.g_PVPInfo[(int)eIndex.nowRank]);
+            logBuffer_.Add("Ranking", RecvGlobalValue.g_PVPInfo[(int)PVPInfo.Rank]);
 		}
 		
 		logBuffer_.Add("Itemidx", itemidx);

@@ -1,6 +1,5 @@
 using UnityEngine;
-using SimpleJson;
-using GuildEnum;
+using static GuildEnum;
 
 /// <summary>
 /// Left panel of the guild screen. It switches between a "no guild" view (create button, join

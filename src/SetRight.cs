@@ -2,7 +2,6 @@ using Boomlagoon.JSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using TCPTNF;
 using UnityEngine;
 
 public class SetRight : MonoBehaviour

@@ -30,7 +30,7 @@ public class ShopGachaItem : MonoBehaviour {
 		if (GridTransform == null)
 			return;
 
-		if (info.GachaSort == UniqueGachaSort.GACHA_SORT_TOP)		{
+		if (info.GachaSort == CollectionCategoty.CAMP_GUARDIAN)		{
 			Group_Spcial.gameObject.SetActive(true);
 			Group_Normal.gameObject.SetActive(false);
 
@@ -97,7 +97,7 @@ public class ShopGachaItem : MonoBehaviour {
 
 		// 멀티 portrait 로딩
 		SlotIcon[] arrayCS 					= collectionItem.GetComponentsInChildren< SlotIcon> ();
-		GameUtil.SetMultiPortraitLargeSprite( arrayCS, npcData.GetPrefabs(0));
+		GameUtil.SetMultiPortraitLargeSprite<SlotIcon>( arrayCS, npcData.GetPrefabs(0));
 
 		UISprite iconClass					= collectionItem.Find( "Sprite_Class").GetComponent< UISprite>();
 		iconClass.spriteName = GameUtil.GetTroopClassSpriteLarge(npcUniqueData.eTroopClassType);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TCGUnityToolKitInterface;
 
 /// <summary>
 /// Fills the icon, description and five ability labels for one skill table entry, and optionally

@@ -801,15 +801,15 @@ public class SkillLevelUpPanel : MonoBehaviour
 
                 if (transCaption != null)
                 {
-                    UILabel label_name = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillData.NAME).ToString());
+                    UILabel label_name = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillAbilityIndex.SkillType).ToString());
                     GameUtil.SetLabelText(label_name, StringManager.GetUIString(eUIString.UISTRING_TOOLTIP_SKILLTYPE));
-                    UILabel label_level = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillData.LEVEL).ToString());
+                    UILabel label_level = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillAbilityIndex.Level).ToString());
                     GameUtil.SetLabelText(label_level, StringManager.GetUIString(eUIString.UISTRING_TOOLTIP_LEVEL));
-                    UILabel label_mp = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillData.MP).ToString());
+                    UILabel label_mp = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillAbilityIndex.Mana).ToString());
                     GameUtil.SetLabelText(label_mp, StringManager.GetUIString(eUIString.UISTRING_TOOLTIP_REQUIRE_MP));
-                    UILabel label_cool = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillData.CT).ToString());
+                    UILabel label_cool = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillAbilityIndex.CoolTime).ToString());
                     GameUtil.SetLabelText(label_cool, StringManager.GetUIString(eUIString.UISTRING_TOOLTIP_COOL_TIME));
-                    UILabel label_mt = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillData.MT).ToString());
+                    UILabel label_mt = GameUtil.FindChildRecursiveType<UILabel>(transCaption, "Label_" + ((int)SkillAbilityIndex.Range).ToString());
                     GameUtil.SetLabelText(label_mt, StringManager.GetUIString(eUIString.UISTRING_TOOLTIP_SKILL_RANGE));
                 }
             }

@@ -17,7 +17,7 @@ public class SlotIcon : MonoBehaviour
 	private bool showGold = true;
 	private TooltipInfo mainTooltipInfo = null;
 	private TooltipInfo subTooltipInfo = null;
-	private Tooltip.Type tooltipType = Tooltip.Type.Tooltip;
+	private Tooltip.Type tooltipType = Tooltip.Type.Default;
 	private bool flipHorizontal = false;
 	private bool m_bIsEnemy = false;
 

@@ -59,7 +59,7 @@ public class SmartPopup : MonoBehaviour
 		m_toggleDailyClose = GameUtil.FindChildRecursiveType<UIToggle>(transform, "Button_DailyClose");
 		// With no order type, the "don't show today" toggle is hidden. Otherwise it starts from
 		// the stored daily-close state for that type.
-		if(DynamicUIManager.g_eSmartPopupOrderType == eSmartPopupOrderType.SmartPopupOrderType_None)
+		if(DynamicUIManager.g_eSmartPopupOrderType == OrderType.None)
 		{
 			m_toggleDailyClose.gameObject.SetActive(false);
 		}
@@ -175,7 +175,7 @@ public class SmartPopup : MonoBehaviour
 	void ClosePanelButtonClose()
 	{
 		// 오늘 하루 보지 않음 사용
-		if(DynamicUIManager.g_eSmartPopupOrderType != eSmartPopupOrderType.SmartPopupOrderType_None)
+		if(DynamicUIManager.g_eSmartPopupOrderType != OrderType.None)
 		{
 			LocalDataUtil.SetSmartPopupIsDailyCloseState(DynamicUIManager.g_eSmartPopupOrderType, m_toggleDailyClose.value);
 		}

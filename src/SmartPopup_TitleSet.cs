@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MNJson;
 using NetmarbleS.IAP;
 
 public class SmartPopup_TitleSet : MonoBehaviour

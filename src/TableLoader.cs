@@ -1,4 +1,3 @@
-using H = TableCSVHelper;
 
 /// <summary>
 /// Base for loaders that read a whole table in one go. Subclasses override onLoad and read

@@ -1,4 +1,3 @@
-using TCPClientImplementation;
 using UnityEngine;
 
 /// <summary>

@@ -30,7 +30,7 @@ public class SpriteInfo
 	}
 }
 
-public delegate void TooltipButtonClickHandler(string arg);
+public delegate void TooltipButtonClickHandler(TooltipButtonIndex buttonIndex);
 
 public class ButtonInfo : SpriteInfo
 {

@@ -498,7 +498,7 @@ public class TopMenuPanel : MonoBehaviour
     }
 
     // TOP MENU PANEL SETTING
-    public void SetProfile(CharKey charKey, string nickName, string profileImageUrl, bool isMyProfile)
+    public void SetProfile(CharKey charKey, string nickName, string profileImageUrl, bool isMyProfile = true)
     {
         GameFramework.Instance.SDK_Warring("SetProfile");
 

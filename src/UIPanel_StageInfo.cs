@@ -226,7 +226,7 @@ public class UIPanel_StageInfo : MonoBehaviour
         // stages use the selected map difficulty; for example, SceneString + "2". Every other type
         // always uses "0".
         string sDifficultyIndex = 0.ToString();
-        if(tStage.dungeonType == DungeonType.Dungeon){
+        if(tStage.dungeonType == DungeonType.Normal){
             sDifficultyIndex = ((int)DungeonMapPanel.DifficultyValue).ToString();
         }
         dungeonType = tStage.dungeonType;
@@ -671,9 +671,9 @@ public class UIPanel_StageInfo : MonoBehaviour
         float lowerFactor = EntityStatusHelper.PropertyLowerFactorNormal;
 
         // DungeonMap
-        if (dungeonType == DungeonType.Dungeon)
+        if (dungeonType == DungeonType.Normal)
         {
-            if (dungeonDifficulty == DungeonDifficulty.Easy)
+            if (dungeonDifficulty == DungeonDifficulty.Normal)
             {
                 upperFactor = EntityStatusHelper.PropertyUpperFactorNormal;
                 lowerFactor = EntityStatusHelper.PropertyLowerFactorNormal;

@@ -3,7 +3,6 @@ using System;
 using Boomlagoon.JSON;
 using System.Collections;
 using System.Collections.Generic;
-using MarbleProtocol;
 
 /// <summary>
 /// This panel keeps one target and up to 8 materials in cardInfoDictionary, keyed by genericID.

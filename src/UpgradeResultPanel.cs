@@ -126,7 +126,7 @@ public class UpgradeResultPanel : MonoBehaviour
     /// switch, so these steps must keep this order. resultCategory must be set by the caller
     /// beforehand; with Count only the default branch runs and no result icon is chosen.
     /// </summary>
-    public void ShowResult(CharKey charKey, CharKey oldCharKey, int successType, bool isSkillUp, Transform EnchantEffectPos = null, bool isEvolution = false, bool isMaxLevel = false)
+    public void ShowResult(CharKey charKey, CharKey oldCharKey, int successType = 0, bool isSkillUp = false, Transform EnchantEffectPos = null, bool isEvolution = false, bool isMaxLevel = false)
     {
         GameFramework.Instance.Panel_add(gameObject);
         gameObject.SetActive(true);

@@ -1568,12 +1568,48 @@ public enum eGameMessage
     MESSAGE_BALLON_HELP_FRIEND_IOS          = 1276,                   // 친구 도움말 ios 수정
 	MESSAGE_ACCOUNT_PERMISSIONS				= 1277,
 	MESSAGE_ACCOUNT_PERMISSIONS_FAIL		= 1278,
+	/// <summary>
+	/// HUD texts of buffs and debuffs, one pair per changed stat, buff first.
+	/// </summary>
+	BUFF_PHYSICAL_ATTACK_UP                 = 1279,
+	DEBUFF_PHYSICAL_ATTACK_DOWN             = 1280,
+	BUFF_MAGECAL_ATTACK_UP                  = 1281,
+	DEBUFF_MAGICAL_ATTACK_DOWN              = 1282,
+	BUFF_PHYSICAL_DEFENSE_UP                = 1283,
+	DEBUFF_PHYSICAL_DEFENSE_DOWN            = 1284,
+	UFF_MAGICAL_DEFENSE_UP                  = 1285,
+	DEBUFF_MAGICAL_DEFENSE_DOWN             = 1286,
+	BUFF_MAX_HP_UP                          = 1287,
+	DEBUFF_MAX_HP_DOWN                      = 1288,
+	BUFF_MAX_MP_UP                          = 1289,
+	DEBUFF_MAX_MP_DOWN                      = 1290,
+	BUFF_ATTACK_SPEED_UP                    = 1291,
+	DEBUFF_ATTACK_SPEED_DOWN                = 1292,
+	BUFF_MOVE_SPEED_UP                      = 1293,
+	DEBUFF_MOVE_SPEED_DOWN                  = 1294,
+	BUFF_COOL_TIME_DOWN                     = 1295,
+	DEBUFF_COOL_TIME_UP                     = 1296,
+	BUFF_CRITICAL_ATTACK_TIMES_UP           = 1297,
+	DEBUFF_CRITICAL_ATTACK_TIMES_DOWN       = 1298,
+	BUFF_CRITICAL_ATTACK_RATE_UP            = 1299,
+	DEBUFF_CRITICAL_ATTACK_RATE_DOWN        = 1300,
+	/// <summary>
+	/// VIP benefit texts, one per VIP grade from 0 (WigetVip reads MESSAGE_VIPINFO1 + grade).
+	/// </summary>
+	MESSAGE_VIPINFO1                        = 1301,
+	MESSAGE_VIPINFO2                        = 1302,
+	MESSAGE_VIPINFO3                        = 1303,
+	MESSAGE_VIPINFO4                        = 1304,
+	MESSAGE_VIPINFO5                        = 1305,
+	MESSAGE_VIPINFO6                        = 1306,
+	MESSAGE_VIPINFO7                        = 1307,
+	MAIL_RAID_ATTACKER_TOP3                 = 1308,
 
 
 	/// <summary>
-	/// MESSAGE_MAX is one past the last message (1278), which makes it the count of entries, 1279.
+	/// MESSAGE_MAX is one past the last message (1308), which makes it the count of entries, 1309.
 	/// Any new message goes before it, and MESSAGE_MAX must then be raised by the same amount. It
 	/// is not itself a key for any text.
 	/// </summary>
-	MESSAGE_MAX                             = 1279,
+	MESSAGE_MAX                             = 1309,
 }

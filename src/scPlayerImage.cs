@@ -1,5 +1,3 @@
-using TNetSdk;
-using TsBundle;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

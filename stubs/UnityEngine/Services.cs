@@ -1,0 +1,384 @@
+// Stand-in for Unity's scripting API: Application, scenes, PlayerPrefs, Resources, TextAsset, WWW/WWWForm, AssetBundle, Caching, Debug, Screen, Input.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown = 42 }
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public class AsyncOperation : YieldInstruction
+	{
+		internal bool m_done;
+		public bool isDone { get { return m_done; } }
+		public float progress { get { return m_done ? 1f : 0f; } }
+		public int priority { get; set; }
+	}
+
+	public static class Application
+	{
+		static readonly string s_root = Path.Combine(Path.GetTempPath(), "UnityStandIn");
+		static string s_dataPath = Directory.GetCurrentDirectory(), s_persistent = Path.Combine(s_root, "persistent"), s_cache = Path.Combine(s_root, "cache"), s_streaming;
+		static readonly List<string> s_sceneNames = new List<string>();
+		static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
+
+		// Stand-in hooks: the folders are settable (persistent and cache folders are made when read).
+		public static string dataPath { get { return s_dataPath; } set { s_dataPath = value; } }
+		public static string persistentDataPath { get { Directory.CreateDirectory(s_persistent); return s_persistent; } set { s_persistent = value; } }
+		public static string temporaryCachePath { get { Directory.CreateDirectory(s_cache); return s_cache; } set { s_cache = value; } }
+		public static string streamingAssetsPath { get { return s_streaming ?? Path.Combine(s_dataPath, "StreamingAssets"); } set { s_streaming = value; } }
+		// Stand-in hooks: platform and language the run pretends to be on.
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static int targetFrameRate { get; set; } = -1;
+		public static string loadedLevelName { get; private set; } = "";
+		public static int loadedLevel { get; private set; }
+		// Stand-in hooks: Quit and OpenURL are recorded (and printed) instead of acting on a device.
+		public static bool quitRequested { get; private set; }
+		public static string lastOpenedURL { get; private set; }
+
+		// Stand-in hook: build(), run when LoadLevel/LoadLevelAsync loads sceneName, puts the scene's objects in place.
+		public static void RegisterSceneBuilder(string sceneName, Action build)
+		{
+			if (!s_sceneNames.Contains(sceneName)) s_sceneNames.Add(sceneName);
+			s_builders[sceneName] = build;
+		}
+
+		public static void LoadLevel(string name) { EngineLoop.AtEndOfFrame(() => DoLoad(name)); }
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			AsyncOperation op = new AsyncOperation();
+			EngineLoop.AtEndOfFrame(() => { DoLoad(name); op.m_done = true; });
+			return op;
+		}
+
+		static void DoLoad(string name)
+		{
+			EngineLoop.UnloadScene();
+			if (!s_sceneNames.Contains(name)) s_sceneNames.Add(name);
+			loadedLevelName = name;
+			loadedLevel = s_sceneNames.IndexOf(name);
+			Console.WriteLine("[scene] " + name);
+			if (s_builders.TryGetValue(name, out Action build)) build();
+			Lifecycle.CallAllWithArg("OnLevelWasLoaded", loadedLevel);
+		}
+
+		internal static void ResetScene() { loadedLevelName = ""; loadedLevel = 0; quitRequested = false; }
+
+		public static void Quit() { quitRequested = true; Console.WriteLine("[quit]"); }
+		public static void OpenURL(string url) { lastOpenedURL = url; Console.WriteLine("[openurl] " + url); }
+	}
+
+	// Kept in PlayerPrefs.txt under persistentDataPath, one "type<TAB>key<TAB>value" line per key (key and value escaped).
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> s_values;
+		static string s_file;
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				string file = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+				if (s_values != null && s_file == file) return s_values;
+				s_file = file;
+				s_values = new Dictionary<string, object>();
+				if (File.Exists(file))
+					foreach (string line in File.ReadAllLines(file))
+					{
+						string[] p = line.Split('\t');
+						if (p.Length != 3) continue;
+						string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
+						s_values[key] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : (object)v;
+					}
+				return s_values;
+			}
+		}
+
+		static void Set(string key, object value) { Values[key] = value; Save(); }
+		public static void Save()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (var kv in Values)
+			{
+				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+				string v = kv.Value is float f ? f.ToString("R", System.Globalization.CultureInfo.InvariantCulture) : kv.Value.ToString();
+				sb.Append(type).Append('\t').Append(Uri.EscapeDataString(kv.Key)).Append('\t').Append(Uri.EscapeDataString(v)).Append('\n');
+			}
+			File.WriteAllText(s_file, sb.ToString());
+		}
+		public static void SetInt(string key, int value) { Set(key, value); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
+		public static void SetString(string key, string value) { Set(key, value ?? ""); }
+		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] m_bytes;
+		public TextAsset(string name, byte[] bytes) { this.name = name; m_bytes = bytes; }
+		public byte[] bytes { get { return m_bytes; } }
+		public string text { get { return new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true).ReadToEnd(); } }
+		public override string ToString() { return text; }
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> s_registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly string[] s_textExtensions = { "", ".txt", ".bytes", ".csv", ".json", ".xml" };
+
+		// Stand-in hook: makes Load(path) answer this asset (prefabs, textures, clips the scene would ship).
+		public static void Register(string path, Object asset) { s_registered[path] = asset; }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (s_registered.TryGetValue(path, out Object o) && o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
+			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
+			string file = FindFile(Path.Combine(Application.dataPath, "Resources"), path);
+			return file == null ? null : new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
+		}
+
+		// Tries the extensions a TextAsset may have; falls back to a case-insensitive match, as the engine's lookup is.
+		internal static string FindFile(string dir, string path)
+		{
+			foreach (string ext in s_textExtensions)
+			{
+				string f = Path.Combine(dir, path + ext);
+				if (File.Exists(f)) return f;
+			}
+			if (!Directory.Exists(dir)) return null;
+			string want = path.Replace('\\', '/').ToLowerInvariant();
+			foreach (string f in Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories))
+			{
+				string rel = Path.GetRelativePath(dir, f).Replace('\\', '/').ToLowerInvariant();
+				foreach (string ext in s_textExtensions)
+					if (rel == want + ext) return f;
+			}
+			return null;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_done = true }; }
+	}
+
+	public sealed class AssetBundle : Object
+	{
+		readonly string m_path;
+		AssetBundle(string path) { m_path = path; name = Path.GetFileName(path); }
+
+		// A bundle file is read as a zip archive of its assets; text entries load as TextAssets, other kinds come from Resources.Register.
+		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle(path) : null; }
+		public Object Load(string name) { return Load(name, typeof(Object)); }
+		public Object Load(string name, Type type)
+		{
+			if (m_destroyed) return null;
+			if (type.IsAssignableFrom(typeof(TextAsset)))
+			{
+				try
+				{
+					using (ZipArchive zip = ZipFile.OpenRead(m_path))
+					{
+						ZipArchiveEntry e = zip.Entries.FirstOrDefault(x => string.Equals(Path.ChangeExtension(x.FullName, null), name, StringComparison.OrdinalIgnoreCase) || string.Equals(x.FullName, name, StringComparison.OrdinalIgnoreCase))
+							?? zip.Entries.FirstOrDefault(x => string.Equals(Path.GetFileNameWithoutExtension(x.Name), Path.GetFileNameWithoutExtension(name), StringComparison.OrdinalIgnoreCase));
+						if (e != null)
+							using (Stream s = e.Open())
+							using (MemoryStream m = new MemoryStream()) { s.CopyTo(m); return new TextAsset(Path.GetFileNameWithoutExtension(e.Name), m.ToArray()); }
+					}
+				}
+				catch (InvalidDataException) { }
+			}
+			return Resources.Load(name, type == typeof(TextAsset) ? typeof(Object) : type) is Object o && !(o is TextAsset) ? o : null;
+		}
+		public void Unload(bool unloadAllLoadedObjects) { m_destroyed = true; }
+	}
+
+	public static class Caching
+	{
+		public static bool ready { get { return true; } }
+		public static bool CleanCache()
+		{
+			string dir = Path.Combine(Application.temporaryCachePath, "Bundles");
+			if (Directory.Exists(dir)) Directory.Delete(dir, true);
+			return true;
+		}
+	}
+
+	public sealed class WWWForm
+	{
+		readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
+		readonly List<(string name, byte[] data, string file, string mime)> m_files = new List<(string, byte[], string, string)>();
+		readonly string m_boundary = "----StandInBoundary" + Guid.NewGuid().ToString("N");
+
+		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { m_files.Add((fieldName, contents, fileName, mimeType)); }
+
+		public Dictionary<string, string> headers
+		{
+			get
+			{
+				return new Dictionary<string, string> { ["Content-Type"] = m_files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=" + m_boundary };
+			}
+		}
+
+		public byte[] data
+		{
+			get
+			{
+				if (m_files.Count == 0)
+					return Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
+				MemoryStream m = new MemoryStream();
+				void W(string s) { byte[] b = Encoding.UTF8.GetBytes(s); m.Write(b, 0, b.Length); }
+				foreach (var f in m_fields) W("--" + m_boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
+				foreach (var f in m_files)
+				{
+					W("--" + m_boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"; filename=\"" + (f.file ?? f.name + ".dat") + "\"\r\nContent-Type: " + (f.mime ?? "application/octet-stream") + "\r\n\r\n");
+					m.Write(f.data, 0, f.data.Length);
+					W("\r\n");
+				}
+				W("--" + m_boundary + "--\r\n");
+				return m.ToArray();
+			}
+		}
+	}
+
+	// Real HTTP GET/POST (System.Net.Http) and file:// reads, run in the background; a coroutine yielding it resumes when done.
+	public sealed class WWW : IDisposable
+	{
+		static readonly HttpClient s_http = new HttpClient();
+		static readonly List<Task> s_pending = new List<Task>();
+		readonly Task m_task;
+		readonly System.Threading.CancellationTokenSource m_cancel = new System.Threading.CancellationTokenSource();
+		byte[] m_bytes;
+		string m_error;
+		bool m_disposed;
+
+		public WWW(string url) : this(url, (byte[])null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
+		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			this.url = url;
+			m_task = Fetch(url, postData, headers);
+			lock (s_pending) s_pending.Add(m_task);
+		}
+
+		async Task Fetch(string url, byte[] postData, Dictionary<string, string> headers)
+		{
+			try
+			{
+				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+				{
+					string path = Uri.UnescapeDataString(url.Substring(7));
+					if (File.Exists(path)) m_bytes = await File.ReadAllBytesAsync(path, m_cancel.Token);
+					else m_error = "Couldn't open file " + path;
+					return;
+				}
+				HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+				if (postData != null) req.Content = new ByteArrayContent(postData);
+				if (postData != null && (headers == null || !headers.ContainsKey("Content-Type")))
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				if (headers != null)
+					foreach (var h in headers)
+						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
+						{
+							req.Content.Headers.Remove(h.Key);
+							req.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+						}
+				using (HttpResponseMessage res = await s_http.SendAsync(req, m_cancel.Token))
+				{
+					m_bytes = await res.Content.ReadAsByteArrayAsync();
+					if (!res.IsSuccessStatusCode) m_error = (int)res.StatusCode + " " + res.ReasonPhrase;
+				}
+			}
+			catch (Exception e) { m_error = e is OperationCanceledException ? "aborted" : e.GetBaseException().Message; }
+		}
+
+		// Used by EngineLoop.RunUntil: waits (up to timeout) for requests in flight.
+		internal static void WaitPending(TimeSpan timeout)
+		{
+			Task[] pending;
+			lock (s_pending) { s_pending.RemoveAll(t => t.IsCompleted); pending = s_pending.ToArray(); }
+			if (pending.Length > 0) Task.WaitAll(pending, timeout);
+		}
+
+		void Check() { if (m_disposed) throw new NullReferenceException("WWW class has already been disposed."); }
+		internal bool DoneOrDisposed { get { return m_disposed || m_task.IsCompleted; } }
+
+		public string url { get; private set; }
+		public bool isDone { get { Check(); return m_task.IsCompleted; } }
+		public float progress { get { Check(); return m_task.IsCompleted ? 1f : 0f; } }
+		public string error { get { Check(); return m_task.IsCompleted ? m_error : null; } }
+		public byte[] bytes { get { Check(); return m_task.IsCompleted ? m_bytes ?? new byte[0] : new byte[0]; } }
+		public string text { get { Check(); return m_task.IsCompleted && m_bytes != null ? new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true).ReadToEnd() : ""; } }
+		public Texture2D texture { get { Check(); Texture2D t = new Texture2D(2, 2); if (m_task.IsCompleted && m_bytes != null) t.LoadImage(m_bytes); return t; } }
+		public void Dispose() { if (m_disposed) return; m_disposed = true; m_cancel.Cancel(); }
+
+	}
+
+	public static class Debug
+	{
+		public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+		public static void LogException(Exception exception, Object context) { LogException(exception); }
+	}
+
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+	// Screen size is a stand-in value (settable through SetResolution).
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1280;
+		public static int height { get; private set; } = 720;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
+	}
+
+	public struct Touch
+	{
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+	}
+
+	// Input holds what a test sets through the stand-in hooks below; with nothing set there is no touch, key or button.
+	public static class Input
+	{
+		static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
+		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+		static readonly bool[] s_buttons = new bool[3];
+
+		// Stand-in hooks
+		public static Touch[] touches { get; set; } = new Touch[0];
+		public static Vector3 mousePosition { get; set; }
+		public static void SetKeyUp(KeyCode key, bool releasedThisFrame) { if (releasedThisFrame) s_keysUp.Add(key); else s_keysUp.Remove(key); }
+		public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
+		public static void SetMouseButton(int button, bool down) { s_buttons[button] = down; }
+
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int index) { return touches[index]; }
+		public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
+		public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
+		public static bool GetMouseButton(int button) { return s_buttons[button]; }
+	}
+
+	public enum KeyCode { None = 0, A = 97 }
+}
