@@ -113,6 +113,7 @@ public partial class GameFramework : MonoBehaviour
 		ResetEquipParts();
 		GameUtil.LanguageSearch();
 		CreatePatchManager();
+		BundleManager.PatchPathInit();
 	}
 
 	void OnDestroy()
@@ -141,15 +142,20 @@ public partial class GameFramework : MonoBehaviour
 	/// <summary>
 	/// Loads every game table from Table/ (or the "Table" bundle), one per frame; GetTableLoadingPer
 	/// reports the progress. Names and descriptions come first, since the other tables copy their
-	/// texts while parsing, and effects before skills, which link them.
+	/// texts while parsing, and effects before skills, which link them. The combat tuning
+	/// (EntityStatusHelper) is taken from the global table as soon as it is in. A language whose
+	/// names are not shipped reads the default language's texts, as StringManager does.
 	/// </summary>
 	public IEnumerator LoadTable(string strLanguage)
 	{
+		if (StringManager.LoadText("Table/Name_" + strLanguage, false) == null)
+			strLanguage = StringManager.DEFAULT_LANGUAGE;
+
 		List<Action> listLoad = new List<Action>
 		{
 			() => _NameStringTable = new NameStringTable("Name_" + strLanguage),
 			() => { _DescriptionTable = new DescriptionTable("Description_" + strLanguage); _DescriptionTable.Load("ScenarioDescription_" + strLanguage); },
-			() => { _GlobalTable = new GlobalTable(); _GlobalTable.Load("Global"); },
+			() => { _GlobalTable = new GlobalTable(); _GlobalTable.Load("Global"); EntityStatusHelper.Init(); },
 			() => { _EffectTable = new EffectTable(); _EffectTable.Load("Effect"); },
 			() => { _SkillTable = new SkillTable(); _SkillTable.Load("Skill"); },
 			() => { _HeroTable = new HeroTable(); _HeroTable.Load("Hero"); },

@@ -198,9 +198,12 @@ public partial class GameManager
 		return troop;
 	}
 
+	/// <summary>
+	/// The unique comes from the table ID, since keys made from the table alone carry none.
+	/// </summary>
 	static TroopClassType GetTroopClass(CharKey troopKey)
 	{
-		NpcUniqueData uniqueData = NPCUtil.GetNpcUniqueData(troopKey.iUnique);
+		NpcUniqueData uniqueData = NPCUtil.GetNpcUniqueData(NPCUtil.GetUniqueFromNPCTableID(troopKey.TableID));
 		return uniqueData != null ? uniqueData.eTroopClassType : TroopClassType.None;
 	}
 

@@ -97,8 +97,8 @@ public partial class GameManager : MonoBehaviour
 	public GameObject heroSkillReadyEffect;
 	public GameObject partyPortraitEffect;
 	public GameObject partyPortraitEffectGlobalCool;
-	public GameObject[] indicatorMeshList;
-	public GameObject[] targetTypeIndicatorMeshList;
+	public GameObject[] indicatorMeshList = new GameObject[0];
+	public GameObject[] targetTypeIndicatorMeshList = new GameObject[0];
 	public Transform teamMark;
 	public Transform terrainPickMark;
 	public Transform durationEffectStrObj;

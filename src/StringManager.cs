@@ -12,12 +12,13 @@ using UnityEngine;
 ///   Strings/UIString_{Language}      eUIString    (from the "Strings" bundle when bundles are used)
 ///   Strings/GameMessage_{Language}   eGameMessage (likewise)
 ///   LocalString/LocalString_{Language} eLocalString (always local: shown before any download)
-/// A language without tables falls back to English. The filters are one word per line in
+/// A language without tables falls back to English (DEFAULT_LANGUAGE), as GameFramework.LoadTable
+/// does for the name and description tables. The filters are one word per line in
 /// Strings/ChatFilter and Strings/NickFilter.
 /// </summary>
 public class StringManager
 {
-	const string DEFAULT_LANGUAGE = "English";
+	public const string DEFAULT_LANGUAGE = "English";
 
 	static string ms_strLanguage = null;
 
@@ -109,7 +110,7 @@ public class StringManager
 		return null;
 	}
 
-	static TextAsset LoadText(string strPath, bool bLocalFile)
+	public static TextAsset LoadText(string strPath, bool bLocalFile)
 	{
 		if (!bLocalFile && GlobalVersionDefine.g_bIsUseBundle)
 		{

@@ -312,7 +312,15 @@ namespace CalnoLia
 			Socket client = (Socket)asyncResult.AsyncState;
 
 			// Complete the connection.
-			client.EndConnect(asyncResult);
+			try
+			{
+				client.EndConnect(asyncResult);
+			}
+			catch (Exception ConnectError)
+			{
+				UnityEngine.Debug.Log(ConnectError.ToString());
+				return;
+			}
 
 			byte[] recvBuffer = m_recvPacketBuffer;
 
@@ -329,7 +337,15 @@ namespace CalnoLia
 			Socket client = (Socket)asyncResult.AsyncState;
 
 			// Complete the connection.
-			client.EndConnect(asyncResult);
+			try
+			{
+				client.EndConnect(asyncResult);
+			}
+			catch (Exception ConnectError)
+			{
+				UnityEngine.Debug.Log(ConnectError.ToString());
+				return;
+			}
 
 			byte[] recvBuffer = m_recvPacketBuffer;
 

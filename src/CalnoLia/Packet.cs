@@ -504,7 +504,7 @@ namespace CalnoLia
         {
             Int32 iHeaderSize = GetPacketLength();
             Int32 iPacketLength = (Int32)GetDataLength();
-            if (iHeaderSize < 7 || iRecvSize < 7 || iRecvSize < iPacketLength)
+            if (iHeaderSize < 7 || iRecvSize < 7 || iRecvSize < iHeaderSize)
             {
                 return false;
             }

@@ -141,9 +141,10 @@ namespace GameServer
 					Send(session, Protocol.CLIENT_INFO_UPDATE_ACK, BitConverter.GetBytes(guild > 0 ? -1 : room));
 					break;
 				}
+				// a negative room ("any room", as after leaving a guild) puts the client in room 0, as the info update does
 				case Protocol.CLIENT_ROOM_CHANGE_REQ:
 				{
-					int room = reader.ReadInt32();
+					int room = Math.Max(reader.ReadInt32(), 0);
 					session.Room = "room " + room;
 					Send(session, Protocol.CLIENT_ROOM_CHANGE_ACK, BitConverter.GetBytes(room));
 					break;

@@ -24,6 +24,7 @@ namespace GameServer
 		readonly TextWriter m_log;
 		readonly TcpListener m_http;
 		readonly List<ChatServer> m_tcp = new List<ChatServer>();
+		readonly Dictionary<string, int> m_replyCount = new Dictionary<string, int>();
 
 		public int HttpPort { get; }
 		public int[] TcpPorts { get; }
@@ -150,9 +151,9 @@ namespace GameServer
 			string body = encoded ? Crypt(comp, false) : form.TryGetValue("Packet", out packet) ? packet : string.Empty;
 			Log("[web] " + protocol + " " + body);
 
-			string file = Path.Combine(m_replies, protocol + ".json");
+			string file = protocol.Length > 0 && protocol.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 ? ReplyFile(protocol) : null;
 			string reply;
-			if (protocol.Length > 0 && protocol.IndexOfAny(Path.GetInvalidFileNameChars()) < 0 && File.Exists(file))
+			if (file != null && File.Exists(file))
 				reply = File.ReadAllText(file).Trim();
 			else
 			{
@@ -162,6 +163,22 @@ namespace GameServer
 			}
 			status = 200;
 			return Encoding.UTF8.GetBytes(encoded ? Crypt(reply, true) : reply);
+		}
+
+		// <protocol>.json answers every request; numbered files <protocol>.1.json, .2.json … answer in
+		// turn, the last one from then on (e.g. Packet_IAP: the registration reply, then the verification).
+		string ReplyFile(string protocol)
+		{
+			int count;
+			lock (m_replyCount)
+			{
+				m_replyCount.TryGetValue(protocol, out count);
+				m_replyCount[protocol] = ++count;
+			}
+			int last = 0;
+			while (File.Exists(Path.Combine(m_replies, protocol + "." + (last + 1) + ".json")))
+				last++;
+			return Path.Combine(m_replies, last == 0 ? protocol + ".json" : protocol + "." + Math.Min(count, last) + ".json");
 		}
 
 		// application/x-www-form-urlencoded, as WWWForm posts text fields

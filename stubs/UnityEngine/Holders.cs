@@ -193,6 +193,9 @@ namespace UnityEngine
 		// Stand-in hook: the clip's length in seconds.
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
+		List<AnimationEvent> m_events = new List<AnimationEvent>();
+		public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); } }
+		public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
 	}
 
 	[Serializable]
@@ -268,14 +271,43 @@ namespace UnityEngine
 			foreach (AnimationState s in m_states.ToArray())
 			{
 				if (!s.enabled) continue;
+				float from = s.time;
 				s.time += dt * s.speed;
 				WrapMode w = s.wrapMode;
-				if (s.time >= s.length && w != WrapMode.Loop && w != WrapMode.PingPong && w != WrapMode.ClampForever)
+				bool looping = w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
+				FireEvents(s, from, looping ? s.time : Mathf.Min(s.time, s.length), looping);
+				if (!s.enabled) continue;
+				if (s.time >= s.length && !looping)
 				{
 					s.enabled = false; s.time = 0f;
 					if (m_queue.Count > 0) { AnimationState next = m_queue[0]; m_queue.RemoveAt(0); next.enabled = true; next.time = 0f; }
 				}
 			}
+		}
+
+		// Animation events: each event whose time the state passed this frame calls the method by name on the scripts of this object (as a coroutine when it returns one).
+		void FireEvents(AnimationState s, float from, float to, bool looping)
+		{
+			AnimationEvent[] events = s.clip.events;
+			if (events.Length == 0 || to <= from) return;
+			float len = s.length > 0f ? s.length : 1f;
+			for (int cycle = looping ? (int)(from / len) : 0; cycle <= (looping ? (int)(to / len) : 0); cycle++)
+				foreach (AnimationEvent e in events)
+				{
+					float t = e.time + cycle * len;
+					bool atEnd = !looping && t == to && to >= s.length;
+					if (t < from || (t >= to && !atEnd)) continue;
+					e.animationState = s;
+					bool any = false;
+					foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>())
+					{
+						if (mb.m_destroyed) continue;
+						object r = Messages.Call(mb, e.functionName, e, out bool found);
+						any |= found;
+						if (r is IEnumerator routine) Coroutines.Start(mb, routine, null);
+					}
+					if (!any) Debug.LogError("AnimationEvent '" + e.functionName + "' on animation '" + s.name + "' has no receiver!");
+				}
 		}
 	}
 

@@ -1,0 +1,51 @@
+// The start: does the engine's part (paths, the server stand-in, the first scene, the frame loop) and prints what the program does.
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+static class Program
+{
+	static int Main()
+	{
+		Application.dataPath = Path.GetFullPath(Path.Combine(Here(), "..", "src"));
+		string run = Directory.CreateTempSubdirectory("example-run").FullName;
+		Application.persistentDataPath = Path.Combine(run, "persistent");
+		Application.temporaryCachePath = Path.Combine(run, "cache");
+		// the device the game ships for (the CDN stand-in holds its Android/ patch lists); the patch folder goes under the run's persistent path
+		Application.platform = RuntimePlatform.Android;
+
+		// src/Resources/LocalString/BuildInfo.xml points the client at this CDN; its CDNInfo.xml gives the game and TCP servers.
+		using GameServer.Server server = new GameServer.Server(GameServer.Server.DefaultReplies, GameServer.Server.DefaultCdn, 18080, new[] { 18101 });
+
+		StartScenes.Register();
+		Application.LoadLevel("SceneLogo");
+
+		if (!Run("the login choice", () => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf))
+			return 1;
+		LoadingSceneManager manager = LoadingSceneManager.kInst;
+		Console.WriteLine("[login] choice: account" + (manager.GuestLoginButton.activeSelf ? " / guest" : "") + "; picking guest");
+		manager.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+
+		if (!Run("the tables", () => GameFramework.Instance.GetTableLoadingPer() >= 1f))
+			return 1;
+		GameDataHero hero;
+		GameFramework.Instance._HeroTable.GetData(901000001, out hero);
+		Console.WriteLine("[tables] loaded; hero 901000001 is " + hero?.Name);
+
+		if (!Run("the next scene", () => Application.loadedLevelName != "SceneLoading"))
+			return 1;
+		Console.WriteLine("[start] done in " + Application.loadedLevelName);
+		return 0;
+	}
+
+	static bool Run(string what, Func<bool> done)
+	{
+		if (EngineLoop.RunUntil(done, 3000))
+			return true;
+		Console.WriteLine("[start] stopped before " + what + " (frame " + EngineLoop.FrameCount + ", scene " + Application.loadedLevelName + ")");
+		return false;
+	}
+
+	static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
+}

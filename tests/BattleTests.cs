@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The dungeon battle: the player's hero and troop against the stage's enemy, fought by the units'
+/// own AI under the frame loop, ended by GameManager with the stage's result.
+/// </summary>
+public class BattleTests : IDisposable
+{
+	const int KNIGHT = 901000001, GOBLIN = 1000011, SOLDIER = 1000021, OGRE = 1000031;
+
+	readonly StringWriter m_log = new StringWriter();
+	readonly GameServer.Server m_server;
+
+	public BattleTests()
+	{
+		TestEnv.ResetEngine();
+		m_server = TestEnv.StartServer(Path.Combine(TestEnv.Root, "tests/data/battle/replies"), 1, m_log);
+		ResourceManager.Clear();
+	}
+
+	public void Dispose()
+	{
+		m_server.Dispose();
+	}
+
+	// A unit prefab as the code loads it: Entity and NavMeshAgent on the root, the model child with
+	// its collider, its animations and the receiver of their events; attack and skill hit halfway.
+	static void UnitPrefab(string path)
+	{
+		GameObject unit = EngineLoop.NewPrefab(Path.GetFileName(path));
+		unit.AddComponent<NavMeshAgent>();
+		Entity entity = unit.AddComponent<Entity>();
+		entity.modelName = "Model";
+		entity.attackDatas = new[] { new AttackData { id = "Attack1", animationName = "attack" } };
+		GameObject model = new GameObject("Model");
+		model.transform.parent = unit.transform;
+		model.AddComponent<BoxCollider>();
+		model.AddComponent<AnimationEventReceiver>();
+		Animation animation = model.AddComponent<Animation>();
+		foreach (string name in new[] { "idle", "walk", "run", "attack", "damage", "die", "skill1" })
+		{
+			AnimationClip clip = new AnimationClip { name = name, length = 1f };
+			if (name == "idle" || name == "walk" || name == "run")
+				clip.wrapMode = WrapMode.Loop;
+			if (name == "attack")
+				clip.AddEvent(new AnimationEvent { functionName = "DamageNormal", time = 0.5f, objectReferenceParameter = EngineLoop.NewPrefab("FX_Hit") });
+			if (name == "skill1")
+				clip.AddEvent(new AnimationEvent { functionName = "DamageSkill", time = 0.5f });
+			animation.AddClip(clip, name);
+		}
+		Resources.Register(path, unit);
+	}
+
+	/// <summary>
+	/// What the game holds when a dungeon stage starts (tables, the hero, the party, stage 1) and
+	/// the stage's scene: the battle camera, the player marker, GameManager and one script trigger
+	/// that brings the enemy out at the start and clears the stage when it falls.
+	/// </summary>
+	static DummyEntity StartDungeon(int enemyTableID)
+	{
+		GameObject app = new GameObject("GameFramework");
+		GameFramework framework = app.AddComponent<GameFramework>();
+		app.AddComponent<SoundManager>();
+		app.AddComponent<WebPacketModule>();
+		LocalValueFloat.Load();
+		framework.ReloadTable(GlobalVersionDefine.g_eSelectLanguage.ToString());
+		foreach (string path in new[] { "Prefeb/Unit/HERO/Knight", "Prefeb/Unit/NPC/Soldier/Soldier", "Prefeb/Unit/NPC/Goblin/Goblin", "Prefeb/Unit/NPC/Ogre/Ogre" })
+			UnitPrefab(path);
+
+		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(KNIGHT));
+		RecvGlobalValue.g_listStartDungeonPartyOldKey.Clear();
+		RecvGlobalValue.g_listStartDungeonPartyOldKey.Add(GameUtil.ConvertToCharKey(new RecvNpcData { iResID = SOLDIER, iLevel = 1 }));
+		RecvGlobalValue.g_iStartDungeonTableID = 1;
+		framework._StageTable.GetData(1, out RecvGlobalValue.g_kStartDungeonTable);
+		GameManager.g_eGameMode = eGAMEMODE.Dungeon;
+
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<TargetAttachCamera>();
+		new GameObject(ScriptTrigger.PLAYER_POSITION);
+		GameObject manager = new GameObject("GameManager");
+		manager.AddComponent<ObjectManager>();
+		manager.AddComponent<GameManager>().searchingTargetAlram = EngineLoop.NewPrefab("FX_SearchingTarget");
+
+		GameObject triggers = new GameObject("ScriptTriggerManager");
+		triggers.AddComponent<ScriptTriggerManager>();
+		GameObject triggerObject = new GameObject("Trigger_01");
+		triggerObject.transform.parent = triggers.transform;
+		GameObject dummyObject = new GameObject("Enemy_01");
+		dummyObject.transform.parent = triggerObject.transform;
+		dummyObject.transform.position = new Vector3(0f, 0f, 8f);
+		DummyEntity dummy = dummyObject.AddComponent<DummyEntity>();
+		dummy.tableID = enemyTableID;
+		ScriptTrigger trigger = triggerObject.AddComponent<ScriptTrigger>();
+		trigger._ConditionType._ConStageStart.__bUsed = true;
+		trigger._ActionType._ActActiveObject.__bUsed = true;
+		trigger._ActionType._ActActiveObject.__ObjectList = new[] { dummyObject };
+		trigger._ActionType._ActClearGame.__bUsed = true;
+		trigger._ActionType._ActClearGame.__dummyEntity = dummy;
+		return dummy;
+	}
+
+	static Entity Troop(GameManager game)
+	{
+		return game.gameNPCInfoList[0].entity;
+	}
+
+	[Fact]
+	public void HeroAndTroopDefeatTheEnemyByThemselvesAndTheStageIsCleared()
+	{
+		RecvGlobalValue.hero_exp = 0;
+		DummyEntity enemy = StartDungeon(GOBLIN);
+		GameManager game = GameManager.instance;
+
+		Assert.True(EngineLoop.RunUntil(() => game.clearDunjeonTime, 1800));
+		Entity hero = game.player, troop = Troop(game), goblin = enemy.entity;
+		Assert.True(goblin.IsDead);
+		Assert.True(hero.IsAlive && troop.IsAlive);
+		Assert.True(hero.hp + troop.hp < hero.MaxHP + troop.MaxHP);
+		Assert.True(game.m_bIsDungeonClear);
+		Assert.Equal(3, game.m_iGetStarCount);
+		Assert.Equal(GameManager.eFirstClearFlag.FirstClear, GameManager.eFirstClearFlag_);
+
+		// After the clear wait the stage's end is reported and the server's answer taken in.
+		Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.hero_exp == 50, 300));
+		Assert.False(GameManager.g_bGameStart);
+		Assert.Matches("Packet_EndDungeon .*\"STAGE\":1,\"GIVEUP\":0}", m_log.ToString());
+	}
+
+	[Fact]
+	public void WhenTheHeroFallsHisTroopFallsWithHimAndTheStageFails()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		GameManager game = GameManager.instance;
+
+		Assert.True(EngineLoop.RunUntil(() => game.clearDunjeonTime, 1800));
+		Assert.True(game.player.IsDead);
+		Assert.True(Troop(game).IsDead);
+		Assert.True(enemy.entity.IsAlive);
+		Assert.False(game.m_bIsDungeonClear);
+		Assert.Equal(0, game.m_iGetStarCount);
+		Assert.Equal(GameManager.eFirstClearFlag.None, GameManager.eFirstClearFlag_);
+
+		// A failed stage ends the game without reporting a clear.
+		Assert.True(EngineLoop.RunUntil(() => !GameManager.g_bGameStart, 300));
+		EngineLoop.Run(30);
+		Assert.DoesNotContain("Packet_EndDungeon", m_log.ToString());
+	}
+
+	static float Cut(int attack, Entity defender)
+	{
+		float defence = defender.GetDefensePoint(AttackDefenseType.Physical);
+		return attack * (1f - defence / (defence + 100f));
+	}
+
+	[Fact]
+	public void AHitIsCutByTheDefenceAndACriticalHitMultipliesIt()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		GameManager game = GameManager.instance;
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+		Entity hero = game.player, ogre = enemy.entity;
+
+		// attack * (1 - defence / (defence + 100)), times 0.8 to 1.2; no attacker, no critical.
+		float hp = ogre.hp;
+		ogre.DoDamage(new Entity.DoDamageInfo(null, AttackDefenseType.Physical, 30));
+		float cut = Cut(30, ogre);
+		Assert.InRange(hp - ogre.hp, (int)(cut * 0.8f), (int)(cut * 1.2f));
+
+		// The ogre's critical chance is 1: its hit on the hero is 1.5 times as hard.
+		hp = hero.hp;
+		hero.DoDamage(new Entity.DoDamageInfo(ogre, AttackDefenseType.Physical, ogre.NormalAttackPoint));
+		cut = Cut(ogre.NormalAttackPoint, hero) * 1.5f;
+		Assert.InRange(hp - hero.hp, (int)(cut * 0.8f), (int)(cut * 1.2f));
+	}
+
+	[Fact]
+	public void ATroopsReservedSkillFiresWhenInRangeAndItsEffectHitsTheEnemy()
+	{
+		DummyEntity enemy = StartDungeon(GOBLIN);
+		GameManager game = GameManager.instance;
+		Assert.True(EngineLoop.RunUntil(() => GameManager.g_bGameStart, 60));
+		Entity troop = Troop(game);
+
+		// The troop's portrait button reserves its skill; it fires once the enemy is within reach.
+		game.reserveSkillManager.Reservation(troop, null, 0);
+		BattleSummary.Info summary = game.battleSummary.getInfo(troop);
+		Assert.True(EngineLoop.RunUntil(() => summary.givenDamagePoint > 0f, 300));
+		Assert.Equal(1, summary.skillFireCount);
+		Assert.False(game.reserveSkillManager.IsReserveEntity(troop));
+		Assert.InRange(troop.GetSkillRemainTime(0, false), 4f, 5f);
+
+		// The skill's effect hits for twice the troop's attack, cut by the enemy's defence.
+		float cut = Cut(troop.attackPointPhysical * 2, enemy.entity);
+		Assert.InRange(summary.givenDamagePoint, cut * 0.8f, cut * 1.2f);
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+// The start as example/ runs it (example/Scenes.cs): logo, loading scene, guest login, tables, the char list, the next scene.
+public class StartFlowTests : IDisposable
+{
+	readonly StringWriter m_log = new StringWriter();
+	readonly GameServer.Server m_server;
+	readonly RuntimePlatform m_platform = Application.platform;
+
+	public StartFlowTests()
+	{
+		TestEnv.ResetEngine();
+		Application.platform = RuntimePlatform.Android;
+		m_server = new GameServer.Server(GameServer.Server.DefaultReplies, GameServer.Server.DefaultCdn, 0, new[] { 0 }, m_log);
+		// The build's BuildInfo.xml, its CDN address pointed at this run's server stand-in.
+		string buildInfo = File.ReadAllText(Path.Combine(TestEnv.Root, "src/Resources/LocalString/BuildInfo.xml")).Replace("http://127.0.0.1:18080/", m_server.Url);
+		Resources.Register(BuildInfo.Path, new TextAsset("BuildInfo", Encoding.UTF8.GetBytes(buildInfo)));
+		// What a newly started process has.
+		ServiceManager.ms_bCDNLoaded = false;
+		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
+		RecvGlobalValue.g_loginReady = false;
+	}
+
+	public void Dispose()
+	{
+		Resources.Register(BuildInfo.Path, null);
+		Application.platform = m_platform;
+		m_server.Dispose();
+	}
+
+	[Fact]
+	public void GuestStart_LoadsTheTablesAndReachesTheNextScene()
+	{
+		List<string> scenes = new List<string>();
+		Func<Func<bool>, bool> until = done => EngineLoop.RunUntil(() =>
+		{
+			if (scenes[scenes.Count - 1] != Application.loadedLevelName)
+				scenes.Add(Application.loadedLevelName);
+			return done();
+		}, 3000);
+		StartScenes.Register();
+		Application.LoadLevel("SceneLogo");
+		scenes.Add(Application.loadedLevelName);
+
+		Assert.True(until(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf));
+		Assert.True(LoadingSceneManager.kInst.GuestLoginButton.activeSelf);
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(until(() => Application.loadedLevelName == SceneCharSelect_2D.sceneName));
+
+		Assert.Equal(new[] { "SceneLogo", "SceneLoading", SceneCharSelect_2D.sceneName }, scenes);
+		GameDataHero hero;
+		Assert.True(GameFramework.Instance._HeroTable.GetData(901000001, out hero));
+		Assert.Equal("Knight", hero.Name);
+		Assert.Equal(1001, RecvGlobalValue.g_iUserID);
+		string log = m_log.ToString();
+		int login = log.IndexOf("[web] Packet_Login {\"ID\":");
+		Assert.True(login >= 0 && login < log.IndexOf("[web] Packet_CharList {\"USERKEY\":1001"));
+	}
+}
