@@ -112,10 +112,10 @@ public class Decompressor : MonoBehaviour
 	static void DecodeLzma(Stream input, Stream output, long compressSize, long size)
 	{
 		byte[] header = new byte[4];
-		input.Read(header, 0, header.Length);
+		input.ReadExactly(header, 0, header.Length);
 
 		byte[] properties = new byte[header[2] | (header[3] << 8)];
-		input.Read(properties, 0, properties.Length);
+		input.ReadExactly(properties, 0, properties.Length);
 
 		SevenZip.Compression.LZMA.Decoder decoder = new SevenZip.Compression.LZMA.Decoder();
 		decoder.SetDecoderProperties(properties);

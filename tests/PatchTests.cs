@@ -12,13 +12,10 @@ public class PatchTests : IDisposable
 	readonly StringWriter m_log = new StringWriter();
 	readonly GameServer.Server m_server;
 	readonly bool m_cdnLoaded = ServiceManager.ms_bCDNLoaded;
-	readonly RuntimePlatform m_platform = Application.platform;
 
 	public PatchTests()
 	{
 		TestEnv.ResetEngine();
-		// On the phone the patch folder is under persistentDataPath (a fresh folder per test).
-		Application.platform = RuntimePlatform.Android;
 		Directory.CreateDirectory(Path.Combine(m_cdn, "Android"));
 		foreach (string file in Directory.GetFiles(Path.Combine(Data, "cdn", "Android")))
 			File.Copy(file, Path.Combine(m_cdn, "Android", Path.GetFileName(file)));
@@ -29,7 +26,6 @@ public class PatchTests : IDisposable
 	{
 		m_server.Dispose();
 		ServiceManager.ms_bCDNLoaded = m_cdnLoaded;
-		Application.platform = m_platform;
 		EngineLoop.Reset();
 	}
 

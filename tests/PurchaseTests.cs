@@ -18,7 +18,6 @@ public class PurchaseTests : IDisposable
 	void Start(string replies)
 	{
 		m_server = WebScene.Start(m_log, replies);
-		Application.platform = RuntimePlatform.Android;
 		RecvGlobalValue.g_bGuestLogin = true;
 		RecvGlobalValue.g_strGuestUserID = "guest-1";
 		RecvGlobalValue.g_kRecvUserData.iJuwel = 100;

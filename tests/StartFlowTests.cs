@@ -10,12 +10,10 @@ public class StartFlowTests : IDisposable
 {
 	readonly StringWriter m_log = new StringWriter();
 	readonly GameServer.Server m_server;
-	readonly RuntimePlatform m_platform = Application.platform;
 
 	public StartFlowTests()
 	{
 		TestEnv.ResetEngine();
-		Application.platform = RuntimePlatform.Android;
 		m_server = new GameServer.Server(GameServer.Server.DefaultReplies, GameServer.Server.DefaultCdn, 0, new[] { 0 }, m_log);
 		// The build's BuildInfo.xml, its CDN address pointed at this run's server stand-in.
 		string buildInfo = File.ReadAllText(Path.Combine(TestEnv.Root, "src/Resources/LocalString/BuildInfo.xml")).Replace("http://127.0.0.1:18080/", m_server.Url);
@@ -29,7 +27,6 @@ public class StartFlowTests : IDisposable
 	public void Dispose()
 	{
 		Resources.Register(BuildInfo.Path, null);
-		Application.platform = m_platform;
 		m_server.Dispose();
 	}
 

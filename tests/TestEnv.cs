@@ -23,6 +23,7 @@ public static class TestEnv
 		Application.dataPath = Path.Combine(Root, "src");
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("persist").FullName;
 		Application.temporaryCachePath = Directory.CreateTempSubdirectory("cache").FullName;
+		Application.platform = RuntimePlatform.Android;	// as the example: the patch folder goes under the persistent path
 	}
 
 	/// <summary>Starts the server stand-in (replies from the given folder, else its default ones) and points the client at it:

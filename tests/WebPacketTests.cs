@@ -44,7 +44,6 @@ static class WebScene
 		RecvGlobalValue.g_bEncoding = false;
 		WebPacketModule.g_nWaitTime = 5.0f;
 		ServiceManager.ms_bCDNLoaded = false;
-		Application.platform = RuntimePlatform.LinuxPlayer;
 	}
 
 	// The Resources prefabs the jobs open: the loading icon, and the message box under its root.
