@@ -8,9 +8,12 @@ public static class StartScenes
 	{
 		Application.RegisterSceneBuilder("SceneLogo", BuildLogo);
 		Application.RegisterSceneBuilder("SceneLoading", BuildLoading);
-		Application.RegisterSceneBuilder("SceneEmpty", () => Root("SceneEmpty", typeof(SceneEmpty)).SetActive(true));
+		RegisterMessageBox();
+	}
 
-		// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).
+	// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).
+	public static void RegisterMessageBox()
+	{
 		GameObject box = EngineLoop.NewPrefab("GlobalMessageBox");
 		box.AddComponent<UIPanel>();
 		GlobalMessageBox message = box.AddComponent<GlobalMessageBox>();

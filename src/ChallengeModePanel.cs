@@ -317,7 +317,7 @@ public class ChallengeModePanel : MonoBehaviour
 		// A player with no guild (seq 0 or below) or who is not a joined member gets the practice
 		// prompt instead of a server check.
 		if( (RecvGlobalValue.g_lMyGuildMemberData.MemberGuildSeq<=0) || 
-			(RecvGlobalValue.g_lMyGuildMemberData.MemberJoinFlag!=(long)GuildMemberJoinType.MemberJoin))
+			(RecvGlobalValue.g_lMyGuildMemberData.MemberJoinFlag!=(long)GuildEnum.GrildMemberMemberJoinFlagType.JoinCompletion))
 		{
 			DynamicUIManager.ShowMessageBox( StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_GUILD_BATTLE_START_TUTOLIAL_1), eMessageBox.MSG_TYPE_YES_NO, new OkButtonCallbackFun(Dummy), null);
 			return;
@@ -327,7 +327,7 @@ public class ChallengeModePanel : MonoBehaviour
 
 	void Send_Packet()
 	{
-		// NONE and Match_Ing both stop here with a practice prompt. Only the other statuses
+		// Normal and Match_Ing both stop here with a practice prompt. Only the other statuses
 		// request match info and go on into the lobby.
 		if( (RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Normal) ||
 			(RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Match_Ing))

@@ -516,19 +516,7 @@ public class CutScene : MonoBehaviour
 		}
 
 		GameObject panel = Instantiate(prefab) as GameObject;
-		if (parent == null)
-		{
-			if (MessageboxRoot.instance != null)
-				parent = MessageboxRoot.instance.transform;
-			else
-				parent = DynamicUIManager.g_MessageBoxRoot;
-		}
-		if (parent != null)
-		{
-			panel.transform.parent = parent;
-			panel.transform.localScale = Vector3.one;
-			panel.transform.localPosition = Vector3.zero;
-		}
+		GameManager.AttachToMessageRoot(panel.transform, parent);
 
 		CutScene cutScene = panel.GetComponent<CutScene>();
 		if (cutScene == null)

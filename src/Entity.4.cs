@@ -658,7 +658,7 @@ public partial class Entity : MonoBehaviour
 
 			case EffectType.ChangeCoolTime:
 				{
-					// Cooldown reduction runs only for the Integer sign flag; other flags leave
+					// Cooldown reduction runs only for the Add sign flag; other flags leave
 					// cooldowns unchanged.
 					if (applyEffectInfo.effectInfo.signFlag == EffectInfo.SignFlag.Add)
                     {

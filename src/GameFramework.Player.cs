@@ -152,10 +152,6 @@ public partial class GameFramework
 				return 0;
 			case CharSortOption.CharEquipTime:
 				return b.EquipTime.CompareTo(a.EquipTime);
-			case CharSortOption.ClassAscending:
-				return GetTroopClass(a).CompareTo(GetTroopClass(b));
-			case CharSortOption.ClassDescending:
-				return GetTroopClass(b).CompareTo(GetTroopClass(a));
 		}
 
 		// The remaining options come in pairs: odd values ascending, even values descending.
@@ -198,12 +194,6 @@ public partial class GameFramework
 
 		// Default order: main troop, then party members, then grade and level.
 		return (charKey.bMain ? 1000000f : 0f) + (charKey.Equip ? 100000f : 0f) + charKey.grade * 1000f + charKey.iLevel;
-	}
-
-	static int GetTroopClass(CharKey charKey)
-	{
-		NpcUniqueData uniqueData = NPCUtil.GetNpcUniqueData(charKey.iUnique);
-		return (uniqueData != null) ? (int)uniqueData.eTroopClassType : 0;
 	}
 	#endregion
 
@@ -272,11 +262,6 @@ public partial class GameFramework
 			if (EquipParts[i].genericID == genericID && EquipParts[i].TableID > 0)
 				EquipParts[i] = new ItemKey();
 		}
-	}
-
-	public void RemoveSupplyPartsList(ItemKey itemKey)
-	{
-		RemoveSupplyPartsList(itemKey.genericID);
 	}
 
 	/// <summary>

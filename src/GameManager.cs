@@ -596,9 +596,13 @@ public partial class GameManager : MonoBehaviour
 		ResumeGame();
 	}
 
-	static void AttachToMessageRoot(Transform target)
+	/// <summary>
+	/// Puts a panel under the given parent, by default the message box root.
+	/// </summary>
+	internal static void AttachToMessageRoot(Transform target, Transform parent = null)
 	{
-		Transform parent = MessageboxRoot.instance != null ? MessageboxRoot.instance.transform : DynamicUIManager.g_MessageBoxRoot;
+		if (parent == null)
+			parent = MessageboxRoot.instance != null ? MessageboxRoot.instance.transform : DynamicUIManager.g_MessageBoxRoot;
 		if (parent == null)
 			return;
 

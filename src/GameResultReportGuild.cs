@@ -543,7 +543,7 @@ public class GameResultReportGuild : MonoBehaviour
 	private void StageFailCutSceneNextFunc()
 	{
 		PanelType panelType;
-		// In Play mode a failed run returns to the dungeon list. Any other mode goes to the PVP
+		// In Dungeon mode a failed run returns to the dungeon list. Any other mode goes to the PVP
 		// panel.
 		if (GameManager.g_eGameMode == eGAMEMODE.Dungeon)
 		{

@@ -1194,7 +1194,7 @@ public class GameResultReportNormal : MonoBehaviour
 					if (GameFramework.Instance._StageTable.GetData((uint)RecvGlobalValue.g_kStartDungeonTable.NextDungeon1, out stageData))
 					{
 						RecvGlobalValue.g_iStartDungeonTableID = (int)stageData.StageNo;
-						// This relies on the enum order: any dungeon type above STORY is treated
+						// This relies on the enum order: any dungeon type above Normal is treated
 						// as a special dungeon, keyed by its category, not by its difficulty.
 						if (stageData.dungeonType > DungeonType.Normal)
 						{

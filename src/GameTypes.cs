@@ -198,7 +198,6 @@ public enum DungeonType
     Special_STONE_FIRE = 6,
     Special_STONE_WATER = 7,
     Special_STONE_WIND = 8,
-    Channeling = 9,
     Guild = 20,
 }
 

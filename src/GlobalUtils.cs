@@ -118,16 +118,8 @@ public class GlobalUtils
 
 	public static void SetLayer(GameObject obj, int iLayer)
 	{
-		if (obj == null)
-			return;
-
-		obj.layer = iLayer;
-
-		Transform trans = obj.transform;
-		for (int i = 0; i < trans.childCount; i++)
-		{
-			SetLayer(trans.GetChild(i).gameObject, iLayer);
-		}
+		if (obj != null)
+			SkillFocusManager.ChangeLayersRecursively(obj.transform, iLayer);
 	}
 
 	public static void SetAmbientColor(Transform trans, Color kColor)

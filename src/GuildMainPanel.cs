@@ -634,7 +634,7 @@ public class GuildMainPanel : MonoBehaviour
 				
 				if(!IsVisitGuild)
 				{
-					// Any join flag other than Normal fills the waiting-member list, and Normal
+					// Any join flag other than JoinCompletion fills the waiting-member list, and it
 					// fills the member list. A visit always fills the visit list, so the player's
 					// own guild lists are left untouched.
 					if(MemberSelectJoinFlag != (int)GuildEnum.GrildMemberMemberJoinFlagType.JoinCompletion)

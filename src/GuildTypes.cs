@@ -9,7 +9,7 @@ public enum GuildUserStatusType
 }
 
 /// <summary>
-/// A guild member's join flag as GuildItem and ChallengeModePanel name it; the numbers are
+/// A guild member's join flag as GuildItem names it; the numbers are
 /// GuildEnum.GrildMemberMemberJoinFlagType's.
 /// </summary>
 public enum eGuildMemberJoinFlag
@@ -17,11 +17,6 @@ public enum eGuildMemberJoinFlag
 	None = (int)GuildEnum.GrildMemberMemberJoinFlagType.JoinWaiting,
 	Join = (int)GuildEnum.GrildMemberMemberJoinFlagType.JoinCompletion,
 	Invite = (int)GuildEnum.GrildMemberMemberJoinFlagType.JoinInvite,
-}
-
-public enum GuildMemberJoinType
-{
-	MemberJoin = (int)GuildEnum.GrildMemberMemberJoinFlagType.JoinCompletion,
 }
 
 public delegate int MemberSort(RecvGuildMemberData a, RecvGuildMemberData b);

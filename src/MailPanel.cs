@@ -1116,8 +1116,8 @@ public class MailPanel : MonoBehaviour
                                         // max level : global data
                                         int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel);
                                         // Max-level keys are laid out one per grade, starting at
-                                        // the General entry. Grade 1 maps to General itself, and
-                                        // grade 3 maps to General + 2. If the key is missing from
+                                        // the FirstGrade entry. Grade 1 maps to FirstGrade itself, and
+                                        // grade 3 maps to FirstGrade + 2. If the key is missing from
                                         // the table, the cap defaults to 30.
                                         int gradeMaxLevelIndex = maxLevelDefineIndex + npcData.iGrade - 1;
 
@@ -1658,7 +1658,7 @@ public class MailPanel : MonoBehaviour
                                         // max level : global data
                                         int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel);
                                         // Same grade-to-key mapping as in the post handler:
-                                        // General + grade - 1, with 30 as the fallback.
+                                        // FirstGrade + grade - 1, with 30 as the fallback.
                                         int gradeMaxLevelIndex = maxLevelDefineIndex + npcData.iGrade - 1;
 
                                         GlobalData maxLevel;
@@ -2499,7 +2499,7 @@ public class MailPanel : MonoBehaviour
                         // max level : global data
                         int maxLevelDefineIndex = (int)(GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel);
                         // Same grade offset into the global table: a grade 2 NPC reads the entry
-                        // right after General.
+                        // right after FirstGrade.
                         int gradeMaxLevelIndex = maxLevelDefineIndex + npcData.iGrade - 1;
 
                         GlobalData maxLevel;

@@ -335,7 +335,7 @@ public class Panel_GuildWarLobby : MonoBehaviour
         if (data == null)
             return true;
         bool bRet = false;
-        if (data.my_guild_user_status_type == GuildUserStatusType.Ready)
+        if (data.my_guild_user_status_type == GuildUserStatusType.Ready_Ing)
         {
             bRet = true;
         }

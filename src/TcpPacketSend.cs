@@ -21,9 +21,9 @@ public class TcpPacketSend
 		}
 	}
 
-	void SendPacket(Packet kPacket, Protocol eProtocol)
+	void SendPacket(Packet kPacket)
 	{
-		s.dbg(s.LogType.TCP, "Send Protocol." + eProtocol.ToString());
+		s.dbg(s.LogType.TCP, "Send Protocol." + ((Protocol)kPacket.GetID()).ToString());
 		kPacket.Send();
 	}
 
@@ -43,7 +43,7 @@ public class TcpPacketSend
 		kPacket.WriteStringUTF(strMessage);
 		kPacket.WriteLong(iGuildSeq);
 		s.dbg(s.LogType.TCP, " ( message : " + strMessage + " ), ( iGuildSeq : " + iGuildSeq.ToString() + " )");
-		SendPacket(kPacket, Protocol.CHATTING_REQ);
+		SendPacket(kPacket);
 	}
 
 	/// <summary>
@@ -64,37 +64,37 @@ public class TcpPacketSend
 			+ " ), ( iTableID : " + iTableID.ToString() + " ), ( iLevel : " + iLevel.ToString() + " )");
 
 		if (fDelay > 0.0f && AsyncUpdate.kInst != null)
-			AsyncUpdate.kInst.StartCoroutine(SendDelayed(kPacket, Protocol.ALL_CHATTING_REQ, fDelay));
+			AsyncUpdate.kInst.StartCoroutine(SendDelayed(kPacket, fDelay));
 		else
-			SendPacket(kPacket, Protocol.ALL_CHATTING_REQ);
+			SendPacket(kPacket);
 	}
 
-	IEnumerator SendDelayed(Packet kPacket, Protocol eProtocol, float fDelay)
+	IEnumerator SendDelayed(Packet kPacket, float fDelay)
 	{
 		yield return new WaitForSeconds(fDelay);
-		SendPacket(kPacket, eProtocol);
+		SendPacket(kPacket);
 	}
 
 	public void Send_CLIENT_ECHO_TEST_REQ()
 	{
 		Packet kPacket = new Packet(Protocol.CLIENT_ECHO_TEST_REQ);
 		kPacket.WriteByte(1);
-		SendPacket(kPacket, Protocol.CLIENT_ECHO_TEST_REQ);
+		SendPacket(kPacket);
 	}
 
 	public void Send_CLIENT_GET_PVPPOOL_REQ()
 	{
-		SendPacket(NewUserPacket(Protocol.CLIENT_GET_PVPPOOL_REQ), Protocol.CLIENT_GET_PVPPOOL_REQ);
+		SendPacket(NewUserPacket(Protocol.CLIENT_GET_PVPPOOL_REQ));
 	}
 
 	public void Send_CLIENT_GET_PVPRANK_REQ()
 	{
-		SendPacket(NewUserPacket(Protocol.CLIENT_GET_PVPRANK_REQ), Protocol.CLIENT_GET_PVPRANK_REQ);
+		SendPacket(NewUserPacket(Protocol.CLIENT_GET_PVPRANK_REQ));
 	}
 
 	public void Send_CLIENT_GET_WAVERANK_REQ()
 	{
-		SendPacket(NewUserPacket(Protocol.CLIENT_GET_WAVERANK_REQ), Protocol.CLIENT_GET_WAVERANK_REQ);
+		SendPacket(NewUserPacket(Protocol.CLIENT_GET_WAVERANK_REQ));
 	}
 
 	public void Send_CLIENT_ROOM_CHANGE_REQ(int iWantRoom)
@@ -102,7 +102,7 @@ public class TcpPacketSend
 		Packet kPacket = new Packet(Protocol.CLIENT_ROOM_CHANGE_REQ);
 		kPacket.WriteInt(iWantRoom);
 		s.dbg(s.LogType.TCP, " ( iWantRoom : " + iWantRoom.ToString() + " )");
-		SendPacket(kPacket, Protocol.CLIENT_ROOM_CHANGE_REQ);
+		SendPacket(kPacket);
 	}
 
 	public void Send_CLIENT_GUILDROOM_CHANGE_REQ(long iGuildSeq)
@@ -110,6 +110,6 @@ public class TcpPacketSend
 		Packet kPacket = new Packet(Protocol.CLIENT_GUILDROOM_CHANGE_REQ);
 		kPacket.WriteLong(iGuildSeq);
 		s.dbg(s.LogType.TCP, " ( iGuildSeq : " + iGuildSeq.ToString() + " )");
-		SendPacket(kPacket, Protocol.CLIENT_GUILDROOM_CHANGE_REQ);
+		SendPacket(kPacket);
 	}
 }

@@ -172,7 +172,7 @@ public class UIPanel_Area : MonoBehaviour {
 		
 		if( DungeonMapPanel.instance.m_dicThemeDungeonType.ContainsKey(ThemeIndex) == true )
 		{
-			if( DungeonMapPanel.instance.m_dicThemeDungeonType[ThemeIndex] == DungeonType.Channeling )
+			if( DungeonMapPanel.instance.m_dicThemeDungeonType[ThemeIndex] == DungeonType.Normal )
 			{
 				DungeonMapPanel.instance.SetThemeBackground( DungeonMapPanel.instance.list_DungeonTheme[Mathf.Min(ThemeIndex, DungeonMapPanel.instance.list_DungeonTheme.Count - 1)] );
 			}
@@ -192,7 +192,7 @@ public class UIPanel_Area : MonoBehaviour {
 		
 		if( DungeonMapPanel.instance.themeIconList.ContainsKey(SelectTheme) == true )
 		{
-			if(DungeonMapPanel.instance.themeIconList[SelectTheme].dungeonType == DungeonType.Channeling)
+			if(DungeonMapPanel.instance.themeIconList[SelectTheme].dungeonType == DungeonType.Normal)
 			{
 				GroupNextButton.SetActive(true);
 			}
@@ -275,7 +275,7 @@ public class UIPanel_Area : MonoBehaviour {
 			// Normal stages are shown only for the difficulty currently selected. Special stages
 			// that are closed and have a difficulty above 0 are hidden, and closed evolution
 			// stages are hidden as well.
-			if (stage.dungeonType == DungeonType.Channeling && data.iStageDifficulty != (int)DungeonMapPanel.DifficultyValue )
+			if (stage.dungeonType == DungeonType.Normal && data.iStageDifficulty != (int)DungeonMapPanel.DifficultyValue )
 				continue;
 			
 			if( GameUtil.IsSpcialDungeonType( stage.dungeonType ) == true && stage.bOpen == false && data.iStageDifficulty > 0 )
@@ -294,7 +294,7 @@ public class UIPanel_Area : MonoBehaviour {
 			
 			Transform parent;
 			
-			if ( stage.dungeonType == DungeonType.Channeling )
+			if ( stage.dungeonType == DungeonType.Normal )
 			{	
 				//테이블 설정값있을때
 				if(isTableData)
@@ -422,7 +422,7 @@ public class UIPanel_Area : MonoBehaviour {
 			
 			Transform groupStar			= GameUtil.FindChildRecursiveType<Transform>( spriteProperty.transform, "Group_Star" );
 			Transform groupStarDefault	= GameUtil.FindChildRecursiveType<Transform>( spriteProperty.transform, "Group_Star_Default" );
-			if( data.dungeonType == DungeonType.Channeling )
+			if( data.dungeonType == DungeonType.Normal )
 			{
 				groupStar.gameObject.SetActive( true );
 				groupStarDefault.gameObject.SetActive( true );
@@ -451,7 +451,7 @@ public class UIPanel_Area : MonoBehaviour {
 			// The NPC placement key is SceneString followed by the difficulty number. Non-normal
 			// stages always use difficulty 0.
 			string strFindDifficulty = 0.ToString();
-			if( data.dungeonType == DungeonType.Channeling )
+			if( data.dungeonType == DungeonType.Normal )
 				strFindDifficulty = ((int)DungeonMapPanel.DifficultyValue).ToString();
 			
 			Dictionary<int, NPCPositionData> npcList = GameFramework.Instance._NPCPositionTable.getStageNpcList(data.SceneString + strFindDifficulty);
@@ -520,7 +520,7 @@ public class UIPanel_Area : MonoBehaviour {
 			Transform groupSpecialReward = stageIcon.transform.FindChild( "Group_SpecialReward" );
 			if( null != groupSpecialReward )
 			{
-				if( stage.dungeonType == DungeonType.Channeling )
+				if( stage.dungeonType == DungeonType.Normal )
 				{
 					groupSpecialReward.gameObject.SetActive( false );
 				}
@@ -562,7 +562,7 @@ public class UIPanel_Area : MonoBehaviour {
 			
 			string strArea = data.CategoryName;
 			
-			if( data.dungeonType == DungeonType.Channeling )
+			if( data.dungeonType == DungeonType.Normal )
 			{
 				strArea = (data.Category + 1).ToString() + "." + strArea;
 				// 특별 코인은 스페셜 던전에서 판매하거나 보유한 경우 보여준다.
@@ -865,7 +865,7 @@ public class UIPanel_Area : MonoBehaviour {
 		{
 			if( DungeonMapPanel.instance.themeIconList.ContainsKey( themeTempleIndex ) == true )
 			{
-				if( DungeonMapPanel.instance.themeIconList[themeTempleIndex].dungeonType == DungeonType.Channeling )
+				if( DungeonMapPanel.instance.themeIconList[themeTempleIndex].dungeonType == DungeonType.Normal )
 					break;
 				
 				themeTempleIndex++;
@@ -919,7 +919,7 @@ public class UIPanel_Area : MonoBehaviour {
 		{
 			if( DungeonMapPanel.instance.themeIconList.ContainsKey( themeTempleIndex ) == true )
 			{
-				if( DungeonMapPanel.instance.themeIconList[themeTempleIndex].dungeonType == DungeonType.Channeling )
+				if( DungeonMapPanel.instance.themeIconList[themeTempleIndex].dungeonType == DungeonType.Normal )
 					break;
 				
 				themeTempleIndex--;
@@ -969,7 +969,7 @@ public class UIPanel_Area : MonoBehaviour {
 		{
 			for (int i = 0; i < DungeonMapPanel.instance.themeIconList.Count; i ++)
 			{
-				if(DungeonMapPanel.instance.themeIconList[i].dungeonType == DungeonType.Channeling)
+				if(DungeonMapPanel.instance.themeIconList[i].dungeonType == DungeonType.Normal)
 				{
 					count++;
 				}

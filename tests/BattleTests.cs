@@ -18,7 +18,6 @@ public class BattleTests : IDisposable
 	{
 		TestEnv.ResetEngine();
 		m_server = TestEnv.StartServer(Path.Combine(TestEnv.Root, "tests/data/battle/replies"), 1, m_log);
-		ResourceManager.Clear();
 	}
 
 	public void Dispose()

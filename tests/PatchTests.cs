@@ -26,7 +26,6 @@ public class PatchTests : IDisposable
 	{
 		m_server.Dispose();
 		ServiceManager.ms_bCDNLoaded = m_cdnLoaded;
-		EngineLoop.Reset();
 	}
 
 	static string PatchFile { get { return Path.Combine(Application.persistentDataPath, "Patch", "SCENE01.unity3d"); } }

@@ -10,7 +10,6 @@ public class TableTests
 	internal static GameFramework StartWithTables()
 	{
 		TestEnv.ResetEngine();
-		ResourceManager.Clear();
 		Application.systemLanguage = SystemLanguage.Korean;
 		GameFramework fw = new GameObject("GameFramework").AddComponent<GameFramework>();
 		fw.StartCoroutine(fw.LoadTable(GlobalVersionDefine.g_eSelectLanguage.ToString()));

@@ -14,11 +14,10 @@ static class WebScene
 	public static GameServer.Server Start(TextWriter log, string replies = "web")
 	{
 		TestEnv.ResetEngine();
-		GameServer.Server server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "data", replies), GameServer.Server.DefaultCdn, 0, new[] { 0 }, log);
+		GameServer.Server server = TestEnv.StartServer(Path.Combine(AppContext.BaseDirectory, "data", replies), log: log);
 		RegisterUiPrefabs();
 		ServiceManager.ms_bCDNLoaded = true;	// the CDN info is the start's part: not fetched here
 		new GameObject("ServiceManager").AddComponent<ServiceManager>();
-		GlobalVersionDefine.GameServerDomainCDN = server.Url;
 		new GameObject("GameFramework").AddComponent<GameFramework>();
 		GameFramework.Instance.ReloadTable(StringManager.DEFAULT_LANGUAGE);
 		GameObject net = new GameObject("Network");
@@ -59,15 +58,7 @@ static class WebScene
 		icon.AddComponent<DataLoadingIcon>();
 		Resources.Register("LocalWidget/DataLoadingIcon", icon);
 
-		GameObject box = EngineLoop.NewPrefab("GlobalMessageBox");
-		box.AddComponent<UIPanel>();
-		GlobalMessageBox msg = box.AddComponent<GlobalMessageBox>();
-		msg.MessageLabel = NGUITools.AddChild(box).AddComponent<UILabel>();
-		msg.OkButton = NGUITools.AddChild(box);
-		msg.NoButton = NGUITools.AddChild(box);
-		msg.OK_Button_Label = NGUITools.AddChild(msg.OkButton).AddComponent<UILabel>();
-		msg.NO_ButtonLabel = NGUITools.AddChild(msg.NoButton).AddComponent<UILabel>();
-		Resources.Register("LocalWidget/GlobalMessageBox", box);
+		StartScenes.RegisterMessageBox();
 
 		GameObject title = EngineLoop.NewPrefab("PanelTitle");
 		Add<UILabel>(title, "Title/Label_Title");

@@ -59,16 +59,11 @@ namespace GameServer
 
 		internal IEnumerable<ChatServer> ChatServers => m_tcp;
 
-		public void Stop()
+		public void Dispose()
 		{
 			m_http.Stop();
 			foreach (ChatServer chat in m_tcp)
 				chat.Stop();
-		}
-
-		public void Dispose()
-		{
-			Stop();
 		}
 
 		async Task AcceptHttp()
@@ -101,23 +96,20 @@ namespace GameServer
 					}
 					string[] lines = head.ToString().Split("\r\n");
 					string[] request = lines[0].Split(' ');
-					string contentType = string.Empty;
 					int length = 0;
 					foreach (string line in lines)
 					{
 						if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
 							length = int.Parse(line.Substring(15).Trim());
-						else if (line.StartsWith("Content-Type:", StringComparison.OrdinalIgnoreCase))
-							contentType = line.Substring(13).Trim();
 					}
 					byte[] body = new byte[length];
 					input.ReadExactly(body, 0, length);
 
 					string path = Uri.UnescapeDataString(request[1].Split('?')[0]);
-					int status;
+					int status = 200;
 					byte[] reply;
 					if (request[0] == "POST")
-						reply = Web(path, contentType, Encoding.UTF8.GetString(body), out status);
+						reply = Web(path, Encoding.UTF8.GetString(body));
 					else if (request[0] == "GET")
 						reply = Cdn(path, out status);
 					else
@@ -141,7 +133,7 @@ namespace GameServer
 		}
 
 		// POST domain + path + protocol name, form field Packet (plain) or Comp (encoded, answered encoded)
-		byte[] Web(string path, string contentType, string formText, out int status)
+		byte[] Web(string path, string formText)
 		{
 			string protocol = path.Substring(path.LastIndexOf('/') + 1);
 			Dictionary<string, string> form = ParseForm(formText);
@@ -161,7 +153,6 @@ namespace GameServer
 				reply = "{\"result\":-1}";
 				Log("[web] " + protocol + " has no reply file, answered " + reply);
 			}
-			status = 200;
 			return Encoding.UTF8.GetBytes(encoded ? Crypt(reply, true) : reply);
 		}
 

@@ -1,5 +1,4 @@
 // Stand-in for the NGUI toolkit's event sources and containers: camera events, buttons, toggles, inputs, lists, sliders, scroll views, grids.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,35 +23,21 @@ public class UICamera : MonoBehaviour
 		}
 		return null;
 	}
-
-	// Sends an event (OnClick, OnPress ...) to an object and to the generic event handler, as a touch would.
-	public static void Notify(GameObject go, string funcName, object obj)
-	{
-		if (go == null || !go.activeInHierarchy) return;
-		Send(go, funcName, obj);
-		if (genericEventHandler != null && genericEventHandler != go) Send(genericEventHandler, funcName, obj);
-	}
-
-	static void Send(GameObject go, string funcName, object obj)
-	{
-		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-	}
 }
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled = 3 }
 
 	public GameObject tweenTarget;
 	public Color disabledColor = Color.grey;
 	protected State mState = State.Normal;
 	Color mDefaultColor = Color.white;
-	bool mInitDone = false;
+	protected bool mInitDone = false;
 
 	protected UIWidget targetWidget { get { GameObject go = tweenTarget != null ? tweenTarget : gameObject; return go.GetComponent<UIWidget>(); } }
 
-	protected virtual void OnInit()
+	protected void OnInit()
 	{
 		mInitDone = true;
 		UIWidget w = targetWidget;
@@ -70,9 +55,9 @@ public class UIButtonColor : MonoBehaviour
 		}
 	}
 
-	public State state { get { return mState; } set { SetState(value); } }
+	public State state { get { return mState; } }
 
-	protected virtual void SetState(State s)
+	protected void SetState(State s)
 	{
 		if (!mInitDone) OnInit();
 		mState = s;
@@ -92,14 +77,6 @@ public class UIButton : UIButtonColor
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 	bool mIsEnabled = true;
-	string mNormalSprite;
-
-	protected override void OnInit()
-	{
-		base.OnInit();
-		UISprite sprite = targetWidget as UISprite;
-		if (sprite != null) mNormalSprite = sprite.spriteName;
-	}
 
 	public bool isEnabled
 	{
@@ -115,11 +92,9 @@ public class UIButton : UIButtonColor
 
 	public string normalSprite
 	{
-		get { if (mNormalSprite == null) OnInit(); return mNormalSprite; }
 		set
 		{
-			if (mNormalSprite == null) OnInit();
-			mNormalSprite = value;
+			if (!mInitDone) OnInit();
 			UISprite sprite = targetWidget as UISprite;
 			if (sprite != null && mState != State.Disabled) sprite.spriteName = value;
 		}
@@ -162,10 +137,7 @@ public class UIEventTrigger : MonoBehaviour
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onDragEnd = new List<EventDelegate>();
 	public List<EventDelegate> onDragOut = new List<EventDelegate>();
-
-	void OnPress(bool pressed) { EventDelegate.Execute(pressed ? onPress : onRelease); }
-	void OnDragEnd() { EventDelegate.Execute(onDragEnd); }
-	void OnDragOut(GameObject draggedObject) { EventDelegate.Execute(onDragOut); }
+	// Filled by the code; nothing presses or drags (no touch input), so they do not run.
 }
 
 public class UIToggle : MonoBehaviour
@@ -208,7 +180,6 @@ public class UIToggle : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
 	public static UIInput current;
-	static UIInput selection;
 
 	public string defaultText = "";
 	public int characterLimit = 0;
@@ -229,15 +200,7 @@ public class UIInput : MonoBehaviour
 		}
 	}
 
-	public bool isSelected
-	{
-		get { return selection == this; }
-		set
-		{
-			if (value) selection = this;
-			else if (selection == this) selection = null;
-		}
-	}
+	public bool isSelected;
 
 	public void RemoveFocus() { isSelected = false; }
 
@@ -325,23 +288,18 @@ public class UISlider : UIProgressBar
 
 public class UIScrollView : MonoBehaviour
 {
-	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }
+	public enum Movement { Horizontal, Vertical, Unrestricted }
 
 	public Movement movement = Movement.Horizontal;
 	public float scrollWheelFactor = 0.25f;
 	Vector3 mMoved = Vector3.zero;
-
-	UIPanel panel { get { return GetComponent<UIPanel>(); } }
-
-	bool canMoveHorizontally { get { return movement != Movement.Vertical; } }
-	bool canMoveVertically { get { return movement != Movement.Horizontal; } }
 
 	// Moves the content, and the panel's clip region with it, so the view shows another part of the content.
 	public void MoveRelative(Vector3 relative)
 	{
 		transform.localPosition += relative;
 		mMoved += relative;
-		UIPanel p = panel;
+		UIPanel p = GetComponent<UIPanel>();
 		if (p != null) p.clipOffset -= new Vector2(relative.x, relative.y);
 	}
 
@@ -351,45 +309,11 @@ public class UIScrollView : MonoBehaviour
 		if (mMoved != Vector3.zero) MoveRelative(-mMoved);
 	}
 
-	// Moves the content so that it covers the clip region as far as it can; true when it moved.
-	public bool RestrictWithinBounds(bool instant)
-	{
-		UIPanel p = panel;
-		if (p == null || p.clipping == UIDrawCall.Clipping.None) return false;
-		Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform, false);
-		Vector4 clip = p.finalClipRegion;
-		Vector3 offset = Vector3.zero;
-		if (canMoveHorizontally) offset.x = ConstrainAxis(b.min.x, b.max.x, clip.x - clip.z * 0.5f, clip.x + clip.z * 0.5f, false);
-		if (canMoveVertically) offset.y = ConstrainAxis(b.min.y, b.max.y, clip.y - clip.w * 0.5f, clip.y + clip.w * 0.5f, true);
-		if (offset.sqrMagnitude < 0.01f) return false;
-		MoveRelative(offset);
-		return true;
-	}
-
-	// Content shorter than the view keeps its start edge (left, or top when fromTop) at the view's start edge.
-	static float ConstrainAxis(float cMin, float cMax, float vMin, float vMax, bool fromTop)
-	{
-		if (cMax - cMin <= vMax - vMin) return fromTop ? vMax - cMax : vMin - cMin;
-		if (cMin > vMin) return vMin - cMin;
-		if (cMax < vMax) return vMax - cMax;
-		return 0f;
-	}
-
-	// Scroll bars are not kept; the content position is already current.
+	// Panels here clip nothing and have no clip region (nothing sets one), so there is no view to keep the
+	// content within, no scroll bar to update, and a wheel step of one view length moves nothing.
+	public bool RestrictWithinBounds(bool instant) { return false; }
 	public void UpdatePosition() { }
-
-	// A wheel step: one view length per unit of delta * scrollWheelFactor, negative toward the end of the content.
-	public void Scroll(float delta)
-	{
-		UIPanel p = panel;
-		if (!enabled || scrollWheelFactor == 0f || p == null) return;
-		float step = -delta * scrollWheelFactor;
-		Vector3 offset = Vector3.zero;
-		if (movement == Movement.Horizontal) offset.x = step * p.finalClipRegion.z;
-		else offset.y = step * p.finalClipRegion.w;
-		MoveRelative(offset);
-		RestrictWithinBounds(true);
-	}
+	public void Scroll(float delta) { }
 }
 
 public class UIDragScrollView : MonoBehaviour

@@ -24,7 +24,7 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
+	public float tweenFactor { get { return mFactor; } }
 
 	// Advances the factor by the frame's unscaled time; at its end the tween stops and runs onFinished.
 	protected void Update()
@@ -45,7 +45,7 @@ public abstract class UITweener : MonoBehaviour
 		if (duration == 0f || mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
-			Sample(mFactor, true);
+			Sample(mFactor);
 			enabled = false;
 			if (current == null)
 			{
@@ -54,7 +54,7 @@ public abstract class UITweener : MonoBehaviour
 				finally { current = null; }
 			}
 		}
-		else Sample(mFactor, false);
+		else Sample(mFactor);
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del)
@@ -65,7 +65,7 @@ public abstract class UITweener : MonoBehaviour
 
 	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
-	protected void Sample(float factor, bool isFinished) { OnUpdate(Mathf.Clamp01(factor), isFinished); }
+	protected void Sample(float factor) { OnUpdate(Mathf.Clamp01(factor)); }
 
 	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
@@ -82,7 +82,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		mStarted = false;
 		mFactor = amountPerDelta < 0f ? 1f : 0f;
-		Sample(mFactor, false);
+		Sample(mFactor);
 	}
 
 	public void Toggle()
@@ -92,7 +92,7 @@ public abstract class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
-	protected abstract void OnUpdate(float factor, bool isFinished);
+	protected abstract void OnUpdate(float factor);
 
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
@@ -112,9 +112,7 @@ public class TweenPosition : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Vector3 value { get { return transform.localPosition; } set { transform.localPosition = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
+	protected override void OnUpdate(float factor) { transform.localPosition = from * (1f - factor) + to * factor; }
 }
 
 public class TweenScale : UITweener
@@ -122,9 +120,7 @@ public class TweenScale : UITweener
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
-	public Vector3 value { get { return transform.localScale; } set { transform.localScale = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
+	protected override void OnUpdate(float factor) { transform.localScale = from * (1f - factor) + to * factor; }
 }
 
 public class TweenRotation : UITweener
@@ -132,9 +128,7 @@ public class TweenRotation : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Quaternion value { get { return transform.localRotation; } set { transform.localRotation = value; } }
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Quaternion.Euler(Vector3.Lerp(from, to, factor)); }
+	protected override void OnUpdate(float factor) { transform.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, factor)); }
 }
 
 // Fades the widget or panel on the same object.
@@ -149,7 +143,7 @@ public class TweenAlpha : UITweener
 		set { UIRect rect = GetComponent<UIRect>(); if (rect != null) rect.alpha = value; }
 	}
 
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
+	protected override void OnUpdate(float factor) { value = Mathf.Lerp(from, to, factor); }
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{
@@ -158,7 +152,7 @@ public class TweenAlpha : UITweener
 		comp.to = alpha;
 		if (duration <= 0f)
 		{
-			comp.Sample(1f, true);
+			comp.Sample(1f);
 			comp.enabled = false;
 		}
 		return comp;
@@ -171,13 +165,11 @@ public class TweenHeight : UITweener
 	public int from = 100;
 	public int to = 100;
 
-	public int value
+	protected override void OnUpdate(float factor)
 	{
-		get { UIWidget w = GetComponent<UIWidget>(); return w != null ? w.height : 0; }
-		set { UIWidget w = GetComponent<UIWidget>(); if (w != null) w.height = value; }
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.height = Mathf.RoundToInt(from * (1f - factor) + to * factor);
 	}
-
-	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.RoundToInt(from * (1f - factor) + to * factor); }
 }
 
 // Plays the tweens of a target (and its children) together and runs onFinished when all of them have ended.

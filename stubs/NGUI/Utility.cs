@@ -8,15 +8,13 @@ public class BetterList<T>
 	public T[] buffer = new T[8];
 	public int size = 0;
 
-	public T this[int i] { get { return buffer[i]; } set { buffer[i] = value; } }
+	public T this[int i] { get { return buffer[i]; } }
 
 	public void Add(T item)
 	{
 		if (size == buffer.Length) Array.Resize(ref buffer, size * 2);
 		buffer[size++] = item;
 	}
-
-	public void Clear() { size = 0; }
 }
 
 public static class NGUITools
@@ -126,10 +124,7 @@ public static class NGUIMath
 				any = true;
 			}
 		}
-		if (!any) return new Bounds(Vector3.zero, Vector3.zero);
-		Bounds b = new Bounds(vMin, Vector3.zero);
-		b.Encapsulate(vMax);
-		return b;
+		return any ? new Bounds((vMin + vMax) * 0.5f, vMax - vMin) : new Bounds(Vector3.zero, Vector3.zero);
 	}
 }
 
@@ -139,7 +134,6 @@ public static class NGUIText
 {
 	public static int fontSize = 16;
 	public static float rectWidth = 1000000f;
-	public static float rectHeight = 1000000f;
 	public static int maxLines = 0;
 
 	delegate void GlyphVisitor(int index, float x, int line, float width);
@@ -222,21 +216,15 @@ public static class NGUIText
 		return found;
 	}
 
-	// Adds a caret quad at start (when start == end) and one highlight quad per line of [start, end), each as
-	// top-left, top-right, bottom-right, bottom-left.
+	// Adds one highlight quad per line of [start, end), each as top-left, top-right, bottom-right, bottom-left
+	// (the code asks for no caret).
 	public static void PrintCaretAndSelection(string text, int start, int end, BetterList<Vector3> caret, BetterList<Vector3> highlight)
 	{
-		float lh = fontSize;
 		int curLine = -1;
 		float x0 = 0f, x1 = 0f;
-		Action flush = () =>
-		{
-			if (curLine < 0 || highlight == null) return;
-			AddQuad(highlight, x0, x1, -curLine * lh, -curLine * lh - fontSize);
-		};
+		Action flush = () => { if (curLine >= 0) AddQuad(highlight, x0, x1, -curLine * fontSize, -curLine * fontSize - fontSize); };
 		Walk(text, (i, x, line, w) =>
 		{
-			if (caret != null && start == end && i == start) AddQuad(caret, x - 1f, x + 1f, -line * lh, -line * lh - fontSize);
 			if (i < start || i >= end) return;
 			if (line != curLine) { flush(); curLine = line; x0 = x; }
 			x1 = x + w;

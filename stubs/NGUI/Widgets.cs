@@ -44,17 +44,15 @@ public class UIWidget : UIRect
 	public Color color = Color.white;
 	public int depth = 0;
 	public Pivot pivot = Pivot.Center;
-	protected int mWidth = 100;
-	protected int mHeight = 100;
 
 	public override float alpha { get { return color.a; } set { color.a = value; } }
-	public virtual int width { get { return mWidth; } set { mWidth = value; } }
-	public virtual int height { get { return mHeight; } set { mHeight = value; } }
+	public virtual int width { get; set; } = 100;
+	public int height { get; set; } = 100;
 
 	public Vector2 pivotOffset { get { return NGUIMath.GetPivotOffset(pivot); } }
 
 	// Left, bottom, right and top edges in the widget's own space.
-	public virtual Vector4 drawingDimensions
+	public Vector4 drawingDimensions
 	{
 		get
 		{
@@ -71,12 +69,6 @@ public class UIWidget : UIRect
 		height = h;
 	}
 
-	public virtual void MakePixelPerfect()
-	{
-		Vector3 pos = transform.localPosition;
-		transform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));
-	}
-
 	public void ResizeCollider()
 	{
 		BoxCollider box = GetComponent<BoxCollider>();
@@ -89,9 +81,9 @@ public class UIWidget : UIRect
 
 public abstract class UIBasicSprite : UIWidget
 {
-	public enum Type { Simple, Sliced, Tiled, Filled, Advanced }
-	public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-	public enum Flip { Nothing, Horizontally, Vertically, Both }
+	public enum Type { Simple, Sliced, Tiled, Filled }
+	public enum FillDirection { Vertical = 1, Radial360 = 4 }
+	public enum Flip { Nothing, Vertically = 2 }
 
 	public Type type = Type.Simple;
 	public FillDirection fillDirection = FillDirection.Radial360;
@@ -111,9 +103,11 @@ public class UISprite : UIBasicSprite
 		return atlas != null ? atlas.GetSprite(spriteName) : null;
 	}
 
-	public override void MakePixelPerfect()
+	// Whole-pixel position; the sprite's own size unless it is sliced or tiled.
+	public void MakePixelPerfect()
 	{
-		base.MakePixelPerfect();
+		Vector3 pos = transform.localPosition;
+		transform.localPosition = new Vector3(Mathf.Round(pos.x), Mathf.Round(pos.y), Mathf.Round(pos.z));
 		UISpriteData sp = GetAtlasSprite();
 		if (sp == null || type == Type.Sliced || type == Type.Tiled) return;
 		width = sp.width + sp.paddingLeft + sp.paddingRight;
@@ -125,19 +119,11 @@ public class UITexture : UIBasicSprite
 {
 	public Texture mainTexture;
 	public Material material;
-
-	public override void MakePixelPerfect()
-	{
-		base.MakePixelPerfect();
-		if (mainTexture == null) return;
-		width = mainTexture.width;
-		height = mainTexture.height;
-	}
 }
 
 public class UILabel : UIWidget
 {
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Overflow { ShrinkContent, ResizeFreely = 2, ResizeHeight }
 
 	string mText = "";
 	int mFontSize = 16;
@@ -152,8 +138,8 @@ public class UILabel : UIWidget
 
 	public string text { get { return mText; } set { mText = value ?? ""; ProcessText(); } }
 	public int fontSize { get { return mFontSize; } set { mFontSize = value; ProcessText(); } }
-	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; ProcessText(); } }
-	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = value; ProcessText(); } }
+	public Overflow overflowMethod { set { mOverflow = value; ProcessText(); } }
+	public int maxLineCount { set { mMaxLineCount = value; ProcessText(); } }
 
 	public override int width { get { return base.width; } set { base.width = value; ProcessText(); } }
 
@@ -168,14 +154,13 @@ public class UILabel : UIWidget
 		mProcessedText = NGUIText.WrapText(mText);
 		mPrintedSize = NGUIText.CalculatePrintedSize(mProcessedText);
 		if (mOverflow == Overflow.ResizeFreely) base.width = Mathf.Max(2, Mathf.RoundToInt(mPrintedSize.x));
-		if (mOverflow == Overflow.ResizeFreely || mOverflow == Overflow.ResizeHeight) base.height = Mathf.Max(mFontSize, Mathf.RoundToInt(mPrintedSize.y));
+		if (mOverflow == Overflow.ResizeFreely || mOverflow == Overflow.ResizeHeight) height = Mathf.Max(mFontSize, Mathf.RoundToInt(mPrintedSize.y));
 	}
 
 	public void UpdateNGUIText()
 	{
 		NGUIText.fontSize = mFontSize;
 		NGUIText.rectWidth = width;
-		NGUIText.rectHeight = height;
 		NGUIText.maxLines = mMaxLineCount;
 	}
 
@@ -228,12 +213,12 @@ public class UIFont : MonoBehaviour
 
 public static class UIDrawCall
 {
-	public enum Clipping { None, TextureMask, SoftClip, ConstrainButDontClip }
+	public enum Clipping { None }
 }
 
 public class UIPanel : UIRect
 {
-	public enum RenderQueue { Automatic, StartAt, Explicit }
+	public enum RenderQueue { Automatic, Explicit = 2 }
 	public delegate void OnClippingMoved(UIPanel panel);
 
 	public int depth = 0;
@@ -256,12 +241,6 @@ public class UIPanel : UIRect
 			mClipOffset = value;
 			if (onClipMove != null) onClipMove(this);
 		}
-	}
-
-	// The clip rectangle (centre x, centre y, width, height) with the offset applied.
-	public Vector4 finalClipRegion
-	{
-		get { return new Vector4(baseClipRegion.x + mClipOffset.x, baseClipRegion.y + mClipOffset.y, baseClipRegion.z, baseClipRegion.w); }
 	}
 
 	// Nothing is drawn, so there are no draw calls to rebuild.

@@ -293,7 +293,7 @@ namespace UnityEngine
 		internal float m_until;
 		internal int m_frame;
 		internal long m_seq;
-		internal bool m_done, m_inner;
+		internal bool m_done;
 		internal readonly List<Coroutine> m_waiters = new List<Coroutine>();
 		internal Coroutine() { }
 	}
@@ -332,14 +332,6 @@ namespace UnityEngine
 				object y = c.m_routine.Current;
 				c.m_wait = y; c.m_frame = Time.frameCount; c.m_seq = ++s_seq;
 				if (y is WaitForSeconds w) c.m_until = Time.time + w.m_Seconds;
-				else if (y is IEnumerator inner)
-				{
-					Coroutine child = Start(c.m_owner, inner, null);
-					if (child == null || child.m_done) continue;
-					child.m_inner = true;
-					child.m_waiters.Add(c);
-					c.m_wait = child;
-				}
 				else if (y is Coroutine other)
 				{
 					if (other.m_done) continue;
@@ -366,7 +358,6 @@ namespace UnityEngine
 		{
 			c.m_done = true;
 			s_running.Remove(c);
-			if (c.m_wait is Coroutine child && child.m_inner && !child.m_done) Kill(child);
 		}
 
 		internal static void Resume(Phase phase)
@@ -397,24 +388,23 @@ namespace UnityEngine
 
 	internal static class Invokes
 	{
-		sealed class Entry { public MonoBehaviour owner; public string method; public float due, repeat; public int frame; }
+		sealed class Entry { public MonoBehaviour owner; public string method; public float due; public int frame; }
 		static readonly List<Entry> s_entries = new List<Entry>();
 
 		internal static void Clear() { s_entries.Clear(); }
-		internal static void Add(MonoBehaviour owner, string method, float delay, float repeat)
+		internal static void Add(MonoBehaviour owner, string method, float delay)
 		{
-			s_entries.Add(new Entry { owner = owner, method = method, due = Time.time + delay, repeat = repeat, frame = Time.frameCount });
+			s_entries.Add(new Entry { owner = owner, method = method, due = Time.time + delay, frame = Time.frameCount });
 		}
 		internal static void Cancel(MonoBehaviour owner, string method) { s_entries.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_entries.Any(e => e.owner == (object)owner && (method == null || e.method == method)); }
 
 		internal static void Run()
 		{
 			foreach (Entry e in s_entries.ToArray())
 			{
 				if (!s_entries.Contains(e) || e.frame >= Time.frameCount || Time.time < e.due) continue;
-				if (e.owner.m_destroyed) { s_entries.Remove(e); continue; }
-				if (e.repeat > 0f) e.due += e.repeat; else s_entries.Remove(e);
+				s_entries.Remove(e);
+				if (e.owner.m_destroyed) continue;
 				Messages.Call(e.owner, e.method, null, out bool found);
 				if (!found) Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
 			}

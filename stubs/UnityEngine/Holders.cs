@@ -6,75 +6,46 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	// Engine components that advance with the frame loop (animation, particles, audio, navigation).
+	// Engine components that advance with the frame loop (animation, particles, navigation).
 	internal interface ITicked { void Tick(float dt); }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal, Bold }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
-	public enum FullScreenMovieScalingMode { None, AspectFit, AspectFill, Fill }
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum FullScreenMovieControlMode { Hidden = 3 }
+	public enum FullScreenMovieScalingMode { AspectFill = 2 }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid = 2 }
 
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
-
-	public class Texture2D : Texture
-	{
-		byte[] m_data;
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		// Keeps the encoded image; reads the size from a PNG header.
-		public bool LoadImage(byte[] data)
-		{
-			m_data = data;
-			if (data != null && data.Length > 24 && data[0] == 0x89 && data[1] == (byte)'P')
-			{
-				width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
-				height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
-			}
-			return data != null && data.Length > 0;
-		}
-		public void Apply() { }
-	}
+	// Nothing is drawn, so a texture keeps no pixels.
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
-		public Material(Shader shader) { this.shader = shader; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
-		public Texture mainTexture { get; set; }
 		public int renderQueue { get; set; } = -1;
 		public void SetColor(string name, Color value) { if (name == "_Color") color = value; else m_props[name] = value; }
 		public void SetVector(string name, Vector4 value) { m_props[name] = value; }
-		public void SetFloat(string name, float value) { m_props[name] = value; }
-		public float GetFloat(string name) { return m_props.TryGetValue(name, out object v) ? (float)v : 0f; }
-		public void SetTexture(string name, Texture value) { if (name == "_MainTex") mainTexture = value; else m_props[name] = value; }
+		public void SetTexture(string name, Texture value) { m_props[name] = value; }
 		public bool HasProperty(string name) { return name == "_Color" || name == "_MainTex" || m_props.ContainsKey(name); }
 	}
 
 	public class Mesh : Object { }
-	public class Font : Object { }
 
 	public class Renderer : Component
 	{
-		Material[] m_materials = new Material[0];
-		public bool enabled { get; set; } = true;
-		public Material[] sharedMaterials { get { return m_materials; } set { m_materials = value ?? new Material[0]; } }
-		public Material sharedMaterial { get { return m_materials.Length > 0 ? m_materials[0] : null; } set { m_materials = value == null ? new Material[0] : new[] { value }; } }
-		public Material[] materials { get { return m_materials; } set { sharedMaterials = value; } }
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public bool enabled = true;
+		public Material[] sharedMaterials { get; set; } = new Material[0];
+		public Material[] materials { get { return sharedMaterials; } }
+		public Material material { get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; } }
 	}
-	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
 		public Transform[] bones { get; set; } = new Transform[0];
@@ -82,37 +53,33 @@ namespace UnityEngine
 	}
 	public class LineRenderer : Renderer
 	{
-		Vector3[] m_positions = new Vector3[2];
-		// Nothing is drawn: colours and widths are accepted.
+		// Nothing is drawn: colours, widths and positions are accepted.
 		public void SetColors(Color start, Color end) { }
 		public void SetWidth(float start, float end) { }
-		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_positions[index]; }
+		public void SetPosition(int index, Vector3 position) { }
 	}
 
 	public class Light : Behaviour
 	{
-		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
+		public Color color;
 	}
 
 	public static class RenderSettings
 	{
-		public static Color fogColor { get; set; } = Color.gray;
-		public static float fogStartDistance { get; set; }
-		public static float fogEndDistance { get; set; } = 300f;
+		public static Color fogColor { get; } = Color.gray;
+		public static float fogStartDistance, fogEndDistance;
 	}
 
+	// A perspective camera (nothing makes one orthographic).
 	public class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
-		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float nearClipPlane { get; set; } = 0.3f;
+		public float nearClipPlane { get; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
-		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public float depth { get; }
+		public int cullingMask { get; } = -1;
+		public Color backgroundColor;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { Rect r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
@@ -122,17 +89,17 @@ namespace UnityEngine
 		public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); } }
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
 
-		// Projection math from the camera's transform, field of view / orthographic size and viewport rect.
+		// Projection math from the camera's transform, field of view and viewport rect.
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * l.z;
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * l.z;
 			if (h == 0f) h = 1e-6f;
 			return new Vector3(l.x / (h * aspect) * 0.5f + 0.5f, l.y / h * 0.5f + 0.5f, l.z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{
-			float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z;
+			float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z;
 			Vector3 l = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
 			return transform.position + transform.rotation * l;
 		}
@@ -143,48 +110,33 @@ namespace UnityEngine
 		public Ray ViewportPointToRay(Vector3 v)
 		{
 			Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-			return new Ray(near, orthographic ? transform.forward : near - transform.position);
+			return new Ray(near, near - transform.position);
 		}
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
 	}
 
+	// No clip data is loaded (Resources.Load answers no clips), so nothing is heard.
 	public class AudioClip : Object
 	{
-		// Stand-in hook: the clip's length in seconds (set by whoever registers the clip).
-		public float length { get; set; }
+		public float length { get; }
 	}
 
-
-	public class AudioSource : Behaviour, ITicked
+	public class AudioSource : Behaviour
 	{
-		float m_left;
 		public AudioClip clip { get; set; }
-		public bool loop { get; set; }
+		public bool loop;
 		public float volume { get; set; } = 1f;
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
-		public float time { get; set; }
 		public void Play() { PlayDelayed(0f); }
-		public void PlayDelayed(float delay) { if (clip == null) return; isPlaying = true; time = 0f; m_left = delay + clip.length; }
+		public void PlayDelayed(float delay) { isPlaying = clip != null; }
 		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
-		public void Stop() { isPlaying = false; time = 0f; }
-		void ITicked.Tick(float dt)
-		{
-			if (!isPlaying) return;
-			m_left -= dt;
-			time += dt;
-			if (m_left > 0f) return;
-			if (loop && clip != null && clip.length > 0f) { m_left += clip.length; time = 0f; }
-			else Stop();
-		}
-		// Plays a clip at a point: a temporary object that goes away when the clip ends.
+		public void Stop() { isPlaying = false; }
+		// A temporary object holding the clip's source; it goes at the end of the frame.
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
 		{
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource s = go.AddComponent<AudioSource>();
+			AudioSource s = new GameObject("One shot audio").AddComponent<AudioSource>();
 			s.clip = clip; s.volume = volume; s.Play();
-			Object.Destroy(go, clip != null ? clip.length : 0f);
+			Object.Destroy(s.gameObject);
 		}
 	}
 
@@ -193,8 +145,8 @@ namespace UnityEngine
 		// Stand-in hook: the clip's length in seconds.
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
-		List<AnimationEvent> m_events = new List<AnimationEvent>();
-		public AnimationEvent[] events { get { return m_events.ToArray(); } set { m_events = new List<AnimationEvent>(value ?? new AnimationEvent[0]); } }
+		readonly List<AnimationEvent> m_events = new List<AnimationEvent>();
+		public AnimationEvent[] events { get { return m_events.ToArray(); } }
 		public void AddEvent(AnimationEvent evt) { m_events.Add(evt); }
 	}
 
@@ -208,7 +160,6 @@ namespace UnityEngine
 		public float length { get { return clip.length; } }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public int layer { get; set; }
 		public bool enabled { get; set; }
 		public WrapMode wrapMode { get; set; }
 	}
@@ -216,9 +167,9 @@ namespace UnityEngine
 	public class AnimationEvent
 	{
 		public string functionName { get; set; }
-		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
+		public string stringParameter { get; }
+		public float floatParameter { get; }
+		public int intParameter { get; }
 		public Object objectReferenceParameter { get; set; }
 		public float time { get; set; }
 		public AnimationState animationState { get; internal set; }
@@ -241,12 +192,11 @@ namespace UnityEngine
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public bool Play() { return clip != null && Play(m_states.FirstOrDefault(s => s.clip == clip)?.name ?? clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
 		{
 			AnimationState s = this[animation];
 			if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
-			foreach (AnimationState o in m_states) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.enabled = false;
+			foreach (AnimationState o in m_states) if (o != s) o.enabled = false; // all states share layer 0
 			m_queue.Clear();
 			s.enabled = true; s.time = 0f;
 			if (s.wrapMode == WrapMode.Default) s.wrapMode = wrapMode;
@@ -262,8 +212,6 @@ namespace UnityEngine
 			return s;
 		}
 		public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0f; } m_queue.Clear(); }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } }
-		public void Sample() { }
 
 		void ITicked.Tick(float dt)
 		{
@@ -273,8 +221,7 @@ namespace UnityEngine
 				if (!s.enabled) continue;
 				float from = s.time;
 				s.time += dt * s.speed;
-				WrapMode w = s.wrapMode;
-				bool looping = w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
+				bool looping = s.wrapMode == WrapMode.Loop;
 				FireEvents(s, from, looping ? s.time : Mathf.Min(s.time, s.length), looping);
 				if (!s.enabled) continue;
 				if (s.time >= s.length && !looping)
@@ -323,39 +270,32 @@ namespace UnityEngine
 	public class ParticleSystem : Component, ITicked
 	{
 		bool m_playing;
-		public float duration { get; set; } = 5f;
+		public float duration { get; } = 5f;
 		public bool loop { get; set; } = true;
 		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
-		public float startDelay { get; set; }
 		public float startSize { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public float emissionRate { get; set; } = 10f;
 		public bool enableEmission { get; set; } = true;
 		public float playbackSpeed { get; set; } = 1f;
 		public int particleCount { get { return m_playing && enableEmission ? Mathf.Max(1, (int)(emissionRate * Mathf.Min(time, duration))) : 0; } }
-		public bool isPlaying { get { return m_playing; } }
 
 		IEnumerable<ParticleSystem> All(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 		public void Play(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) { p.m_playing = true; p.time = 0f; } }
 		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) p.m_playing = false; }
-		public void Pause(bool withChildren = true) { Stop(withChildren); }
 		public void Clear(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) p.time = 0f; }
-		public bool IsAlive(bool withChildren = true) { return All(withChildren).Any(p => p.m_playing); }
 		void ITicked.Tick(float dt)
 		{
 			if (!m_playing) return;
 			time += dt * playbackSpeed;
-			if (!loop && time >= duration + startDelay) m_playing = false;
+			if (!loop && time >= duration) m_playing = false;
 		}
 	}
 
-	public struct LayerMask
+	public static class LayerMask
 	{
 		static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		public int value;
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 		// Project layers are settings the stand-in doesn't have: a new name gets the next free user layer.
 		public static int NameToLayer(string layerName)
 		{
@@ -372,8 +312,6 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 		public float distance { get; set; }
-		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	// Colliders are boxes in world space (from center, size and the transform); Raycast tests a ray against that box.
@@ -396,7 +334,7 @@ namespace UnityEngine
 				tmin = Mathf.Max(tmin, t1); tmax = Mathf.Min(tmax, t2);
 				if (tmin > tmax) return false;
 			}
-			hitInfo = new RaycastHit { point = ray.GetPoint(tmin), distance = tmin, collider = this };
+			hitInfo = new RaycastHit { point = ray.GetPoint(tmin), distance = tmin };
 			return true;
 		}
 	}
@@ -407,27 +345,24 @@ namespace UnityEngine
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale))); } }
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
 	}
+	// Upright (y axis) capsule around the transform's position.
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public int direction { get; set; } = 1;
 		public override Bounds bounds
 		{
 			get
 			{
-				Vector3 size = Vector3.one * 2f * radius;
-				size[direction] = Mathf.Max(height, 2f * radius);
-				return new Bounds(transform.TransformPoint(center), BoxCollider.Abs(Vector3.Scale(size, transform.lossyScale)));
+				Vector3 size = new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius);
+				return new Bounds(transform.position, BoxCollider.Abs(Vector3.Scale(size, transform.lossyScale)));
 			}
 		}
 	}
 
 	public class Rigidbody : Component
 	{
-		public bool useGravity { get; set; } = true;
-		public Vector3 velocity { get; set; }
+		public bool useGravity = true;
 	}
 
 	public static class Physics
@@ -457,7 +392,6 @@ namespace UnityEngine
 
 	public class NavMeshPath
 	{
-		public Vector3[] corners { get; internal set; } = new Vector3[0];
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
 	}
 
@@ -469,12 +403,6 @@ namespace UnityEngine
 			return true;
 		}
 		public static int GetNavMeshLayerFromName(string layerName) { return layerName == "Default" ? 0 : layerName == "Not Walkable" ? 1 : layerName == "Jump" ? 2 : -1; }
-		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
-		{
-			path.corners = new[] { sourcePosition, targetPosition };
-			path.status = NavMeshPathStatus.PathComplete;
-			return true;
-		}
 	}
 
 	public class NavMeshAgent : Behaviour, ITicked
@@ -482,35 +410,30 @@ namespace UnityEngine
 		Vector3 m_destination;
 		bool m_hasPath, m_stopped;
 		public float speed { get; set; } = 3.5f;
-		public float angularSpeed { get; set; } = 120f;
+		public float angularSpeed;
 		public float stoppingDistance { get; set; }
 		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		public bool updatePosition { get; set; } = true;
-		public Vector3 velocity { get; set; }
-		public Vector3 nextPosition { get { return transform.position; } set { transform.position = value; } }
+		public Vector3 velocity;
+		public Vector3 nextPosition { set { transform.position = value; } }
 		public bool pathPending { get { return false; } }
 		public NavMeshPathStatus pathStatus { get { return m_hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; } }
 		public float remainingDistance { get { return m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; } }
-		public Vector3 destination { get { return m_hasPath ? m_destination : transform.position; } set { SetDestination(value); } }
+		public Vector3 destination { set { SetDestination(value); } }
 
 		public bool SetDestination(Vector3 target) { m_destination = target; m_hasPath = true; m_stopped = false; return true; }
-		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { return NavMesh.CalculatePath(transform.position, targetPosition, -1, path); }
-		public void ResetPath() { m_hasPath = false; velocity = Vector3.zero; }
-		public void Stop() { m_stopped = true; velocity = Vector3.zero; }
-		public void Stop(bool stopUpdates) { Stop(); }
+		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { path.status = NavMeshPathStatus.PathComplete; return true; }
+		public void ResetPath() { m_hasPath = false; }
+		public void Stop() { m_stopped = true; }
 		public void Resume() { m_stopped = false; }
 		public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; return true; }
 
 		void ITicked.Tick(float dt)
 		{
-			if (!enabled || !m_hasPath || m_stopped) { velocity = Vector3.zero; return; }
+			if (!enabled || !m_hasPath || m_stopped) return;
 			Vector3 to = m_destination - transform.position;
 			float dist = to.magnitude;
-			if (dist <= Mathf.Max(stoppingDistance, 1e-3f)) { velocity = Vector3.zero; return; }
-			Vector3 step = to / dist * Mathf.Min(speed * dt, dist);
-			velocity = dt > 0f ? step / dt : Vector3.zero;
-			if (updatePosition) transform.position += step;
+			if (dist <= Mathf.Max(stoppingDistance, 1e-3f)) return;
+			transform.position += to / dist * Mathf.Min(speed * dt, dist);
 			if (new Vector3(to.x, 0f, to.z).sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(new Vector3(to.x, 0f, to.z));
 		}
 	}
@@ -523,13 +446,12 @@ namespace UnityEngine
 			Console.WriteLine("[movie] " + path);
 			return true;
 		}
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
 	}
 
 	// Immediate-mode debug GUI and gizmos: nothing is drawn, so no button is ever pressed.
 	public static class Gizmos
 	{
-		public static Color color { get; set; } = Color.white;
+		public static Color color;
 		public static void DrawCube(Vector3 center, Vector3 size) { }
 	}
 

@@ -10,23 +10,22 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Icelandic = 19, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown = 42 }
-	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Indonesian = 20, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Thai = 36, Turkish = 37 }
+	public enum LogType { Error = 0, Exception = 4 }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_done;
 		public bool isDone { get { return m_done; } }
 		public float progress { get { return m_done ? 1f : 0f; } }
-		public int priority { get; set; }
 	}
 
 	public static class Application
 	{
 		static readonly string s_root = Path.Combine(Path.GetTempPath(), "UnityStandIn");
-		static string s_dataPath = Directory.GetCurrentDirectory(), s_persistent = Path.Combine(s_root, "persistent"), s_cache = Path.Combine(s_root, "cache"), s_streaming;
+		static string s_dataPath = Directory.GetCurrentDirectory(), s_persistent = Path.Combine(s_root, "persistent"), s_cache = Path.Combine(s_root, "cache");
 		static readonly List<string> s_sceneNames = new List<string>();
 		static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
 
@@ -34,17 +33,13 @@ namespace UnityEngine
 		public static string dataPath { get { return s_dataPath; } set { s_dataPath = value; } }
 		public static string persistentDataPath { get { Directory.CreateDirectory(s_persistent); return s_persistent; } set { s_persistent = value; } }
 		public static string temporaryCachePath { get { Directory.CreateDirectory(s_cache); return s_cache; } set { s_cache = value; } }
-		public static string streamingAssetsPath { get { return s_streaming ?? Path.Combine(s_dataPath, "StreamingAssets"); } set { s_streaming = value; } }
+		public static string streamingAssetsPath { get { return Path.Combine(s_dataPath, "StreamingAssets"); } }
 		// Stand-in hooks: platform and language the run pretends to be on.
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Korean;
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName { get; private set; } = "";
-		public static int loadedLevel { get; private set; }
-		// Stand-in hooks: Quit and OpenURL are recorded (and printed) instead of acting on a device.
-		public static bool quitRequested { get; private set; }
-		public static string lastOpenedURL { get; private set; }
 
 		// Stand-in hook: build(), run when LoadLevel/LoadLevelAsync loads sceneName, puts the scene's objects in place.
 		public static void RegisterSceneBuilder(string sceneName, Action build)
@@ -66,16 +61,16 @@ namespace UnityEngine
 			EngineLoop.UnloadScene();
 			if (!s_sceneNames.Contains(name)) s_sceneNames.Add(name);
 			loadedLevelName = name;
-			loadedLevel = s_sceneNames.IndexOf(name);
 			Console.WriteLine("[scene] " + name);
 			if (s_builders.TryGetValue(name, out Action build)) build();
-			Lifecycle.CallAllWithArg("OnLevelWasLoaded", loadedLevel);
+			Lifecycle.CallAllWithArg("OnLevelWasLoaded", s_sceneNames.IndexOf(name));
 		}
 
-		internal static void ResetScene() { loadedLevelName = ""; loadedLevel = 0; quitRequested = false; }
+		internal static void ResetScene() { loadedLevelName = ""; s_builders.Clear(); }
 
-		public static void Quit() { quitRequested = true; Console.WriteLine("[quit]"); }
-		public static void OpenURL(string url) { lastOpenedURL = url; Console.WriteLine("[openurl] " + url); }
+		// Quit and OpenURL are printed instead of acting on a device.
+		public static void Quit() { Console.WriteLine("[quit]"); }
+		public static void OpenURL(string url) { Console.WriteLine("[openurl] " + url); }
 	}
 
 	// Kept in PlayerPrefs.txt under persistentDataPath, one "type<TAB>key<TAB>value" line per key (key and value escaped).
@@ -124,14 +119,12 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public class TextAsset : Object
 	{
 		readonly byte[] m_bytes;
 		public TextAsset(string name, byte[] bytes) { this.name = name; m_bytes = bytes; }
-		public byte[] bytes { get { return m_bytes; } }
 		public string text { get { return new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true).ReadToEnd(); } }
 		public override string ToString() { return text; }
 	}
@@ -139,7 +132,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> s_registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly string[] s_textExtensions = { "", ".txt", ".bytes", ".csv", ".json", ".xml" };
+		static readonly string[] s_textExtensions = { ".txt", ".xml" };
 
 		// Stand-in hook: makes Load(path) answer this asset (prefabs, textures, clips the scene would ship).
 		public static void Register(string path, Object asset) { s_registered[path] = asset; }
@@ -149,25 +142,10 @@ namespace UnityEngine
 		{
 			if (s_registered.TryGetValue(path, out Object o) && o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
 			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) return null;
-			string file = FindFile(Path.Combine(Application.dataPath, "Resources"), path);
-			return file == null ? null : new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
-		}
-
-		// Tries the extensions a TextAsset may have; falls back to a case-insensitive match, as the engine's lookup is.
-		internal static string FindFile(string dir, string path)
-		{
 			foreach (string ext in s_textExtensions)
 			{
-				string f = Path.Combine(dir, path + ext);
-				if (File.Exists(f)) return f;
-			}
-			if (!Directory.Exists(dir)) return null;
-			string want = path.Replace('\\', '/').ToLowerInvariant();
-			foreach (string f in Directory.EnumerateFiles(dir, "*", SearchOption.AllDirectories))
-			{
-				string rel = Path.GetRelativePath(dir, f).Replace('\\', '/').ToLowerInvariant();
-				foreach (string ext in s_textExtensions)
-					if (rel == want + ext) return f;
+				string file = Path.Combine(Application.dataPath, "Resources", path + ext);
+				if (File.Exists(file)) return new TextAsset(Path.GetFileName(path), File.ReadAllBytes(file));
 			}
 			return null;
 		}
@@ -182,7 +160,6 @@ namespace UnityEngine
 
 		// A bundle file is read as a zip archive of its assets; text entries load as TextAssets, other kinds come from Resources.Register.
 		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? new AssetBundle(path) : null; }
-		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type)
 		{
 			if (m_destroyed) return null;
@@ -217,42 +194,16 @@ namespace UnityEngine
 		}
 	}
 
+	// Fields sent url-encoded.
 	public sealed class WWWForm
 	{
 		readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-		readonly List<(string name, byte[] data, string file, string mime)> m_files = new List<(string, byte[], string, string)>();
-		readonly string m_boundary = "----StandInBoundary" + Guid.NewGuid().ToString("N");
 
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { m_files.Add((fieldName, contents, fileName, mimeType)); }
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				return new Dictionary<string, string> { ["Content-Type"] = m_files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=" + m_boundary };
-			}
-		}
 
 		public byte[] data
 		{
-			get
-			{
-				if (m_files.Count == 0)
-					return Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value))));
-				MemoryStream m = new MemoryStream();
-				void W(string s) { byte[] b = Encoding.UTF8.GetBytes(s); m.Write(b, 0, b.Length); }
-				foreach (var f in m_fields) W("--" + m_boundary + "\r\nContent-Disposition: form-data; name=\"" + f.Key + "\"\r\n\r\n" + f.Value + "\r\n");
-				foreach (var f in m_files)
-				{
-					W("--" + m_boundary + "\r\nContent-Disposition: form-data; name=\"" + f.name + "\"; filename=\"" + (f.file ?? f.name + ".dat") + "\"\r\nContent-Type: " + (f.mime ?? "application/octet-stream") + "\r\n\r\n");
-					m.Write(f.data, 0, f.data.Length);
-					W("\r\n");
-				}
-				W("--" + m_boundary + "--\r\n");
-				return m.ToArray();
-			}
+			get { return Encoding.UTF8.GetBytes(string.Join("&", m_fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); }
 		}
 	}
 
@@ -267,12 +218,10 @@ namespace UnityEngine
 		string m_error;
 		bool m_disposed;
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url) : this(url, null, null) { }
+		public WWW(string url, WWWForm form) : this(url, form.data, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			m_task = Fetch(url, postData, headers);
 			lock (s_pending) s_pending.Add(m_task);
 		}
@@ -289,9 +238,11 @@ namespace UnityEngine
 					return;
 				}
 				HttpRequestMessage req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-				if (postData != null) req.Content = new ByteArrayContent(postData);
-				if (postData != null && (headers == null || !headers.ContainsKey("Content-Type")))
+				if (postData != null)
+				{
+					req.Content = new ByteArrayContent(postData);
 					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+				}
 				if (headers != null)
 					foreach (var h in headers)
 						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value) && req.Content != null)
@@ -319,27 +270,22 @@ namespace UnityEngine
 		void Check() { if (m_disposed) throw new NullReferenceException("WWW class has already been disposed."); }
 		internal bool DoneOrDisposed { get { return m_disposed || m_task.IsCompleted; } }
 
-		public string url { get; private set; }
 		public bool isDone { get { Check(); return m_task.IsCompleted; } }
 		public float progress { get { Check(); return m_task.IsCompleted ? 1f : 0f; } }
 		public string error { get { Check(); return m_task.IsCompleted ? m_error : null; } }
 		public byte[] bytes { get { Check(); return m_task.IsCompleted ? m_bytes ?? new byte[0] : new byte[0]; } }
 		public string text { get { Check(); return m_task.IsCompleted && m_bytes != null ? new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true).ReadToEnd() : ""; } }
-		public Texture2D texture { get { Check(); Texture2D t = new Texture2D(2, 2); if (m_task.IsCompleted && m_bytes != null) t.LoadImage(m_bytes); return t; } }
+		public Texture2D texture { get { Check(); return new Texture2D(); } }
 		public void Dispose() { if (m_disposed) return; m_disposed = true; m_cancel.Cancel(); }
-
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message ?? "Null"); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -355,30 +301,20 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
+		public Vector2 position { get; }
+		public Vector2 deltaPosition { get; }
 	}
 
-	// Input holds what a test sets through the stand-in hooks below; with nothing set there is no touch, key or button.
+	// No touch screen, keyboard or mouse: nothing is ever touched or pressed.
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> s_keysUp = new HashSet<KeyCode>();
-		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
-		static readonly bool[] s_buttons = new bool[3];
-
-		// Stand-in hooks
-		public static Touch[] touches { get; set; } = new Touch[0];
-		public static Vector3 mousePosition { get; set; }
-		public static void SetKeyUp(KeyCode key, bool releasedThisFrame) { if (releasedThisFrame) s_keysUp.Add(key); else s_keysUp.Remove(key); }
-		public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
-		public static void SetMouseButton(int button, bool down) { s_buttons[button] = down; }
-
-		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool GetKeyUp(KeyCode key) { return s_keysUp.Contains(key); }
-		public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
-		public static bool GetMouseButton(int button) { return s_buttons[button]; }
+		public static Vector3 mousePosition { get; }
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static float GetAxis(string axisName) { return 0f; }
+		public static bool GetMouseButton(int button) { return false; }
 	}
 
-	public enum KeyCode { None = 0, A = 97 }
+	public enum KeyCode { A = 97 }
 }

@@ -12,8 +12,7 @@ namespace BestHTTP
 
 	public class HTTPRequest
 	{
-		internal Uri Uri { get; private set; }
-		internal HTTPRequest(Uri uri) { Uri = uri; }
+		internal HTTPRequest() { }
 	}
 
 	public class HTTPResponse
@@ -33,8 +32,8 @@ namespace BestHTTP
 		/// <summary>Starts a GET of url; callback gets the response, or null when no answer came.</summary>
 		public static HTTPRequest SendRequest(string url, OnRequestFinishedDelegate callback)
 		{
-			HTTPRequest request = new HTTPRequest(new Uri(url));
-			Task<HTTPResponse> fetch = Fetch(request.Uri);
+			HTTPRequest request = new HTTPRequest();
+			Task<HTTPResponse> fetch = Fetch(new Uri(url));
 			if (s_delegator == null)
 			{
 				GameObject go = new GameObject("HTTP Update Delegator");

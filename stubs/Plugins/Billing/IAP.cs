@@ -42,7 +42,6 @@ namespace NetmarbleS.IAP
 		public string getItemId() { return itemId; }
 		public string getAmount() { return amount; }
 		public string getCurrencySymbol() { return currencySymbol; }
-		public override string ToString() { return itemId + " " + currencySymbol + " " + amount; }
 	}
 
 	public class SkuData

@@ -19,11 +19,11 @@ namespace Boomlagoon.JSON
 		internal bool Boolean { get; private set; }
 
 		internal JSONValue(JSONValueType type) { Type = type; }
-		public JSONValue(string str) { Type = str == null ? JSONValueType.Null : JSONValueType.String; Str = str; }
+		JSONValue(string str) { Type = str == null ? JSONValueType.Null : JSONValueType.String; Str = str; }
 		public JSONValue(double number) { Type = JSONValueType.Number; Number = number; }
-		public JSONValue(bool boolean) { Type = JSONValueType.Boolean; Boolean = boolean; }
+		JSONValue(bool boolean) { Type = JSONValueType.Boolean; Boolean = boolean; }
 		public JSONValue(JSONObject obj) { Type = obj == null ? JSONValueType.Null : JSONValueType.Object; Obj = obj; }
-		public JSONValue(JSONArray array) { Type = array == null ? JSONValueType.Null : JSONValueType.Array; Array = array; }
+		JSONValue(JSONArray array) { Type = array == null ? JSONValueType.Null : JSONValueType.Array; Array = array; }
 
 		public static implicit operator JSONValue(string str) { return new JSONValue(str); }
 		public static implicit operator JSONValue(double number) { return new JSONValue(number); }
@@ -208,7 +208,6 @@ namespace Boomlagoon.JSON
 		public JSONValue this[string key] { get { int i = IndexOf(key); return i >= 0 ? values[i].Value : null; } }
 
 		public bool ContainsKey(string key) { return IndexOf(key) >= 0; }
-		public void Clear() { values.Clear(); }
 
 		public string GetString(string key) { JSONValue v = this[key]; return v == null ? null : v.Str; }
 		public double GetNumber(string key) { JSONValue v = this[key]; return v == null ? 0 : v.Number; }

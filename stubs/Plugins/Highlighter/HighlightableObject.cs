@@ -1,11 +1,8 @@
-// Stands in for the highlighting component (HighlightableObject): nothing is drawn; it keeps whether the constant highlight is on and its colour.
+// Stands in for the highlighting component (HighlightableObject): nothing is drawn, so turning the outline on or off does nothing.
 using UnityEngine;
 
 public class HighlightableObject : MonoBehaviour
 {
-	public bool constantOn;
-	public Color constantColor;
-
-	public void ConstantOn(Color color) { constantOn = true; constantColor = color; }
-	public void ConstantOff() { constantOn = false; }
+	public void ConstantOn(Color color) { }
+	public void ConstantOff() { }
 }

@@ -13,10 +13,6 @@ public class NMSDKPlugin
 	public enum ChannelingModeIOS { ConnectToChannel }
 	public ChannelingModeIOS channelingModeIOS = ChannelingModeIOS.ConnectToChannel;
 
-	// Settings of this stand-in: the SDK zone ("real" or "dev") and the player's region (a value of the game's CDNcountry; 0 = none).
-	public string sdkZone = "real";
-	public int region;
-
 	const string KEY_PID = "NMSDKPlugin.PID", KEY_SAVED_PID = "NMSDKPlugin.SavedPID";
 
 	static void Log(string what) { Debug.Log("[NMSDKPlugin] " + what); }
@@ -31,8 +27,9 @@ public class NMSDKPlugin
 	/// <summary>No channel is ever connected, so there is no channel id.</summary>
 	public string GetCID(NMChannel channel) { return null; }
 
-	public string GetSDKZone() { return sdkZone; }
-	public int GetRegionEnum() { return region; }
+	// A store build runs in the "real" zone (not "dev"); the guest has picked no region (CDNcountry.None).
+	public string GetSDKZone() { return "real"; }
+	public int GetRegionEnum() { return 0; }
 	public bool IsDevZone() { return GetSDKZone() == "dev"; }
 	public string GetSDKGameCode() { return NMConfiguration.GetGameCode(); }
 

@@ -92,16 +92,12 @@ public class NMCipher
 	public NMCipher(NMCipherType type, string secretKey, string initVector) { CipherType = type; }
 }
 
-/// <summary>The SDK's configuration; the values are settings of this stand-in.</summary>
+/// <summary>The SDK's configuration: no game code or region mode is set, and the player id is not fixed.</summary>
 public static class NMConfiguration
 {
-	public static string gameCode = string.Empty;
-	public static string regionMode = string.Empty;
-	public static bool useFixedPlayerID;
-
-	public static string GetGameCode() { return gameCode; }
-	public static string GetRegionMode() { return regionMode; }
-	public static bool GetUseFixedPlayerID() { return useFixedPlayerID; }
+	public static string GetGameCode() { return string.Empty; }
+	public static string GetRegionMode() { return string.Empty; }
+	public static bool GetUseFixedPlayerID() { return false; }
 }
 
 public static class NMEditorConstants
