@@ -71,10 +71,12 @@ public class TableTests
 		Assert.True(fw._WaveTable.GetData(1, out WaveData wave)); Assert.Equal(81012, wave.arr_iNpcTableID[0]);
 		Assert.True(fw._WaveRewardTable.GetData(1, out RankRewardInfo waveReward)); Assert.Equal(500, waveReward.RewardCount);
 		Assert.True(fw._WaveRecordRewardTable.GetData(10, out RankRewardInfo waveRecord)); Assert.Equal(81012, waveRecord.iTableID);
+		Assert.False(fw._WaveRecordRewardTable.GetData(1, out _));	// a wave whose record gives nothing (reward type 0) is left out
 		Assert.Equal(GuildBattleRewardRatingResultType.Win, fw._GuildBattleRewardRating.GetDataList()[0].GUILD_BATTLE_REWARD_RATING_RESULT);
 		Assert.True(fw._ChallengeModeTable.GetData(1, out ChallengeModeData challenge)); Assert.Equal("PVP", challenge.ChallengeName);
 		Assert.True(fw._TreasureBoxTable.GetData(1, out TreasureBoxInfo box)); Assert.Equal(30, box.time);
 		Assert.True(fw._AttendTable.GetData(0, out AttendTableInfo attend, eAttendType.AttendOneDay)); Assert.Equal("icon_gold", attend.icon);
+		Assert.True(fw._AttendTable.GetData(27, out attend, eAttendType.AttendOneDay));	// days are keyed by their place among the rows of one user type
 		Assert.True(fw._GrowGuideTable.GetData(1, out GrowGuideData guide)); Assert.Equal("guide_01", guide.ImageName[0]);
 		Assert.True(fw._LoadingDisplayTable.GetData(1, out LoadingDisplayData loading)); Assert.Equal("loading_01", loading.ImageName[0]);
 		Assert.True(fw._DurationVfxTable.GetData(11, out EffectDurationVfxData vfx)); Assert.Equal("FX_Stun", vfx.durationVfx);
