@@ -58,7 +58,7 @@ public class TableTests
 		Assert.True(fw._StageTable.GetData(1, out StageData stage)); Assert.Equal("Forest of Beginnings", stage.CategoryName); Assert.Equal(2, stage.NextDungeon);
 		Assert.True(fw._RewardTable.GetData(1, out RewardData reward)); Assert.Equal(81012, reward.npcIDs[0]); Assert.Equal(20, reward.iNpcExp); Assert.Equal(PropertyType.Fire, reward.stageProperty);
 		Assert.True(fw._StageRewardTable.GetData(1, out StageRewardData stageReward)); Assert.Equal(100, stageReward.m_iRewardValue);
-		Assert.True(fw._StageMissionRewardTable.GetData(100001, out StageMissionRewardData missionReward)); Assert.Equal(300010100u, missionReward.RewardItemTableID[0]);
+		Assert.True(fw._StageMissionRewardTable.GetData(100001, out StageMissionRewardData missionReward)); Assert.Equal((uint)CashUseType.Juwel, missionReward.RewardItemTableID[0]);
 		Assert.True(fw._StartRewardDataTable.GetData(901000001, out StartRewardData start)); Assert.Equal(101010100, start.dicStartPartsState[PartsType.Weapon_P].iTableID); Assert.Equal(10, start.iStartGarnet);
 		Assert.True(fw._CashShopTable.GetData(301, out CashShopData shop)); Assert.Equal(600, shop.count);
 		Assert.Equal(81012, Assert.Single(fw._GachaListConverter.gachaNpcMap[9001][8101].npcDataList));
@@ -77,6 +77,6 @@ public class TableTests
 		Assert.True(fw._AttendTable.GetData(0, out AttendTableInfo attend, eAttendType.AttendOneDay)); Assert.Equal("icon_gold", attend.icon);
 		Assert.True(fw._GrowGuideTable.GetData(1, out GrowGuideData guide)); Assert.Equal("guide_01", guide.ImageName[0]);
 		Assert.True(fw._LoadingDisplayTable.GetData(1, out LoadingDisplayData loading)); Assert.Equal("loading_01", loading.ImageName[0]);
-		Assert.True(fw._DurationVfxTable.GetData(11, out EffectDurationVfxData vfx)); Assert.Equal("FX_Stun", vfx.durationVfx);
+		Assert.True(fw._DurationVfxTable.GetData((int)EffectType.Stun, out EffectDurationVfxData vfx)); Assert.Equal("FX_Stun", vfx.durationVfx);
 	}
 }
