@@ -49,7 +49,7 @@ public class TableTests
 		Assert.True(fw._NpcAbilityTable.GetData(902, out NpcAbilityData ability)); Assert.Equal(1, ability.iCalculType);
 		Assert.True(fw._NPCEnchantTabel.GetData(2, out NPCEnchantData enchant)); Assert.Equal(5u, enchant.stonecount[4]);
 		Assert.True(fw._NPCPositionTable.GetData("Stage_02", "Stage_02", "Entity1", 0, out NPCPositionData position)); Assert.Equal(3, position.npcLevel);
-		Assert.Equal(81012, fw._NPCPositionTable.getStageNpcList("Stage_020")[8101].npcTableID);
+		Assert.Equal(81013, fw._NPCPositionTable.getStageNpcList("Stage_020")[8101].npcTableID);	// the boss outranks the grade 2 of its kind
 		Assert.True(fw._WeaponTable.GetData(101010100, out WeaponData weapon)); Assert.Equal("Iron Sword", weapon.Name); Assert.Equal("A plain sword, good enough to start.", weapon.Caption);
 		Assert.True(fw._ArmorTable.GetData(201000100, out ArmorData armor)); Assert.Equal(8, armor.ArmorClassPhysical);
 		Assert.True(fw._AccessoryTable.GetData(300010100, out AccessoryData accessory)); Assert.Equal(StatAccessory.statType2, accessory.statType[0]);
