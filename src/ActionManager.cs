@@ -122,16 +122,16 @@ public class ActionManager
 				break;
 			// The counting events carry how many were done at once.
 			case eGameEventAction.Action_DailyMissionClear:
-				Send(action, eMissionType.Mission_DailyMissionClear, iValue1);
+				SendClear(action, eMissionType.Mission_DailyMissionClear, iValue1);
 				break;
 			case eGameEventAction.Action_WeeklyMissionClear:
-				Send(action, eMissionType.Mission_WeeklyMissionClear, iValue1);
+				SendClear(action, eMissionType.Mission_WeeklyMissionClear, iValue1);
 				break;
 			case eGameEventAction.Action_MonthlyMissionClear:
-				Send(action, eMissionType.Mission_MonthlyMissionClear, iValue1);
+				SendClear(action, eMissionType.Mission_MonthlyMissionClear, iValue1);
 				break;
 			case eGameEventAction.Action_QuestMissionComplete:
-				Send(action, eMissionType.Mission_QuestMissionComplete, iValue1);
+				SendClear(action, eMissionType.Mission_QuestMissionComplete, iValue1);
 				break;
 			case eGameEventAction.Action_GetGearItem:
 				Send(action, eMissionType.Mission_GetGearItem, iValue1);
@@ -200,6 +200,16 @@ public class ActionManager
 			Send(action, eMissionType.Mission_Try_Gacha_Use_FriendShip, 1);
 		else if (shopData.juwel > 0)
 			Send(action, eMissionType.Mission_Try_Gacha_Use_Garnet, 1);
+	}
+
+	/// <summary>
+	/// A mission reward waits (CommonWebPacketProcess.Recv_Packet_MissionComplete_Co) until the clears
+	/// it made are counted; they are counted on the device at once, so its wait ends here.
+	/// </summary>
+	void SendClear(eGameEventAction action, eMissionType missionType, int iCount)
+	{
+		Send(action, missionType, iCount);
+		CommonWebPacketProcess.kInst.MissionCompleteUpdateEndFunc();
 	}
 
 	void Send(eGameEventAction action, eMissionType missionType, long count, int iClass = 0, int iCheckValue = 0)

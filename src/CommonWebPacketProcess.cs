@@ -786,8 +786,7 @@ public class CommonWebPacketProcess : MonoBehaviour
                     if (iQuestMissionCompleteCount > 0)
                     {
                         // Each effect sets the wait flag and yields frames until
-                        // MissionCompleteUpdateEndFunc clears it. If nothing calls that method,
-                        // the coroutine waits forever and the callback below never runs.
+                        // MissionCompleteUpdateEndFunc clears it (ActionManager, once the clears are counted).
                         m_bWaitMissionCompleteUpdate = true;
 
                         ActionManager.kInst.Play(eGameEventAction.Action_QuestMissionComplete, iQuestMissionCompleteCount);

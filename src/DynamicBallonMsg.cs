@@ -268,7 +268,7 @@ public class DynamicBallonMsg : MonoBehaviour
         if (m_BallonObject != null)
         {
             GameFramework.Instance.Panel_close(string.Empty, PanelType.None);
-            Destroy(m_BallonObject);
+            Destroy(m_BallonObject.gameObject);
             m_BallonObject = null;
         }
     }

@@ -132,7 +132,7 @@ public class DynamicSingleIconMsg : MonoBehaviour
         {
             // The close call is paired with the Panel_add made when the box was shown.
             GameFramework.Instance.Panel_close(string.Empty, PanelType.None);
-            Destroy(m_SingleIconBox);
+            Destroy(m_SingleIconBox.gameObject);
             m_SingleIconBox = null;
         }
     }

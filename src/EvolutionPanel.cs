@@ -309,6 +309,7 @@ public class EvolutionPanel : MonoBehaviour
 
         // 진화 비용 초기화..
         evolutionCost = 0;
+        m_labelPrice.text = "0";
 
         ResetCardInfoList();
         ResetMaterialCardInfoList();

@@ -326,11 +326,14 @@ public partial class GameFramework
 	/// <summary>
 	/// Finds the set bonuses the troops in the party earn. A set applies when every condition it
 	/// names is met by at least its count of party troops; of the sets of one type only the highest
-	/// grade is kept. charList holds the troops meeting the set's conditions.
+	/// grade is kept. charList holds the troops meeting the set's conditions. The troops' Equip
+	/// follows the active party group first, as the group may have been switched.
 	/// </summary>
 	public void UpdateSynergyInfo()
 	{
 		synergyInfoList.Clear();
+		foreach (CharKey key in supplyCharList)
+			key.Equip = GameUtil.IsPartyEquipGroup(key.genericID);
 		if (_SetTable == null)
 			return;
 

@@ -104,12 +104,14 @@ public partial class GameFramework
 
 	/// <summary>
 	/// Back to the loading scene with the received data dropped, as after a language change or a
-	/// session error; the login and the patch check run again there.
+	/// session error; the login choice, the patch check and the tables (in the chosen language) run again there.
 	/// </summary>
 	public void GotoFirstScene()
 	{
 		prevPanelListClear();
 		RecvGlobalValue.ClearAllRecvData();
+		RecvGlobalValue.g_loginReady = false;
+		LoadingCharSelectScene.m_bFirst = true;
 		GotoScene(LOADING_SCENE, false, false);
 	}
 

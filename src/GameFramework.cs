@@ -472,17 +472,12 @@ public partial class GameFramework : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A coupon was used: what it gave is fetched again with the character info and the top bar
-	/// redrawn.
+	/// A coupon was used in the publisher's coupon view: the game server is told, and its reward
+	/// goes to the mail.
 	/// </summary>
 	public void CallbackCoupon()
 	{
-		CommonWebPacketProcess.kInst.Send_Packet_CharInfo(UpdateTopMenu);
-	}
-
-	void UpdateTopMenu()
-	{
-		TopMenuPanel.UpdateUI();
+		CommonWebPacketProcess.kInst.SendPacket_FenretoCoupon();
 	}
 
 	/// <summary>

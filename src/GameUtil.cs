@@ -2427,10 +2427,8 @@ public class GameUtil : MonoBehaviour
             {
                 return 0;
             }
-            // Whenever either argument is null the result is -1, even when the other one is also
-            // non-null on the opposite side. A sort therefore can't rely on a stable order for
-            // null entries.
-            return -1;
+            // An empty entry sorts after a troop, so the troops keep their slot order at the front.
+            return 1;
         }
         else if (null == b)
         {
@@ -2467,7 +2465,7 @@ public class GameUtil : MonoBehaviour
             {
                 return 0;
             }
-            return -1;
+            return 1;
         }
         else if (null == b)
         {

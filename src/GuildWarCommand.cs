@@ -84,6 +84,7 @@ public class GuildWarCommand : MonoBehaviour {
 		isExpanded = false;
 		// The strategy comes from the button's ButtonIndex, which must match its slot in the enum.
 		battleStrategy = (BattleStrategy)button.GetComponent<ButtonIndex>().index;
+		GameManager.instance.m_gamePanel.SetBattleStrategy((int)battleStrategy);
 		foreach(UIButton button2 in commandButtons) {
 			button2.gameObject.SetActive(true);
 			button2.GetComponent<TweenPosition>().PlayReverse();

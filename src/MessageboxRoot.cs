@@ -7,9 +7,11 @@ public class MessageboxRoot : MonoBehaviour
 
     private void Awake()
     {
-        // Every root registers, so the last one to wake becomes the message box parent, while
-        // instance only tracks the center anchor.
+        // Every root registers, so the last one to wake becomes the parent of message boxes,
+        // balloons and icon boxes, while instance only tracks the center anchor.
         DynamicUIManager.g_MessageBoxRoot = transform;
+        DynamicBallonMsg.m_TransformRoot = transform;
+        DynamicSingleIconMsg.m_TransformRoot = transform;
 
         if(gameObject.name.Equals("AnchorCenter"))
         {

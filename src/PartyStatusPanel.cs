@@ -2680,7 +2680,7 @@ public class PartyStatusPanel : MonoBehaviour
                 }
                 // Clearing all group bits takes the hero out of every group.
                 recvNpc.iEquipClass = 0;
-                GameFramework.Instance.EquipsupplyCharList(m_SelPartyChar, false);
+                GameFramework.Instance.EquipsupplyCharList(m_SelPartyChar, true);
                 charList.UpdateList();
                 charInven.UpdateList();
                 NPCData npcdata;

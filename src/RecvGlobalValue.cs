@@ -1236,12 +1236,16 @@ public static class RecvGlobalValue
 
     public static CharKey RecvCharDataToCharKey(RecvCharData kCharData)
     {
-        return new CharKey()
+        CharKey charKey = new CharKey()
         {
             TableID = kCharData.iPlayerID,
                 EXP = kCharData.iEXP,
                 genericID = kCharData.iSeq,
         };
+        // The hero's two skill slots in slot order, -1 for an empty one (as ScrollViewPlayerSkill keeps them).
+        if (kCharData.iSkillID1 > 0 || kCharData.iSkillID2 > 0)
+            charKey.equipSkills.AddRange(new int[] { kCharData.iSkillID1 > 0 ? kCharData.iSkillID1 : -1, kCharData.iSkillID2 > 0 ? kCharData.iSkillID2 : -1 });
+        return charKey;
     }
 
     public static CharKey TableIDToCharKey(int iTableID)
@@ -1595,9 +1599,20 @@ public static class RecvGlobalValue
         }
     }
 
+    /// <summary>
+    /// The level-up panel (loaded by VipLevelUp) over the message box root; it shows the old and new
+    /// grade and takes the new one.
+    /// </summary>
     public static void ShowVipLevelUpPanel(int ChangeLevel)
     {
+        if (m_VipLevelUpPrefab == null)
+            return;
 
+        VipLevelUp panel = UnityEngine.Object.Instantiate(m_VipLevelUpPrefab) as VipLevelUp;
+        panel.transform.parent = DynamicUIManager.g_MessageBoxRoot;
+        panel.transform.localScale = Vector3.one;
+        panel.transform.localPosition = Vector3.zero;
+        panel.SetVipLevel(g_iVipGrade, ChangeLevel);
     }
 
     public static int g_iRevivalCash = 0;

@@ -3,8 +3,8 @@ using System;
 using Boomlagoon.JSON;
 
 /// <summary>
-/// Skill list for the hero. equipSkills stores indices into the hero's SkillTableIDs, not skill
-/// IDs, and -1 marks an empty slot.
+/// Skill list for the hero. equipSkills stores skill table IDs, as the hero image and the battle
+/// read them, and -1 marks an empty slot.
 /// </summary>
 public class ScrollViewPlayerSkill : MonoBehaviour {
 	public Transform prefab;
@@ -44,8 +44,7 @@ public class ScrollViewPlayerSkill : MonoBehaviour {
 
 			bool skillEquipped = false;
 			foreach(int equipSkill in GameFramework.Instance.PlayerKey.equipSkills) {
-				// The comparison is against the table index i, matching how equipSkills is stored.
-				if(equipSkill == i) {
+				if(equipSkill == gameData.SkillTableIDs[i]) {
 					skillEquipped = true;
 					break;
 				}
@@ -101,7 +100,7 @@ public class ScrollViewPlayerSkill : MonoBehaviour {
 		bool equipSkillFound = false;
 		//슬롯에 새로 넣을 스킬이 이미 있는지 확인한다
 		foreach(int equipSkill in GameFramework.Instance.PlayerKey.equipSkills) {
-			if(equipSkill == skillInGameData) {
+			if(equipSkill == skillTableID) {
 				equipSkillFound = true;	
 				equipSkillIndex = count;
 				break;
@@ -137,9 +136,9 @@ public class ScrollViewPlayerSkill : MonoBehaviour {
 				}
 				// This guard only stops a duplicate of slot 0. A skill already in slot 1 was
 				// caught above as an equipped skill.
-				if(GameFramework.Instance.PlayerKey.equipSkills[0] != skillInGameData) {
-					GameFramework.Instance.PlayerKey.equipSkills[equipSkillIndex] = skillInGameData;
-					Send_Packet_EquipSkill (equipSkillIndex, skillInGameData);
+				if(GameFramework.Instance.PlayerKey.equipSkills[0] != skillTableID) {
+					GameFramework.Instance.PlayerKey.equipSkills[equipSkillIndex] = skillTableID;
+					Send_Packet_EquipSkill (equipSkillIndex, skillTableID);
 				}
 			}
 			//스킬을 2개 미만으로 장참한 경우
@@ -159,12 +158,12 @@ public class ScrollViewPlayerSkill : MonoBehaviour {
 				if(equipSkillIndex < 0) {
 					// The index is the count before Add, so the packet and the list agree on the
 					// new slot position.
-					Send_Packet_EquipSkill(GameFramework.Instance.PlayerKey.equipSkills.Count, skillInGameData);
-					GameFramework.Instance.PlayerKey.equipSkills.Add(skillInGameData);
+					Send_Packet_EquipSkill(GameFramework.Instance.PlayerKey.equipSkills.Count, skillTableID);
+					GameFramework.Instance.PlayerKey.equipSkills.Add(skillTableID);
 				}
 				else {
-					Send_Packet_EquipSkill(equipSkillIndex, skillInGameData);
-					GameFramework.Instance.PlayerKey.equipSkills[equipSkillIndex] = skillInGameData;
+					Send_Packet_EquipSkill(equipSkillIndex, skillTableID);
+					GameFramework.Instance.PlayerKey.equipSkills[equipSkillIndex] = skillTableID;
 				}
 			}
 			playerImage.HighlightSkillItem (skillTableID);

@@ -87,17 +87,27 @@ public class UIButton : UIButtonColor
 			Collider col = GetComponent<Collider>();
 			if (col != null) col.enabled = value;
 			SetState(value ? State.Normal : State.Disabled);
+			if (value) ShowNormalSprite();
 		}
 	}
 
+	string mNormalSprite;
+
+	// The sprite the button shows while enabled (its sprite's name at first); set while disabled, it shows once enabled again.
 	public string normalSprite
 	{
+		get { UISprite sprite = targetWidget as UISprite; return mNormalSprite ?? (sprite != null ? sprite.spriteName : null); }
 		set
 		{
-			if (!mInitDone) OnInit();
-			UISprite sprite = targetWidget as UISprite;
-			if (sprite != null && mState != State.Disabled) sprite.spriteName = value;
+			mNormalSprite = value;
+			if (mState != State.Disabled) ShowNormalSprite();
 		}
+	}
+
+	void ShowNormalSprite()
+	{
+		UISprite sprite = targetWidget as UISprite;
+		if (sprite != null && mNormalSprite != null) sprite.spriteName = mNormalSprite;
 	}
 
 	void OnClick()
@@ -203,6 +213,9 @@ public class UIInput : MonoBehaviour
 	public bool isSelected;
 
 	public void RemoveFocus() { isSelected = false; }
+
+	// What a tap on the input (or leaving it) sends: it takes or drops the typing focus.
+	void OnSelect(bool isSelected) { this.isSelected = isSelected; }
 
 	// What the Enter key does: runs onSubmit with this input as current.
 	public void Submit() { Fire(onSubmit); }

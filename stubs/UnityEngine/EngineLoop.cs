@@ -74,6 +74,9 @@ namespace UnityEngine
 			return done();
 		}
 
+		// Stand-in hook: the app loses or regains the focus (a store sheet, a call); every live script gets OnApplicationFocus.
+		public static void SetApplicationFocus(bool focus) { Lifecycle.CallAllWithArg("OnApplicationFocus", focus); }
+
 		// Stand-in hook: destroys every object and clears the loop state (for tests).
 		public static void Reset()
 		{

@@ -1,6 +1,7 @@
 // Stands in for the publisher's in-app billing SDK (IAP and its result, SKU and purchase types): every purchase answers unpaid; only a test's own call to IAP.PayNextPurchase makes one paid.
 using System.Collections.Generic;
 using LitJson;
+using UnityEngine;
 
 namespace NetmarbleS.IAP
 {
@@ -155,8 +156,11 @@ namespace NetmarbleS.IAP
 
 		public static void purchase(PurchaseData purchaseData, OnPurchaseDelegate callback) { purchase(purchaseData.toJSONString(), purchaseData.getTransactionId(), callback); }
 
+		// The store sheet takes the app's focus while it is up and gives it back when it closes, paid or not.
 		public static void purchase(string purchaseInfo, long transactionId, OnPurchaseDelegate callback)
 		{
+			EngineLoop.SetApplicationFocus(false);
+			EngineLoop.SetApplicationFocus(true);
 			string productId = s_payNextProductId;
 			s_payNextProductId = null;
 			if (productId == null)
