@@ -46,6 +46,8 @@ public class PurchaseTests : IDisposable
 		return m_log.ToString().Split('\n').Where(l => l.StartsWith("[web] Packet_IAP {")).ToArray();
 	}
 
+	// The store sheet gives the app its focus back, which ends the wait for the registration, so
+	// the shop can buy again.
 	[Fact]
 	public void UnpaidPurchaseGrantsNothingAndIsNotVerified()
 	{
@@ -59,6 +61,11 @@ public class PurchaseTests : IDisposable
 		Assert.Single(IapRequests());
 		Assert.Equal(100, RecvGlobalValue.g_kRecvUserData.iJuwel);
 		Assert.Null(WebScene.MessageBox());
+		Assert.False(NMIAPManager.WaitingRegistReponseFromGameServer);
+
+		NMIAPManager.instance.sendIAPRegist(m_gemPack);
+		Assert.True(EngineLoop.RunUntil(() => IapRequests().Length == 2, 100));
+		Assert.Contains("\"cmd\":0", IapRequests()[1]);
 	}
 
 	[Fact]

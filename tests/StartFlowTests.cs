@@ -58,4 +58,25 @@ public class StartFlowTests : IDisposable
 		int login = log.IndexOf("[web] Packet_Login {\"ID\":");
 		Assert.True(login >= 0 && login < log.IndexOf("[web] Packet_CharList {\"USERKEY\":1001"));
 	}
+
+	// Back to the first scene (a language change or a session error): the login choice takes the guest
+	// button again and the tables load anew.
+	[Fact]
+	public void BackToTheFirstScene_LogsInAgainAndReloadsTheTables()
+	{
+		StartScenes.Register();
+		Application.LoadLevel("SceneLogo");
+		GameDataHero hero = null;
+		for (int login = 0; login < 2; login++)
+		{
+			Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+			LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == SceneCharSelect_2D.sceneName, 3000));
+			Assert.True(GameFramework.Instance._HeroTable.GetData(901000001, out hero));
+			Assert.Equal("Knight", hero.Name);
+			hero.Name = "from the first load";
+			GameFramework.Instance.GotoFirstScene();
+		}
+		Assert.Equal(2, m_log.ToString().Split("[web] Packet_Login {").Length - 1);
+	}
 }

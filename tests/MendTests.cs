@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs that hung or showed nothing until mended (issue 17), each run from the panel the lobby opens:
+/// the period missions with their reward and help balloon.
+/// </summary>
+public class MendTests : IDisposable
+{
+	readonly StringWriter m_log = new StringWriter();
+	GameServer.Server m_server;
+
+	public void Dispose()
+	{
+		WebScene.Stop(m_server);
+	}
+
+	void Start(string replies)
+	{
+		m_server = WebScene.Start(m_log, replies);
+		// the scene's message box root (MessageboxRoot on the center anchor) and the top notice
+		WebScene.Child(new GameObject("UI Root"), "AnchorCenter").AddComponent<MessageboxRoot>();
+		GameObject notice = new GameObject("GlobalMessageTopView");
+		WebScene.Add<UILabel>(notice, "Panel/Label");
+		foreach (Type type in new[] { typeof(UIPanel), typeof(TweenAlpha), typeof(TweenScale) })
+			WebScene.Child(notice, "Panel").AddComponent(type);
+		notice.AddComponent<GlobalMessageTopView>();
+		RegisterBalloon();
+		new GameObject("SoundManager").AddComponent<SoundManager>();
+		RecvGlobalValue.g_tutorial_flag = LocalDataUtil.SetTutorialType((int)TutorialType.Mission);
+	}
+
+	// The help balloon prefab of the build's Resources, with the two-button layout the panels use.
+	static void RegisterBalloon()
+	{
+		GameObject balloon = EngineLoop.NewPrefab("GlobalMessageBallon");
+		GlobalMessageBallon b = balloon.AddComponent<GlobalMessageBallon>();
+		b.CenterBallon = b.CenterBallonMsgSize = b.CenterBallonTwoBtn = b.CenterBallonTwoBtnIcon = WebScene.Child(balloon, "Center");
+		b.CenterBallonTwoBtnPivotMsg = WebScene.Child(balloon, "TwoBtnPivotMsg");
+		b.CenterBallonTwoBtnPivotMsg.SetActive(false);
+		foreach (string label in new[] { "Message", "Button/Left/UILabel", "Button/Right/UILabel" })
+			WebScene.Add<UILabel>(b.CenterBallonTwoBtnPivotMsg, label);
+		Resources.Register("LocalWidget/GlobalMessageBallon", balloon);
+	}
+
+	// The period mission panel as its prefab holds it: a toggle per tab, the list and its item prefab.
+	static MissionPanel OpenMissionPanel()
+	{
+		GameObject item = EngineLoop.NewPrefab("MissionItem");
+		foreach (string label in new[] { "Group_Description/Label_Title", "Group_Description/Label_Description", "Group_Reward/Group_RewardInfo/Label",
+			"Group_Reward/Button_GetReward/Label_Active", "Group_Reward/Button_GetReward/Label_Inactive", "Group_Description/Slider_MissionProc/Label_Progress" })
+			WebScene.Add<UILabel>(item, label);
+		WebScene.Add<UISprite>(item, "Group_Icon/Sprite_Icon");
+		WebScene.Add<UISprite>(item, "Group_Reward/Group_RewardInfo/Sprite_Icon");
+		WebScene.Add<UIButton>(item, "Group_Reward/Button_GetReward");
+		WebScene.Add<UISlider>(item, "Group_Description/Slider_MissionProc");
+		item.AddComponent<MissionItem>();
+
+		GameObject panel = new GameObject("MissionPanel");
+		panel.SetActive(false);
+		for (MissionData.MissionPeriodCategory tab = MissionData.MissionPeriodCategory.None; tab < MissionData.MissionPeriodCategory.Max; ++tab)
+		{
+			WebScene.Add<UIToggle>(panel, "Group_Tab/" + (int)tab);
+			WebScene.Add<UISprite>(panel, "Group_Tab/" + (int)tab + "/Sprite_New");
+		}
+		WebScene.Add<UIButton>(panel, "Button_GetAllReward");
+		MissionPanel missions = panel.AddComponent<MissionPanel>();
+		missions.MissionItem = item;
+		missions.Item_List = WebScene.Add<UIPanel>(panel, "Item_List").transform;
+		missions.Item_List.gameObject.AddComponent<UIScrollView>();
+		missions.Grid = WebScene.Add<UIGrid>(missions.Item_List.gameObject, "Grid");
+		panel.SetActive(true);
+		return missions;
+	}
+
+	static MissionItem[] Items(MissionPanel panel)
+	{
+		return panel.Grid.GetComponentsInChildren<MissionItem>();
+	}
+
+	// Collecting two daily rewards counts the daily clears, lists the missions again and tells the
+	// player; a second press while the reward is on its way only says to wait.
+	[Fact]
+	public void DailyRewards_AreCollectedAndTheListRefreshes()
+	{
+		Start("missions");
+		RecvGlobalValue.g_bNeedMissionSelect = true;
+		MissionPanel panel = OpenMissionPanel();
+		Assert.True(EngineLoop.RunUntil(() => Items(panel).Length == 2, 300));
+		Assert.All(Items(panel), i => Assert.Equal(MissionState.GettingReward, i.Mission_Data.missionState));
+
+		panel.SendMessage("OnButtonGetAllReward");
+		panel.SendMessage("OnButtonGetAllReward");
+		Assert.Equal(StringManager.GetGameMessage(eGameMessage.MESSAGE_PACKET_LOADING), WebScene.MessageBox().MessageLabel.text);
+		Assert.True(EngineLoop.RunUntil(() => m_log.ToString().Split("[web] Packet_MissionSelect").Length == 3 && !RecvGlobalValue.g_bPacketLoad, 300));
+		EngineLoop.Run(5);
+
+		Assert.Single(m_log.ToString().Split('\n'), l => l.StartsWith("[web] Packet_MissionComplete {") && l.Contains("\"INDEX\":\"10101,10102\""));
+		Assert.All(Items(panel), i => Assert.Equal(MissionState.Completion, i.Mission_Data.missionState));
+		string notice = string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_MISSION_COMPLETE_GET_REWARD), StringManager.GetUIString(eUIString.UISTRING_TITLE6));
+		Assert.Equal(GameUtil.GetLineFeed(notice), GlobalMessageTopView.Instance.GetComponentInChildren<UILabel>().text);
+	}
+
+	// The help button shows its balloon under the message box root; the left button closes it.
+	[Fact]
+	public void HelpBalloon_ShowsAndCloses()
+	{
+		Start("missions");
+		MissionPanel panel = OpenMissionPanel();
+		EngineLoop.Step();
+
+		panel.SendMessage("OnButtonHelp");
+		GlobalMessageBallon balloon = MessageboxRoot.instance.GetComponentInChildren<GlobalMessageBallon>();
+		Assert.NotNull(balloon);
+		Assert.Equal(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_BALLON_HELP_MISSION_PERIOD), balloon.CenterBallonTwoBtnPivotMsg.GetComponentsInChildren<UILabel>()[0].text);
+		Assert.True(balloon.CenterBallonTwoBtnPivotMsg.activeSelf);
+
+		balloon.SendMessage("OnClickLeft");
+		EngineLoop.Step();
+		Assert.Null(MessageboxRoot.instance.GetComponentInChildren<GlobalMessageBallon>());
+	}
+}
