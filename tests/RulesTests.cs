@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Boomlagoon.JSON;
 using Xunit;
 
@@ -11,7 +13,7 @@ public class RulesTests
 		GameFramework fw = TableTests.StartWithTables();
 		RecvGlobalValue.g_iSelectClass = 1;
 		RecvGlobalValue.g_iPartyEquipGroupNo = 0;
-		RecvGlobalValue.SetRecvCharData(JSONArray.Parse("[{\"user_seq\":1,\"class_no\":1,\"player_id\":901000001}]"));
+		RecvGlobalValue.SetRecvCharData(JSONArray.Parse("[{\"user_seq\":1,\"class_no\":1,\"player_id\":901000001,\"skill_id2\":600000101}]"));
 		// Worn by class 1: a sword, an armor and a ring (+10% physical attack); a second sword lies in the bag.
 		RecvGlobalValue.SetRecvItemData(JSONArray.Parse("[{\"item_seq\":1,\"item_id\":101010100,\"target_class\":1},{\"item_seq\":2,\"item_id\":101010100,\"target_class\":0}," +
 			"{\"item_seq\":3,\"item_id\":201000100,\"target_class\":1},{\"item_seq\":4,\"item_id\":300010100,\"target_class\":1}]"));
@@ -29,6 +31,29 @@ public class RulesTests
 		SynergyInfo synergy = Assert.Single(fw.synergyInfoList);
 		Assert.Equal(1u, synergy.setTableID);
 		Assert.Equal(1L, Assert.Single(synergy.charList).genericID);
+		// The hero's skill slots as the server keeps them: the second one set.
+		Assert.Equal(new[] { -1, 600000101 }, fw.PlayerKey.equipSkills);
+
+		// The party panel switches to group 1 (Packet_CharNpcSlot) and recounts the party and its set.
+		RecvGlobalValue.g_iPartyEquipGroupNo = 1;
+		fw.UpdateSynergyInfo();
+		Assert.Equal(2L, Assert.Single(Assert.Single(fw.synergyInfoList).charList).genericID);
+		Assert.Equal(1, fw.EquipPartyCount);
+	}
+
+	// The party panel lines its eight slots up by slot number before placing a troop: a troop in
+	// slot 1 stays there, the empty slots after it.
+	[Fact]
+	public void PartySlots_KeepTheirTroopFirst()
+	{
+		TableTests.StartWithTables();
+		RecvGlobalValue.g_iPartyEquipGroupNo = 0;
+		RecvGlobalValue.SetRecvNpcData(JSONArray.Parse("[{\"npc_seq\":7001,\"npc_id\":81012,\"npc_level\":1,\"target_class\":1}]"));
+		CharKey troop = new CharKey { genericID = 7001 };
+		List<CharKey> slots = new List<CharKey> { troop, null, null, null, null, null, null, null };
+		slots.Sort(GameUtil.SortNpcSlotNo);
+		Assert.Same(troop, slots[0]);
+		Assert.All(slots.Skip(1), Assert.Null);
 	}
 
 	// The dungeon map's stage state from the cleared-stage list of the server.
