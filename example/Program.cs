@@ -33,9 +33,21 @@ static class Program
 		GameFramework.Instance._HeroTable.GetData(901000001, out hero);
 		Console.WriteLine("[tables] loaded; hero 901000001 is " + hero?.Name);
 
-		if (!Run("the next scene", () => Application.loadedLevelName != "SceneLoading"))
+		if (!Run("character select", () => SceneCharSelect_2D.instance != null))
 			return 1;
-		Console.WriteLine("[start] done in " + Application.loadedLevelName);
+		// the class list as a new account sees it: a tap closes the hint, then the Knight, then the choice button
+		Transform select = SceneCharSelect_2D.instance.transform;
+		foreach (string button in new[] { "PopupLabel", "Button_Class/Knight", "ChoiseAfter/Button_Choise" })
+		{
+			Console.WriteLine("[start] pressing " + button);
+			select.Find(button).SendMessage("OnClick");
+		}
+
+		if (!Run("the lobby", StartScenes.LobbyReady))
+			return 1;
+		Transform top = TopMenuPanel.instance.transform;
+		Console.WriteLine("[lobby] scene " + Application.loadedLevelName + ", gold " + Label(top, "Group_Gold/Label") + ", gems " + Label(top, "Group_Juwel/Label")
+			+ ", name " + Label(top, "Group_Profile/Label_Name") + ", level " + Label(top, "Group_Profile/Label_Level"));
 		return 0;
 	}
 
@@ -46,6 +58,8 @@ static class Program
 		Console.WriteLine("[start] stopped before " + what + " (frame " + EngineLoop.FrameCount + ", scene " + Application.loadedLevelName + ")");
 		return false;
 	}
+
+	static string Label(Transform top, string path) => top.Find(path).GetComponent<UILabel>().text;
 
 	static string Here([CallerFilePath] string path = "") => Path.GetDirectoryName(path);
 }

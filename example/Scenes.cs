@@ -8,7 +8,11 @@ public static class StartScenes
 	{
 		Application.RegisterSceneBuilder("SceneLogo", BuildLogo);
 		Application.RegisterSceneBuilder("SceneLoading", BuildLoading);
+		Application.RegisterSceneBuilder(SceneCharSelect_2D.sceneName, BuildCharSelect);
+		Application.RegisterSceneBuilder("SceneEmpty", () => Root("SceneEmpty", typeof(SceneEmpty)).SetActive(true));
+		Application.RegisterSceneBuilder("SceneMain_2D", BuildLobby);
 		RegisterMessageBox();
+		RegisterWidgets();
 	}
 
 	// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).
@@ -28,7 +32,7 @@ public static class StartScenes
 	// The logo and the objects that live on through every scene.
 	static void BuildLogo()
 	{
-		GameObject framework = Root("GameFramework", typeof(GameFramework), typeof(ServiceManager), typeof(WebPacketModule), typeof(CommonWebPacketProcess), typeof(SoundManager));
+		GameObject framework = Root("GameFramework", typeof(GameFramework), typeof(ServiceManager), typeof(WebPacketModule), typeof(CommonWebPacketProcess), typeof(SoundManager), typeof(NMIAPManager), typeof(GlobalFontManager));
 
 		GameObject logo = Root("CJLogo");
 		CJLogo cj = logo.AddComponent<CJLogo>();
@@ -67,6 +71,108 @@ public static class StartScenes
 		loading.SetActive(true);
 	}
 
+	// The prefabs of the build's Resources that character select and the lobby load: the busy icon (DataLoadingIcon)
+	// and the top bar (TopMenuPanel.Show) with the groups and labels its Awake finds.
+	static void RegisterWidgets()
+	{
+		GameObject busy = EngineLoop.NewPrefab("DataLoadingIcon");
+		busy.AddComponent<TweenAlpha>();
+		busy.AddComponent<UIPanel>();
+		busy.AddComponent<DataLoadingIcon>();
+		Child<Transform>(busy, "FX_ETC_UI_Loading");
+		Child<UILabel>(busy, "Label");
+		Resources.Register("LocalWidget/DataLoadingIcon", busy);
+
+		GameObject top = EngineLoop.NewPrefab("TopMenuRoot");
+		top.AddComponent<UIAnchor>();
+		TopMenuPanel panel = top.AddComponent<TopMenuPanel>();
+		Children<UILabel>(top, "Group_Hatchet/Label", "Group_Life/Label", "Group_Gold/Label", "Group_Juwel/Label", "Group_SpecialPoint/Label", "Group_SpecialCoin/Label",
+			"Group_FriendPoint/Label", "Group_Profile/Label_Name", "Group_Profile/Label_Level");
+		Children<Transform>(top, "Group_Life/Sprite_Icon", "Group_Gold/Sprite_Icon", "Group_Juwel/Sprite_Icon", "Group_SpecialPoint/Sprite_Icon",
+			"Group_Button/Button_Mail/Sprite_NewIcon", "Sprite_ButtonBackground", "Button_Shop");
+		Children<TweenPosition>(top, "Panel_IconAnimation/Sprite_Life", "Panel_IconAnimation/Sprite_Gold", "Panel_IconAnimation/Sprite_Juwel", "Panel_IconAnimation/Sprite_SpecialPoint");
+		Child<UISprite>(top, "Sprite_Background");
+		Child<UITexture>(top, "Group_Profile/Texture_Profile");
+		Child<UISlider>(top, "Group_Profile/Progress_EXP");
+		panel.go_Vip = Child<Transform>(top, "Group_Vip").gameObject;
+		panel.VipWing = Child<Transform>(top, "Group_Vip/Wing").gameObject;
+		panel.VipLevel = new GameObject[0];
+		// the chat window: the lobby's first entry makes it hidden (InitChatWindow); its parts are read once chat opens
+		panel.chattingPanelPrefab = EngineLoop.NewPrefab("Panel_Chatting");
+		panel.chattingPanelPrefab.SetActive(false);
+		Resources.Register("Prefeb/TopUI/TopMenuRoot", top);
+	}
+
+	// Character select: the three class buttons, the choice button and its labels.
+	static void BuildCharSelect()
+	{
+		GameObject ui = Root("UI Root");
+		Child<MessageboxRoot>(ui, "AnchorCenter");
+		Child<UILabel>(ui, "Panel/Button_Back/Label");
+		GameObject scene = Child<SceneCharSelect_2D>(ui, "Panel/SceneCharSelect_2D").gameObject;
+		foreach (string name in new[] { "Knight", "Ranger", "Cleric" })
+		{
+			GameObject button = Child<UIButton>(scene, "Button_Class/" + name).gameObject;
+			button.AddComponent<UISprite>();
+			button.AddComponent<TweenScale>();
+			Children<Transform>(button, "FX_Loop", "FX_Weapon");
+			Children<UILabel>(button, "StatusCreate/Label_Class", "StatusCreate/Label_Status", "Status/Label_Class");
+		}
+		Child<TweenAlpha>(scene, "ChoiseAfter");
+		Child<UIButton>(scene, "ChoiseAfter/Button_Choise");
+		Child<UIButton>(scene, "PopupLabel");
+		Children<UILabel>(scene, "ChoiseAfter/Labels/ClassInfo", "ChoiseAfter/Button_Choise/Label", "Infomation/InfomationLabel", "PopupLabel", "PopupLabel/PopupLabel");
+		ui.SetActive(true);
+	}
+
+	// The lobby (SceneMain): the button groups of Panel_Lobby, the arrows and the zoom slider, the troop positions.
+	public static void BuildLobby()
+	{
+		GameObject ui = Root("UI Root");
+		Child<MessageboxRoot>(ui, "AnchorCenter");
+		Child<Transform>(ui, "Sprite_LeftArrow");
+		Child<Transform>(ui, "Sprite_RightArrow");
+		GameObject lobby = Child<Transform>(ui, "Panel_Lobby").gameObject;
+		Child<UISlider>(lobby, "Group_Center/Slider_Zoom");
+		Children<Transform>(lobby, "Group_RealCenter", "Group_RightTop/Group_ApppleGameCenter", "Group_Bottom/Button_Guild/Effect");
+		foreach (string tab in new[] { "Group_Right/Group_RightTab/", "Group_Left/Group_LeftTab/" })
+		{
+			Child<TweenPosition>(lobby, tab);
+			Child<UIToggle>(lobby, tab + "Toggle_Menu");
+			Child<Transform>(lobby, tab + "Toggle_Menu/FX_ETC_UI_SceneLobby");
+		}
+		foreach (string button in new[] { "Left/Group_LeftTab/Button_Friend", "Left/Group_LeftTab/Button_MissionPeriod", "Left/Group_LeftTab/Button_MissionAchievement",
+			"Left/Group_LeftTab/Button_MissionQuest", "Left/Group_LeftTab/Button_Event", "Right/Group_RightTab/Button_Hero", "Right/Group_RightTab/Button_Troop",
+			"Right/Group_RightTab/Button_Collection", "Bottom/Button_Guild", "Bottom/Button_Shop" })
+		{
+			Child<Transform>(lobby, "Group_" + button + "/Sprite_New");
+			Child<UILabel>(lobby, "Group_" + button + "/Label");
+		}
+		Children<UILabel>(lobby, "Group_Left/Group_LeftTab/Button_GrowTip/Label", "Group_Bottom/Button_Dungeon/Label", "Group_Bottom/Button_ChallengeMode/Label",
+			"Group_Left/Grid_Button/Button_PeriodGarnet/Label_Type", "Group_Left/Grid_Button/Button_PeriodGarnet/Label_Bonus");
+
+		GameObject positions = Root("Character_Position");
+		Child<Transform>(positions, "Hero_Position");
+		for (int i = 1; i <= 8; i++)
+			Child<Transform>(positions, "party_Position_" + i);
+
+		GameObject main = Root("SceneMain", typeof(ObjectManager));
+		SceneMain scene = main.AddComponent<SceneMain>();
+		scene.tutorialStory = main.AddComponent<SceneMainTutorial>();
+		scene.NoClickBg = Child<Transform>(ui, "NoClickBg");
+		Child<Tooltip>(ui, "Tooltip");
+
+		ui.SetActive(true);
+		positions.SetActive(true);
+		main.SetActive(true);
+	}
+
+	// The lobby is up: its troops are placed (the load hides NoClickBg) and the treasure box reply, the last of its requests, is in.
+	public static bool LobbyReady()
+	{
+		return SceneMain.instance != null && !SceneMain.instance.NoClickBg.gameObject.activeSelf && !RecvGlobalValue.g_RecvTreasureBox.needLoad;
+	}
+
 	// Built inactive, so Awake runs once the fields are set, as on a scene load.
 	static GameObject Root(string name, params Type[] components)
 	{
@@ -77,10 +183,26 @@ public static class StartScenes
 		return go;
 	}
 
-	static T Child<T>(GameObject parent, string name) where T : Component
+	static void Children<T>(GameObject parent, params string[] paths) where T : Component
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T>();
+		foreach (string path in paths)
+			Child<T>(parent, path);
+	}
+
+	// The object at a path below parent (made where missing), with a T on it.
+	static T Child<T>(GameObject parent, string path) where T : Component
+	{
+		Transform t = parent.transform;
+		foreach (string name in path.Split('/'))
+		{
+			Transform next = t.Find(name);
+			if (next == null)
+			{
+				next = new GameObject(name).transform;
+				next.parent = t;
+			}
+			t = next;
+		}
+		return t.GetComponent<T>() ?? t.gameObject.AddComponent<T>();
 	}
 }
