@@ -384,9 +384,9 @@ public partial class GameFramework
 
 	#region Dungeon
 	/// <summary>
-	/// Ends the running dungeon without a clear (defeat, or giving up from the pause menu with
-	/// bGiveUp); the reply (gold got, "getgold") goes to callBack. Without the network the dungeon
-	/// ends with nothing got.
+	/// Ends the running dungeon, PvP match or wave run (giving up from the pause menu with bGiveUp);
+	/// a wave run tells how many waves it cleared. The reply (gold got, "getgold") goes to callBack.
+	/// Without the network the game ends with nothing got.
 	/// </summary>
 	public void Send_Packet_DungeonClose(delegate_DungeonClose callBack, bool bGiveUp)
 	{
@@ -398,7 +398,7 @@ public partial class GameFramework
 			return;
 		}
 
-		string body = new JSONObject
+		JSONObject body = new JSONObject
 		{
 			{ "USERKEY", RecvGlobalValue.g_iUserID },
 			{ "USERDB", RecvGlobalValue.g_iUserDBID },
@@ -406,9 +406,11 @@ public partial class GameFramework
 			{ "PLAYKEY", RecvGlobalValue.g_lPlayKey },
 			{ "STAGE", RecvGlobalValue.g_iStartDungeonTableID },
 			{ "GIVEUP", bGiveUp ? 1 : 0 }
-		}.ToString();
+		};
+		if (GameManager.g_eGameMode == eGAMEMODE.Wave)
+			body.Add("WAVE", GameManager.g_iClearWaveNumber);
 
-		WebPacketModule.kInst.SendPacket("Packet_EndDungeon", body, Recv_Packet_DungeonClose);
+		WebPacketModule.kInst.SendPacket("Packet_EndDungeon", body.ToString(), Recv_Packet_DungeonClose);
 	}
 
 	void Recv_Packet_DungeonClose(string packet)

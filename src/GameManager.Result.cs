@@ -17,7 +17,11 @@ public partial class GameManager
 	public float conditionMessageTime = 2f;
 
 	int m_iMaxStageCount = 0;
+	// Steps of the progress while no panel counts them; like the panel's count, two steps make an area.
+	int m_iProgressStep = 1;
+	int m_iGetFriendShip = 0;
 	GameResultReport m_resultReport;
+	GameObject m_bossAppear;
 
 	#region stage
 
@@ -78,6 +82,7 @@ public partial class GameManager
 			m_gamePanel.UpdateProgressStateCurrent(groupIndex);
 			m_gamePanel.ShowConditionMessage(true, conditionMessageTime);
 		}
+		ShowBossAppear();
 	}
 
 	public void IncreaseProgressStateCurrent()
@@ -85,7 +90,47 @@ public partial class GameManager
 		if (m_gamePanel != null)
 			m_gamePanel.IncreaseProgressStateCurrent();
 		else
-			WaveClearCount++;
+			WaveClearCount = (++m_iProgressStep) / 2;
+		ShowBossAppear();
+	}
+
+	/// <summary>
+	/// The stage's areas; the first area is entered as the game is set up. Games between players
+	/// and wave runs have no areas.
+	/// </summary>
+	void SetupProgress()
+	{
+		StageData stage = RecvGlobalValue.g_kStartDungeonTable;
+		if (g_eGameMode == eGAMEMODE.PVP || g_eGameMode == eGAMEMODE.NweGPVP || g_eGameMode == eGAMEMODE.Wave || stage == null)
+			return;
+
+		m_iMaxStageCount = GetStageCountMax(stage);
+		if (m_iMaxStageCount <= 0)
+			return;
+
+		if (m_gamePanel != null)
+			m_gamePanel.ShowProgressStateMax(m_iMaxStageCount, false);
+		else
+			WaveClearCount = (++m_iProgressStep) / 2;
+	}
+
+	/// <summary>
+	/// The boss banner shows once, with the boss's name, when a boss of the group that came out
+	/// stands in the final area.
+	/// </summary>
+	void ShowBossAppear()
+	{
+		if (m_bossAppear != null || bossAppearPrefab == null || !IsInFinalArea())
+			return;
+
+		Entity bossEntity = CurrentGroupEntityList.Find(e => e != null && e.isBoss);
+		if (bossEntity == null)
+			return;
+
+		m_bossAppear = Instantiate(bossAppearPrefab) as GameObject;
+		AttachToMessageRoot(m_bossAppear.transform);
+		m_bossAppear.SendMessage("SetName", bossEntity.Name, SendMessageOptions.DontRequireReceiver);
+		m_bossAppear.transform.Find("Group_Sprite").gameObject.SetActive(true);
 	}
 
 	/// <summary>
@@ -170,13 +215,21 @@ public partial class GameManager
 		if (bClear)
 		{
 			SendClearMissions();
-			RecvGlobalValue.g_bPacketLoad = true;
-			GameFramework.Instance.Send_Packet_DungeonClose(OnDungeonClearClose, false);
+			SendGameClose(false);
 		}
 		else
 		{
 			ShowFailGuide();
 		}
+	}
+
+	/// <summary>
+	/// Reports the end of the game; the report shows once the server has answered.
+	/// </summary>
+	void SendGameClose(bool bGiveUp)
+	{
+		RecvGlobalValue.g_bPacketLoad = true;
+		GameFramework.Instance.Send_Packet_DungeonClose(OnDungeonClearClose, bGiveUp);
 	}
 
 	/// <summary>
@@ -199,7 +252,9 @@ public partial class GameManager
 	}
 
 	/// <summary>
-	/// The server's answer to a cleared dungeon: the experience, the gold and the reward candidates.
+	/// The server's answer to the end of a game: for a cleared dungeon the experience, the gold and
+	/// the reward candidates, for a wave run its gold, for PvP the rating, the winning streak and
+	/// the friend points.
 	/// </summary>
 	void OnDungeonClearClose(JSONObject reply)
 	{
@@ -219,6 +274,16 @@ public partial class GameManager
 			JSONArray rewards = reply.GetArray("reward");
 			if (rewards != null)
 				SetRewardCandidates(rewards);
+			if (reply.ContainsKey("rating"))
+				RecvGlobalValue.g_iPVPRating = (int)reply.GetNumber("rating");
+			if (reply.ContainsKey("victory"))
+				RecvGlobalValue.g_iWinningCount = (int)reply.GetNumber("victory");
+			if (reply.ContainsKey("heart"))
+			{
+				int iFriendPoint = (int)reply.GetNumber("heart");
+				m_iGetFriendShip = iFriendPoint - RecvGlobalValue.g_kRecvUserData.iFriendPoint;
+				RecvGlobalValue.g_kRecvUserData.iFriendPoint = iFriendPoint;
+			}
 		}
 
 		ShowGameResultReport();
@@ -245,16 +310,33 @@ public partial class GameManager
 			rewardList.AddRange(candidates);
 	}
 
+	/// <summary>
+	/// A player who has not yet seen every novice guide sees the next one first; the continue
+	/// offer follows once it is closed.
+	/// </summary>
 	void ShowFailGuide()
 	{
-		if (m_guide != null)
-			m_guide.GetComponent<GameResultGuide>().GameResultAlam(false, m_isTimeOver);
-		else
+		if (m_guide == null)
+		{
 			ShowGameResultReport();
+			return;
+		}
+
+		GameResultGuide guide = m_guide.GetComponent<GameResultGuide>();
+		long iGuideIndex = RecvGlobalValue.g_babyUser_flag;
+		if (noviceGuidePrefab != null && iGuideIndex >= 0 && iGuideIndex <= RecvGlobalValue.g_iNoviceGuideMaxCount)
+		{
+			GameObject panel = Instantiate(noviceGuidePrefab) as GameObject;
+			AttachToMessageRoot(panel.transform);
+			panel.GetComponent<NoviceGuidePanel>().SetNoviceGuide(iGuideIndex, m_guide.transform, () => guide.GameResultAlam(false, m_isTimeOver));
+			return;
+		}
+
+		guide.GameResultAlam(false, m_isTimeOver);
 	}
 
 	/// <summary>
-	/// PvP ends in a win or a loss for the player.
+	/// PvP ends in a win or a loss for the player; a match not won is reported as given up.
 	/// </summary>
 	public void ClearPVP(bool bWin, float fWaitTime)
 	{
@@ -269,7 +351,7 @@ public partial class GameManager
 	{
 		yield return new WaitForSeconds(fWaitTime);
 		g_bGameStart = false;
-		ShowGameResultReport();
+		SendGameClose(!RecvGlobalValue.g_bIsVictory);
 	}
 
 	/// <summary>
@@ -310,7 +392,7 @@ public partial class GameManager
 	}
 
 	/// <summary>
-	/// The wave game ends; a loss first offers the guide's wave continue.
+	/// The wave game ends and is reported; a loss first offers the guide's wave continue.
 	/// </summary>
 	public void ClearSpeicalMode(bool bClear)
 	{
@@ -327,9 +409,9 @@ public partial class GameManager
 		g_bGameStart = false;
 
 		if (!bClear && m_guide != null)
-			m_guide.GetComponent<GameResultGuide>().WaveGameOver(ShowGameResultReport);
+			m_guide.GetComponent<GameResultGuide>().WaveGameOver(() => SendGameClose(false));
 		else
-			ShowGameResultReport();
+			SendGameClose(false);
 	}
 
 	/// <summary>
@@ -387,23 +469,18 @@ public partial class GameManager
 		switch (g_eGameMode)
 		{
 			case eGAMEMODE.PVP:
-				m_resultReport.SetPVPResultData(false, 0);
+				m_resultReport.SetPVPResultData(false, m_iGetFriendShip);
 				m_resultReport.ShowPVPResult();
 				break;
 			case eGAMEMODE.NweGPVP:
 				m_resultReport.ShowGuildBattleResult();
 				break;
 			case eGAMEMODE.Wave:
-				{
-					WaveModeState waveState = new WaveModeState();
-					waveState.m_iWaveCount = WaveClearCount;
-					waveState.m_iNowWaveIndex = WaveClearCount;
-					waveState.m_fWaveSec = fClearLapTime;
-					waveState.m_bClear = m_bIsDungeonClear;
-					waveState.m_bEnd = true;
-					m_resultReport.SetWaveResultData(waveState, new List<RewardInfoMode>(), RecvGlobalValue.g_iGetGold);
-					m_resultReport.ShowWaveResult();
-				}
+				m_waveState.m_fWaveSec = fClearLapTime;
+				m_waveState.m_bClear = m_bIsDungeonClear;
+				m_waveState.m_bEnd = true;
+				m_resultReport.SetWaveResultData(m_waveState, new List<RewardInfoMode>(), RecvGlobalValue.g_iGetGold);
+				m_resultReport.ShowWaveResult();
 				break;
 			default:
 				m_resultReport.ShowResult();
@@ -454,6 +531,82 @@ public partial class GameManager
 	{
 		g_bGameStart = false;
 		GameFramework.Instance.GotoScene(SceneMain.sceneName, false, false);
+	}
+
+	#endregion
+
+	#region wave
+
+	/// <summary>
+	/// Seconds from a wave's title to its enemies.
+	/// </summary>
+	const float WAVE_WAIT_SEC = 2f;
+
+	WaveModeState m_waveState = new WaveModeState();
+
+	/// <summary>
+	/// The waves of the wave table in their order: each wave's enemies come out after its title,
+	/// the next wave follows once they all fell, and the fall of the last one clears the run. A lost
+	/// run waits here; after a continue the wave goes on.
+	/// </summary>
+	IEnumerator coWave()
+	{
+		m_waveState.m_listWave = new List<WaveData>(GameFramework.Instance._WaveTable.GetContainer().Values);
+		m_waveState.m_listWave.Sort((a, b) => a.iWaveNo.CompareTo(b.iWaveNo));
+		m_waveState.m_iWaveCount = m_waveState.m_listWave.Count;
+		WaveClearCount = 0;
+
+		for (int i = 0; i < m_waveState.m_iWaveCount; i++)
+		{
+			WaveData wave = m_waveState.m_listWave[i];
+			m_waveState.m_iNowWaveIndex = i;
+			m_waveState.m_kNowWaveData = wave;
+
+			IsWaitForNextWave = true;
+			WaveCenterMessage.ShowWaveStageTitle(wave.strSceneName);
+			yield return new WaitForSeconds(WAVE_WAIT_SEC);
+			CreateWaveEnemies(wave);
+			IsWaitForNextWave = false;
+
+			// The enemies stand up in their own start, one frame later.
+			yield return null;
+			while (clearDunjeonTime || m_waveState.m_listEnemy.Exists(e => e != null && e.IsAlive))
+				yield return null;
+
+			m_waveState.m_kPrevWaveData = wave;
+			m_waveState.m_kClearWaveData = wave;
+			WaveClearCount = i + 1;
+		}
+
+		ClearSpeicalMode(true);
+	}
+
+	/// <summary>
+	/// The wave's enemies stand side by side where the opponent starts.
+	/// </summary>
+	void CreateWaveEnemies(WaveData wave)
+	{
+		Vector3 position;
+		Quaternion rotation;
+		GetOpponentPlace(out position, out rotation);
+
+		m_waveState.m_listEnemy.Clear();
+		CurrentGroupEntityList.Clear();
+		for (int i = 0; i < wave.arr_iNpcTableID.Length; i++)
+		{
+			if (wave.arr_iNpcTableID[i] <= 0)
+				continue;
+
+			Vector3 place = position + rotation * Vector3.right * (i * 2f);
+			Entity enemy = CreateEnemy(wave.arr_iNpcTableID[i], wave.arr_iNpcLevel[i], 0, 1, place, rotation, false, null, null, Team.A);
+			if (enemy == null)
+				continue;
+
+			enemy.enchant = wave.enchant;
+			enemy.SetEnable();
+			m_waveState.m_listEnemy.Add(enemy);
+			CurrentGroupEntityList.Add(enemy);
+		}
 	}
 
 	#endregion

@@ -89,6 +89,8 @@ public partial class GameManager
 		}
 
 		entity.TableID = npcTableID;
+		// The unit is named before its own start, as it may come out (and be announced) earlier.
+		entity.nickName = NameStringTable.GetNameString(npcData.iNameCode);
 		entity.m_iNpcLevel = iLevel;
 		entity.npcPositionData = npcPositionData;
 		if (npcPositionData != null)
@@ -275,9 +277,9 @@ public partial class GameManager
 		if (player == null || !RecvGlobalValue.g_listRecvAIPlayer.TryGetValue(0, out enemy))
 			return;
 
-		GameObject marker = GameObject.Find(ENEMY_POSITION);
-		Vector3 position = marker != null ? marker.transform.position : player.transform.position + player.transform.forward * 10f;
-		Quaternion rotation = marker != null ? marker.transform.rotation : Quaternion.LookRotation(-player.transform.forward);
+		Vector3 position;
+		Quaternion rotation;
+		GetOpponentPlace(out position, out rotation);
 
 		Entity enemyHero = CreateHero(enemy._bodyKey, enemy._EquipParts, position, rotation, Team.C);
 		if (enemyHero == null)
@@ -289,6 +291,16 @@ public partial class GameManager
 
 		foreach (CharKey troopKey in enemy._supplyCharList)
 			CreateTroop(troopKey, enemyHero);
+	}
+
+	/// <summary>
+	/// Where the opponent starts: the scene's marker, or ahead of the player facing it.
+	/// </summary>
+	void GetOpponentPlace(out Vector3 position, out Quaternion rotation)
+	{
+		GameObject marker = GameObject.Find(ENEMY_POSITION);
+		position = marker != null ? marker.transform.position : player.transform.position + player.transform.forward * 10f;
+		rotation = marker != null ? marker.transform.rotation : Quaternion.LookRotation(-player.transform.forward);
 	}
 
 	void SetupGamePanel()
@@ -310,9 +322,6 @@ public partial class GameManager
 		else if (stage != null)
 		{
 			m_gamePanel.ShowTitle(stage.DungeonName);
-			m_iMaxStageCount = GetStageCountMax(stage);
-			if (m_iMaxStageCount > 0)
-				m_gamePanel.ShowProgressStateMax(m_iMaxStageCount, false);
 		}
 
 		m_gamePanel.IntroSkipButtonEnable(g_eGameMode == eGAMEMODE.Intro);

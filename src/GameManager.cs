@@ -88,6 +88,8 @@ public partial class GameManager : MonoBehaviour
 	public GameObject ObjMainCam;
 	public GameObject pauseMenuPrefab;
 	public GameObject resultReportPrefab;
+	public GameObject bossAppearPrefab;
+	public GameObject noviceGuidePrefab;
 	public GameObject prefebSlotPortrait;
 	public GameObject prefebGaugeBar;
 	public GameObject prefebDamageCnt;
@@ -275,6 +277,7 @@ public partial class GameManager : MonoBehaviour
 		CreatePlayerSide();
 		CreateOpponent();
 		SetupGamePanel();
+		SetupProgress();
 
 		// Units register themselves in their own Start, one frame later.
 		yield return null;
@@ -288,6 +291,8 @@ public partial class GameManager : MonoBehaviour
 			yield return null;
 
 		GameStart();
+		if (g_eGameMode == eGAMEMODE.Wave)
+			StartCoroutine(coWave());
 	}
 
 	void GameStart()

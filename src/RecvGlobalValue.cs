@@ -603,6 +603,7 @@ public static class RecvGlobalValue
         if (kUserObject.ContainsKey("new_attend_cnt"))       g_newAttend_cnt = (int)kUserObject.GetNumber("new_attend_cnt");
         if (kUserObject.ContainsKey("guild_attend_cnt"))       g_guild_attend_cnt = (int)kUserObject.GetNumber("guild_attend_cnt");
         if (jsonObject.ContainsKey("stage_fail_flag")) g_babyUser_flag = (long)jsonObject.GetNumber("stage_fail_flag");
+        if (jsonObject.ContainsKey("stage_fail_max")) g_iNoviceGuideMaxCount = (int)jsonObject.GetNumber("stage_fail_max");
         if (jsonObject.ContainsKey("tutorial_flag")) 
         {
             string strFlag = jsonObject.GetString("tutorial_flag");

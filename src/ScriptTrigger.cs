@@ -237,7 +237,8 @@ public class ScriptTrigger : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows and frees every hidden unit of the group at once and counts them as the current group.
+	/// Shows and frees every hidden unit of the group at once and counts them as the current group;
+	/// the stage's progress moves on as when an action brings a group out.
 	/// </summary>
 	public void SummonEntities()
 	{
@@ -246,6 +247,7 @@ public class ScriptTrigger : MonoBehaviour
 
 		CreateEntities();
 
+		bool bSummoned = false;
 		foreach(DummyEntity dummy in GetComponentsInChildren<DummyEntity>(true))
 		{
 			Entity entity = dummy.entity;
@@ -255,7 +257,16 @@ public class ScriptTrigger : MonoBehaviour
 			entity.gameObject.SetActive(true);
 			entity.SetEnable();
 			GameManager.instance.CurrentGroupEntityList.Add(entity);
+			bSummoned = true;
 		}
+
+		if(!bSummoned)
+			return;
+
+		if(groupIndex != -1)
+			GameManager.instance.UpdateProgressStateCurrent(groupIndex);
+		else
+			GameManager.instance.IncreaseProgressStateCurrent();
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ using Xunit;
 /// </summary>
 public class BattleTests : IDisposable
 {
-	const int KNIGHT = 901000001, GOBLIN = 1000011, SOLDIER = 1000021, OGRE = 1000031;
+	internal const int KNIGHT = 901000001, GOBLIN = 1000011, SOLDIER = 1000021, OGRE = 1000031;
 
 	readonly StringWriter m_log = new StringWriter();
 	readonly GameServer.Server m_server;
@@ -27,7 +27,7 @@ public class BattleTests : IDisposable
 
 	// A unit prefab as the code loads it: Entity and NavMeshAgent on the root, the model child with
 	// its collider, its animations and the receiver of their events; attack and skill hit halfway.
-	static void UnitPrefab(string path)
+	internal static void UnitPrefab(string path)
 	{
 		GameObject unit = EngineLoop.NewPrefab(Path.GetFileName(path));
 		unit.AddComponent<NavMeshAgent>();
@@ -54,11 +54,11 @@ public class BattleTests : IDisposable
 	}
 
 	/// <summary>
-	/// What the game holds when a dungeon stage starts (tables, the hero, the party, stage 1) and
-	/// the stage's scene: the battle camera, the player marker, GameManager and one script trigger
-	/// that brings the enemy out at the start and clears the stage when it falls.
+	/// What the game holds when a battle starts (tables, the hero, the party, stage 1, no opponent
+	/// yet) and the battle scene: the battle camera, the player marker and GameManager, which
+	/// starts on the next frame.
 	/// </summary>
-	static DummyEntity StartDungeon(int enemyTableID)
+	internal static GameManager StartBattle(eGAMEMODE mode)
 	{
 		GameObject app = new GameObject("GameFramework");
 		GameFramework framework = app.AddComponent<GameFramework>();
@@ -70,11 +70,13 @@ public class BattleTests : IDisposable
 			UnitPrefab(path);
 
 		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(KNIGHT));
+		RecvGlobalValue.g_kStartDungeonPlayerOldCharkey = framework.PlayerKey;
 		RecvGlobalValue.g_listStartDungeonPartyOldKey.Clear();
 		RecvGlobalValue.g_listStartDungeonPartyOldKey.Add(GameUtil.ConvertToCharKey(new RecvNpcData { iResID = SOLDIER, iLevel = 1 }));
+		RecvGlobalValue.ClearAIPlayer();
 		RecvGlobalValue.g_iStartDungeonTableID = 1;
 		framework._StageTable.GetData(1, out RecvGlobalValue.g_kStartDungeonTable);
-		GameManager.g_eGameMode = eGAMEMODE.Dungeon;
+		GameManager.g_eGameMode = mode;
 
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
@@ -83,13 +85,23 @@ public class BattleTests : IDisposable
 		new GameObject(ScriptTrigger.PLAYER_POSITION);
 		GameObject manager = new GameObject("GameManager");
 		manager.AddComponent<ObjectManager>();
-		manager.AddComponent<GameManager>().searchingTargetAlram = EngineLoop.NewPrefab("FX_SearchingTarget");
+		GameManager game = manager.AddComponent<GameManager>();
+		game.searchingTargetAlram = EngineLoop.NewPrefab("FX_SearchingTarget");
+		return game;
+	}
 
+	/// <summary>
+	/// A dungeon stage: one script trigger that brings the enemy out at the start and clears the
+	/// stage when it falls.
+	/// </summary>
+	internal static DummyEntity StartDungeon(int enemyTableID, string triggerName = "Trigger_01", string dummyName = "Enemy_01")
+	{
+		StartBattle(eGAMEMODE.Dungeon);
 		GameObject triggers = new GameObject("ScriptTriggerManager");
 		triggers.AddComponent<ScriptTriggerManager>();
-		GameObject triggerObject = new GameObject("Trigger_01");
+		GameObject triggerObject = new GameObject(triggerName);
 		triggerObject.transform.parent = triggers.transform;
-		GameObject dummyObject = new GameObject("Enemy_01");
+		GameObject dummyObject = new GameObject(dummyName);
 		dummyObject.transform.parent = triggerObject.transform;
 		dummyObject.transform.position = new Vector3(0f, 0f, 8f);
 		DummyEntity dummy = dummyObject.AddComponent<DummyEntity>();

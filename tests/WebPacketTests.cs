@@ -46,7 +46,7 @@ static class WebScene
 	}
 
 	// The Resources prefabs the jobs open: the loading icon, and the message box under its root.
-	static void RegisterUiPrefabs()
+	public static void RegisterUiPrefabs()
 	{
 		GameObject icon = EngineLoop.NewPrefab("DataLoadingIcon");
 		icon.AddComponent<UIPanel>();
