@@ -18,7 +18,8 @@ public class StringTests
 		var faults = new List<string>();
 		var scan = new FormatScan(Directory.GetFiles(Path.Combine(TestEnv.Root, "src"), "*.cs", SearchOption.AllDirectories));
 		Check<eUIString>(scan, StringManager.GetUIString, faults);
-		Check<eGameMessage>(scan, StringManager.GetGameMessage, faults);
+		// A message's {UN} is the player's nickname, put in before any Format (GameResultGuide).
+		Check<eGameMessage>(scan, m => GameUtil.ReplaseWildCard(StringManager.GetGameMessage(m)), faults);
 		Check<eLocalString>(scan, StringManager.GetLocalString, faults);
 		Assert.True(faults.Count == 0, faults.Count + " strings fail:\n" + string.Join("\n", faults));
 	}
