@@ -288,15 +288,26 @@ public partial class GameFramework
 	}
 
 	/// <summary>
-	/// The owned items with worn parts first, then higher grades, then newer items.
+	/// The owned items with worn parts first, then higher grades, then newer items. ProgressAble
+	/// puts the parts the player's class can wear (as the tooltip's equip button allows) before
+	/// the others.
 	/// </summary>
 	public List<ItemKey> GetSortedSupplyPartsList(ItemSortOption eSortOption)
 	{
 		List<ItemKey> list = new List<ItemKey>(supplyPartsList);
+		ClassType ePlayerClass = GetClassType(PlayerKey.TableID);
+		Func<ItemKey, bool> isWearable = key =>
+		{
+			ClassType eClass = GetClassType(key.TableID);
+			return eClass == ePlayerClass || eClass == ClassType.None;
+		};
 		list.Sort((a, b) =>
 		{
 			if (a.Equip != b.Equip)
 				return a.Equip ? -1 : 1;
+
+			if (eSortOption == ItemSortOption.ProgressAble && isWearable(a) != isWearable(b))
+				return isWearable(a) ? -1 : 1;
 
 			int iCompare = GameUtil.GetItemGrade(b).CompareTo(GameUtil.GetItemGrade(a));
 			return (iCompare != 0) ? iCompare : b.genericID.CompareTo(a.genericID);

@@ -157,13 +157,15 @@ public enum NpcEquipSlot
 }
 
 /// <summary>
-/// Reward of a completed collection set (the server's rewardtype).
+/// Reward of a completed collection set (the server's rewardtype and the collection table's
+/// RewardType). The numbers index CollectionPanel's reward icons: 1 the friendship icon, 2 gold,
+/// 3 garnet; a stat reward has no icon.
 /// </summary>
 public enum CollectionRewardType
 {
-    Gold = 1,
-    Garnet = 2,
-    SpecialPoint = 3,
+    SpecialPoint = 1,
+    Gold = 2,
+    Garnet = 3,
     Stat = 4,
 }
 

@@ -2218,10 +2218,10 @@ public class MailPanel : MonoBehaviour
                     }
                     else
                     {
-                        // The name string is found by offsetting from UISTRING_MAILITEM_1 by the
-                        // item type value. This depends on the UI string enum following the
-                        // MailItemType order.
-                        messageData.itemName = StringManager.GetUIString((eUIString)((int)eUIString.UISTRING_MAILITEM_1 + (int)mailInfo.itemType));
+                        // The name string is found by offsetting from
+                        // UISTRING_CASH_MAILITEM_TYPE_START_UIDIX by the item type value, so type n
+                        // reads UISTRING_MAILITEM_n.
+                        messageData.itemName = StringManager.GetUIString((eUIString)((int)eUIString.UISTRING_CASH_MAILITEM_TYPE_START_UIDIX + (int)mailInfo.itemType));
                         messageData.count = mailInfo.count;
                         messageData.measure = StringManager.GetUIString(eUIString.UISTRING_MAIL_MEASURE_ITEM_COUNT);
                     }
@@ -2239,7 +2239,7 @@ public class MailPanel : MonoBehaviour
             }
             else
             {
-                messageData.itemName = StringManager.GetUIString((eUIString)((int)eUIString.UISTRING_MAILITEM_1 + (int)mailInfo.itemType));
+                messageData.itemName = StringManager.GetUIString((eUIString)((int)eUIString.UISTRING_CASH_MAILITEM_TYPE_START_UIDIX + (int)mailInfo.itemType));
                 messageData.count = mailInfo.count;
                 messageData.measure = StringManager.GetUIString(eUIString.UISTRING_MAIL_MEASURE_ITEM_COUNT);
             }

@@ -738,10 +738,10 @@ public class TooltipItem : MonoBehaviour
         {
             var name = button.name.Substring("Button_".Length);
             int index = Convert.ToInt32(name);
-            // The number after "Button_" is shifted up by one before the cast: "Button_2" becomes
-            // TooltipButtonIndex value 3. The name must end in digits only, or Convert.ToInt32
+            // The number after "Button_" is the TooltipButtonIndex the button was added with:
+            // "Button_2" is Button_2. The name must end in digits only, or Convert.ToInt32
             // throws FormatException.
-            buttonClickHandler((TooltipButtonIndex)(index + 1));
+            buttonClickHandler((TooltipButtonIndex)index);
         }
 
         if (RecvGlobalValue.g_bIsTutorial)

@@ -2,13 +2,16 @@ using UnityEngine;
 
 /// <summary>
 /// Panels GameFramework opens and closes. TopMenuPanel keeps its own panels in an array indexed
-/// from Chatting, so Chatting to Option must stay together.
+/// from Chatting, so Chatting to Option must stay together. SkillLevelUpPanel starts the skill
+/// level-up guide at step NpcSkillLevelUp: steps 0 to 2 are the party screen's (the main troop's
+/// card, then its skill level-up button).
 /// </summary>
 public enum PanelType
 {
     None = 0,
     DungeonWorld,
     DungeonArea,
+    NpcSkillLevelUp = 3,
     DungeonList,
     DungeonStageInfo,
     DungeonReady,
@@ -21,7 +24,6 @@ public enum PanelType
     NpcUpgrade,
     NpcEvolution,
     NpcEnchant,
-    NpcSkillLevelUp,
     NpcCompose,
     NpcLevelExpand,
     Collection,
@@ -133,12 +135,13 @@ public enum TooltipButtonIndex
 }
 
 /// <summary>
-/// Sort popups of the NPC lists: the item index of each popup is the value.
+/// Sort popups of the NPC lists: the item index of each popup is the value (the first popup
+/// lists descending, then ascending).
 /// </summary>
 public enum PopupListValue1
 {
-    Asc,
     Desc,
+    Asc,
 }
 
 public enum PopupListValue2
@@ -158,11 +161,14 @@ public enum PopupListValue2
 }
 
 /// <summary>
-/// Item sort of the hero status popup; the popup's item index is the value.
+/// Item sort of the hero status popup; the popup's item index is the value, one per string from
+/// UISTRING_HEROSTATUS_ITEMSORT_POPUP_INDEX_0 to UISTRING_UNITTIP_PROGRESS_ABLE. ProgressAble puts
+/// the parts the player's class can wear first.
 /// </summary>
 public enum ItemSortOption
 {
     None = 0,
+    ProgressAble = 1,
 }
 
 /// <summary>

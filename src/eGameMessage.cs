@@ -1603,13 +1603,17 @@ public enum eGameMessage
 	MESSAGE_VIPINFO5                        = 1305,
 	MESSAGE_VIPINFO6                        = 1306,
 	MESSAGE_VIPINFO7                        = 1307,
+	/// <summary>
+	/// Mail texts that take the sender's name (MailItem reads MAIL_RAID_ATTACKER_TOP3 and the next one).
+	/// </summary>
 	MAIL_RAID_ATTACKER_TOP3                 = 1308,
+	MAIL_RAID_ATTACKER_TOP3_NEXT            = 1309,
 
 
 	/// <summary>
-	/// MESSAGE_MAX is one past the last message (1308), which makes it the count of entries, 1309.
+	/// MESSAGE_MAX is one past the last message (1309), which makes it the count of entries, 1310.
 	/// Any new message goes before it, and MESSAGE_MAX must then be raised by the same amount. It
 	/// is not itself a key for any text.
 	/// </summary>
-	MESSAGE_MAX                             = 1309,
+	MESSAGE_MAX                             = 1310,
 }
