@@ -113,7 +113,7 @@ public class WebPacketTests : IDisposable
 	}
 
 	// The mail panel as its prefab holds it: tabs and mail rows are made from their own prefabs.
-	static MailPanel OpenMailPanel()
+	internal static MailPanel OpenMailPanel()
 	{
 		GameObject tab = EngineLoop.NewPrefab("MailCategory");
 		tab.AddComponent<UIToggle>();
