@@ -70,6 +70,6 @@ public class EnumBlockTests : IDisposable
 		mail.GetComponentsInChildren<MailItem>()[0].SendMessage("OnClickReceive");
 		Func<SingleIconMsgBox> shown = () => DynamicSingleIconMsg.m_TransformRoot.GetComponentInChildren<SingleIconMsgBox>();
 		Assert.True(EngineLoop.RunUntil(() => shown() != null, 100));
-		Assert.Equal(string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_RECIVEPOSTMESSAGE), "Gold", "300"), shown().transform.Find("Group_Item/Label_Discription").GetComponent<UILabel>().text);
+		Assert.Equal(string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_RECIVEPOSTMESSAGE), "Gold", "300" + StringManager.GetUIString(eUIString.UISTRING_MAIL_MEASURE_ITEM_COUNT)), shown().transform.Find("Group_Item/Label_Discription").GetComponent<UILabel>().text);
 	}
 }
