@@ -14,15 +14,7 @@ public class StartFlowTests : IDisposable
 
 	public StartFlowTests()
 	{
-		TestEnv.ResetEngine();
-		m_server = new GameServer.Server(GameServer.Server.DefaultReplies, GameServer.Server.DefaultCdn, 0, new[] { 0 }, m_log);
-		// The build's BuildInfo.xml, its CDN address pointed at this run's server stand-in.
-		string buildInfo = File.ReadAllText(Path.Combine(TestEnv.Root, "src/Resources/LocalString/BuildInfo.xml")).Replace("http://127.0.0.1:18080/", m_server.Url);
-		Resources.Register(BuildInfo.Path, new TextAsset("BuildInfo", Encoding.UTF8.GetBytes(buildInfo)));
-		// What a newly started process has.
-		ServiceManager.ms_bCDNLoaded = false;
-		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
-		RecvGlobalValue.g_loginReady = false;
+		m_server = TestEnv.StartClient(m_log);
 	}
 
 	public void Dispose()
@@ -41,8 +33,6 @@ public class StartFlowTests : IDisposable
 				scenes.Add(Application.loadedLevelName);
 			return done();
 		}, 3000);
-		StartScenes.Register();
-		Application.LoadLevel("SceneLogo");
 		scenes.Add(Application.loadedLevelName);
 
 		Assert.True(until(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf));
@@ -83,8 +73,6 @@ public class StartFlowTests : IDisposable
 	[Fact]
 	public void BackToTheFirstScene_LogsInAgainAndReloadsTheTables()
 	{
-		StartScenes.Register();
-		Application.LoadLevel("SceneLogo");
 		GameDataHero hero = null;
 		for (int login = 0; login < 2; login++)
 		{

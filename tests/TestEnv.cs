@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Text;
 using UnityEngine;
 
 // The engine loop and the client's settings are process-wide, so tests run one at a time.
@@ -39,6 +41,37 @@ public static class TestEnv
 			CalnoLia.ClientInfo.SetTcpServerInfo(CDNcountry.None, i, "127.0.0.1", server.TcpPorts[i]);
 		CalnoLia.ClientInfo.CreateWarServerInfo(CDNcountry.None, 1);
 		CalnoLia.ClientInfo.SetWarServerIP(CDNcountry.None, 0, "127.0.0.1", server.TcpPorts[tcpPorts - 1]);
+		return server;
+	}
+
+	/// <summary>A newly started client and the server stand-in, as example/ runs them: the build's BuildInfo.xml with its CDN
+	/// address pointed at the server, which answers from the given folders under tests/data, then from its default replies.
+	/// The logo scene is loaded; the frame loop is the caller's.</summary>
+	public static GameServer.Server StartClient(TextWriter log, params string[] replies)
+	{
+		ResetEngine();
+		string folders = string.Join(Path.PathSeparator, replies.Select(r => Path.Combine(Root, "tests/data", r)).Append(GameServer.Server.DefaultReplies));
+		var server = new GameServer.Server(folders, GameServer.Server.DefaultCdn, 0, new[] { 0 }, log);
+		string buildInfo = File.ReadAllText(Path.Combine(Root, "src/Resources/LocalString/BuildInfo.xml")).Replace("http://127.0.0.1:18080/", server.Url);
+		Resources.Register(BuildInfo.Path, new TextAsset("BuildInfo", Encoding.UTF8.GetBytes(buildInfo)));
+		// What a newly started process has.
+		ServiceManager.ms_bCDNLoaded = false;
+		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
+		RecvGlobalValue.g_loginReady = false;
+		SceneMain.ms_bFirst = true;
+		StartScenes.Register();
+		Application.LoadLevel("SceneLogo");
+		return server;
+	}
+
+	/// <summary>The start through the guest login to the lobby, for an account whose char list (tests/data/lobby) holds a
+	/// knight; the given folders answer first. Returns the server stand-in, to be disposed by the caller.</summary>
+	public static GameServer.Server EnterLobby(TextWriter log, params string[] replies)
+	{
+		GameServer.Server server = StartClient(log, replies.Append("lobby").ToArray());
+		Xunit.Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Xunit.Assert.True(EngineLoop.RunUntil(StartScenes.LobbyReady, 3000));
 		return server;
 	}
 }

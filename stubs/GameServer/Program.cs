@@ -7,7 +7,7 @@ namespace GameServer
 {
 	static class Program
 	{
-		// --http-port 18080 --tcp-ports 18101 --replies DIR --cdn DIR   (port 0 = any free port)
+		// --http-port 18080 --tcp-ports 18101 --replies DIR[:DIR...] --cdn DIR   (port 0 = any free port)
 		static int Main(string[] args)
 		{
 			int httpPort = 18080;

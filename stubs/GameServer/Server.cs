@@ -19,7 +19,7 @@ namespace GameServer
 		static readonly byte[] ms_key = Encoding.UTF8.GetBytes("12345678901234567890123456789012");
 		static readonly byte[] ms_iv = Encoding.UTF8.GetBytes("1234567890123456");
 
-		readonly string m_replies;
+		readonly string[] m_replies;
 		readonly string m_cdn;
 		readonly TextWriter m_log;
 		readonly TcpListener m_http;
@@ -31,10 +31,11 @@ namespace GameServer
 		/// <summary>Web game server domain and CDN root: http://127.0.0.1:port/</summary>
 		public string Url => "http://127.0.0.1:" + HttpPort + "/";
 
-		/// <summary>Port 0 picks a free port. Web replies come from repliesDir/PROTOCOL.json, CDN files from cdnDir.</summary>
+		/// <summary>Port 0 picks a free port. Web replies come from repliesDir/PROTOCOL.json (several folders joined by
+		/// Path.PathSeparator: the first that has the protocol answers it), CDN files from cdnDir.</summary>
 		public Server(string repliesDir, string cdnDir, int httpPort, int[] tcpPorts, TextWriter log = null)
 		{
-			m_replies = Path.GetFullPath(repliesDir);
+			m_replies = Array.ConvertAll(repliesDir.Split(Path.PathSeparator), Path.GetFullPath);
 			m_cdn = Path.GetFullPath(cdnDir) + Path.DirectorySeparatorChar;
 			m_log = TextWriter.Synchronized(log ?? Console.Out);
 
@@ -160,6 +161,9 @@ namespace GameServer
 		// turn, the last one from then on (e.g. Packet_IAP: the registration reply, then the verification).
 		string ReplyFile(string protocol)
 		{
+			string folder = Array.Find(m_replies, dir => File.Exists(Path.Combine(dir, protocol + ".json")) || File.Exists(Path.Combine(dir, protocol + ".1.json")));
+			if (folder == null)
+				return null;
 			int count;
 			lock (m_replyCount)
 			{
@@ -167,9 +171,9 @@ namespace GameServer
 				m_replyCount[protocol] = ++count;
 			}
 			int last = 0;
-			while (File.Exists(Path.Combine(m_replies, protocol + "." + (last + 1) + ".json")))
+			while (File.Exists(Path.Combine(folder, protocol + "." + (last + 1) + ".json")))
 				last++;
-			return Path.Combine(m_replies, last == 0 ? protocol + ".json" : protocol + "." + Math.Min(count, last) + ".json");
+			return Path.Combine(folder, last == 0 ? protocol + ".json" : protocol + "." + Math.Min(count, last) + ".json");
 		}
 
 		// application/x-www-form-urlencoded, as WWWForm posts text fields
