@@ -17,6 +17,8 @@ public partial class GameFramework
 
 	string m_strPrevSceneName = string.Empty;
 	int m_iLevelLoadCount = 0;
+	// The frame of the last scene change: the first one asked for in a frame is the one made.
+	int m_iGotoSceneFrame = -1;
 	List<StageInfo> m_listStageInfo = new List<StageInfo>();
 	delegate_DungeonClose m_funcDungeonClose = null;
 
@@ -40,10 +42,16 @@ public partial class GameFramework
 	/// Loads a scene. bLoadingPanel shows the loading panel until the scene is in (a scene that
 	/// takes over the panel, like the lobby, finishes it itself). bEmptyScene goes through the empty
 	/// scene first, so the old scene's objects are gone before the new one loads; the empty scene
-	/// then calls this again for the target without either.
+	/// then calls this again for the target without either. A second call in the same frame is
+	/// dropped, as a close that goes to a scene of its own after its caller chose one
+	/// (GameOverNextPanel) would start a second empty scene that finds no target left.
 	/// </summary>
 	public void GotoScene(string sceneName, bool bLoadingPanel = true, bool bEmptyScene = true)
 	{
+		if (m_iGotoSceneFrame == Time.frameCount)
+			return;
+		m_iGotoSceneFrame = Time.frameCount;
+
 		string strCurrScene = GetCurrSceneName();
 		if (strCurrScene != EMPTY_SCENE && strCurrScene != sceneName)
 			m_strPrevSceneName = strCurrScene;

@@ -350,6 +350,11 @@ public partial class GameFramework : MonoBehaviour
 	#endregion
 
 	#region Panel
+	const string CLOSE_CALLBACK = "CloseCallBack";
+
+	// The panel whose own close is running: a close it makes of itself only takes it off the list.
+	GameObject m_objClosingPanel = null;
+
 	/// <summary>
 	/// Pushes an opened panel; Panel_close and the back button close the top one first.
 	/// </summary>
@@ -360,35 +365,125 @@ public partial class GameFramework : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pops the top panel and lets it close itself: "CloseCallBack_" + strCallBack when the panel
-	/// has it (e.g. "Hide" calls CloseCallBack_Hide), else CloseCallBack; a panel with neither is
-	/// destroyed. "OnlyListDelete" only pops. ePanelType names the panel being closed; when it is
-	/// the panel the lobby reopened on return, that return is done.
+	/// Closes the top panel by the close it names for this call (GetCloseMethod). A "CloseCallBack…"
+	/// close runs after the panel is taken off the list, and does the closing. The close of a part of
+	/// the panel ("…CloseCallBack") and a close that goes on to what comes next ("CloseNext…",
+	/// "…NextOpen", "…NextDestroy") run while the panel is still on top, as these take it off
+	/// themselves (NPCAdmin, UpgradeResultPanel); a panel still listed afterwards comes off if it is
+	/// hidden, and after a "…Next…" close it always comes off and is destroyed, unless that close
+	/// destroys it itself ("…NextDestroy"). A panel that names no close is destroyed.
+	/// "OnlyListDelete" and "remove" only take the panel off the list, as does any close of a panel
+	/// that is hidden already or whose own close is running. ePanelType names the panel being closed;
+	/// when it is the panel the lobby reopened on return, that return is done.
 	/// </summary>
 	public void Panel_close(string strCallBack = "", PanelType ePanelType = PanelType.None)
 	{
 		if (ePanelType != PanelType.None && ePanelType == checkReturnPanelType)
 			checkReturnPanelType = PanelType.None;
 
+		ClosePanel(strCallBack, false);
+	}
+
+	// The device's back key closes the top panel as a close naming nothing does, by the "…ESC" form
+	// of that close where the panel has one (PartyInfoCloseCallBackESC).
+	void Update()
+	{
+		if (Input.GetKeyUp(KeyCode.Escape))
+			ClosePanel(string.Empty, true);
+	}
+
+	void ClosePanel(string strCallBack, bool bBackKey)
+	{
 		if (prevPanelList.Count == 0)
 			return;
 
 		GameObject panel = prevPanelList[prevPanelList.Count - 1];
-		prevPanelList.RemoveAt(prevPanelList.Count - 1);
+		if (panel == null || strCallBack == "OnlyListDelete" || strCallBack == "remove" || panel.activeSelf == false || panel == m_objClosingPanel)
+		{
+			prevPanelList.RemoveAt(prevPanelList.Count - 1);
+			return;
+		}
 
-		if (panel == null || strCallBack == "OnlyListDelete")
+		string strMethod = GetCloseMethod(panel, strCallBack);
+		if (bBackKey && strMethod != null && HasMethod(panel, strMethod + "ESC"))
+			strMethod += "ESC";
+
+		s.dbg(s.LogType.AddPanel, "Panel_close : " + panel.name + " " + strMethod + " (" + prevPanelList.Count + ")");
+
+		if (strMethod == null || strMethod.StartsWith(CLOSE_CALLBACK))
+		{
+			prevPanelList.RemoveAt(prevPanelList.Count - 1);
+			if (strMethod == null)
+				Destroy(panel);
+			else
+				panel.SendMessage(strMethod);
+			return;
+		}
+
+		GameObject objOuterClosing = m_objClosingPanel;
+		m_objClosingPanel = panel;
+		panel.SendMessage(strMethod);
+		m_objClosingPanel = objOuterClosing;
+
+		if (panel == null)
 			return;
 
-		s.dbg(s.LogType.AddPanel, "Panel_close : " + panel.name + " " + strCallBack + " (" + prevPanelList.Count + ")");
-
-		string strMethod = "CloseCallBack_" + strCallBack;
-		if (string.IsNullOrEmpty(strCallBack) || HasMethod(panel, strMethod) == false)
-			strMethod = "CloseCallBack";
-
-		if (HasMethod(panel, strMethod))
-			panel.SendMessage(strMethod);
-		else
+		bool bNext = strMethod.Contains("Next");
+		if (bNext || panel.activeSelf == false)
+			prevPanelList.Remove(panel);
+		if (bNext && strMethod.EndsWith("Destroy") == false)
 			Destroy(panel);
+	}
+
+	/// <summary>
+	/// The close a panel names, the first it has of: "CloseCallBack_" + strCallBack; the close of the
+	/// part strCallBack names ("channelListClose": ChannelListCloseCallBack); after a game, unless the
+	/// close only hides ("Hide", "Guide_Hide"), the close for how it ended: "CloseCallBack_Fail" when
+	/// it was lost, "CloseCallBack_" + its mode (Dungeon, Wave ...); "CloseCallBack"; the close of the
+	/// part one of its scripts is named after (PartyInfoPanel: PartyInfoCloseCallBack); its
+	/// "CloseNext…", "…NextOpen" or "…NextDestroy". Null when it names none.
+	/// </summary>
+	static string GetCloseMethod(GameObject panel, string strCallBack)
+	{
+		List<string> listName = new List<string>();
+		if (string.IsNullOrEmpty(strCallBack) == false)
+		{
+			listName.Add(CLOSE_CALLBACK + "_" + strCallBack);
+			listName.Add(char.ToUpper(strCallBack[0]) + strCallBack.Substring(1) + "CallBack");
+		}
+
+		GameManager game = GameManager.instance;
+		if (game != null && strCallBack.EndsWith("Hide") == false)
+		{
+			if (game.m_bIsDungeonClear == false)
+				listName.Add(CLOSE_CALLBACK + "_Fail");
+			foreach (string strMode in Enum.GetNames(typeof(eGAMEMODE)))
+			{
+				if (GameManager.g_eGameMode.Equals(Enum.Parse(typeof(eGAMEMODE), strMode)))
+					listName.Add(CLOSE_CALLBACK + "_" + strMode);
+			}
+		}
+		listName.Add(CLOSE_CALLBACK);
+
+		string strFound = listName.Find(strName => HasMethod(panel, strName));
+		if (strFound != null)
+			return strFound;
+
+		foreach (MonoBehaviour behaviour in panel.GetComponents<MonoBehaviour>())
+		{
+			foreach (MethodInfo method in behaviour.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				string strName = method.Name;
+				if (method.GetParameters().Length > 0)
+					continue;
+
+				if (strName.EndsWith(CLOSE_CALLBACK) && strName != CLOSE_CALLBACK && behaviour.GetType().Name.Contains(strName.Substring(0, strName.Length - CLOSE_CALLBACK.Length)))
+					return strName;
+				if (strName.StartsWith("CloseNext") || strName.EndsWith("NextOpen") || strName.EndsWith("NextDestroy"))
+					return strName;
+			}
+		}
+		return null;
 	}
 
 	public void prevPanelListClear()

@@ -396,8 +396,9 @@ public class PVPRewardList : MonoBehaviour
                     PVPInfoPanel.m_kInst.rewardGet.GetComponent<BoxCollider>().enabled = (RecvGlobalValue.g_PVPInfo[7] > 0);
                     PVPInfoPanel.m_kInst.rewardGet.FindChild("Hide").gameObject.SetActive(RecvGlobalValue.g_PVPInfo[7] > 0 ? false : true);
                     ServiceManager.kInst.MarbleLog_MailBox_Ranking("M", 3, setGarnetValue, RecvGlobalValue.g_kRecvUserData.iJuwel);
-                    DynamicUIManager.ShowMessageBox(messageOK, eMessageBox.MSG_TYPE_OK);
+                    DynamicUIManager.ShowMessageBox(messageOK, eMessageBox.MSG_TYPE_OK, OnButtonClose);
                     ActionManager.kInst.Play(eGameEventAction.Action_GetGarnet, setGarnetValue);
+                    return;
                 }
             }
             else if (iResult == -1)

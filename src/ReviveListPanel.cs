@@ -150,8 +150,8 @@ public class ReviveListPanel : MonoBehaviour {
 	
 	void OnButtonClose() {
 		
+		GameFramework.Instance.Panel_close("Guide_Hide");
 		m_guide.SendMessage("ShowFailResultAlarm");
-		GameFramework.Instance.Panel_close(string.Empty);
 		Destroy(gameObject);
 		
 	}

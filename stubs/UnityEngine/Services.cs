@@ -316,5 +316,5 @@ namespace UnityEngine
 		public static bool GetMouseButton(int button) { return false; }
 	}
 
-	public enum KeyCode { A = 97 }
+	public enum KeyCode { Escape = 27, A = 97 }
 }
