@@ -82,6 +82,7 @@ public class StartFlowTests : IDisposable
 			Assert.True(GameFramework.Instance._HeroTable.GetData(901000001, out hero));
 			Assert.Equal("Knight", hero.Name);
 			hero.Name = "from the first load";
+			EngineLoop.Step();	// a later frame than the scene change, as a player's action is
 			GameFramework.Instance.GotoFirstScene();
 		}
 		Assert.Equal(2, m_log.ToString().Split("[web] Packet_Login {").Length - 1);
