@@ -109,6 +109,7 @@ public partial class GameFramework : MonoBehaviour
 
 		Instance = this;
 		DontDestroyOnLoad(gameObject);
+		gameObject.AddComponent<GuildBattleTcp>();
 
 		ResetEquipParts();
 		GameUtil.LanguageSearch();

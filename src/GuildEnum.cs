@@ -11,7 +11,9 @@ public class GuildEnum
     }
 
     /// <summary>
-    /// Update codes start at 1 and must stay in step with the numbers the server sends.
+    /// Update codes start at 1 and must stay in step with the numbers the server sends. The flags
+    /// that name a member by GUILDUSERKEY run from GUILD_MASTER_CHANGE to GUILD_SUB_MASTER_DEL
+    /// (GuildMainPanel.Send_Packet_GuildUpdate's range).
     /// </summary>
     public enum GuildUpdateFlag
     {
@@ -20,10 +22,10 @@ public class GuildEnum
         GUILD_NOTICE_UPDATE = 3, // 공지사항 업데이트
         GUILD_AUTO_JOIN = 4,// 자동가입 수정
         GUILD_EXIT = 5, // 길드 탈퇴
-        GUILD_MARK = 6, // 길드 마크
+        GUILD_MASTER_CHANGE = 6, // 길드장 변경
         GUILD_SUB_MASTER_CHANGE = 7, // 부길드장 변경
-        GUILD_MASTER_CHANGE = 8, // 길드장 변경
-        GUILD_USER_JOIN = 9,/// 유저가입
+        GUILD_USER_JOIN = 8,/// 유저가입
+        GUILD_SUB_MASTER_DEL = 9,
         GUILD_DRAWAL = 10, // 길드 해산
         GUILD_INVITE = 11,
         GUILD_INVITE_ACCEPT = 12,
@@ -33,7 +35,7 @@ public class GuildEnum
         GUILD_BOARD_INS = 16,	// 길드 게시판 글 작성
         GUILD_BOARD_DEL = 17,	// 길드 게시판 글 삭제
         GUILD_JOIN_CANCEL_ALL = 18, // 가입요청에 대한 모두 취소
-        GUILD_SUB_MASTER_DEL = 19,
+        GUILD_MARK = 19, // 길드 마크
     }
 
     /// <summary>

@@ -79,6 +79,9 @@ public class PacketProcess
             case Protocol.CLIENT_GET_PVPRANK_ACK:
                 Recv_CLIENT_GET_PVPRANK_ACK(recvPacket);
                 break;
+            case Protocol.GUILDWAR_END_ACK:
+                GuildBattleTcp.Recv_GUILDWAR_END_ACK(recvPacket);
+                break;
 
         }
         s.dbg(s.LogType.TCP, "recv Packet End : " + eProtocol.ToString() + "   **********");

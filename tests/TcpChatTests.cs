@@ -49,7 +49,8 @@ public class TcpChatTests : IDisposable
 	public void Dispose()
 	{
 		Client.Close();
-		m_server?.Dispose();
+		if (m_server != null)
+			WebScene.Stop(m_server);
 	}
 
 	sealed class ServerLog : TextWriter
@@ -272,7 +273,7 @@ public class TcpChatTests : IDisposable
 		RecvGlobalValue.g_RecvGuildMainData = new RecvGuildMainData { guild_seq_1 = 9, guild_seq_2 = 7, tcp_server_seq = 1 };
 		new GameObject("GuildBattleTcp").AddComponent<GuildBattleTcp>();
 		GuildBattleTcp.Instance.Connect();
-		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == -1));
+		Assert.True(Until(() => m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ") == 1 && Client.IsConnected()));
 		GuildBattleTcp.Instance.TcpSendInfoUpdate();
 		Assert.True(Until(() => m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ") == 2));
 
@@ -289,5 +290,217 @@ public class TcpChatTests : IDisposable
 		GuildBattleTcp.Instance.AllClose();
 		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == 0));
 		Assert.Equal(2, m_log.Count(":" + chatPort + " 3 CLIENT_INFO_UPDATE_REQ"));
+	}
+
+	static void Press(Component on, string handler)
+	{
+		on.gameObject.SendMessage(handler);
+	}
+
+	// a prefab's parts at their paths, as the code finds them
+	static T Child<T>(GameObject root, string path) where T : Component
+	{
+		GameObject go = WebScene.Child(root, path);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static void Children<T>(GameObject root, params string[] paths) where T : Component
+	{
+		foreach (string path in paths)
+			Child<T>(root, path);
+	}
+
+	/// <summary>
+	/// The guild window as the guild button opens it, with the parts of it the war path reads:
+	/// GuildMainPanel, the left side (SetLeft: title, notice, info, the match button) and the bottom
+	/// tabs; the member list side is not built, so the window's load wait stops there. The player is
+	/// a master of guild 7 ("Hawks").
+	/// </summary>
+	static SetLeft OpenGuildWindow()
+	{
+		RecvGlobalValue.g_lMyGuildMemberData = new RecvGuildMemberData { MemberGuildSeq = 7, MemberJoinFlag = 1, MemberGrade = 0 };
+		RecvGlobalValue.g_fUserGuildData = new RecvGuildData { GuildSeq = 7, GuildName = "Hawks" };
+
+		GameObject window = new GameObject("Panel_Guild");
+		window.SetActive(false);
+		Child<UIPanel>(window, "Group_Loading");
+		GameObject bottom = Child<SetBottom>(window, "Group_Bottom").gameObject;
+		foreach (string tab in new[] { "All", "Buff", "Member", "Recommend", "Board", "Shop", "BattleInfo" })
+			Child<UISprite>(bottom, "Group_Tab/Button_" + tab + "/Check");
+		Children<UILabel>(bottom, "Button_Back/Label", "GuildCoin/Label_Vela");
+		GameObject left = Child<SetLeft>(window, "Group_Left").gameObject;
+		Children<UILabel>(left, "Title/After/Label", "Group_Info/Label_GuildLv", "Group_Info/Label_GuildRecord", "Group_Info/Progress_EXP/Label",
+			"Group_Info/Group_Info_Value/Label_GuildRanking", "Group_Info/Group_Info_Value/Label_GuildRating", "Group_Info/Group_Info_Value/Label_GuildMoney",
+			"Notice/After/Edit_GuildNotice/Label_GuildNotice", "Button/Label_Top", "Button/Label_Middle", "Button/Label_Bottom");
+		Children<UISprite>(left, "Title/After/Sprite_RankGrade", "Group_Info/Sprite_Mark", "Group_Info/Sprite_Mark_Wing");
+		Children<Transform>(left, "Title/Befor", "Notice/Befor", "Group_Info/Button_Administration", "Group_Info/Button_GuildOut", "BeforGuildMarkBG");
+		Child<UIInput>(left, "Notice/After/Edit_GuildNotice");
+		Child<UISlider>(left, "Group_Info/Progress_EXP");
+		window.AddComponent<GuildMainPanel>();
+		window.SetActive(true);
+		return left.GetComponent<SetLeft>();
+	}
+
+	/// <summary>
+	/// SceneGuildWarLobby as the scene file holds it: the war board (GuildWarLobby_VS, both guilds'
+	/// columns, its member row and the attack popup prefabs), the lobby panel (Panel_GuildWarLobby:
+	/// state, clock, attack count and its buttons) and the chat / battle log tabs.
+	/// </summary>
+	static void BuildWarLobby()
+	{
+		GameObject row = EngineLoop.NewPrefab("GuildWarUser");
+		row.AddComponent<UIButtonMessage>();
+		Children<UILabel>(row, "Name", "Lv", "Status/Label_Battle_Tagter");
+		Children<UISprite>(row, "Star/Star1", "Star/Star2", "Star/Star3", "Attack/Attack1", "Attack/Attack2", "ClassMark");
+		Children<UIButtonMessage>(row, "Status/Button_Visit_Call", "Status/Button_Enemy_Attack", "Button_User_Call_My", "Button_User_Call_Enmy");
+		Children<UILabel>(row, "Status/Button_Visit_Call/Background/Label", "Status/Button_Enemy_Attack/Background/Label", "Status/Lose/Label",
+			"Status/NotReady/Label", "Status/Ready/Label", "Status/BattleEnd/Label", "Status/Battle/Label", "Status/BattleAttack/Label", "Status/BattleDefense/Label");
+		Children<TweenScale>(row, "Status/BattleAttack", "Status/BattleDefense");
+
+		GameObject attack = EngineLoop.NewPrefab("GuildEnemyAttack");
+		attack.AddComponent<GuildEnemyAttack>();
+		Children<UILabel>(attack, "Lable_My", "Lable_You", "Star/Label_Star", "Button_Cancel/Label", "Button_Start/Label");
+		Children<UISprite>(attack, "Star/Star1", "Star/Star2", "Star/Star3", "GuildMark_My", "GuildMarkWing_My", "GuildMark_You", "GuildMarkWing_You");
+
+		GameObject board = new GameObject("VS");
+		board.SetActive(false);
+		foreach (string side in new[] { "Left/", "Right/" })
+		{
+			Children<UILabel>(board, side + "GuildName", side + "GuildRating", side + "Ranking");
+			Children<UISprite>(board, side + "GuildRatingBar", side + "GuildMark", side + "GuildMarkLose", side + "GuildMarkWing", side + "GuildMarkLoseWing");
+			Child<UIScrollView>(board, side + "ScrollView");
+			Child<UIGrid>(board, side + "ScrollView/Grid");
+		}
+		Child<UILabel>(board, "Right/Block/Label");
+		GuildWarLobby_VS vs = board.AddComponent<GuildWarLobby_VS>();
+		vs.prefabItem = row;
+		vs.PrefabEnemyAttack = attack;
+
+		GameObject lobby = new GameObject("Panel_GuildWarLobby");
+		lobby.SetActive(false);
+		Children<UILabel>(lobby, "Body/Info_Widget/State/Label", "Body/Info_Widget/Time/Label", "Body/Info_Widget/RemainBattleCnt/Label");
+		Children<UISprite>(lobby, "Body/Info_Widget/RemainBattleCnt/RemainBattleCnt1", "Body/Info_Widget/RemainBattleCnt/RemainBattleCnt2");
+		foreach (string button in new[] { "UnitSettingCheckOn", "UnitSettingCheckOff", "UnitSettingCheckDisabled", "RewardOn", "RewardOff", "RewardList", "UnitSettingOn", "UnitSettingOff" })
+			Child<UILabel>(lobby, "Body/Button_" + button + "/Background/Label");
+		lobby.AddComponent<Panel_GuildWarLobby>().tutorialOnGameObject = new System.Collections.Generic.List<GameObject>();
+
+		GameObject tabs = new GameObject("Tab");
+		tabs.SetActive(false);
+		foreach (string tab in new[] { "Grid_Tab/Button_Chat/", "Grid_Tab/Button_BattleState/" })
+		{
+			Child<UIButton>(tabs, tab);
+			Children<UILabel>(tabs, tab + "Background/Label", tab + "Checked/Label");
+		}
+		tabs.AddComponent<GuildWarLobby_Tab>().viewWidget = new[] { Child<Transform>(tabs, "View_Chat"), Child<Transform>(tabs, "View_BattleState") };
+
+		board.SetActive(true);
+		lobby.SetActive(true);
+		tabs.SetActive(true);
+	}
+
+	/// <summary>
+	/// From the guild window's match button into the war lobby on the war server: a player below the
+	/// open level is turned away; then ready, an attack on an enemy member, the attack's result, and
+	/// the war's end on the war server opening the summary with the win reward back in the lobby.
+	/// </summary>
+	[Fact]
+	public void GuildWarRunsOnTheWarServerFromTheGuildWindowToItsSummary()
+	{
+		m_server = WebScene.Start(m_log, "guildwar/replies", 2);
+		int chatPort = m_server.TcpPorts[0], warPort = m_server.TcpPorts[1];
+		GameFramework framework = GameFramework.Instance;
+		new GameObject("SoundManager").AddComponent<SoundManager>();
+		Application.RegisterSceneBuilder("SceneGuildWarLobby", BuildWarLobby);
+		Application.RegisterSceneBuilder("SceneEmpty", () => new GameObject("SceneEmpty").AddComponent<SceneEmpty>());
+		Application.RegisterSceneBuilder("PVP_01", () => new GameObject("GameManager").AddComponent<GameManager>());
+		StartGame(chatPort);
+		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == 0));
+		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(901000001));
+
+		// the window loads the guild and its members; its tab refresh (GuildDataRefresh) draws the left side
+		SetLeft left = OpenGuildWindow();
+		Assert.True(Until(() => RecvGlobalValue.g_lMyGuildMemberDataList.Count == 2));
+		left.SetInfo();
+		Assert.True(Until(() => RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Ready_Ing));
+
+		// level 1 is below the war's open level: a message, and no request
+		Press(left, "OnButtonGuildMatchState_And_CreateGuild");
+		Assert.Equal(GameUtil.GetLineFeed(string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_GUILD_BATTLE_NO_ADMISSION), 6)), WebScene.MessageBox()?.MessageLabel.text);
+		Assert.Equal(1, m_log.Count("[web] Packet_GuildBattleCheck"));
+		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(901000020));
+
+		Press(left, "OnButtonGuildMatchState_And_CreateGuild");
+		Assert.True(Until(() => Panel_GuildWarLobby.kInst != null && m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ") == 1));
+		EngineLoop.Run(60);
+		Assert.Equal(-1, RecvGlobalValue.g_iGameRoomID);
+		Assert.True(Client.IsConnected());
+		Assert.Equal(1, m_log.Count(":" + warPort + " connect"));
+		Assert.Equal(new[] { "Ally", "Hero", "Rival", "Brute" }, GuildWarLobby_VS.m_mapUser.Values.Concat(GuildWarLobby_VS.m_mapUserEnemy.Values).Select(u => u._strNick));
+
+		// ready: the war room hears of it; the battle phase begins
+		Press(Panel_GuildWarLobby.kInst, "OnButtonUnitSettingCheckOff");
+		Assert.True(Until(() => RecvGlobalValue.g_RecvGuildMainData.status_type == GuildBattleStatusType.Battle_Ing));
+		Assert.Equal(2, m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ"));
+
+		// an attack on Brute (2 stars left) from its row's attack button, started from the popup
+		GuildWarUser brute = GuildWarLobby_VS.m_mapUserEnemy[2004];
+		Press(brute._Status_Button_Enemy_Attack.GetComponent<UIButtonMessage>(), "OnClick");
+		Assert.True(Until(() => UnityEngine.Object.FindObjectOfType(typeof(GuildEnemyAttack)) != null));
+		GuildEnemyAttack popup = (GuildEnemyAttack)UnityEngine.Object.FindObjectOfType(typeof(GuildEnemyAttack));
+		EngineLoop.Step();
+		Assert.Equal("Brute", popup.transform.Find("Lable_You").GetComponent<UILabel>().text);
+		Press(popup, "OnStart");
+		Assert.True(Until(() => GameManager.instance != null && Application.loadedLevelName == "PVP_01"));
+		Assert.Equal(3, m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ"));
+
+		// its result: three stars won, two counted (all Brute had)
+		GameManager.instance.ClearNewGPVP(true, 3, 0f);
+		Assert.True(Until(() => m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ") == 4));
+		Assert.Equal(1, m_log.Count("\"SCORE\":2"));
+
+		// back in the lobby, the war's end on the war server: the summary opens in the main scene
+		framework.GotoScene("SceneGuildWarLobby", true);
+		Assert.True(Until(() => Application.loadedLevelName == SceneMain.sceneName, 20000));
+		Assert.Equal(1, m_log.Count(":" + warPort + " send 28 GUILDWAR_END_ACK"));
+		Assert.True(Until(() => Client.IsConnected() && m_log.Count(":" + chatPort + " 3 CLIENT_INFO_UPDATE_REQ") == 2));
+
+		// the main scene's start shows it (SceneMain.cs:662, the lobby's scene is not built here): a win, the stars this player took, the win reward
+		Assert.True(GuildWarSummary.OpenPanel);
+		GameObject summary = EngineLoop.NewPrefab("GuildWarSummary");
+		Children<UILabel>(summary, "Label_title", "Label_contribute", "Label_notice", "Button_OK/Label");
+		Child<UIGrid>(summary, "Grid_Reward");
+		foreach (string slot in new[] { "Grid_Reward/0_Reward/", "Grid_Reward/1_Reward/" })
+		{
+			Children<UILabel>(summary, slot + "Label_RewardCaption", slot + "Label_ItemName");
+			Child<UISprite>(summary, slot + "Sprite_icon");
+		}
+		summary.AddComponent<GuildWarSummary>();
+		GuildWarSummary.ShowPanel(summary.transform, true);
+		EngineLoop.Step();
+		Transform shown = GuildWarSummary.instance.transform;
+		CashShopData reward;
+		framework._CashShopTable.GetData(3, out reward);
+		Assert.Equal(new[] { string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILDWAR_SUMMARY_TITLE), StringManager.GetUIString(eUIString.UISTRING_GUILD_BATTLE_WIN)),
+			string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILDWAR_SUMMARY_CONTRIBUTE), 2), reward.name },
+			new[] { "Label_title", "Label_contribute", "Grid_Reward/1_Reward/Label_ItemName" }.Select(p => shown.Find(p).GetComponent<UILabel>().text));
+	}
+
+	/// <summary>
+	/// The guild update request names a member (GUILDUSERKEY) for the flags that act on one: join
+	/// accept / cancel, a ban and the grade changes; the withdrawal, invitations, board posts and the
+	/// rest carry none.
+	/// </summary>
+	[Fact]
+	public void GuildUpdatesNameTheMemberOnlyForMemberFlags()
+	{
+		m_server = WebScene.Start(m_log, "guildwar/replies");
+		OpenGuildWindow();
+		foreach (GuildEnum.GuildUpdateFlag flag in Enum.GetValues(typeof(GuildEnum.GuildUpdateFlag)))
+		{
+			GuildMainPanel.instance.Send_Packet_GuildUpdate(flag, 0, string.Empty, 0, 4242, 1, "Ally");
+			Assert.True(Until(() => m_log.Count("\"FLAG\":" + (int)flag + "}") == 1));
+		}
+		int[] named = Enumerable.Range(1, 19).Where(f => m_log.Count("\"GUILDUSERKEY\":4242,\"GUILDUSERDB\":1,\"FLAG\":" + f + "}") == 1).ToArray();
+		Assert.Equal(new[] { 1, 2, 5, 6, 7, 8, 9 }, named);
 	}
 }

@@ -11,10 +11,10 @@ using Xunit;
 /// </summary>
 static class WebScene
 {
-	public static GameServer.Server Start(TextWriter log, string replies = "web")
+	public static GameServer.Server Start(TextWriter log, string replies = "web", int tcpPorts = 1)
 	{
 		TestEnv.ResetEngine();
-		GameServer.Server server = TestEnv.StartServer(Path.Combine(AppContext.BaseDirectory, "data", replies), log: log);
+		GameServer.Server server = TestEnv.StartServer(Path.Combine(AppContext.BaseDirectory, "data", replies), tcpPorts, log);
 		RegisterUiPrefabs();
 		ServiceManager.ms_bCDNLoaded = true;	// the CDN info is the start's part: not fetched here
 		new GameObject("ServiceManager").AddComponent<ServiceManager>();

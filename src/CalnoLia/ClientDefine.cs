@@ -359,7 +359,7 @@ namespace CalnoLia
 
 		static void RecvCallback(IAsyncResult asyncResult)
 		{
-			if (false == m_bAsync)
+			if (false == m_bAsync || asyncResult.AsyncState != m_AsyncSocket)
 				return;
 
 			Socket client = (Socket)asyncResult.AsyncState;

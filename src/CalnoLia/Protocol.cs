@@ -2,8 +2,8 @@ namespace CalnoLia
 {
 	/// <summary>
 	/// Packet ids of the chat / guild-war TCP server (Packet.SetID writes them as a ushort).
-	/// A request is odd and its answer is the next even number; GLOBAL_MESSAGE_ACK and
-	/// CLIENT_RESULT_ACK are sent by the server unasked.
+	/// A request is odd and its answer is the next even number; GLOBAL_MESSAGE_ACK,
+	/// CLIENT_RESULT_ACK and the war server's GUILDWAR_END_ACK are sent by the server unasked.
 	/// </summary>
 	public enum Protocol : ushort
 	{
@@ -30,5 +30,6 @@ namespace CalnoLia
 		CLIENT_GET_WAVERANK_ACK = 24,
 		CLIENT_GET_PVPRANK_REQ = 25,
 		CLIENT_GET_PVPRANK_ACK = 26,
+		GUILDWAR_END_ACK = 28,
 	}
 }

@@ -32,13 +32,14 @@ namespace GameServer
 		CLIENT_GET_WAVERANK_ACK = 24,
 		CLIENT_GET_PVPRANK_REQ = 25,
 		CLIENT_GET_PVPRANK_ACK = 26,
+		GUILDWAR_END_ACK = 28,
 	}
 
 	sealed class ChatServer
 	{
 		const int HeadSize = 7;
 
-		sealed class Session
+		internal sealed class Session
 		{
 			public NetworkStream Stream;
 			public string Room = string.Empty;
@@ -151,10 +152,10 @@ namespace GameServer
 					break;
 				// a chat request carries its ACK's fields (nick, text, ...): chat goes to the sender's room, a notice to every room
 				case Protocol.CHATTING_REQ:
-					Relay(s => s.Room == session.Room, Protocol.CHATTING_ACK, body);
+					Relay(m_owner, s => s.Room == session.Room, Protocol.CHATTING_ACK, _ => body);
 					break;
 				case Protocol.ALL_CHATTING_REQ:
-					Relay(s => true, Protocol.ALL_CHATTING_ACK, body);
+					Relay(m_owner, s => true, Protocol.ALL_CHATTING_ACK, _ => body);
 					break;
 				case Protocol.CLIENT_ECHO_TEST_REQ:
 					Send(session, Protocol.CLIENT_ECHO_TEST_ACK, body);
@@ -193,15 +194,20 @@ namespace GameServer
 			return data.ToArray();
 		}
 
-		void Relay(Func<Session, bool> to, Protocol id, byte[] body)
+		// to the clients that to picks on every TCP port, each its body (none where it gives null)
+		internal static void Relay(Server owner, Func<Session, bool> to, Protocol id, Func<Session, byte[]> body)
 		{
-			foreach (ChatServer chat in m_owner.ChatServers)
+			foreach (ChatServer chat in owner.ChatServers)
 			{
 				List<Session> sessions;
 				lock (chat.m_sessions)
 					sessions = chat.m_sessions.Where(to).ToList();
 				foreach (Session s in sessions)
-					chat.Send(s, id, body);
+				{
+					byte[] data = body(s);
+					if (data != null)
+						chat.Send(s, id, data);
+				}
 			}
 		}
 

@@ -25,6 +25,7 @@ namespace GameServer
 		readonly TcpListener m_http;
 		readonly List<ChatServer> m_tcp = new List<ChatServer>();
 		readonly Dictionary<string, int> m_replyCount = new Dictionary<string, int>();
+		readonly GuildWars m_wars;
 
 		public int HttpPort { get; }
 		public int[] TcpPorts { get; }
@@ -37,6 +38,7 @@ namespace GameServer
 			m_replies = Path.GetFullPath(repliesDir);
 			m_cdn = Path.GetFullPath(cdnDir) + Path.DirectorySeparatorChar;
 			m_log = TextWriter.Synchronized(log ?? Console.Out);
+			m_wars = new GuildWars(this, m_replies);
 
 			m_http = new TcpListener(IPAddress.Loopback, httpPort);
 			m_http.Start();
@@ -153,6 +155,7 @@ namespace GameServer
 				reply = "{\"result\":-1}";
 				Log("[web] " + protocol + " has no reply file, answered " + reply);
 			}
+			m_wars.Web(protocol, body, reply);
 			return Encoding.UTF8.GetBytes(encoded ? Crypt(reply, true) : reply);
 		}
 
