@@ -1,4 +1,4 @@
-// Stands in for one TCP chat / guild-war server: CalnoLia packets, REQ answered with its ACK, chat relayed to the room.
+// Stands in for one TCP chat / guild-war server: CalnoLia packets, REQ answered with its ACK, chat relayed to the room (the war's end: GuildWar.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
