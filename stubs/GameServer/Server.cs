@@ -25,6 +25,7 @@ namespace GameServer
 		readonly TcpListener m_http;
 		readonly List<ChatServer> m_tcp = new List<ChatServer>();
 		readonly Dictionary<string, int> m_replyCount = new Dictionary<string, int>();
+		readonly GuildWars m_wars;
 
 		public int HttpPort { get; }
 		public int[] TcpPorts { get; }
@@ -38,6 +39,7 @@ namespace GameServer
 			m_replies = Array.ConvertAll(repliesDir.Split(Path.PathSeparator), Path.GetFullPath);
 			m_cdn = Path.GetFullPath(cdnDir) + Path.DirectorySeparatorChar;
 			m_log = TextWriter.Synchronized(log ?? Console.Out);
+			m_wars = new GuildWars(this);
 
 			m_http = new TcpListener(IPAddress.Loopback, httpPort);
 			m_http.Start();
@@ -154,12 +156,13 @@ namespace GameServer
 				reply = "{\"result\":-1}";
 				Log("[web] " + protocol + " has no reply file, answered " + reply);
 			}
+			m_wars.Web(protocol, body, reply);
 			return Encoding.UTF8.GetBytes(encoded ? Crypt(reply, true) : reply);
 		}
 
 		// <protocol>.json answers every request; numbered files <protocol>.1.json, .2.json … answer in
 		// turn, the last one from then on (e.g. Packet_IAP: the registration reply, then the verification).
-		string ReplyFile(string protocol)
+		internal string ReplyFile(string protocol)
 		{
 			string folder = Array.Find(m_replies, dir => File.Exists(Path.Combine(dir, protocol + ".json")) || File.Exists(Path.Combine(dir, protocol + ".1.json")));
 			if (folder == null)
