@@ -79,7 +79,7 @@ public class RulesTests
 	[Fact]
 	public void TroopGrowth_FollowsItsGrade()
 	{
-		TableTests.StartWithTables();
+		GameFramework fw = TableTests.StartWithTables();
 		CharKey troop = GameUtil.GetCharkeyInNpcTable(81012, 39, 1);
 		Assert.Equal(40, troop.maxLevel);
 		Assert.False(GameUtil.IsGradeMaxLevel(troop));
@@ -87,6 +87,9 @@ public class RulesTests
 		Assert.True(GameUtil.IsGradeMaxLevel(troop));
 
 		Assert.Equal(2, GameUtil.CalculateRequireEnchantItemCount(troop));
+		// The bag's stones counted by element: two fire stones, none of the others.
+		fw.AddsupplyPartsList(300100200).count = 2;
+		Assert.Equal(new[] { 0, 2, 0, 0 }, GameUtil.GetEnchantStoneCountMap().Values);
 		troop.enchant = 5;
 		Assert.Equal(0, GameUtil.CalculateRequireEnchantItemCount(troop));
 
