@@ -99,12 +99,11 @@ public class GlobalTable : CSVParser
             case GlobalContentsDefine.GLOBAL_CUTSCENE_LINKE_Crystal_VeryHard:
                 CutScene.GLOBAL_CUTSCENE_LINKE_Crystal_VeryHard = globalData.ValueInt;
                 break;
-			// Both damage rates take the integer column, not the float one.
 			case GlobalContentsDefine.GLOBAL_damageSkill_rate:
-                GameManager.GLOBAL_damageSkill_rate = globalData.ValueInt;
+                GameManager.GLOBAL_damageSkill_rate = globalData.Value;
 				break;
 			case GlobalContentsDefine.GLOBAL_damage_rate:
-                GameManager.GLOBAL_damage_rate = globalData.ValueInt;
+                GameManager.GLOBAL_damage_rate = globalData.Value;
 				break;
         }
     }

@@ -41,6 +41,7 @@ public class TableTests
 		Assert.Equal("The forest is quiet.", DescriptionTable.GetDescriptionString(9001));
 
 		Assert.True(fw._GlobalTable.GetData(GlobalContentsDefine.GLOBAL_Npc_Default, out GlobalData global)); Assert.Equal(32, global.ValueInt);
+		Assert.Equal(0.3f, GameManager.GLOBAL_damageSkill_rate);	// a rate takes the float column
 		Assert.True(fw._EffectTable.GetData(1001, out Effect effect)); Assert.Equal(EffectType.PhysicalDamage, Assert.Single(effect.infos).type);
 		Assert.True(fw._SkillTable.GetData(600000101, out Skill skill)); Assert.Equal("Slash", skill.Name); Assert.Same(effect, skill.targets[0].effect);
 		Assert.True(fw._HeroTable.GetData(901000001, out GameDataHero hero)); Assert.Equal("Knight", hero.Name); Assert.Equal(500f, hero.MaxHP);
