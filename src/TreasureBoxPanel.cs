@@ -397,7 +397,7 @@ public class TreasureBoxPanel : MonoBehaviour
             {
                 // The message box closes the panel on OK, and the panel is also closed right away
                 // here, so OnButtonClose runs twice.
-                DynamicUIManager.ShowMessageBox(eGameMessage.MESSAGE_TREASUREBOX_ERROR_3, eMessageBox.MSG_TYPE_OK, OnButtonClose);
+                DynamicUIManager.ShowMessageBox(string.Format(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_TREASUREBOX_ERROR_3), currTreasureBox.remainTime.Hours.ToString()), eMessageBox.MSG_TYPE_OK, OnButtonClose);
                 OnButtonClose();
             }
 
