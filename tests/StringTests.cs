@@ -49,12 +49,13 @@ public class StringTests
 	// the right sides of that variable's nearest assignments and comparisons before the call: those since its
 	// declaration or, where the same first argument was formatted before the latest of them, since then (a
 	// parameter with none: the arguments of the same file's calls to its method). The call passes the
-	// arguments after the first, or the elements of an array passed alone.
+	// arguments after the first, or the elements of an array passed alone. Also the tutorial guide's steps.
 	class FormatScan
 	{
 		public readonly Dictionary<string, int> Args = new Dictionary<string, int>();
 		public readonly HashSet<string> Named = new HashSet<string>();
 
+		// A key, or a number (the tutorial guide's message numbers): only keys are counted.
 		static readonly Regex Key = new Regex(@"\be(?:UIString|GameMessage|LocalString|Tutorial)\.\w+|(?<![\w.-])\d+\b");
 		static readonly Regex Assign = new Regex(@"\b([A-Za-z_]\w*)\s*==?(?![=>])");
 		static readonly Regex Decl = new Regex(@"(?<![\w>\]])(?!(?:return|case|else|new|in|out|ref|is|as|throw|yield|await|goto)\b)[\w>\]]+\s+([A-Za-z_]\w*)\s*(?=[;,)]|=(?!=))");
@@ -90,15 +91,19 @@ public class StringTests
 					foreach (string key in keys)
 						Add(key, count);
 				}
-				// The tutorial guide (GameResultGuide.ShowTutorial) shows message startDefineIndex + step,
-				// formatted with the step's wildCard_name where the set-up gives one, else unformatted.
+				// The tutorial guide (GameResultGuide.ShowTutorial) shows message startDefineIndex + step, formatted
+				// with the step's wildCard_name where the set-up gives one: the first step, and the next ones where
+				// the set-up names every step.
 				foreach (Match m in Regex.Matches(m_text, @"(\w+)\.startDefineIndex\s*=([^;]+)"))
 				{
 					int next = m_text.IndexOf(".startDefineIndex", m.Index + m.Length);
-					string setup = m_text[m.Index..(next < 0 ? m_text.Length : next)];
-					bool named = Regex.IsMatch(setup, @"\b" + m.Groups[1].Value + @"\.wildCard_name\s*=(?!\s*(?:string\.Empty|""""))");
+					List<bool> named = Regex.Matches(m_text[m.Index..(next < 0 ? m_text.Length : next)], @"\b" + m.Groups[1].Value + @"\.wildCard_name\s*=\s*([^;]+)")
+						.Select(n => !Regex.IsMatch(n.Groups[1].Value, @"^(?:string\.Empty|"""")")).ToList();
 					foreach (string source in Sources(m.Groups[2].Value, m.Index, 3))
-						Add("eGameMessage." + (eGameMessage)Value(source), named ? 1 : 0);
+					{
+						Add("eGameMessage." + (eGameMessage)Value(source), named.Contains(true) ? 1 : 0);
+						Add("eGameMessage." + (eGameMessage)(Value(source) + 1), named.Count > 0 && !named.Contains(false) ? 1 : 0);
+					}
 				}
 			}
 		}
@@ -137,8 +142,10 @@ public class StringTests
 		{
 			int decl = m_decl[id].Where(d => d < pos).DefaultIfEmpty(-1).Max();
 			List<Match> all = m_assign[id].Where(m => m.Index >= decl && m.Index < pos).ToList();
+			if (all.Count == 0)
+				return all;
 			string first = m_first.GetValueOrDefault(pos);
-			int from = m_first.Where(f => f.Value == first && all.Count > 0 && f.Key < all[^1].Index).Select(f => f.Key).DefaultIfEmpty(decl).Max();
+			int from = m_first.Where(f => f.Value == first && f.Key < all[^1].Index).Select(f => f.Key).DefaultIfEmpty(decl).Max();
 			return all.Where(m => m.Index >= from).ToList();
 		}
 
