@@ -54,6 +54,7 @@ public class PurchaseTests : IDisposable
 		Start("web");
 		NMIAPManager.instance.sendIAPRegist(m_gemPack);
 		Assert.True(EngineLoop.RunUntil(() => IapRequests().Length == 1, 100));
+		EngineLoop.RunUntil(() => !NMIAPManager.WaitingRegistReponseFromGameServer, 100);	// the reply, the store sheet, the focus back
 		EngineLoop.Run(30);
 
 		Assert.Contains("\"cmd\":0", IapRequests()[0]);
