@@ -13,6 +13,7 @@ public static class StartScenes
 		Application.RegisterSceneBuilder("SceneMain_2D", BuildLobby);
 		RegisterMessageBox();
 		RegisterWidgets();
+		RegisterPanelTitle();
 	}
 
 	// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).
@@ -27,6 +28,16 @@ public static class StartScenes
 		message.NoButton = Child<Transform>(box, "ButtonNO").gameObject;
 		message.NO_ButtonLabel = Child<UILabel>(message.NoButton, "Label");
 		Resources.Register("LocalWidget/GlobalMessageBox", box);
+	}
+
+	// The title bar prefab of the build's Resources that the lobby's panels show (PanelTitle.ShowPanelTitle).
+	public static void RegisterPanelTitle()
+	{
+		GameObject title = EngineLoop.NewPrefab("PanelTitle");
+		Child<UILabel>(title, "Title/Label_Title");
+		Child<Transform>(title, "Title/Button_Back");
+		title.AddComponent<PanelTitle>();
+		Resources.Register("LocalWidget/PanelTitle", title);
 	}
 
 	// The logo and the objects that live on through every scene.

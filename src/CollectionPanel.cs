@@ -1553,7 +1553,7 @@ public class CollectionPanel : MonoBehaviour
 
 							if ( uniqueData != null )
 							{
-								if ( uniqueData.iGroup / 10 == selectedCampCategory &&
+								if ( uniqueData.iGroup / 10 == selectedCampCategory / 10 &&
 									 data.Value.iStatus == 0 )
 								{
 									data.Value.iStatus = 1;
