@@ -53,7 +53,15 @@ public static class StartScenes
 		cj.m_kBIAnimation = cj.m_kBI.gameObject.AddComponent<UISpriteAnimation>();
 		cj.m_kBlackSprite = Child<UISprite>(logo, "Black");
 
+		// the notice at the top of the screen, kept through every scene (GameUtil.MessageTopView)
+		GameObject topView = Root("GlobalMessageTopView");
+		Child<UILabel>(topView, "Panel/Label");
+		Child<TweenAlpha>(topView, "Panel");
+		Child<TweenScale>(topView, "Panel").gameObject.AddComponent<UIPanel>();
+		topView.AddComponent<GlobalMessageTopView>();
+
 		framework.SetActive(true);
+		topView.SetActive(true);
 		logo.SetActive(true);
 	}
 
@@ -161,6 +169,7 @@ public static class StartScenes
 		}
 		Children<UILabel>(lobby, "Group_Left/Group_LeftTab/Button_GrowTip/Label", "Group_Bottom/Button_Dungeon/Label", "Group_Bottom/Button_ChallengeMode/Label",
 			"Group_Left/Grid_Button/Button_PeriodGarnet/Label_Type", "Group_Left/Grid_Button/Button_PeriodGarnet/Label_Bonus");
+		Child<UIGrid>(lobby, "Group_Left/Grid_Button/Group_TreasureBox");
 
 		GameObject positions = Root("Character_Position");
 		Child<Transform>(positions, "Hero_Position");
@@ -171,6 +180,12 @@ public static class StartScenes
 		SceneMain scene = main.AddComponent<SceneMain>();
 		scene.tutorialStory = main.AddComponent<SceneMainTutorial>();
 		scene.NoClickBg = Child<Transform>(ui, "NoClickBg");
+		// the treasure box icon the lobby puts in Group_TreasureBox: its button and timer with the labels it finds
+		scene.TreasureIcon = EngineLoop.NewPrefab("TreasureBox");
+		scene.TreasureIcon.AddComponent<UIButtonMessage>();
+		scene.TreasureIcon.AddComponent<TreasureBoxTimer>();
+		Children<UILabel>(scene.TreasureIcon, "Label_Timer", "Label_Count");
+		Child<Transform>(scene.TreasureIcon, "Group_Effect");
 		Child<Tooltip>(ui, "Tooltip");
 
 		ui.SetActive(true);

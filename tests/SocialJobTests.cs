@@ -16,7 +16,6 @@ public class SocialJobTests : IDisposable
 
 	public void Dispose()
 	{
-		File.WriteAllText("/tmp/social.log", m_log.ToString());
 		Resources.Register(BuildInfo.Path, null);
 		m_server?.Dispose();
 	}
@@ -129,5 +128,188 @@ public class SocialJobTests : IDisposable
 		Transform seen = panel.Find("Group_Party/Panel_CollectionList").GetChild(0).Find("NPC/Grid_Npc").Cast<Transform>().First(n => n.GetComponent<ScrollItemChar>().ItemTableID == 81011);
 		Assert.Null(seen.Find("Sprite_New"));
 		Assert.Single(Sent("Packet_GuideNpcUpdate"));
+	}
+
+	// The treasure box panel as its prefab holds it: the reward's select group, the countdown group, the
+	// reveal's groups and the reward card.
+	static Transform TreasurePrefab()
+	{
+		GameObject card = EngineLoop.NewPrefab("ItemCard");
+		WebScene.Add<UISprite>(card, "Sprite_Grade");
+		WebScene.Add<UISprite>(card, "Sprite_Icon");
+		WebScene.Add<UILabel>(card, "Label");
+
+		GameObject panel = EngineLoop.NewPrefab("TreasureBoxPanel");
+		foreach (string label in new[] { "Group_ItemSelect/Label_Caption", "Group_ItemSelect/Label_ItemName", "Group_ItemSelect/Group_OneButton/Button_Select/Label",
+			"Group_ItemSelect/Group_TwoButton/Button_GotoSelect/Label", "Group_ItemSelect/Group_TwoButton/Button_Goto/Label", "Group_NotEnoughTime/Label_RemainTime",
+			"Group_NotEnoughTime/Button_Close/Label", "Label_Get_Reward" })
+			WebScene.Add<UILabel>(panel, label);
+		WebScene.Add<UISprite>(panel, "Group_ItemSelect/Sprite_Item");
+		WebScene.Add<UISprite>(panel, "Group_ItemSelect/Sprite_Grade");
+		WebScene.Child(panel, "Group_GetEffect");
+		WebScene.Add<TweenScale>(panel, "Group_ItemPos");
+		panel.AddComponent<TreasureBoxPanel>().itemCardObject = card.transform;
+		return panel.transform;
+	}
+
+	// Treasure box: the lobby's icon shows a box ready to open; opening it credits its gold once, and the
+	// lobby then shows the next box with its countdown; pressing that closed box shows the time left and
+	// sends nothing.
+	[Fact]
+	public void TreasureBox_GivesItsRewardOnceAndThenCountsDown()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "social/treasure");
+		SceneMain.instance.TreasureBoxPrefab = TreasurePrefab();
+		Transform box = GameObject.Find("Panel_Lobby").transform.Find("Group_Left/Grid_Button/Group_TreasureBox");
+		Assert.Equal("Ready to open", Text(box.GetChild(0), "Label_Timer"));
+		Assert.Equal("5/5", Text(box.GetChild(0), "Label_Count"));
+
+		int gold = RecvGlobalValue.g_kRecvUserData.iGold;
+		box.GetChild(0).SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => Sent("Packet_TreasureSel").Length == 2 && !RecvGlobalValue.g_RecvTreasureBox.needLoad, 300));
+		TreasureBoxPanel panel = UnityEngine.Object.FindObjectOfType<TreasureBoxPanel>();
+		Assert.Equal(gold + 500, RecvGlobalValue.g_kRecvUserData.iGold);
+		Assert.Equal("You got Gold 500!", Text(panel.transform, "Group_ItemSelect/Label_Caption"));
+		Assert.StartsWith("Next box in ", Text(box.GetChild(0), "Label_Timer"));
+		Assert.Equal("4/5", Text(box.GetChild(0), "Label_Count"));
+		panel.SendMessage("OnButtonSelect");
+		EngineLoop.Run(2);
+		Assert.True(panel == null);
+
+		box.GetChild(0).SendMessage("OnClick");
+		EngineLoop.Run(5);
+		panel = UnityEngine.Object.FindObjectOfType<TreasureBoxPanel>();
+		Assert.True(panel.transform.Find("Group_NotEnoughTime").gameObject.activeSelf);
+		Assert.Matches("^The treasure box opens in 59m [0-9]+s\\.$", Text(panel.transform, "Group_NotEnoughTime/Label_RemainTime"));
+		Assert.Single(Sent("Packet_Treasure"));
+		Assert.Equal(gold + 500, RecvGlobalValue.g_kRecvUserData.iGold);
+	}
+
+	// The friend list as its prefab holds it: the four tabs with their scroll views and backgrounds, the
+	// titles, the search box, and the row prefab (one for every list) whose buttons call its onButtonClick.
+	static Transform FriendPrefab()
+	{
+		GameObject row = EngineLoop.NewPrefab("FriendItem");
+		row.AddComponent<FriendListItem>();
+		foreach (string label in new[] { "Group_FriendInfo/Label_FriendName", "Group_FriendInfo/Label_FriendMessage", "Group_FriendInfo/Label_Level",
+			"Button_SendDagger/Label_Timer", "Button_GiftPlease/Label_Timer" })
+			WebScene.Add<UILabel>(row, label);
+		WebScene.Child(row, "Button_SendDagger/Sprite_X");
+		WebScene.Add<UITexture>(row, "Group_ProfileImg/FriendProfileImg");
+		WebScene.Add<UISprite>(row, "Group_ProfileImg/FriendClassImg");
+		WebScene.Add<UISprite>(row, "Group_ProfileImg/FriendGuildRankImg");
+		foreach (string button in new[] { "Button_SendDagger", "Button_GiftPlease", "Button_InviteMessage", "Button_FriendDelete", "Button_Visit", "Button_VisitGuild",
+			"Button_Group_Agree/Button_Agree", "Button_Group_Agree/Button_Disagree" })
+		{
+			GameObject go = WebScene.Child(row, button);
+			go.AddComponent<UIButton>();
+			UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+			message.target = row;
+			message.functionName = "onButtonClick";
+		}
+
+		GameObject panel = EngineLoop.NewPrefab("Dialog_Friend");
+		Dialog_Friend dialog = panel.AddComponent<Dialog_Friend>();
+		string[] tabs = { "SocialFriend", "KakaoFriend", "GameFriend", "NewGameFriend" };
+		dialog.scrollView = new GameObject[4];
+		dialog.BackgroundUI = new GameObject[4];
+		dialog.Button_Tab = new System.Collections.Generic.List<GameObject>();
+		for (int i = 0; i < 4; i++)
+		{
+			dialog.scrollView[i] = WebScene.Child(panel, "ScrollView_" + tabs[i]);
+			foreach (string grid in i == 3 ? new[] { "Grid", "Grid_agreewait" } : new[] { "Grid" })
+			{
+				WebScene.Add<UIScrollView>(dialog.scrollView[i], grid).gameObject.AddComponent<UIGrid>();
+				dialog.scrollView[i].transform.Find(grid).gameObject.AddComponent<UIPanel>();
+			}
+			dialog.BackgroundUI[i] = WebScene.Child(panel, "Background_UI/" + tabs[i]);
+			GameObject tab = WebScene.Child(panel, "Title/Button_" + tabs[i]);
+			tab.AddComponent<UIToggle>();
+			tab.AddComponent<Friend_Tab>().tabID = i;
+			dialog.Button_Tab.Add(tab);
+			WebScene.Add<UILabel>(tab, "Label");
+			WebScene.Add<UILabel>(tab, "Sprite_Check/Label");
+			WebScene.Child(tab, "Sprite_New");
+		}
+		foreach (int i in new[] { 0, 2 })
+		{
+			foreach (string label in new[] { "Label_Count", "Label_FriendEmpty", "Label_Friend" })
+				WebScene.Add<UILabel>(dialog.BackgroundUI[i], label);
+			WebScene.Add<UIPopupList>(dialog.BackgroundUI[i], "Group_SortPopupList/SortPopupList");
+		}
+		WebScene.Child(dialog.BackgroundUI[0], "Button_GotoChanneling");
+		foreach (string label in new[] { "Background_UI/GameFriend/Button_GiftPleaseReward/Label", "Background_UI/NewGameFriend/Label_WaitCount",
+			"Background_UI/NewGameFriend/Label_Wait", "Background_UI/NewGameFriend/Label_Recommend", "Background_UI/NewGameFriend/Input_FindFriend/Label", "Group_Loading/Label" })
+			WebScene.Add<UILabel>(panel, label);
+		WebScene.Add<UIPanel>(panel, "Group_Loading");
+		dialog.editor = WebScene.Add<UIInput>(panel, "Background_UI/NewGameFriend/Input_FindFriend").gameObject;
+		dialog.PresentObjectNo = WebScene.Child(panel, "PresentObjectNo");
+		dialog.FriendItem = dialog.FriendItem_Long = dialog.FriendItem_Invite = dialog.FriendItem_GameFriend = row;
+		return panel.transform;
+	}
+
+	// Friends and gifts: the friend list opens on the (guest's empty) social tab; the game friends are
+	// listed by last login; a heart to one, a gift request to another, then that one deleted; on the
+	// recommend tab a waiting request is accepted, inviting a player who is already a friend is refused
+	// without a request, and another player is invited; the game friends are then the kept one and the new.
+	[Fact]
+	public void Friends_HeartGiftDeleteAcceptAndInvite()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "social/friends");
+		SceneMain.instance.FriendPanelPrefab = FriendPrefab();
+		SceneMain.instance._OpenPanel(PanelType.FriendList);
+		string noSocial = StringManager.GetUIString(eUIString.UISTRING_FRIEND_SOCIAL_NEED_CHANNELING_INFO);
+		Assert.True(EngineLoop.RunUntil(() => Dialog_Friend.instance != null && Text(Dialog_Friend.instance.BackgroundUI[0].transform, "Label_FriendEmpty") == noSocial, 300));
+		Dialog_Friend dialog = Dialog_Friend.instance;
+		Func<int, string, FriendListItem> row = (tab, name) => dialog.scrollView[tab].GetComponentsInChildren<FriendListItem>().FirstOrDefault(r => r.userName == name);
+		Func<int, string[]> names = tab => dialog.scrollView[tab].transform.Find("Grid").GetComponentsInChildren<FriendListItem>().Select(r => r.userName).ToArray();
+		Func<FriendListItem, string, bool> enabled = (r, button) => r.transform.Find(button).GetComponent<UIButton>().isEnabled;
+		// The message box shows the game message for the friend, and OK closes it.
+		Func<eGameMessage, string, bool> box = (message, name) => EngineLoop.RunUntil(() => WebScene.MessageBox() != null, 300)
+			&& WebScene.MessageBox().MessageLabel.text == GameUtil.GetLineFeed(string.Format(StringManager.GetGameMessage(message), name));
+		Action ok = () => { WebScene.MessageBox().SendMessage("OnOkButton"); EngineLoop.Run(2); };
+
+		dialog.SendMessage("OnTabClick", dialog.Button_Tab[2]);
+		Assert.True(EngineLoop.RunUntil(() => names(2).Length == 2, 100));
+		Assert.Equal(new[] { "Alice", "Bob" }, names(2));
+		Assert.Equal("2/50", Text(dialog.BackgroundUI[2].transform, "Label_Count"));
+		Assert.Equal("Lv.12", Text(row(2, "Alice").transform, "Group_FriendInfo/Label_Level"));
+
+		row(2, "Alice").transform.Find("Button_SendDagger").SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => !enabled(row(2, "Alice"), "Button_SendDagger"), 300));
+		Assert.Equal(string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_FRIENDSHIP_POINT_SEND), "Alice"), Text(GlobalMessageTopView.Instance.transform, "Panel/Label"));
+		row(2, "Bob").transform.Find("Button_GiftPlease").SendMessage("OnClick");
+		Assert.True(box(eGameMessage.MESSAGE_GAMEFRIEND_GIRFTPLEASE, "Bob"));
+		Assert.False(enabled(row(2, "Bob"), "Button_GiftPlease"));
+		ok();
+		row(2, "Bob").transform.Find("Button_FriendDelete").SendMessage("OnClick");
+		Assert.True(box(eGameMessage.MESSAGE_GAMEFRIEND_DELETE, "Bob"));
+		ok();
+		Assert.True(box(eGameMessage.MESSAGE_GAMEFRIEND_DELETE_COMPLETE, "Bob"));
+		ok();
+		Assert.Equal(new[] { "Alice" }, names(2));
+		Assert.Equal("1/50", Text(dialog.BackgroundUI[2].transform, "Label_Count"));
+
+		dialog.SendMessage("OnTabClick", dialog.Button_Tab[3]);
+		Assert.True(EngineLoop.RunUntil(() => names(3).Length == 2 && row(3, "Dave") != null, 300));
+		Assert.Equal("1/30", Text(dialog.BackgroundUI[3].transform, "Label_WaitCount"));
+		row(3, "Dave").transform.Find("Button_Group_Agree/Button_Agree").SendMessage("OnClick");
+		Assert.True(box(eGameMessage.MESSAGE_WAIT_AGREE, "Dave"));
+		ok();
+		Assert.True(EngineLoop.RunUntil(() => row(3, "Dave") == null && Text(dialog.BackgroundUI[3].transform, "Label_WaitCount") == "0/30", 300));
+		int requests = Sent("Packet_FriendCall").Length;
+		row(3, "Alice").transform.Find("Button_InviteMessage").SendMessage("OnClick");
+		Assert.True(box(eGameMessage.MESSAGE_GAMEFRIEND_ALREADY, "Alice"));
+		ok();
+		Assert.Equal(requests, Sent("Packet_FriendCall").Length);
+		row(3, "Carol").transform.Find("Button_InviteMessage").SendMessage("OnClick");
+		Assert.True(box(eGameMessage.MESSAGE_RECOMMEND_INVITE_COMPLETE, "Carol"));
+		ok();
+		Assert.True(EngineLoop.RunUntil(() => row(3, "Carol") == null && !RecvGlobalValue.g_bPacketLoad, 100));
+
+		dialog.SendMessage("OnTabClick", dialog.Button_Tab[2]);
+		Assert.True(EngineLoop.RunUntil(() => names(2).Length == 2, 100));
+		Assert.Equal(new[] { "Alice", "Dave" }, names(2));
+		Assert.Equal(new[] { "4:3001", "6:3002", "3:3002", "1:3004", "0:3003" }, Sent("Packet_FriendCall").Select(Boomlagoon.JSON.JSONObject.Parse).Select(p => p.GetNumber("FLAG") + ":" + p.GetNumber("FRIENDKEY")));
 	}
 }

@@ -54,7 +54,8 @@ public static class TestEnv
 		var server = new GameServer.Server(folders, GameServer.Server.DefaultCdn, 0, new[] { 0 }, log);
 		string buildInfo = File.ReadAllText(Path.Combine(Root, "src/Resources/LocalString/BuildInfo.xml")).Replace("http://127.0.0.1:18080/", server.Url);
 		Resources.Register(BuildInfo.Path, new TextAsset("BuildInfo", Encoding.UTF8.GetBytes(buildInfo)));
-		// What a newly started process has.
+		// What a newly started process has (the received data as a logout leaves it: no friends, the treasure box to load).
+		RecvGlobalValue.ClearAllRecvData();
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
