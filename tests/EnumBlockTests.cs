@@ -15,23 +15,16 @@ public class EnumBlockTests : IDisposable
 		WebScene.Stop(m_server);
 	}
 
-	// The hero screen as its prefab holds it: the bag list and its sort popup, the ability labels.
+	// The hero screen as the lobby instantiates it (HeroJobTests.HeroStatusPrefab).
 	static HeroStatusPanel OpenHeroStatus(out UIPopupList popup, out ScrollViewPlayerParts parts)
 	{
 		new GameObject("GlobalFontManager").AddComponent<GlobalFontManager>();
 		GameFramework.Instance.gameObject.AddComponent<SoundManager>();
-		GameObject panel = new GameObject("HeroStatusPanel");
-		panel.SetActive(false);
-		WebScene.Child(panel, "Group_PlayerImage");
-		for (int i = 1; i <= 7; i++)
-			WebScene.Add<UILabel>(panel, "Group_PlayerInfo/Group_Ability/Grid_Label/Label_" + i + "_0");
-		parts = WebScene.Add<ScrollViewPlayerParts>(panel, "Group_Inventory/UIPanel_ItemList");
-		popup = WebScene.Add<UIPopupList>(panel, "Group_Inventory/Panel_Sort/SortOption_Popup");
-		HeroStatusPanel hero = panel.AddComponent<HeroStatusPanel>();
-		popup.onChange.Add(new EventDelegate(hero.OnSortOptionChange));
-		panel.SetActive(true);
+		GameObject panel = (GameObject)UnityEngine.Object.Instantiate(HeroJobTests.HeroStatusPrefab());
 		EngineLoop.Step();
-		return hero;
+		parts = panel.GetComponentInChildren<ScrollViewPlayerParts>();
+		popup = panel.GetComponentInChildren<UIPopupList>();
+		return panel.GetComponent<HeroStatusPanel>();
 	}
 
 	[Fact]
