@@ -84,6 +84,69 @@ public class HeroJobTests : IDisposable
 		return panel;
 	}
 
+	// The party screen's prefab: the eight party slots with their equip-mode icons, the troop list,
+	// the group buttons, the set icons (the set table's sprite in the atlas) and the hidden troop info.
+	static GameObject PartyStatusPrefab()
+	{
+		GameObject panel = EngineLoop.NewPrefab("PartyStatusPanel");
+		PartyStatusPanel party = panel.AddComponent<PartyStatusPanel>();
+		party.charEquipEffect = party.charUnequipEffect = EngineLoop.NewPrefab("FX_Equip").transform;
+		GameObject card = EngineLoop.NewPrefab("NPCCard");
+		card.AddComponent<NPCCard>();
+		card.AddComponent<ScrollItemChar>();
+		for (int i = 1; i <= 3; i++)
+		{
+			WebScene.Add<UISprite>(card, "UISprite" + i).atlas = card.GetComponent<UIAtlas>() ?? card.AddComponent<UIAtlas>();
+			WebScene.Add<BoxCollider>(card, "UISprite" + i);
+		}
+
+		ScrollViewChar slots = WebScene.Add<ScrollViewChar>(panel, "Group_PartyList_Equip/UIPanel_Party");
+		slots.charStatus = party;
+		slots.prefab = card.transform;
+		slots.m_transEmptyPrefab = EngineLoop.NewPrefab("EmptyCard").transform;
+		slots.m_transNpcEquipSlotObject = EngineLoop.NewPrefab("EquipSlot").transform;
+		slots.m_transNpcEquipSlotObject.gameObject.AddComponent<UIButtonMessage>().functionName = "OnButtonNpcSlotIcon";
+		for (NpcEquipSlot slot = NpcEquipSlot.Slot1; slot <= NpcEquipSlot.Slot8; slot++)
+			WebScene.Child(slots.gameObject, "Grid/" + slot);
+		foreach (string grid in new[] { "Grid", "Grid_Locked", "Grid_EquipMode" })
+			WebScene.Add<UIGrid>(slots.gameObject, grid);
+		WebScene.Add<UISprite>(panel, "Group_PartyList_Equip/Group_RecommendProperty/Sprite_Property");
+		WebScene.Add<UIGrid>(panel, "Group_PartyList_Equip/Group_PartyEquipGroupButton/EquipGroupGrid");
+		WebScene.Add<UIButton>(panel, "Group_PartyList_Equip/Sprite_Rank");
+		WebScene.Add<UILabel>(panel, "Group_PartyList_Equip/Sprite_Rank/Label_Value");
+		WebScene.Add<UISprite>(panel, "Group_PartyList_Equip/Button_PartyScore/Sprite_Check");
+		GameObject group = EngineLoop.NewPrefab("EquipGroupButton");
+		group.AddComponent<UIToggle>();
+		group.AddComponent<UIButtonMessage>().functionName = "OnButtonEquipGroup";
+		foreach (string label in new[] { "Sprite_Background/Label", "Sprite_Check/Label", "Sprite_Locked/Label" })
+			WebScene.Add<UILabel>(group, label);
+		party.equipGroupButtonObject = group.transform;
+
+		ScrollViewCharInven troops = WebScene.Add<ScrollViewCharInven>(panel, "Group_PartyList_All/UIPanel_PartyInven");
+		troops.charStatus = party;
+		troops.prefab = card.transform;
+		troops.cardBackgroundSpritePrefab = EngineLoop.NewPrefab("CardBackground").transform;
+		WebScene.Add<UIGrid>(troops.gameObject, "Grid");
+		foreach (string sort in new[] { "Popup_Sort1", "Popup_Sort2" })
+			WebScene.Add<UIPopupList>(panel, "Group_PartyList_All/Group_Background/Group_Sort/" + sort);
+		WebScene.Add<UILabel>(panel, "Group_PartyList_All/Group_Background/Sprite_CountBackground/Label_Count");
+
+		WebScene.Add<UIGrid>(panel, "Group_Set/Panel_Item/Grid");
+		GameObject set = EngineLoop.NewPrefab("SetIcon");
+		set.AddComponent<UIButtonMessage>();
+		set.AddComponent<ScrollItemChar>();
+		set.AddComponent<UIButton>();
+		UIAtlas atlas = set.AddComponent<UIAtlas>();
+		atlas.spriteList.Add(new UISpriteData { name = "icon_set" });
+		WebScene.Add<UISprite>(set, "Sprite_Icon").atlas = atlas;
+		party.setItemIconPrefab = set.transform;
+		WebScene.Child(panel, "Panel_SetDetail");
+		GameObject info = WebScene.Child(panel, "PartyInfoPanel");
+		info.SetActive(false);
+		party.m_kPartyInfoPanel = info.AddComponent<PartyInfoPanel>();
+		return panel;
+	}
+
 	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
 
 	static void Wait(Func<bool> done) => Assert.True(EngineLoop.RunUntil(done, 300));
@@ -141,5 +204,43 @@ public class HeroJobTests : IDisposable
 		Assert.Equal(1200, RecvGlobalValue.g_kRecvUserData.iGold);
 		Assert.Equal("1,200", Text(TopMenuPanel.instance, "Group_Gold/Label"));
 		Assert.Equal(new long[] { 2, 4 }, GameFramework.Instance.supplyPartsList.Select(k => k.genericID).OrderBy(s => s));
+	}
+
+	[Fact]
+	public void PartyScreen_PlacesTroopsInSlotOrderAndSwitchesGroups()
+	{
+		// Group 0 holds an orc attacker (set 1: one attacker) in slot 1, group 1 a soldier; a second orc and a goblin wait.
+		m_server = TestEnv.EnterLobby(m_log, "hero/party");
+		SceneMain.instance.partyStatusPanelPrefab = PartyStatusPrefab().transform;
+		SceneMain.OpenPanel(PanelType.PartyStatus);
+		Wait(() => PartyStatusPanel.instance != null);
+		EngineLoop.Step();
+		PartyStatusPanel party = PartyStatusPanel.instance;
+		Func<string, long[]> cards = path => party.transform.Find(path).GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID).ToArray();
+		Func<string[]> sets = () => party.transform.Find("Group_Set/Panel_Item/Grid").GetComponentsInChildren<UIButton>().Select(b => b.normalSprite).ToArray();
+		Assert.Equal(new long[] { 11 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
+		Assert.Equal(new[] { "icon_set" }, sets());
+
+		// The goblin goes to slot 3: the whole party goes out in slot order.
+		Func<NpcEquipSlot, GameObject> slotIcon = slot => party.transform.Find("Group_PartyList_Equip/UIPanel_Party/Grid_EquipMode/" + slot).gameObject;
+		party.charList.OnEquipMode(GameFramework.Instance.FindSupplyCharList(14));
+		slotIcon(NpcEquipSlot.Slot3).SendMessage("OnClick");
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Contains("[web] Packet_EquipUnit {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"TYPE\":2,\"VALUE\":[11,0,14,0,0,0,0,0]}", m_log.ToString());
+		Assert.Equal(new long[] { 14 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot3"));
+
+		// The second orc is the same troop as slot 1's: refused before anything is sent.
+		party.charList.OnEquipMode(GameFramework.Instance.FindSupplyCharList(13));
+		slotIcon(NpcEquipSlot.Slot2).SendMessage("OnClick");
+		Assert.Equal(GameUtil.GetLineFeed(string.Format(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_PARTY_EQUIPED_SAME_NPC), NameStringTable.GetNameString(51011))), WebScene.MessageBox().MessageLabel.text);
+		Assert.Single(m_log.ToString().Split('\n'), l => l.StartsWith("[web] Packet_EquipUnit"));
+		WebScene.MessageBox().SendMessage("OnOkButton");
+
+		// Group 2: its soldier alone makes no set.
+		party.SendMessage("OnButtonEquipGroup", party.transform.Find("Group_PartyList_Equip/Group_PartyEquipGroupButton/EquipGroupGrid/1").gameObject);
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Contains("[web] Packet_CharNpcSlot {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"SLOT\":2}", m_log.ToString());
+		Assert.Equal(new long[] { 12 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
+		Assert.Empty(sets());
 	}
 }
