@@ -84,6 +84,23 @@ public class HeroJobTests : IDisposable
 		return panel;
 	}
 
+	// A troop card: its portrait sprites (atlas without portraits), the disabled cover, the drag handle.
+	static GameObject NpcCardPrefab()
+	{
+		GameObject card = EngineLoop.NewPrefab("NPCCard");
+		card.AddComponent<NPCCard>();
+		card.AddComponent<ScrollItemChar>();
+		card.AddComponent<UIDragScrollView>();
+		UIAtlas atlas = card.AddComponent<UIAtlas>();
+		for (int i = 1; i <= 3; i++)
+		{
+			WebScene.Add<UISprite>(card, "UISprite" + i).atlas = atlas;
+			WebScene.Add<BoxCollider>(card, "UISprite" + i);
+		}
+		WebScene.Add<UILabel>(card, "Sprite_Screen/Label_Reason");
+		return card;
+	}
+
 	// The party screen's prefab: the eight party slots with their equip-mode icons, the troop list,
 	// the group buttons, the set icons (the set table's sprite in the atlas) and the hidden troop info.
 	static GameObject PartyStatusPrefab()
@@ -91,14 +108,7 @@ public class HeroJobTests : IDisposable
 		GameObject panel = EngineLoop.NewPrefab("PartyStatusPanel");
 		PartyStatusPanel party = panel.AddComponent<PartyStatusPanel>();
 		party.charEquipEffect = party.charUnequipEffect = EngineLoop.NewPrefab("FX_Equip").transform;
-		GameObject card = EngineLoop.NewPrefab("NPCCard");
-		card.AddComponent<NPCCard>();
-		card.AddComponent<ScrollItemChar>();
-		for (int i = 1; i <= 3; i++)
-		{
-			WebScene.Add<UISprite>(card, "UISprite" + i).atlas = card.GetComponent<UIAtlas>() ?? card.AddComponent<UIAtlas>();
-			WebScene.Add<BoxCollider>(card, "UISprite" + i);
-		}
+		GameObject card = NpcCardPrefab();
 
 		ScrollViewChar slots = WebScene.Add<ScrollViewChar>(panel, "Group_PartyList_Equip/UIPanel_Party");
 		slots.charStatus = party;
@@ -147,19 +157,98 @@ public class HeroJobTests : IDisposable
 		return panel;
 	}
 
+	static void Add<T>(GameObject root, params string[] paths) where T : Component
+	{
+		foreach (string path in paths)
+			WebScene.Add<T>(root, path);
+	}
+
+	// The NPC screen's prefab: its six tabs and their pages (built inactive, as NPCAdmin hides them),
+	// the model view, and the upgrade page with its gauge and result panels.
+	static GameObject NPCAdminPrefab()
+	{
+		GameObject admin = EngineLoop.NewPrefab("NPCAdmin");
+		NPCAdmin npc = admin.AddComponent<NPCAdmin>();
+		npc.m_objNpcCardPrefab = NpcCardPrefab();
+		for (NPCAdminCategory category = NPCAdminCategory.Upgrade; category < NPCAdminCategory.Count; category++)
+		{
+			WebScene.Add<UIToggle>(admin, "Group_Category/" + (int)category + "_Button_" + category);
+			WebScene.Add<UILabel>(admin, "Group_Category/" + (int)category + "_Button_" + category + "/Background/Label");
+			WebScene.Child(admin, "Group_Panel/" + (int)category + "_Panel_" + category).SetActive(false);
+		}
+		WebScene.Add<UIGrid>(admin, "Group_Category");
+		WebScene.Add<UILabel>(admin, "Group_3DObject/Group_Event/Group_UpgradeEvent/Label_UpgradeRate");
+		WebScene.Add<Camera>(admin, "Group_3DObject/Group_3DRender/Camera");
+		WebScene.Add<Camera>(admin, "Group_3DObject/Camera_3dObjectBackground");
+		WebScene.Child(admin, "Group_3DObject/Group_3DRender/Position");
+		WebScene.Add<scRenderEvent>(admin, "Group_3DObject/Group_PartyImage/Sprite_3DRender");
+		Add<UISprite>(admin, "Group_3DObject/Group_PartyImage/Sprite_HighGrade", "Group_3DObject/Group_Background/Sprite_Property");
+		foreach (string path in new[] { "MainCharSpriteLayer", "Group_PartyImage/GradeEffectPos", "Group_PartyImage/GradeEffectPos_1", "Group_PartyImage/HighGradeEffectPos" })
+			WebScene.Child(admin, "Group_3DObject/" + path);
+		npc.GradeEffectPrefab = npc.GradeFrameEffectPrefab = new Transform[6];
+
+		GameObject upgrade = admin.transform.Find("Group_Panel/0_Panel_Upgrade").gameObject;
+		UpgradePanel page = upgrade.AddComponent<UpgradePanel>();
+		foreach (string path in new[] { "Sprite_EventBackground", "Group_Target/Group_TargetMain", "Group_Menu/Button_Upgrade" })
+			WebScene.Child(upgrade, path);
+		Add<UIGrid>(upgrade, "Group_MaterialList/Grid", "Group_PartyList/Panel_PartyList/Grid");
+		upgrade.transform.Find("Group_PartyList/Panel_PartyList/Grid").gameObject.AddComponent<UIScrollView>();
+		Add<UILabel>(upgrade, "Group_PartyList/Label_Title", "Group_Menu/Button_Upgrade/Label", "Group_Menu/Button_Upgrade/Label_price", "Group_Menu/Button_Clear/Label",
+			"Group_Description/ProgressNextExp_Label", "Group_Description/Sprite_UpgradeEvent/Label_UpgradeEvent", "Group_Description/Label_NonTarget");
+		foreach (string info in new[] { "Label_Lv", "Label_MaxLv", "Label_Enchant", "Label_NpcName", "Label_Class" })
+			WebScene.Add<UILabel>(upgrade, "Group_Description/Group_Info/" + info);
+		Add<UISprite>(upgrade, "Group_Description/Group_Info/Sprite_ClassIcon", "Group_Description/Group_Info/Sprite_BackGround");
+		WebScene.Add<UISlider>(upgrade, "Group_Description/ProgressNextExp");
+		for (int i = 1; i <= 8; i++)
+			Add<UILabel>(upgrade, "Group_Description/Grid_Ability/Label_0" + i + "_0", "Group_Description/Grid_Ability/Label_0" + i + "_1", "Group_Description/Grid_AbilityAddPoint/Label_0" + i + "_0");
+		Add<UIPopupList>(upgrade, "Group_PartyList/Group_Sort/Popup_Sort1", "Group_PartyList/Group_Sort/Popup_Sort2");
+
+		GameObject gauge = WebScene.Child(upgrade, "Panel_UpgradeEvent");
+		gauge.AddComponent<Animator>();
+		page.upgradeEventPanel = gauge.AddComponent<UpgradeEventPanel>();
+		page.upgradeEventPanel.CardPrefab = npc.m_objNpcCardPrefab.transform;
+		page.upgradeEventPanel.ProgressHideTime = 0.6f;
+		page.upgradeEventPanel.nextBarDeleyTime = page.upgradeEventPanel.progressFrame = 0.1f;
+		WebScene.Child(gauge, "Group_Target/Target");
+		WebScene.Add<UISlider>(gauge, "ProcessSlider");
+		WebScene.Child(gauge, "Group_Success");
+
+		GameObject result = EngineLoop.NewPrefab("UpgradeResultPanel");
+		result.AddComponent<Animator>();
+		WebScene.Child(result, "Group_Target/Group_TargetMain");
+		WebScene.Child(result, "ShowEffectPosition");
+		WebScene.Add<Animator>(result, "ResultIconPosition/Group_ResultIcon");
+		foreach (string icon in new[] { "Success", "Great", "Perfect", "EnchantSuccess", "EvolutionSuccess", "SkillUpOnly", "RebirthSuccess", "LevelExpandSuccess" })
+			WebScene.Child(result, "ResultIconPosition/Group_ResultIcon/Group_" + icon);
+		Add<UILabel>(result, "ResultIconPosition/Group_ResultIcon/Group_LevelText/Lable_CurrLevel", "ResultIconPosition/Group_ResultIcon/Group_LevelText/Lable_OldLevel",
+			"Group_Menu/Button_Close/Label");
+		for (int i = 1; i <= 8; i++)
+			Add<UILabel>(result, "Grid_Ability/Label_0" + i + "_0", "Grid_Ability/Label_0" + i + "_1");
+		UpgradeResultPanel resultPanel = result.AddComponent<UpgradeResultPanel>();
+		resultPanel.npcCardPrefab = npc.m_objNpcCardPrefab;
+		page.upgradeResultPanelPrefab = resultPanel;
+		return admin;
+	}
+
 	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
 
 	static void Wait(Func<bool> done) => Assert.True(EngineLoop.RunUntil(done, 300));
+
+	// The lobby, answered first from the given replies, with the panel's prefab on its field, opened as its button does.
+	void OpenFromLobby(string replies, Action<SceneMain> setPrefab, PanelType panel, Func<bool> opened)
+	{
+		m_server = TestEnv.EnterLobby(m_log, replies);
+		setPrefab(SceneMain.instance);
+		SceneMain.OpenPanel(panel);
+		Wait(opened);
+		EngineLoop.Step();
+	}
 
 	[Fact]
 	public void HeroScreen_EquipsUnequipsAndSellsFromTheBag()
 	{
 		// A knight wearing a sword (12 attack); in the bag a better sword (20, sells for 250), an armor (8/4, 100) and a ring (100).
-		m_server = TestEnv.EnterLobby(m_log, "hero/status");
-		SceneMain.instance.heroStatusPanelPrefab = HeroStatusPrefab().transform;
-		SceneMain.OpenPanel(PanelType.HeroStatus);
-		Wait(() => HeroStatusPanel.instance != null);
-		EngineLoop.Step();
+		OpenFromLobby("hero/status", lobby => lobby.heroStatusPanelPrefab = HeroStatusPrefab().transform, PanelType.HeroStatus, () => HeroStatusPanel.instance != null);
 		HeroStatusPanel hero = HeroStatusPanel.instance;
 		ScrollViewPlayerParts bag = hero.GetComponentInChildren<ScrollViewPlayerParts>();
 		Func<long, ItemInventory> slot = seq => bag.GetComponentsInChildren<ItemInventory>().First(i => i.m_kItemKey?.genericID == seq);
@@ -210,11 +299,7 @@ public class HeroJobTests : IDisposable
 	public void PartyScreen_PlacesTroopsInSlotOrderAndSwitchesGroups()
 	{
 		// Group 0 holds an orc attacker (set 1: one attacker) in slot 1, group 1 a soldier; a second orc and a goblin wait.
-		m_server = TestEnv.EnterLobby(m_log, "hero/party");
-		SceneMain.instance.partyStatusPanelPrefab = PartyStatusPrefab().transform;
-		SceneMain.OpenPanel(PanelType.PartyStatus);
-		Wait(() => PartyStatusPanel.instance != null);
-		EngineLoop.Step();
+		OpenFromLobby("hero/party", lobby => lobby.partyStatusPanelPrefab = PartyStatusPrefab().transform, PanelType.PartyStatus, () => PartyStatusPanel.instance != null);
 		PartyStatusPanel party = PartyStatusPanel.instance;
 		Func<string, long[]> cards = path => party.transform.Find(path).GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID).ToArray();
 		Func<string[]> sets = () => party.transform.Find("Group_Set/Panel_Item/Grid").GetComponentsInChildren<UIButton>().Select(b => b.normalSprite).ToArray();
@@ -242,5 +327,50 @@ public class HeroJobTests : IDisposable
 		Assert.Contains("[web] Packet_CharNpcSlot {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"SLOT\":2}", m_log.ToString());
 		Assert.Equal(new long[] { 12 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
 		Assert.Empty(sets());
+	}
+
+	[Fact]
+	public void NPCScreen_UpgradesATroopWithTheGoldItHas()
+	{
+		// A grade 4 orc to grow (800 gold a material), two grade 1 troops to feed it, 1,000 gold.
+		OpenFromLobby("hero/npc", lobby => lobby.npcUpgradePanelPrefab = NPCAdminPrefab().transform, PanelType.NpcUpgrade, () => NPCAdmin.instance != null);
+		Transform upgrade = NPCAdmin.instance.Arr_Panel[(int)NPCAdminCategory.Upgrade].transform;
+		Func<long, NPCCard> card = seq => upgrade.GetComponentsInChildren<NPCCard>().First(c => c.charKey.genericID == seq);
+
+		// The enchant tab is shut before its stage is cleared: the page stays on the upgrade.
+		NPCAdmin.instance.SendMessage("OnButtonCategory", NPCAdmin.instance.transform.Find("Group_Category/2_Button_Enchant").gameObject);
+		Assert.StartsWith(StringManager.GetGameMessage(eGameMessage.MESSAGE_PARTYSTATUS_ENCHANT_LOCKED).Split('{')[0], WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Step();
+		Assert.True(upgrade.gameObject.activeSelf);
+
+		// The orc, then one troop to feed it: 800 from the grade's Global row; a second would cost 1,600.
+		card(31).SendMessage("OnClick");
+		card(32).SendMessage("OnClick");
+		Assert.Equal("800", Text(upgrade, "Group_Menu/Button_Upgrade/Label_price"));
+		card(33).SendMessage("OnClick");
+		Assert.Equal(GameUtil.GetLineFeed(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_NOT_ENOUGH_GOLD_BUY_YESNO)), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnNoButton");
+		EngineLoop.Step();
+		Assert.Equal(new long[] { 32 }, upgrade.Find("Group_MaterialList/Grid").GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID));
+
+		upgrade.SendMessage("OnClickUpgradeBtn");
+		Wait(() => upgrade.Find("Panel_UpgradeEvent").gameObject.activeSelf);
+		Assert.Contains("[web] Packet_NpcStrengthen {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"destnpc\":31,\"srcnpcs\":[32]}", m_log.ToString());
+		upgrade.Find("Panel_UpgradeEvent").SendMessage("OnAnimationEnd");
+		// The result's animations end (their events, the engine's part): the icon, then the panel's slide.
+		Func<UpgradeResultPanel> result = () => UnityEngine.Object.FindObjectOfType<UpgradeResultPanel>();
+		Wait(() => result() != null && result().transform.Find("ResultIconPosition/Group_ResultIcon").gameObject.activeSelf);
+		result().SendMessage("OnSuccessAnimationEnd");
+		result().OnAnimationEnd();
+		Wait(() => UnityEngine.Object.FindObjectOfType<UpgradeResultPanel>() == null && !RecvGlobalValue.g_bPacketLoad);
+		EngineLoop.Step();
+		Assert.Equal(200, RecvGlobalValue.g_kRecvUserData.iGold);
+		Assert.Equal(3, GameFramework.Instance.FindSupplyCharList(31).iLevel);
+		Assert.Null(GameFramework.Instance.FindSupplyCharList(32));
+		// The troops are read again and the page shows them: the orc at level 3, the fed troop gone.
+		Wait(() => m_log.ToString().Contains("[web] Packet_CharInfo_OnlyNpc") && upgrade.GetComponentsInChildren<NPCCard>().Length == 2);
+		Assert.Equal("Lv 3", Text(upgrade, "Group_Description/Group_Info/Label_Lv"));
+		Assert.False(upgrade.Find("Sprite_EventBackground").gameObject.activeSelf);
 	}
 }
