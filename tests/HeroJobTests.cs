@@ -357,13 +357,13 @@ public class HeroJobTests : IDisposable
 		upgrade.SendMessage("OnClickUpgradeBtn");
 		Wait(() => upgrade.Find("Panel_UpgradeEvent").gameObject.activeSelf);
 		Assert.Contains("[web] Packet_NpcStrengthen {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"destnpc\":31,\"srcnpcs\":[32]}", m_log.ToString());
+		// The animations end (their events, the engine's part): the gauge's, the result icon's, the result panel's slide.
 		upgrade.Find("Panel_UpgradeEvent").SendMessage("OnAnimationEnd");
-		// The result's animations end (their events, the engine's part): the icon, then the panel's slide.
 		Func<UpgradeResultPanel> result = () => UnityEngine.Object.FindObjectOfType<UpgradeResultPanel>();
 		Wait(() => result() != null && result().transform.Find("ResultIconPosition/Group_ResultIcon").gameObject.activeSelf);
 		result().SendMessage("OnSuccessAnimationEnd");
 		result().OnAnimationEnd();
-		Wait(() => UnityEngine.Object.FindObjectOfType<UpgradeResultPanel>() == null && !RecvGlobalValue.g_bPacketLoad);
+		Wait(() => result() == null && !RecvGlobalValue.g_bPacketLoad);
 		EngineLoop.Step();
 		Assert.Equal(200, RecvGlobalValue.g_kRecvUserData.iGold);
 		Assert.Equal(3, GameFramework.Instance.FindSupplyCharList(31).iLevel);
