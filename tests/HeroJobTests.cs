@@ -1,0 +1,376 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The hero and troop screens as the lobby opens them from its prefab fields: the hero's equipment
+/// and the bag, the party's slots, the NPC screen's growth tabs.
+/// </summary>
+public class HeroJobTests : IDisposable
+{
+	readonly StringWriter m_log = new StringWriter();
+	GameServer.Server m_server;
+
+	public void Dispose()
+	{
+		Resources.Register(BuildInfo.Path, null);
+		m_server?.Dispose();
+	}
+
+	// The hero screen's prefab: the equipment slots and ability labels, the bag with its item
+	// prefab and sort popup, the sell buttons and the sell confirmation.
+	public static GameObject HeroStatusPrefab()
+	{
+		GameObject panel = EngineLoop.NewPrefab("HeroStatusPanel");
+		HeroStatusPanel hero = panel.AddComponent<HeroStatusPanel>();
+		hero.armorEquipEffect = hero.armorUnequipEffect = EngineLoop.NewPrefab("FX_Equip").transform;
+
+		GameObject image = WebScene.Child(panel, "Group_PlayerImage");
+		foreach (string slot in new[] { "00_Player_Parts_Armor", "01_Player_Parts_WP", "02_Player_Parts_WS", "13_Player_Parts_Ring0", "14_Player_Parts_Wing",
+			"11_Player_Parts_Earring", "12_Player_Parts_Necklace", "03_Player_Skill0", "04_Player_Skill1" })
+		{
+			WebScene.Add<ScrollItemParts>(image, "Panel_UIAbove3dObject/Grid_EquipItem/" + slot);
+			WebScene.Add<UISprite>(image, "Panel_UIAbove3dObject/Grid_EquipItem/" + slot + "/Icon");
+		}
+		WebScene.Add<UIGrid>(image, "Panel_UIAbove3dObject/Grid_EquipItem");
+		WebScene.Add<scRenderEvent>(image, "21_Sprite_Party");
+		WebScene.Add<Camera>(image, "Group_3DRender/Camera");
+
+		GameObject info = WebScene.Child(panel, "Group_PlayerInfo");
+		WebScene.Add<UILabel>(WebScene.Add<UISlider>(info, "Group_Ability/Progress_Exp").gameObject, "Label");
+		WebScene.Add<UILabel>(info, "Group_Ability/Group_Title/Label_Class");
+		WebScene.Add<UILabel>(info, "Group_Ability/Group_Title/Label_Level");
+		WebScene.Add<UILabel>(info, "Group_Ability/Group_BattlePoint/Label_BattlePoint");
+		for (int i = 1; i <= 7; i++)
+		{
+			WebScene.Add<UILabel>(info, "Group_Ability/Grid_Label/Label_" + i + "_0");
+			WebScene.Add<UILabel>(info, "Group_Ability/Grid_Label/Label_" + i + "_1");
+		}
+
+		GameObject item = EngineLoop.NewPrefab("ItemInventory");
+		GameObject icon = WebScene.Add<UISprite>(item, "Sprite_Icon").gameObject;
+		icon.AddComponent<SlotIcon>();
+		icon.AddComponent<BoxCollider>();
+		foreach (string sprite in new[] { "Sprite_Grade", "Sprite_Ability_BG" })
+			WebScene.Add<UISprite>(item, sprite);
+		foreach (string label in new[] { "Label_Count", "label_red", "Lebel_Ablilty" })
+			WebScene.Add<UILabel>(item, label);
+		foreach (string marker in new[] { "Sprite_New", "Sprite_Equip", "Sprite_Hide" })
+			WebScene.Child(item, marker);
+		ItemInventory inventory = item.AddComponent<ItemInventory>();
+		WebScene.Add<UIToggle>(item, "Button_Select").onChange.Add(new EventDelegate(inventory.ToggleChangeFunc));
+
+		ScrollViewPlayerParts parts = WebScene.Add<ScrollViewPlayerParts>(panel, "Group_Inventory/UIPanel_ItemList");
+		parts.gameObject.AddComponent<UIPanel>();
+		parts.gameObject.AddComponent<UIScrollView>();
+		WebScene.Add<UIGrid>(parts.gameObject, "Grid_Item");
+		parts.prefab = item.transform;
+		parts.playerPanel = hero;
+		parts.playerInfo = info.AddComponent<scPlayerInfo>();
+		parts.playerImage = image.AddComponent<scPlayerImage>();
+		WebScene.Add<UILabel>(panel, "Group_Inventory/Group_ItemCount/Label_Count");
+		WebScene.Add<UIPopupList>(panel, "Group_Inventory/Panel_Sort/SortOption_Popup").onChange.Add(new EventDelegate(hero.OnSortOptionChange));
+		WebScene.Child(panel, "Group_Inventory/Group_SellButton");
+		WebScene.Child(panel, "Group_Inventory/Buttons/Button_Sell");
+
+		GameObject sell = EngineLoop.NewPrefab("SellMessageBoxPanel");
+		WebScene.Add<UILabel>(sell, "Group_Content/Label_Price");
+		WebScene.Add<UILabel>(sell, "Group_Content/Label_Sell");
+		WebScene.Add<UISprite>(sell, "Group_Content/Sprite_Background");
+		WebScene.Add<UIGrid>(sell, "Group_ItemList");
+		hero.sellMessageBoxPanelPrefab = sell.AddComponent<SellMessageBoxPanel>();
+		return panel;
+	}
+
+	// A troop card: its portrait sprites (atlas without portraits), the disabled cover, the drag handle.
+	static GameObject NpcCardPrefab()
+	{
+		GameObject card = EngineLoop.NewPrefab("NPCCard");
+		card.AddComponent<NPCCard>();
+		card.AddComponent<ScrollItemChar>();
+		card.AddComponent<UIDragScrollView>();
+		UIAtlas atlas = card.AddComponent<UIAtlas>();
+		for (int i = 1; i <= 3; i++)
+		{
+			WebScene.Add<UISprite>(card, "UISprite" + i).atlas = atlas;
+			WebScene.Add<BoxCollider>(card, "UISprite" + i);
+		}
+		WebScene.Add<UILabel>(card, "Sprite_Screen/Label_Reason");
+		return card;
+	}
+
+	// The party screen's prefab: the eight party slots with their equip-mode icons, the troop list,
+	// the group buttons, the set icons (the set table's sprite in the atlas) and the hidden troop info.
+	static GameObject PartyStatusPrefab()
+	{
+		GameObject panel = EngineLoop.NewPrefab("PartyStatusPanel");
+		PartyStatusPanel party = panel.AddComponent<PartyStatusPanel>();
+		party.charEquipEffect = party.charUnequipEffect = EngineLoop.NewPrefab("FX_Equip").transform;
+		GameObject card = NpcCardPrefab();
+
+		ScrollViewChar slots = WebScene.Add<ScrollViewChar>(panel, "Group_PartyList_Equip/UIPanel_Party");
+		slots.charStatus = party;
+		slots.prefab = card.transform;
+		slots.m_transEmptyPrefab = EngineLoop.NewPrefab("EmptyCard").transform;
+		slots.m_transNpcEquipSlotObject = EngineLoop.NewPrefab("EquipSlot").transform;
+		slots.m_transNpcEquipSlotObject.gameObject.AddComponent<UIButtonMessage>().functionName = "OnButtonNpcSlotIcon";
+		for (NpcEquipSlot slot = NpcEquipSlot.Slot1; slot <= NpcEquipSlot.Slot8; slot++)
+			WebScene.Child(slots.gameObject, "Grid/" + slot);
+		foreach (string grid in new[] { "Grid", "Grid_Locked", "Grid_EquipMode" })
+			WebScene.Add<UIGrid>(slots.gameObject, grid);
+		WebScene.Add<UISprite>(panel, "Group_PartyList_Equip/Group_RecommendProperty/Sprite_Property");
+		WebScene.Add<UIGrid>(panel, "Group_PartyList_Equip/Group_PartyEquipGroupButton/EquipGroupGrid");
+		WebScene.Add<UIButton>(panel, "Group_PartyList_Equip/Sprite_Rank");
+		WebScene.Add<UILabel>(panel, "Group_PartyList_Equip/Sprite_Rank/Label_Value");
+		WebScene.Add<UISprite>(panel, "Group_PartyList_Equip/Button_PartyScore/Sprite_Check");
+		GameObject group = EngineLoop.NewPrefab("EquipGroupButton");
+		group.AddComponent<UIToggle>();
+		group.AddComponent<UIButtonMessage>().functionName = "OnButtonEquipGroup";
+		foreach (string label in new[] { "Sprite_Background/Label", "Sprite_Check/Label", "Sprite_Locked/Label" })
+			WebScene.Add<UILabel>(group, label);
+		party.equipGroupButtonObject = group.transform;
+
+		ScrollViewCharInven troops = WebScene.Add<ScrollViewCharInven>(panel, "Group_PartyList_All/UIPanel_PartyInven");
+		troops.charStatus = party;
+		troops.prefab = card.transform;
+		troops.cardBackgroundSpritePrefab = EngineLoop.NewPrefab("CardBackground").transform;
+		WebScene.Add<UIGrid>(troops.gameObject, "Grid");
+		foreach (string sort in new[] { "Popup_Sort1", "Popup_Sort2" })
+			WebScene.Add<UIPopupList>(panel, "Group_PartyList_All/Group_Background/Group_Sort/" + sort);
+		WebScene.Add<UILabel>(panel, "Group_PartyList_All/Group_Background/Sprite_CountBackground/Label_Count");
+
+		WebScene.Add<UIGrid>(panel, "Group_Set/Panel_Item/Grid");
+		GameObject set = EngineLoop.NewPrefab("SetIcon");
+		set.AddComponent<UIButtonMessage>();
+		set.AddComponent<ScrollItemChar>();
+		set.AddComponent<UIButton>();
+		UIAtlas atlas = set.AddComponent<UIAtlas>();
+		atlas.spriteList.Add(new UISpriteData { name = "icon_set" });
+		WebScene.Add<UISprite>(set, "Sprite_Icon").atlas = atlas;
+		party.setItemIconPrefab = set.transform;
+		WebScene.Child(panel, "Panel_SetDetail");
+		GameObject info = WebScene.Child(panel, "PartyInfoPanel");
+		info.SetActive(false);
+		party.m_kPartyInfoPanel = info.AddComponent<PartyInfoPanel>();
+		return panel;
+	}
+
+	static void Add<T>(GameObject root, params string[] paths) where T : Component
+	{
+		foreach (string path in paths)
+			WebScene.Add<T>(root, path);
+	}
+
+	// The NPC screen's prefab: its six tabs and their pages (built inactive, as NPCAdmin hides them),
+	// the model view, and the upgrade page with its gauge and result panels.
+	static GameObject NPCAdminPrefab()
+	{
+		GameObject admin = EngineLoop.NewPrefab("NPCAdmin");
+		NPCAdmin npc = admin.AddComponent<NPCAdmin>();
+		npc.m_objNpcCardPrefab = NpcCardPrefab();
+		for (NPCAdminCategory category = NPCAdminCategory.Upgrade; category < NPCAdminCategory.Count; category++)
+		{
+			WebScene.Add<UIToggle>(admin, "Group_Category/" + (int)category + "_Button_" + category);
+			WebScene.Add<UILabel>(admin, "Group_Category/" + (int)category + "_Button_" + category + "/Background/Label");
+			WebScene.Child(admin, "Group_Panel/" + (int)category + "_Panel_" + category).SetActive(false);
+		}
+		WebScene.Add<UIGrid>(admin, "Group_Category");
+		WebScene.Add<UILabel>(admin, "Group_3DObject/Group_Event/Group_UpgradeEvent/Label_UpgradeRate");
+		WebScene.Add<Camera>(admin, "Group_3DObject/Group_3DRender/Camera");
+		WebScene.Add<Camera>(admin, "Group_3DObject/Camera_3dObjectBackground");
+		WebScene.Child(admin, "Group_3DObject/Group_3DRender/Position");
+		WebScene.Add<scRenderEvent>(admin, "Group_3DObject/Group_PartyImage/Sprite_3DRender");
+		Add<UISprite>(admin, "Group_3DObject/Group_PartyImage/Sprite_HighGrade", "Group_3DObject/Group_Background/Sprite_Property");
+		foreach (string path in new[] { "MainCharSpriteLayer", "Group_PartyImage/GradeEffectPos", "Group_PartyImage/GradeEffectPos_1", "Group_PartyImage/HighGradeEffectPos" })
+			WebScene.Child(admin, "Group_3DObject/" + path);
+		npc.GradeEffectPrefab = npc.GradeFrameEffectPrefab = new Transform[6];
+
+		GameObject upgrade = admin.transform.Find("Group_Panel/0_Panel_Upgrade").gameObject;
+		UpgradePanel page = upgrade.AddComponent<UpgradePanel>();
+		foreach (string path in new[] { "Sprite_EventBackground", "Group_Target/Group_TargetMain", "Group_Menu/Button_Upgrade" })
+			WebScene.Child(upgrade, path);
+		Add<UIGrid>(upgrade, "Group_MaterialList/Grid", "Group_PartyList/Panel_PartyList/Grid");
+		upgrade.transform.Find("Group_PartyList/Panel_PartyList/Grid").gameObject.AddComponent<UIScrollView>();
+		Add<UILabel>(upgrade, "Group_PartyList/Label_Title", "Group_Menu/Button_Upgrade/Label", "Group_Menu/Button_Upgrade/Label_price", "Group_Menu/Button_Clear/Label",
+			"Group_Description/ProgressNextExp_Label", "Group_Description/Sprite_UpgradeEvent/Label_UpgradeEvent", "Group_Description/Label_NonTarget");
+		foreach (string info in new[] { "Label_Lv", "Label_MaxLv", "Label_Enchant", "Label_NpcName", "Label_Class" })
+			WebScene.Add<UILabel>(upgrade, "Group_Description/Group_Info/" + info);
+		Add<UISprite>(upgrade, "Group_Description/Group_Info/Sprite_ClassIcon", "Group_Description/Group_Info/Sprite_BackGround");
+		WebScene.Add<UISlider>(upgrade, "Group_Description/ProgressNextExp");
+		for (int i = 1; i <= 8; i++)
+			Add<UILabel>(upgrade, "Group_Description/Grid_Ability/Label_0" + i + "_0", "Group_Description/Grid_Ability/Label_0" + i + "_1", "Group_Description/Grid_AbilityAddPoint/Label_0" + i + "_0");
+		Add<UIPopupList>(upgrade, "Group_PartyList/Group_Sort/Popup_Sort1", "Group_PartyList/Group_Sort/Popup_Sort2");
+
+		GameObject gauge = WebScene.Child(upgrade, "Panel_UpgradeEvent");
+		gauge.AddComponent<Animator>();
+		page.upgradeEventPanel = gauge.AddComponent<UpgradeEventPanel>();
+		page.upgradeEventPanel.CardPrefab = npc.m_objNpcCardPrefab.transform;
+		page.upgradeEventPanel.ProgressHideTime = 0.6f;
+		page.upgradeEventPanel.nextBarDeleyTime = page.upgradeEventPanel.progressFrame = 0.1f;
+		WebScene.Child(gauge, "Group_Target/Target");
+		WebScene.Add<UISlider>(gauge, "ProcessSlider");
+		WebScene.Child(gauge, "Group_Success");
+
+		GameObject result = EngineLoop.NewPrefab("UpgradeResultPanel");
+		result.AddComponent<Animator>();
+		WebScene.Child(result, "Group_Target/Group_TargetMain");
+		WebScene.Child(result, "ShowEffectPosition");
+		WebScene.Add<Animator>(result, "ResultIconPosition/Group_ResultIcon");
+		foreach (string icon in new[] { "Success", "Great", "Perfect", "EnchantSuccess", "EvolutionSuccess", "SkillUpOnly", "RebirthSuccess", "LevelExpandSuccess" })
+			WebScene.Child(result, "ResultIconPosition/Group_ResultIcon/Group_" + icon);
+		Add<UILabel>(result, "ResultIconPosition/Group_ResultIcon/Group_LevelText/Lable_CurrLevel", "ResultIconPosition/Group_ResultIcon/Group_LevelText/Lable_OldLevel",
+			"Group_Menu/Button_Close/Label");
+		for (int i = 1; i <= 8; i++)
+			Add<UILabel>(result, "Grid_Ability/Label_0" + i + "_0", "Grid_Ability/Label_0" + i + "_1");
+		UpgradeResultPanel resultPanel = result.AddComponent<UpgradeResultPanel>();
+		resultPanel.npcCardPrefab = npc.m_objNpcCardPrefab;
+		page.upgradeResultPanelPrefab = resultPanel;
+		return admin;
+	}
+
+	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
+
+	static void Wait(Func<bool> done) => Assert.True(EngineLoop.RunUntil(done, 300));
+
+	// The lobby, answered first from the given replies, with the panel's prefab on its field, opened as its button does.
+	void OpenFromLobby(string replies, Action<SceneMain> setPrefab, PanelType panel, Func<bool> opened)
+	{
+		m_server = TestEnv.EnterLobby(m_log, replies);
+		setPrefab(SceneMain.instance);
+		SceneMain.OpenPanel(panel);
+		Wait(opened);
+		EngineLoop.Step();
+	}
+
+	[Fact]
+	public void HeroScreen_EquipsUnequipsAndSellsFromTheBag()
+	{
+		// A knight wearing a sword (12 attack); in the bag a better sword (20, sells for 250), an armor (8/4, 100) and a ring (100).
+		OpenFromLobby("hero/status", lobby => lobby.heroStatusPanelPrefab = HeroStatusPrefab().transform, PanelType.HeroStatus, () => HeroStatusPanel.instance != null);
+		HeroStatusPanel hero = HeroStatusPanel.instance;
+		ScrollViewPlayerParts bag = hero.GetComponentInChildren<ScrollViewPlayerParts>();
+		Func<long, ItemInventory> slot = seq => bag.GetComponentsInChildren<ItemInventory>().First(i => i.m_kItemKey?.genericID == seq);
+		Func<string> attack = () => Text(hero, "Group_PlayerInfo/Group_Ability/Grid_Label/Label_3_1");
+		Func<string> defense = () => Text(hero, "Group_PlayerInfo/Group_Ability/Grid_Label/Label_4_1");
+		Assert.Equal("[00ff64]42[-] [FDEC23](+12)[-]", attack());
+		Assert.Equal("[FFDD85]20[-]", defense());
+
+		// The better sword: the worn one comes off first, then the new one goes on.
+		slot(2).GetComponentInChildren<SlotIcon>().SendMessage("OnClickTooltipButton", TooltipButtonIndex.Button_4);
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Equal("[00ff64]50[-] [FDEC23](+20)[-]", attack());
+		Assert.True(slot(2).m_kItemKey.Equip && !slot(1).m_kItemKey.Equip);
+
+		// The armor goes on and comes off again.
+		slot(3).GetComponentInChildren<SlotIcon>().SendMessage("OnClickTooltipButton", TooltipButtonIndex.Button_4);
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Equal("[00ff64]28[-] [FDEC23](+8)[-]", defense());
+		slot(3).GetComponentInChildren<SlotIcon>().SendMessage("OnClickTooltipButton", TooltipButtonIndex.Button_4);
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Equal("[FFDD85]20[-]", defense());
+		string[] equips = m_log.ToString().Split('\n').Where(l => l.StartsWith("[web] Packet_EquipUnit")).Select(l => l.Trim()).ToArray();
+		Assert.Equal(new[] { "0,\"TYPE\":1,\"VALUE\":1", "1,\"TYPE\":1,\"VALUE\":2", "1,\"TYPE\":1,\"VALUE\":3", "0,\"TYPE\":1,\"VALUE\":3" }
+			.Select(v => "[web] Packet_EquipUnit {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":" + v + "}"), equips);
+
+		// Selling: the worn sword is refused; the old sword and the armor sell for 100 + 100.
+		hero.SendMessage("OnButtonSellMode");
+		EngineLoop.Step();
+		slot(2).m_toggleSelect.SendMessage("OnClick");
+		Assert.Equal(GameUtil.GetLineFeed(StringManager.GetGameMessage(eGameMessage.MESSAGE_DONT_SELL1)), WebScene.MessageBox().MessageLabel.text);
+		Assert.False(slot(2).m_toggleSelect.value);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		slot(1).m_toggleSelect.SendMessage("OnClick");
+		slot(3).m_toggleSelect.SendMessage("OnClick");
+		bag.SendMessage("OnButtonSelectItemsSell");
+		SellMessageBoxPanel box = UnityEngine.Object.FindObjectOfType<SellMessageBoxPanel>();
+		Assert.Equal("200", Text(box, "Group_Content/Label_Price"));
+		box.OnClickOK();
+		Wait(() => RecvGlobalValue.g_kRecvUserData.iGold != 1000);
+		EngineLoop.Step();
+		Assert.Contains("[web] Packet_SellUnit {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"TYPE\":1,\"VALUE\":[1,3]}", m_log.ToString());
+		Assert.Equal(1200, RecvGlobalValue.g_kRecvUserData.iGold);
+		Assert.Equal("1,200", Text(TopMenuPanel.instance, "Group_Gold/Label"));
+		Assert.Equal(new long[] { 2, 4 }, GameFramework.Instance.supplyPartsList.Select(k => k.genericID).OrderBy(s => s));
+	}
+
+	[Fact]
+	public void PartyScreen_PlacesTroopsInSlotOrderAndSwitchesGroups()
+	{
+		// Group 0 holds an orc attacker (set 1: one attacker) in slot 1, group 1 a soldier; a second orc and a goblin wait.
+		OpenFromLobby("hero/party", lobby => lobby.partyStatusPanelPrefab = PartyStatusPrefab().transform, PanelType.PartyStatus, () => PartyStatusPanel.instance != null);
+		PartyStatusPanel party = PartyStatusPanel.instance;
+		Func<string, long[]> cards = path => party.transform.Find(path).GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID).ToArray();
+		Func<string[]> sets = () => party.transform.Find("Group_Set/Panel_Item/Grid").GetComponentsInChildren<UIButton>().Select(b => b.normalSprite).ToArray();
+		Assert.Equal(new long[] { 11 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
+		Assert.Equal(new[] { "icon_set" }, sets());
+
+		// The goblin goes to slot 3: the whole party goes out in slot order.
+		Func<NpcEquipSlot, GameObject> slotIcon = slot => party.transform.Find("Group_PartyList_Equip/UIPanel_Party/Grid_EquipMode/" + slot).gameObject;
+		party.charList.OnEquipMode(GameFramework.Instance.FindSupplyCharList(14));
+		slotIcon(NpcEquipSlot.Slot3).SendMessage("OnClick");
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Contains("[web] Packet_EquipUnit {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"TYPE\":2,\"VALUE\":[11,0,14,0,0,0,0,0]}", m_log.ToString());
+		Assert.Equal(new long[] { 14 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot3"));
+
+		// The second orc is the same troop as slot 1's: refused before anything is sent.
+		party.charList.OnEquipMode(GameFramework.Instance.FindSupplyCharList(13));
+		slotIcon(NpcEquipSlot.Slot2).SendMessage("OnClick");
+		Assert.Equal(GameUtil.GetLineFeed(string.Format(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_PARTY_EQUIPED_SAME_NPC), NameStringTable.GetNameString(51011))), WebScene.MessageBox().MessageLabel.text);
+		Assert.Single(m_log.ToString().Split('\n'), l => l.StartsWith("[web] Packet_EquipUnit"));
+		WebScene.MessageBox().SendMessage("OnOkButton");
+
+		// Group 2: its soldier alone makes no set.
+		party.SendMessage("OnButtonEquipGroup", party.transform.Find("Group_PartyList_Equip/Group_PartyEquipGroupButton/EquipGroupGrid/1").gameObject);
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Contains("[web] Packet_CharNpcSlot {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"SLOT\":2}", m_log.ToString());
+		Assert.Equal(new long[] { 12 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
+		Assert.Empty(sets());
+	}
+
+	[Fact]
+	public void NPCScreen_UpgradesATroopWithTheGoldItHas()
+	{
+		// A grade 4 orc to grow (800 gold a material), two grade 1 troops to feed it, 1,000 gold.
+		OpenFromLobby("hero/npc", lobby => lobby.npcUpgradePanelPrefab = NPCAdminPrefab().transform, PanelType.NpcUpgrade, () => NPCAdmin.instance != null);
+		Transform upgrade = NPCAdmin.instance.Arr_Panel[(int)NPCAdminCategory.Upgrade].transform;
+		Func<long, NPCCard> card = seq => upgrade.GetComponentsInChildren<NPCCard>().First(c => c.charKey.genericID == seq);
+
+		// The enchant tab is shut before its stage is cleared: the page stays on the upgrade.
+		NPCAdmin.instance.SendMessage("OnButtonCategory", NPCAdmin.instance.transform.Find("Group_Category/2_Button_Enchant").gameObject);
+		Assert.StartsWith(StringManager.GetGameMessage(eGameMessage.MESSAGE_PARTYSTATUS_ENCHANT_LOCKED).Split('{')[0], WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Step();
+		Assert.True(upgrade.gameObject.activeSelf);
+
+		// The orc, then one troop to feed it: 800 from the grade's Global row; a second would cost 1,600.
+		card(31).SendMessage("OnClick");
+		card(32).SendMessage("OnClick");
+		Assert.Equal("800", Text(upgrade, "Group_Menu/Button_Upgrade/Label_price"));
+		card(33).SendMessage("OnClick");
+		Assert.Equal(GameUtil.GetLineFeed(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_NOT_ENOUGH_GOLD_BUY_YESNO)), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnNoButton");
+		EngineLoop.Step();
+		Assert.Equal(new long[] { 32 }, upgrade.Find("Group_MaterialList/Grid").GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID));
+
+		upgrade.SendMessage("OnClickUpgradeBtn");
+		Wait(() => upgrade.Find("Panel_UpgradeEvent").gameObject.activeSelf);
+		Assert.Contains("[web] Packet_NpcStrengthen {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"destnpc\":31,\"srcnpcs\":[32]}", m_log.ToString());
+		// The animations end (their events, the engine's part): the gauge's, the result icon's, the result panel's slide.
+		upgrade.Find("Panel_UpgradeEvent").SendMessage("OnAnimationEnd");
+		Func<UpgradeResultPanel> result = () => UnityEngine.Object.FindObjectOfType<UpgradeResultPanel>();
+		Wait(() => result() != null && result().transform.Find("ResultIconPosition/Group_ResultIcon").gameObject.activeSelf);
+		result().SendMessage("OnSuccessAnimationEnd");
+		result().OnAnimationEnd();
+		Wait(() => result() == null && !RecvGlobalValue.g_bPacketLoad);
+		EngineLoop.Step();
+		Assert.Equal(200, RecvGlobalValue.g_kRecvUserData.iGold);
+		Assert.Equal(3, GameFramework.Instance.FindSupplyCharList(31).iLevel);
+		Assert.Null(GameFramework.Instance.FindSupplyCharList(32));
+		// The troops are read again and the page shows them: the orc at level 3, the fed troop gone.
+		Wait(() => m_log.ToString().Contains("[web] Packet_CharInfo_OnlyNpc") && upgrade.GetComponentsInChildren<NPCCard>().Length == 2);
+		Assert.Equal("Lv 3", Text(upgrade, "Group_Description/Group_Info/Label_Lv"));
+		Assert.False(upgrade.Find("Sprite_EventBackground").gameObject.activeSelf);
+	}
+}
