@@ -120,17 +120,6 @@ public static class StartScenes
 		panel.chattingPanelPrefab = EngineLoop.NewPrefab("Panel_Chatting");
 		panel.chattingPanelPrefab.SetActive(false);
 		Resources.Register("Prefeb/TopUI/TopMenuRoot", top);
-		RegisterPanelTitle();
-	}
-
-	// The title bar the lobby's panels show over themselves (PanelTitle.ShowPanelTitle).
-	public static void RegisterPanelTitle()
-	{
-		GameObject title = EngineLoop.NewPrefab("PanelTitle");
-		Child<UILabel>(title, "Title/Label_Title");
-		Child<Transform>(title, "Title/Button_Back");
-		title.AddComponent<PanelTitle>();
-		Resources.Register("LocalWidget/PanelTitle", title);
 	}
 
 	// Character select: the three class buttons, the choice button and its labels.

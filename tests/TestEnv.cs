@@ -59,7 +59,6 @@ public static class TestEnv
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
-		RecvGlobalValue.ClearAllRecvData();
 		SceneMain.m_iSelectClass = -1;
 		SceneMain.ms_bFirst = true;
 		StartScenes.Register();
