@@ -101,6 +101,17 @@ public static class StartScenes
 		panel.chattingPanelPrefab = EngineLoop.NewPrefab("Panel_Chatting");
 		panel.chattingPanelPrefab.SetActive(false);
 		Resources.Register("Prefeb/TopUI/TopMenuRoot", top);
+		RegisterPanelTitle();
+	}
+
+	// The title bar the lobby's panels show over themselves (PanelTitle.ShowPanelTitle).
+	public static void RegisterPanelTitle()
+	{
+		GameObject title = EngineLoop.NewPrefab("PanelTitle");
+		Children<UILabel>(title, "Title/Label_Title");
+		Children<Transform>(title, "Title/Button_Back");
+		title.AddComponent<PanelTitle>();
+		Resources.Register("LocalWidget/PanelTitle", title);
 	}
 
 	// Character select: the three class buttons, the choice button and its labels.
@@ -183,14 +194,14 @@ public static class StartScenes
 		return go;
 	}
 
-	static void Children<T>(GameObject parent, params string[] paths) where T : Component
+	public static void Children<T>(GameObject parent, params string[] paths) where T : Component
 	{
 		foreach (string path in paths)
 			Child<T>(parent, path);
 	}
 
 	// The object at a path below parent (made where missing), with a T on it.
-	static T Child<T>(GameObject parent, string path) where T : Component
+	public static T Child<T>(GameObject parent, string path) where T : Component
 	{
 		Transform t = parent.transform;
 		foreach (string name in path.Split('/'))

@@ -60,11 +60,7 @@ static class WebScene
 
 		StartScenes.RegisterMessageBox();
 
-		GameObject title = EngineLoop.NewPrefab("PanelTitle");
-		Add<UILabel>(title, "Title/Label_Title");
-		Child(title, "Title/Button_Back");
-		title.AddComponent<PanelTitle>();
-		Resources.Register("LocalWidget/PanelTitle", title);
+		StartScenes.RegisterPanelTitle();
 		DynamicUIManager.g_MessageBoxRoot = new GameObject("MessageBoxRoot").transform;
 	}
 
