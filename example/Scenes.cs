@@ -9,10 +9,16 @@ public static class StartScenes
 		Application.RegisterSceneBuilder("SceneLogo", BuildLogo);
 		Application.RegisterSceneBuilder("SceneLoading", BuildLoading);
 		Application.RegisterSceneBuilder(SceneCharSelect_2D.sceneName, BuildCharSelect);
-		Application.RegisterSceneBuilder("SceneEmpty", () => Root("SceneEmpty", typeof(SceneEmpty)).SetActive(true));
-		Application.RegisterSceneBuilder("SceneMain_2D", BuildLobby);
+		RegisterLobby();
 		RegisterMessageBox();
 		RegisterWidgets();
+	}
+
+	// The way into the lobby: the empty scene between two scenes, and the lobby's scene.
+	public static void RegisterLobby()
+	{
+		Application.RegisterSceneBuilder("SceneEmpty", () => Root("SceneEmpty", typeof(SceneEmpty)).SetActive(true));
+		Application.RegisterSceneBuilder("SceneMain_2D", BuildLobby);
 	}
 
 	// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).
@@ -171,11 +177,26 @@ public static class StartScenes
 		SceneMain scene = main.AddComponent<SceneMain>();
 		scene.tutorialStory = main.AddComponent<SceneMainTutorial>();
 		scene.NoClickBg = Child<Transform>(ui, "NoClickBg");
+		scene.GuildWarSummaryPrefab = WarSummary();
 		Child<Tooltip>(ui, "Tooltip");
 
 		ui.SetActive(true);
 		positions.SetActive(true);
 		main.SetActive(true);
+	}
+
+	// The guild war's summary the lobby shows after a war's end (SceneMain.Start): title, the player's stars, the rewards.
+	static Transform WarSummary()
+	{
+		GameObject summary = EngineLoop.NewPrefab("GuildWarSummary");
+		Children<UILabel>(summary, "Label_title", "Label_contribute", "Label_notice", "Button_OK/Label");
+		Child<UIGrid>(summary, "Grid_Reward");
+		foreach (string slot in new[] { "Grid_Reward/0_Reward/", "Grid_Reward/1_Reward/" })
+		{
+			Children<UILabel>(summary, slot + "Label_RewardCaption", slot + "Label_ItemName");
+			Child<UISprite>(summary, slot + "Sprite_icon");
+		}
+		return summary.AddComponent<GuildWarSummary>().transform;
 	}
 
 	// The lobby is up: its troops are placed (the load hides NoClickBg) and the treasure box reply, the last of its requests, is in.

@@ -35,7 +35,7 @@ public class BattleEndTests : IDisposable
 
 	// The result report as GameManager instantiates it: the groups that slide in, and the PvP and
 	// wave reward panels with their record labels, reward grid and reward item.
-	static GameObject ResultReport()
+	internal static GameObject ResultReport()
 	{
 		GameObject report = EngineLoop.NewPrefab("GameResultReport");
 		foreach (string group in new[] { "Group_Report", "Group_Reward", "Group_Title" })

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using CalnoLia;
+using static StartScenes;
 
 /// <summary>
 /// The TCP chat / guild-war link as the program joins it: AsyncUpdate connects and keeps the
@@ -40,6 +41,7 @@ public class TcpChatTests : IDisposable
 		RecvGlobalValue.g_iUserDBID = 1;
 		RecvGlobalValue.g_strUserNickName = "Hero";
 		RecvGlobalValue.g_iSelectClass = 1;
+		RecvGlobalValue.g_kRecvUserData.iLifeCount = 5;
 		RecvGlobalValue.g_listRecvChar.Clear();
 		RecvGlobalValue.g_listRecvChar.Add(new RecvCharData { iClassID = 1, iPlayerID = 10101 });
 		RecvGlobalValue.g_lMyGuildMemberData = new RecvGuildMemberData();
@@ -297,48 +299,17 @@ public class TcpChatTests : IDisposable
 		on.gameObject.SendMessage(handler);
 	}
 
-	// a prefab's parts at their paths, as the code finds them
-	static T Child<T>(GameObject root, string path) where T : Component
-	{
-		GameObject go = WebScene.Child(root, path);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static void Children<T>(GameObject root, params string[] paths) where T : Component
-	{
-		foreach (string path in paths)
-			Child<T>(root, path);
-	}
-
 	/// <summary>
-	/// The guild window as the guild button opens it, with the parts of it the war path reads:
-	/// GuildMainPanel, the left side (SetLeft: title, notice, info, the match button) and the bottom
-	/// tabs; the member list side is not built, so the window's load wait stops there. The player is
-	/// a master of guild 7 ("Hawks").
+	/// The guild window as the lobby's guild button opens it (GuildJobTests.GuildWindow), for a master of
+	/// guild 7 ("Hawks"): it loads the guild and its members and draws the info tab.
 	/// </summary>
 	static SetLeft OpenGuildWindow()
 	{
 		RecvGlobalValue.g_lMyGuildMemberData = new RecvGuildMemberData { MemberGuildSeq = 7, MemberJoinFlag = 1, MemberGrade = 0 };
 		RecvGlobalValue.g_fUserGuildData = new RecvGuildData { GuildSeq = 7, GuildName = "Hawks" };
-
-		GameObject window = new GameObject("Panel_Guild");
-		window.SetActive(false);
-		Child<UIPanel>(window, "Group_Loading");
-		GameObject bottom = Child<SetBottom>(window, "Group_Bottom").gameObject;
-		foreach (string tab in new[] { "All", "Buff", "Member", "Recommend", "Board", "Shop", "BattleInfo" })
-			Child<UISprite>(bottom, "Group_Tab/Button_" + tab + "/Check");
-		Children<UILabel>(bottom, "Button_Back/Label", "GuildCoin/Label_Vela");
-		GameObject left = Child<SetLeft>(window, "Group_Left").gameObject;
-		Children<UILabel>(left, "Title/After/Label", "Group_Info/Label_GuildLv", "Group_Info/Label_GuildRecord", "Group_Info/Progress_EXP/Label",
-			"Group_Info/Group_Info_Value/Label_GuildRanking", "Group_Info/Group_Info_Value/Label_GuildRating", "Group_Info/Group_Info_Value/Label_GuildMoney",
-			"Notice/After/Edit_GuildNotice/Label_GuildNotice", "Button/Label_Top", "Button/Label_Middle", "Button/Label_Bottom");
-		Children<UISprite>(left, "Title/After/Sprite_RankGrade", "Group_Info/Sprite_Mark", "Group_Info/Sprite_Mark_Wing");
-		Children<Transform>(left, "Title/Befor", "Notice/Befor", "Group_Info/Button_Administration", "Group_Info/Button_GuildOut", "BeforGuildMarkBG");
-		Child<UIInput>(left, "Notice/After/Edit_GuildNotice");
-		Child<UISlider>(left, "Group_Info/Progress_EXP");
-		window.AddComponent<GuildMainPanel>();
-		window.SetActive(true);
-		return left.GetComponent<SetLeft>();
+		new GameObject("SoundManager").AddComponent<SoundManager>();
+		UnityEngine.Object.Instantiate(GuildJobTests.GuildWindow());
+		return GuildMainPanel.instance.Left.GetComponent<SetLeft>();
 	}
 
 	/// <summary>
@@ -399,6 +370,21 @@ public class TcpChatTests : IDisposable
 	}
 
 	/// <summary>
+	/// The battle scene of a war attack: GameManager with the objects it makes its markers from, and the result
+	/// report (BattleEndTests) with the war's reward group.
+	/// </summary>
+	static void BuildWarBattle()
+	{
+		GameObject report = BattleEndTests.ResultReport();
+		GameObject reward = WebScene.Child(report, "Group_Reward/GuildBattle_Reward");
+		reward.SetActive(false);
+		reward.AddComponent<GameResultGuildBattle>();
+		GameManager game = new GameObject("GameManager", typeof(ObjectManager)).AddComponent<GameManager>();
+		game.searchingTargetAlram = EngineLoop.NewPrefab("FX_SearchingTarget");
+		game.resultReportPrefab = report;
+	}
+
+	/// <summary>
 	/// From the guild window's match button into the war lobby on the war server: a player below the
 	/// open level is turned away; then ready, an attack on an enemy member, the attack's result, and
 	/// the war's end on the war server opening the summary with the win reward back in the lobby.
@@ -409,10 +395,11 @@ public class TcpChatTests : IDisposable
 		m_server = WebScene.Start(m_log, "guildwar/replies", 2);
 		int chatPort = m_server.TcpPorts[0], warPort = m_server.TcpPorts[1];
 		GameFramework framework = GameFramework.Instance;
-		new GameObject("SoundManager").AddComponent<SoundManager>();
+		RegisterLobby();
+		SceneMain.ms_bFirst = false;	// the player came to the guild window from the lobby, with this hero
+		SceneMain.m_iSelectClass = RecvGlobalValue.GetSelectClassIndex();
 		Application.RegisterSceneBuilder("SceneGuildWarLobby", BuildWarLobby);
-		Application.RegisterSceneBuilder("SceneEmpty", () => new GameObject("SceneEmpty").AddComponent<SceneEmpty>());
-		Application.RegisterSceneBuilder("PVP_01", () => new GameObject("GameManager").AddComponent<GameManager>());
+		Application.RegisterSceneBuilder("PVP_01", BuildWarBattle);
 		StartGame(chatPort);
 		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == 0));
 		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(901000001));
@@ -420,14 +407,13 @@ public class TcpChatTests : IDisposable
 		// the window loads the guild and its members; its tab refresh (GuildDataRefresh) draws the left side
 		SetLeft left = OpenGuildWindow();
 		Assert.True(Until(() => RecvGlobalValue.g_lMyGuildMemberDataList.Count == 2));
-		left.SetInfo();
 		Assert.True(Until(() => RecvGlobalValue.g_RecvGuildCheckData.status_type == GuildBattleStatusType.Ready_Ing));
 
 		// level 1 is below the war's open level: a message, and no request
 		Press(left, "OnButtonGuildMatchState_And_CreateGuild");
 		Assert.Equal(GameUtil.GetLineFeed(string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_GUILD_BATTLE_NO_ADMISSION), 6)), WebScene.MessageBox()?.MessageLabel.text);
 		Assert.Equal(1, m_log.Count("[web] Packet_GuildBattleCheck"));
-		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(901000020));
+		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(901000008));
 
 		Press(left, "OnButtonGuildMatchState_And_CreateGuild");
 		Assert.True(Until(() => Panel_GuildWarLobby.kInst != null && m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ") == 1));
@@ -458,24 +444,15 @@ public class TcpChatTests : IDisposable
 		Assert.True(Until(() => m_log.Count(":" + warPort + " 3 CLIENT_INFO_UPDATE_REQ") == 4));
 		Assert.Equal(1, m_log.Count("\"SCORE\":2"));
 
-		// back in the lobby, the war's end on the war server: the summary opens in the main scene
-		framework.GotoScene("SceneGuildWarLobby", true);
+		// the result's OK goes back to the war lobby; there the war's end on the war server: the summary opens in the main scene
+		Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<GameResultGuildBattle>() != null));
+		Press(UnityEngine.Object.FindObjectOfType<GameResultGuildBattle>(), "OnButtonOk");
 		Assert.True(Until(() => Application.loadedLevelName == SceneMain.sceneName, 20000));
 		Assert.Equal(1, m_log.Count(":" + warPort + " send 28 GUILDWAR_END_ACK"));
 		Assert.True(Until(() => Client.IsConnected() && m_log.Count(":" + chatPort + " 3 CLIENT_INFO_UPDATE_REQ") == 2));
 
-		// the main scene's start shows it (SceneMain.cs:662, the lobby's scene is not built here): a win, the stars this player took, the win reward
-		Assert.True(GuildWarSummary.OpenPanel);
-		GameObject summary = EngineLoop.NewPrefab("GuildWarSummary");
-		Children<UILabel>(summary, "Label_title", "Label_contribute", "Label_notice", "Button_OK/Label");
-		Child<UIGrid>(summary, "Grid_Reward");
-		foreach (string slot in new[] { "Grid_Reward/0_Reward/", "Grid_Reward/1_Reward/" })
-		{
-			Children<UILabel>(summary, slot + "Label_RewardCaption", slot + "Label_ItemName");
-			Child<UISprite>(summary, slot + "Sprite_icon");
-		}
-		summary.AddComponent<GuildWarSummary>();
-		GuildWarSummary.ShowPanel(summary.transform, true);
+		// the main scene's start shows it from its prefab: a win, the stars this player took, the win reward
+		Assert.True(Until(() => GuildWarSummary.instance != null));
 		EngineLoop.Step();
 		Transform shown = GuildWarSummary.instance.transform;
 		CashShopData reward;

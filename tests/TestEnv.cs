@@ -59,6 +59,7 @@ public static class TestEnv
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
 		SceneMain.ms_bFirst = true;
+		SceneMain.m_iSelectClass = -1;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");
 		return server;
