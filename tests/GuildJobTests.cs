@@ -157,8 +157,9 @@ public class GuildJobTests : IDisposable
 
 	/// <summary>
 	/// From the lobby's guild button, as a player without a guild: the recommended guilds, the ranking and a
-	/// search; an empty name for a new guild refused; joining the found guild and its members; the board,
-	/// a donation, the attendance reward and check, a shop purchase and the guild's buffs.
+	/// search; an empty name for a new guild refused; joining the found guild and its members, a donation,
+	/// the attendance reward and check, a shop purchase, the board; leaving it, founding one's own guild and
+	/// raising one of its buffs.
 	/// </summary>
 	[Fact]
 	public void APlayerFindsJoinsAndTakesPartInAGuildFromTheLobby()
@@ -199,17 +200,7 @@ public class GuildJobTests : IDisposable
 		Assert.Equal("2 / 20 " + members, Text(right, "GroupMemberList/Group_Member/Label_MemberCount"));
 		Assert.Equal("Wolves", Text(left, "Title/After/Label"));
 
-		// the board: the posts, newest first, and a new one
-		Tab(GuildTab.GuildBoard);
-		Assert.True(Until(() => Shown("GroupBoardList", "Label_Text").Length == 2));
-		Assert.Equal(new[] { "War at nine", "Welcome all" }, Shown("GroupBoardList", "Label_Text"));
-		right.Find("GroupBoardList/Input").GetComponent<UIInput>().value = "Ready";
-		right.SendMessage("OnBoardButtonOk");
-		Assert.True(Until(() => m_log.ToString().Contains("\"CONTENT\":\"UmVhZHk=\",\"FLAG\":" + (int)GuildEnum.GuildUpdateFlag.GUILD_BOARD_INS + "}")));
-
-		// back on the info tab: a donation of three 1,000-gold steps
-		Tab(GuildTab.GuildInfo);
-		Assert.True(Until(() => right.Find("Bottom").gameObject.activeInHierarchy));
+		// a donation of three 1,000-gold steps
 		right.SendMessage("OnGuildDonationPanel");
 		GuildDonationPanel.instance.OnPlus();
 		GuildDonationPanel.instance.OnPlus();
@@ -238,11 +229,37 @@ public class GuildJobTests : IDisposable
 		Assert.True(Until(() => RecvGlobalValue.g_kRecvUserData.iGuildCoin == 240));
 		Assert.Contains("\"GUILDSHOPID\":1}", m_log.ToString());
 
-		// the buffs: the points left and each buff's level
+		// the board: the posts, newest first, and a new one
+		Tab(GuildTab.GuildBoard);
+		Assert.True(Until(() => Shown("GroupBoardList", "Label_Text").Length == 2));
+		Assert.Equal(new[] { "War at nine", "Welcome all" }, Shown("GroupBoardList", "Label_Text"));
+		right.Find("GroupBoardList/Input").GetComponent<UIInput>().value = "Ready";
+		right.SendMessage("OnBoardButtonOk");
+		Assert.True(Until(() => m_log.ToString().Contains("\"CONTENT\":\"UmVhZHk=\",\"FLAG\":" + (int)GuildEnum.GuildUpdateFlag.GUILD_BOARD_INS + "}")));
+
+		// leaving, and founding a guild of one's own: 50,000 of the 57,500 gold, the player its master and only member
+		left.SendMessage("OnButtonOut");
+		Yes();
+		Assert.True(Until(() => RecvGlobalValue.g_lMyGuildMemberData.MemberGuildSeq == 0 && left.Find("Title/Befor").gameObject.activeSelf));
+		left.SendMessage("OnButtonGuildMatchState_And_CreateGuild");
+		nameBox = left.GetComponentInChildren<CreateNameInput>();
+		nameBox.transform.Find("Input_Field").GetComponent<UIInput>().value = "Falcons";
+		nameBox.SendMessage("OnButtonOk");
+		Yes();
+		Assert.True(Until(() => Shown("GroupMemberList", "Label_Name").SequenceEqual(new[] { "Guest" })));
+		Assert.Contains("[web] Packet_GuildCreate {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"GUILDNAME\":\"RmFsY29ucw==\"}", m_log.ToString());
+		Assert.Equal(7500, RecvGlobalValue.g_kRecvUserData.iGold);
+		Assert.Equal(new[] { "Falcons", "1 / 20 " + members }, new[] { Text(left, "Title/After/Label"), Text(right, "GroupMemberList/Group_Member/Label_MemberCount") });
+
+		// the buffs: as master, the gold buff raised with 3 of the 7 points
 		Tab(GuildTab.GuildBuff);
-		Assert.True(Until(() => RecvGlobalValue.g_RecvGuildBuffData != null && right.Find("Buff").gameObject.activeSelf));
-		Assert.Equal(string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_BUFF_LEARN_POINT_VALUE1), 7), Text(right, "Buff/Label_UsingPointsValue"));
-		Assert.Equal(new[] { 2, 1, 0, 0 }.Select(l => string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_BUFF_LEVEL), l)),
+		Assert.True(Until(() => right.Find("Buff").gameObject.activeSelf));
+		right.SendMessage("OnBuffup", right.Find("Buff/Buff/0/Button_Buffup").gameObject);
+		Yes();
+		Assert.True(Until(() => RecvGlobalValue.g_RecvGuildBuffData.guild_buff_gold_level == 1));
+		Assert.Contains("\"BUFFNUMBER\":1,", m_log.ToString());
+		Assert.Equal(string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_BUFF_LEARN_POINT_VALUE1), 4), Text(right, "Buff/Label_UsingPointsValue"));
+		Assert.Equal(new[] { 1, 0, 0, 0 }.Select(l => string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_BUFF_LEVEL), l)),
 			Enumerable.Range(0, 4).Select(i => Text(right, "Buff/Buff/" + i + "/Icon/Label")));
 	}
 }
