@@ -60,6 +60,8 @@ public static class TestEnv
 		RecvGlobalValue.g_loginReady = false;
 		SceneMain.ms_bFirst = true;
 		SceneMain.m_iSelectClass = -1;
+		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
+		RecvGlobalValue.g_bPacketLoad = false;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");
 		return server;
