@@ -1,0 +1,228 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The dungeon jobs from the lobby: the world map and a stage's entry (SceneDungeonList), the report
+/// of a stage's end, and the wave panel reached through the challenge modes.
+/// </summary>
+public class DungeonJobTests : IDisposable
+{
+	readonly StringWriter m_log = new StringWriter();
+	GameServer.Server m_server;
+
+	public void Dispose()
+	{
+		m_server?.Dispose();
+		Resources.Register(BuildInfo.Path, null);
+	}
+
+	static void Labels(GameObject root, params string[] paths)
+	{
+		foreach (string path in paths)
+			WebScene.Add<UILabel>(root, path);
+	}
+
+	static void Sprites(GameObject root, params string[] paths)
+	{
+		foreach (string path in paths)
+			WebScene.Add<UISprite>(root, path);
+	}
+
+	static GameObject Prefab(string name, params string[] labels)
+	{
+		GameObject prefab = EngineLoop.NewPrefab(name);
+		Labels(prefab, labels);
+		return prefab;
+	}
+
+	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;
+
+	// The NPC card the stage info lists the party and the enemies with.
+	static NPCCard NpcCard()
+	{
+		GameObject card = Prefab("NPCCard", "Label_HeroName", "UILabel_Level", "Label_Class", "Label_Enchant");
+		UIAtlas atlas = card.AddComponent<UIAtlas>();
+		for (int i = 1; i <= 3; i++)
+			WebScene.Add<UISprite>(card, "UISprite" + i).atlas = atlas;
+		return card.AddComponent<NPCCard>();
+	}
+
+	// A friend of the ready panel's list: the dungeon, shop and PvP groups and the default group.
+	static GameObject FriendItem()
+	{
+		GameObject item = Prefab("FriendItem", "Group_Dungeon/Button_Dungeon/Label", "Group_Dungeon/Label_Name", "Group_Dungeon/Label_Level",
+			"Group_Shop/Button_Gift/Label");
+		WebScene.Add<UIToggle>(item, "Group_Dungeon/Button_Dungeon");
+		WebScene.Add<UITexture>(item, "Group_Dungeon/Sprite_profileImg");
+		WebScene.Add<UITexture>(item, "DefaultObject/Sprite_profileImg");
+		WebScene.Add<UISprite>(item, "DefaultObject/Check");
+		WebScene.Child(item, "Group_PVP/Button_VisitGuild");
+		item.AddComponent<FriendItem>();
+		return item;
+	}
+
+	/// <summary>The dungeon list scene: the world map, a theme's stages, the stage info, the ready panel and the life panel.</summary>
+	static void BuildDungeonList()
+	{
+		GameObject root = new GameObject("Panel_DungeonMap");
+		root.SetActive(false);
+		root.AddComponent<ObjectManager>();
+		WebScene.Add<MessageboxRoot>(root, "AnchorCenter");
+		WebScene.Add<UITexture>(root, "ThemeBackGround");
+
+		GameObject world = WebScene.Child(root, "Group_Panel/Group_World");
+		for (int i = 0; i < 3; i++)
+			WebScene.Child(world, "Group_StageIcon/Position_" + i);
+		WebScene.Child(world, "Group_EnableThemeEffect");
+		WebScene.Child(world, "Group_Button");
+		Labels(world, "Group_Difficulty/Label_Difficulty", "Group_Difficulty/Label_Caption", "Group_Crystal/Button_Crystal/Label_Count");
+		WebScene.Add<UISprite>(world, "Group_Line/Sprite_Line");
+		GameObject themeIcon = Prefab("ThemeIcon", "Label_Title");
+		themeIcon.AddComponent<UIButton>();
+		themeIcon.AddComponent<TweenScale>();
+		themeIcon.AddComponent<UIButtonMessage>().functionName = "OnButtonTheme";
+		Sprites(themeIcon, "Background", "Sprite_LabelBackGround");
+		world.AddComponent<UIPanel_WorldMap>().ThemeIconPrefab = themeIcon;
+		WebScene.Child(root, "Group_Panel/Group_World_2");
+
+		GameObject area = WebScene.Child(root, "Group_Panel/UIPanel_Area");
+		foreach (string child in new[] { "Group_NextButton", "Group_Line", "LastStageEffectParent", "BossStageEffectParent", "Group_SpecialCoin/Group_CoinResetTImer", "Group_GuildDungeon" })
+			WebScene.Child(area, child);
+		for (int row = 0; row < 2; row++)
+			for (int column = 0; column < 2; column++)
+				WebScene.Child(area, "Group_Position/Row_" + row + "/Column_" + column);
+		WebScene.Add<UISprite>(area, "Sprite_ThemeTitle");
+		Labels(area, "Label_ThemeTitle", "Label_Difficulty", "Group_SpecialCoin/Coin/lbl_coin", "Group_SpecialCoin/Group_CoinResetTImer/Label_SpecialCoinInfo",
+			"Group_GuildDungeon/Label_EnterCount", "GroupStarGethering/Label_RewardName", "GroupStarGethering/Label_Info", "GroupStarGethering/Label_Progress");
+		WebScene.Add<UIButton>(area, "GroupStarGethering/Button_GetReward");
+		WebScene.Add<UISprite>(area, "GroupStarGethering/Sprite_RewardIcon");
+		WebScene.Add<UISlider>(area, "GroupStarGethering/Slider");
+		GameObject stageIcon = Prefab("StageIcon", "Label_Boss");
+		stageIcon.AddComponent<UIButton>();
+		stageIcon.AddComponent<UIButtonMessage>();
+		Sprites(stageIcon, "Sprite_Property", "Sprite_Lock", "Sprite_BossLock", "Group_CharSprite/Sprite_0");
+		for (int star = 0; star < 3; star++)
+			WebScene.Add<UISprite>(stageIcon, "Sprite_Property/Group_Star/Sprite_" + star);
+		WebScene.Child(stageIcon, "Sprite_Property/Group_Star_Default");
+		GameObject line = EngineLoop.NewPrefab("StageLine");
+		Sprites(line, "Sprite1", "Sprite_Clear1");
+		UIPanel_Area areaPanel = area.AddComponent<UIPanel_Area>();
+		areaPanel.StageIconPrefab = stageIcon;
+		areaPanel.StageLinePrefab = line;
+		areaPanel.LastStageEffect = EngineLoop.NewPrefab("FX_LastStage").transform;
+		areaPanel.starEffect = WebScene.Child(area, "FX_Star").transform;
+
+		GameObject info = WebScene.Child(root, "Group_Panel/UIPanel_StageInfo");
+		Labels(info, "Group_Title/Label_StageTitle", "Group_Tip/Label_Desc");
+		for (int i = 0; i < 4; i++)
+			WebScene.Add<UILabel>(info, "Group_Info/Grid_Value/Label_" + i);
+		Sprites(info, "Group_Info/Sprite_DungeonProperty", "Group_Info/Sprite_SuperiorProperty", "Sprite_BossIcon");
+		WebScene.Add<UIGrid>(info, "Group_Party/UIPanel_Party/Grid");
+		WebScene.Add<UIGrid>(info, "Group_Enemy/EnemyList/Grid");
+		foreach (string child in new[] { "Sprite_Tutorial_1", "Sprite_Tutorial_2", "Group_Tip/FX_V2_ETC_UI_BgTip", "Group_Party/Group_ComparativeDifficulty/Group_Easy",
+			"Group_Party/Group_ComparativeDifficulty/Group_Normal", "Group_Party/Group_ComparativeDifficulty/Group_Hard", "Group_Party/Group_ComparativeDifficulty/Group_VeryHard" })
+			WebScene.Child(info, child);
+		info.AddComponent<UIPanel_StageInfo>().npcCardPrefab = NpcCard();
+
+		GameObject ready = WebScene.Child(root, "Group_Panel/UIPanel_Ready");
+		Labels(ready, "Group_Background/Label_Title", "Button_GoToDungeon/Label_Cost", "Button_GoToDungeon/UILabel_Default", "Button_GoToDungeon/UILabel_Guild",
+			"Group_Item/Group_Description/Label_Effect_Title", "Group_Item/Group_Description/Label_Effect_Description", "Label_GuildWarReward",
+			"Group_GuildBuff/Label_GuildNotRegister", "Group_EvolutionDungeonStartMessage/Label_Message", "Group_StageMissionReward/Label_RewardName",
+			"Group_StageMissionReward/Label_Info", "Group_StageMissionReward/Label_Progress", "Group_Tab/Tab_NormalItem/Label", "Group_Tab/Tab_GuildItem/Label");
+		WebScene.Add<UISprite>(ready, "Button_GoToDungeon/Sprite_Cost");
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject slot = WebScene.Child(ready, "Group_Item/Grid_Item/Item_" + i);
+			slot.AddComponent<UIToggle>();
+			slot.AddComponent<UIButtonMessage>();
+			Labels(slot, "Label_Price", "Label_ItemName");
+			WebScene.Add<UISprite>(slot, "Sprite_Icon");
+		}
+		WebScene.Add<UIGrid>(ready, "Group_FriendList/List/Grid");
+		WebScene.Child(ready, "Group_GuildBuff/Grid_GuildBuff");
+		WebScene.Child(ready, "Group_Event");
+		WebScene.Add<UIButton>(ready, "Group_StageMissionReward/Button_GetReward");
+		WebScene.Add<UISprite>(ready, "Group_StageMissionReward/Sprite_RewardIcon");
+		WebScene.Add<UISlider>(ready, "Group_StageMissionReward/Slider");
+		UIPanel_ReadyMap readyMap = ready.AddComponent<UIPanel_ReadyMap>();
+		readyMap.friendListItem = FriendItem();
+		readyMap.m_StageMissionRewardEffect = WebScene.Child(ready, "FX_StageMissionReward").transform;
+
+		// the life panel hides itself in its first frame, before the map starts
+		GameObject life = WebScene.Child(root, "LifeMore");
+		Labels(life, "Group_Main/lbl_text");
+		life.AddComponent<UIPanel_LifeMore>();
+		DungeonMapPanel map = root.AddComponent<DungeonMapPanel>();
+		map.list_DungeonTheme = new List<Texture> { new Texture2D() };
+		map.list_ThemeEffect = new List<Transform> { null, null, null };
+		map.LifeMorePrefab = life;
+		root.SetActive(true);
+	}
+
+	static T Shown<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+
+	[Fact]
+	public void TheWorldMapOpensStagesByTheRecordsRefusesALockedOneAndEntersTheChosenStage()
+	{
+		Console.SetOut(new StreamWriter("/tmp/dungeon.log") { AutoFlush = true });
+		m_server = TestEnv.EnterLobby(m_log, "dungeon/list");
+		WebScene.RegisterUiPrefabs();
+		Application.RegisterSceneBuilder("SceneDungeonList", BuildDungeonList);
+
+		// The lobby's dungeon button: the world map, where the first theme is open (stage 1 was cleared,
+		// which opens stage 2) and the second still locked.
+		SceneMain.instance.SendMessage("GotoDungeonScene");
+		Assert.True(EngineLoop.RunUntil(() => DungeonMapPanel.instance?.Group_World != null && DungeonMapPanel.instance.Group_World.activeSelf, 600));
+		Dictionary<int, ThemeIcon> themes = DungeonMapPanel.instance.themeIconList;
+		Assert.Equal(new[] { 1, 2 }, themes.Keys.OrderBy(k => k));
+		Assert.Equal(Color.gray, themes[2].themeIcon.Find("Label_Title").GetComponent<UILabel>().color);
+		Assert.NotEqual(Color.gray, themes[1].themeIcon.Find("Label_Title").GetComponent<UILabel>().color);
+
+		// The first theme's stages: 1 cleared with its stars, 2 open, 3 locked.
+		themes[1].themeIcon.SendMessage("OnClick");
+		UIPanel_Area area = DungeonMapPanel.instance.Group_Area.GetComponent<UIPanel_Area>();
+		Assert.True(area.gameObject.activeSelf);
+		Func<int, Transform> stage = id => area.GetComponentsInChildren<UIButton>().First(b => b.name == id.ToString()).transform;
+		Assert.Equal(new[] { false, false, true }, new[] { 1, 2, 3 }.Select(id => stage(id).Find("Sprite_Lock").gameObject.activeSelf));
+		Assert.Equal(2, stage(1).Find("Sprite_Property/Group_Star").GetComponentsInChildren<UISprite>().Length);
+		Assert.Empty(stage(2).Find("Sprite_Property/Group_Star").GetComponentsInChildren<UISprite>());
+
+		// A locked stage is refused.
+		stage(3).SendMessage("OnClick");
+		Assert.Equal(StringManager.GetGameMessage(eGameMessage.MESSAGE_DUNGEON_NOT_JOIN_STAGE), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Run(2);
+
+		// Stage 2's info, then its ready panel with the life it costs.
+		stage(2).SendMessage("OnClick");
+		UIPanel_StageInfo info = UIPanel_StageInfo.instance;
+		Assert.True(info.gameObject.activeSelf);
+		Assert.Equal(2u, info.rewardData.stageNo);
+		info.SendMessage("OnButtonStart");
+		GameObject ready = DungeonMapPanel.instance.UIPanel_Ready;
+		Assert.True(ready.activeSelf);
+		Assert.Equal("x1", Text(ready.GetComponent<Component>(), "Button_GoToDungeon/Label_Cost"));
+
+		// With no life left the life panel opens and nothing is sent (the life package was offered today).
+		PlayerPrefs.SetString(RecvGlobalValue.g_strUserNickName + "ShowSmartPopup_Life", DateTime.Now.ToString());
+		RecvGlobalValue.g_kRecvUserData.iLifeCount = 0;
+		ready.SendMessage("OnClickStartButton");
+		EngineLoop.Run(2);
+		Assert.True(DungeonMapPanel.instance.LifeMorePrefab.activeSelf);
+		Assert.DoesNotContain("Packet_StartDungeon", m_log.ToString());
+		DungeonMapPanel.instance.LifeMorePrefab.SendMessage("ClickOk");
+
+		// A life back, the start is sent for stage 2 and the reply's stage scene loads.
+		RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
+		ready.SendMessage("OnClickStartButton");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_02", 600));
+		Assert.Contains("\"STAGE\":2,\"FRIENDKEY\":0,\"FRIENDCLASS\":0,\"BUFF\":[]}", m_log.ToString());
+		Assert.Equal(9001, RecvGlobalValue.g_lPlayKey);
+		Assert.Equal(0, RecvGlobalValue.g_kRecvUserData.iLifeCount);
+		Assert.Equal(2u, RecvGlobalValue.g_kStartDungeonTable.StageNo);
+	}
+}
