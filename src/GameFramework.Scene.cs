@@ -394,8 +394,9 @@ public partial class GameFramework
 
 	#region Dungeon
 	/// <summary>
-	/// Ends the running dungeon, PvP match or wave run (giving up from the pause menu with bGiveUp);
-	/// a wave run tells how many waves it cleared. The reply (gold got, "getgold") goes to callBack.
+	/// Ends the running dungeon, PvP match or wave run (giving up from the pause menu with bGiveUp).
+	/// A wave run has no play key or stage (its start, Packet_WaveDungeonCheck, returns none): it
+	/// tells how many waves it cleared. The reply (gold got, "getgold") goes to callBack.
 	/// Without the network the game ends with nothing got.
 	/// </summary>
 	public void Send_Packet_DungeonClose(delegate_DungeonClose callBack, bool bGiveUp)
@@ -412,11 +413,14 @@ public partial class GameFramework
 		{
 			{ "USERKEY", RecvGlobalValue.g_iUserID },
 			{ "USERDB", RecvGlobalValue.g_iUserDBID },
-			{ "SESSION", RecvGlobalValue.g_iSessionID },
-			{ "PLAYKEY", RecvGlobalValue.g_lPlayKey },
-			{ "STAGE", RecvGlobalValue.g_iStartDungeonTableID },
-			{ "GIVEUP", bGiveUp ? 1 : 0 }
+			{ "SESSION", RecvGlobalValue.g_iSessionID }
 		};
+		if (GameManager.g_eGameMode != eGAMEMODE.Wave)
+		{
+			body.Add("PLAYKEY", RecvGlobalValue.g_lPlayKey);
+			body.Add("STAGE", RecvGlobalValue.g_iStartDungeonTableID);
+		}
+		body.Add("GIVEUP", bGiveUp ? 1 : 0);
 		if (GameManager.g_eGameMode == eGAMEMODE.Wave)
 			body.Add("WAVE", GameManager.g_iClearWaveNumber);
 

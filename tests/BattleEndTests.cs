@@ -148,7 +148,7 @@ public class BattleEndTests : IDisposable
 		// The last wave's fall clears the run: both waves are reported, the reply's gold shown.
 		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 1800));
 		Assert.True(game.m_bIsDungeonClear);
-		Assert.Matches("Packet_EndDungeon .*\"GIVEUP\":0,\"WAVE\":2}", m_log.ToString());
+		Assert.Matches("Packet_EndDungeon {\"USERKEY\":\\d+,\"USERDB\":\\d+,\"SESSION\":\\d+,\"GIVEUP\":0,\"WAVE\":2}", m_log.ToString());
 		Assert.Equal("240", RewardLabel(GameResultReport.Instance.GetComponentInChildren<GameResultReportWave>()));
 		Assert.Equal(240, RecvGlobalValue.g_iGetGold);
 	}

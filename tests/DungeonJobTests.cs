@@ -225,4 +225,135 @@ public class DungeonJobTests : IDisposable
 		Assert.Equal(0, RecvGlobalValue.g_kRecvUserData.iLifeCount);
 		Assert.Equal(2u, RecvGlobalValue.g_kStartDungeonTable.StageNo);
 	}
+
+	// The challenge modes: one button per mode, with the labels its state shows.
+	static GameObject ChallengeModePrefab()
+	{
+		GameObject panel = Prefab("ChallengeModePanel");
+		foreach (string mode in new[] { "PVP", "Wave", "GuildWar", "Infinity_Tower", "Dradon_Demolition", "Working" })
+		{
+			GameObject button = WebScene.Child(panel, "GroupBtn/Button_" + mode);
+			button.AddComponent<BoxCollider>();
+			Labels(button, "Label_Desc", "Label_ComingSoon", "Label_Checking", "Label_Level", "Label_Name");
+			WebScene.Add<UISprite>(button, "Background_Alpha");
+		}
+		WebScene.Child(panel, "Button_Close");
+		panel.AddComponent<ChallengeModePanel>();
+		return panel;
+	}
+
+	// The wave panel: the rankings with the player's row, the record, the party, the start button,
+	// and the ranking row and reward list prefabs.
+	static GameObject WavePanelPrefab()
+	{
+		GameObject row = Prefab("WaveRankingListItem", "Label_Level", "Label_Name", "Label_Rank", "Label_Area", "Label_Record");
+		Sprites(row, "Sprite_HeroPortrait", "Sprite_NpcPortrait");
+		WebScene.Child(row, "Button_Visit");
+		row.AddComponent<WaveRankingListItem>();
+
+		GameObject rewardItem = Prefab("PVPRewardListItem", "Label_Ranking", "Label_Item", "Label_Description");
+		Sprites(rewardItem, "Sprite_CashShopItem", "Sprite_NpcPortrait", "Sprite_ItemIcon", "Sprite_ItemIcon/Sprite_ItemGrade", "Sprite_ItemBackground");
+		WebScene.Child(rewardItem, "Sprite_Top");
+		rewardItem.AddComponent<PVPRewardListItem>();
+		GameObject rewards = Prefab("PVPRewardList", "Group_RewardInfo/Label_RewardInfo", "Group_RewardInfo/Group_Wave/Label_WaveTitle",
+			"Group_RewardInfo/Group_Pvp/Label_PvpTitle", "Group_RewardInfo/Group_GuildWar/Label_GuildWarTitle");
+		WebScene.Child(rewards, "Group_RewardInfo/Group_Wave/Grid_Tab");
+		foreach (string list in new[] { "Group_RewardInfo/List_Reward", "Group_MyReward/List_Reward" })
+		{
+			WebScene.Add<UIScrollView>(rewards, list);
+			WebScene.Add<UIGrid>(rewards, list + "/Grid");
+		}
+		WebScene.Child(rewards, "Group_MyReward/Button_Close");
+		WebScene.Child(rewards, "Group_MyReward/Button_Get");
+		rewards.AddComponent<PVPRewardList>().RewardListItem = rewardItem;
+
+		GameObject panel = Prefab("Panel_SpecialMode", "Group_Ranking/MyRanking/Label_Level", "Group_Ranking/MyRanking/Label_Name", "Group_Ranking/MyRanking/Label_Rank",
+			"Group_Ranking/MyRanking/Label_Area", "Group_Ranking/MyRanking/Label_Record", "Group_RecordInfo/Group_Step_0/Label_ResetTimer",
+			"Group_Background/Label_CostCount", "Group_Background/Button_Start/Label", "Group_Background/Button_Start/Label_Cost");
+		Sprites(panel, "Group_Ranking/MyRanking/Sprite_HeroPortrait", "Group_Ranking/MyRanking/Sprite_NpcPortrait");
+		foreach (string list in new[] { "Group_Ranking/Group_RankAll", "Group_Ranking/Group_RankFriend", "Group_RecordInfo/Group_Step_2/Group_PartyList" })
+		{
+			WebScene.Add<UIScrollView>(panel, list);
+			WebScene.Add<UIGrid>(panel, list + "/Grid");
+		}
+		for (int i = 0; i < 2; i++)
+			Labels(panel, "Group_Ranking/Button_" + i + "/Background/Label", "Group_Ranking/Button_" + i + "/Check/Label");
+		for (int i = 0; i < 3; i++)
+			WebScene.Add<UILabel>(panel, "Group_RecordInfo/Group_Step_1/Group_InfoValue/Label_Value_" + i);
+		WebScene.Add<UIButton>(panel, "Group_RecordInfo/Button_RewardGet");
+		WebScene.Add<UIButton>(panel, "Group_Background/Button_Start");
+		WebScene.Add<UIPanel>(panel, "Group_Loading");
+		Panel_SpecialMode wave = panel.AddComponent<Panel_SpecialMode>();
+		wave.m_RankingListObject = row.transform;
+		wave.m_RewardListObject = rewards.transform;
+		wave.m_NpcCardPrefab = NpcCard().transform;
+		return panel;
+	}
+
+	[Fact]
+	public void TheWavePanelFromTheChallengeModesShowsTheRankingPaysTheRewardOnceAndStartsTheRunWhenTheServerAllows()
+	{
+		Console.SetOut(new StreamWriter("/tmp/dungeon.log") { AutoFlush = true });
+		m_server = TestEnv.EnterLobby(m_log, "dungeon/wave");
+		WebScene.RegisterUiPrefabs();
+		MendTests.RegisterBalloon();
+		GameObject iconBox = Prefab("SingleIconBox", "Group_Item/Label_Discription");
+		WebScene.Add<UISprite>(iconBox, "Group_Item/Sprite_Item");
+		WebScene.Child(iconBox, "Group_OneButton");
+		WebScene.Child(iconBox, "Group_TwoButton");
+		iconBox.AddComponent<SingleIconMsgBox>();
+		Resources.Register("Prefeb/UI/SingleIconBox", iconBox);
+		SceneMain.instance.ChallengeModePrefab = ChallengeModePrefab().transform;
+		SceneMain.instance.InfinityInfoPrefab = WavePanelPrefab().transform;
+
+		// The challenge modes of a level-5 hero: the wave open, the guild war locked by level, the tower not yet open.
+		SceneMain.instance.SendMessage("GotoChallengeMode");
+		Assert.True(EngineLoop.RunUntil(() => ChallengeModePanel.instance != null, 300));
+		EngineLoop.Run(2);
+		Transform modes = ChallengeModePanel.instance.transform.Find("GroupBtn");
+		Assert.Equal(new[] { true, true, false, false }, new[] { "PVP", "Wave", "GuildWar", "Infinity_Tower" }.Select(m => modes.Find("Button_" + m).GetComponent<BoxCollider>().enabled));
+		Assert.True(modes.Find("Button_GuildWar/Label_Level").gameObject.activeSelf);
+		Assert.True(modes.Find("Button_Infinity_Tower/Label_ComingSoon").gameObject.activeSelf);
+
+		// The wave: the player's record and the ranking in the server's rank order.
+		ChallengeModePanel.instance.SendMessage("GotoWave");
+		Assert.True(EngineLoop.RunUntil(() => Panel_SpecialMode.instance != null && Panel_SpecialMode.instance.transform.Find("Group_Ranking/Group_RankAll/Grid").childCount == 2, 300));
+		Transform wave = Panel_SpecialMode.instance.transform;
+		Assert.Null(ChallengeModePanel.instance);
+		Assert.Equal(new[] { "Ann", "Guest" }, wave.Find("Group_Ranking/Group_RankAll/Grid").GetComponentsInChildren<WaveRankingListItem>().Select(r => Text(r, "Label_Name")));
+		Assert.Equal(new[] { "Guest", "1m 35s" }, new[] { "MyRanking/Label_Name", "MyRanking/Label_Record" }.Select(p => Text(wave, "Group_Ranking/" + p)));
+		Assert.Contains("\"TABNO\":0}", m_log.ToString());
+		Assert.Contains("\"TABNO\":1}", m_log.ToString());
+
+		// The reward: claimed once, shown, and the claim button off after it.
+		Panel_SpecialMode.instance.SendMessage("OnButtonMyReward");
+		PVPRewardList list = UnityEngine.Object.FindObjectOfType<PVPRewardList>();
+		list.SendMessage("OnButtonGet");
+		Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.g_kRecvUserData.iGold == 1300, 300));
+		Assert.Equal(15, RecvGlobalValue.g_kRecvUserData.iJuwel);
+		MessageboxRoot.instance.GetComponentInChildren<GlobalMessageBallon>().SendMessage("CenterClick");
+		EngineLoop.Run(2);
+		Assert.Equal(0, RecvGlobalValue.g_kRecvWaveMyRankingData.iRewardID);
+		Assert.False(wave.Find("Group_RecordInfo/Button_RewardGet").GetComponent<UIButton>().isEnabled);
+		Panel_SpecialMode.instance.SendMessage("OnButtonMyReward");
+		Assert.Equal(StringManager.GetGameMessage(eGameMessage.MESSAGE_RANKREWARD_NOTHING), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.Single(m_log.ToString().Split('\n'), l => l.Contains("[web] Packet_WaveRankReward"));
+
+		// Start: the server finds no wave point left and nothing starts; the next start goes in.
+		Panel_SpecialMode.instance.SendMessage("OnButtonStart");
+		Assert.True(EngineLoop.RunUntil(() => m_log.ToString().Contains("Packet_WaveDungeonCheck") && !RecvGlobalValue.g_bPacketLoad, 300));
+		EngineLoop.Run(2);
+		Assert.Equal(SceneMain.sceneName, Application.loadedLevelName);
+		Assert.True(wave.Find("Group_Background/Button_Start").GetComponent<UIButton>().isEnabled);
+		SingleIconMsgBox refusal = MessageboxRoot.instance.GetComponentInChildren<SingleIconMsgBox>();
+		Assert.Equal(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_PVP_NOTENOUGHT_LIFE), Text(refusal, "Group_Item/Label_Discription"));
+		refusal.SendMessage("OnRightButton");
+		EngineLoop.Run(2);
+		Assert.Null(MessageboxRoot.instance.GetComponentInChildren<SingleIconMsgBox>());
+		Panel_SpecialMode.instance.SendMessage("OnButtonStart");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Wave_Stage_01", 300));
+		Assert.Equal(eGAMEMODE.Wave, GameManager.g_eGameMode);
+		Assert.Equal(4, RecvGlobalValue.g_PVPInfo[5]);
+	}
 }

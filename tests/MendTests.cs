@@ -34,10 +34,11 @@ public class MendTests : IDisposable
 	}
 
 	// The help balloon prefab of the build's Resources, with the two-button layout the panels use.
-	static void RegisterBalloon()
+	internal static void RegisterBalloon()
 	{
 		GameObject balloon = EngineLoop.NewPrefab("GlobalMessageBallon");
 		GlobalMessageBallon b = balloon.AddComponent<GlobalMessageBallon>();
+		b.alphaPanel = balloon.AddComponent<UIPanel>();
 		b.CenterBallon = b.CenterBallonMsgSize = b.CenterBallonTwoBtn = b.CenterBallonTwoBtnIcon = WebScene.Child(balloon, "Center");
 		b.CenterBallonTwoBtnPivotMsg = WebScene.Child(balloon, "TwoBtnPivotMsg");
 		b.CenterBallonTwoBtnPivotMsg.SetActive(false);
