@@ -35,7 +35,7 @@ public class BattleEndTests : IDisposable
 
 	// The result report as GameManager instantiates it: the groups that slide in, and the PvP and
 	// wave reward panels with their record labels, reward grid and reward item.
-	static GameObject ResultReport()
+	internal static GameObject ResultReport()
 	{
 		GameObject report = EngineLoop.NewPrefab("GameResultReport");
 		foreach (string group in new[] { "Group_Report", "Group_Reward", "Group_Title" })
@@ -72,7 +72,7 @@ public class BattleEndTests : IDisposable
 	}
 
 	// The battle scene's guide: the guide girl, her message, the continue groups and the tutorial pointer.
-	static GameResultGuide Guide()
+	internal static GameResultGuide Guide()
 	{
 		GameObject root = new GameObject("Guide_Result");
 		root.SetActive(false);

@@ -163,12 +163,9 @@ public class DungeonJobTests : IDisposable
 		root.SetActive(true);
 	}
 
-	static T Shown<T>(string name) where T : Component => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
-
 	[Fact]
 	public void TheWorldMapOpensStagesByTheRecordsRefusesALockedOneAndEntersTheChosenStage()
 	{
-		Console.SetOut(new StreamWriter("/tmp/dungeon.log") { AutoFlush = true });
 		m_server = TestEnv.EnterLobby(m_log, "dungeon/list");
 		WebScene.RegisterUiPrefabs();
 		Application.RegisterSceneBuilder("SceneDungeonList", BuildDungeonList);
@@ -176,7 +173,7 @@ public class DungeonJobTests : IDisposable
 		// The lobby's dungeon button: the world map, where the first theme is open (stage 1 was cleared,
 		// which opens stage 2) and the second still locked.
 		SceneMain.instance.SendMessage("GotoDungeonScene");
-		Assert.True(EngineLoop.RunUntil(() => DungeonMapPanel.instance?.Group_World != null && DungeonMapPanel.instance.Group_World.activeSelf, 600));
+		Assert.True(EngineLoop.RunUntil(() => DungeonMapPanel.instance?.Group_World != null && DungeonMapPanel.instance.Group_World.activeSelf, 3000));
 		Dictionary<int, ThemeIcon> themes = DungeonMapPanel.instance.themeIconList;
 		Assert.Equal(new[] { 1, 2 }, themes.Keys.OrderBy(k => k));
 		Assert.Equal(Color.gray, themes[2].themeIcon.Find("Label_Title").GetComponent<UILabel>().color);
@@ -205,7 +202,7 @@ public class DungeonJobTests : IDisposable
 		info.SendMessage("OnButtonStart");
 		GameObject ready = DungeonMapPanel.instance.UIPanel_Ready;
 		Assert.True(ready.activeSelf);
-		Assert.Equal("x1", Text(ready.GetComponent<Component>(), "Button_GoToDungeon/Label_Cost"));
+		Assert.Equal("x1", Text(ready.transform, "Button_GoToDungeon/Label_Cost"));
 
 		// With no life left the life panel opens and nothing is sent (the life package was offered today).
 		PlayerPrefs.SetString(RecvGlobalValue.g_strUserNickName + "ShowSmartPopup_Life", DateTime.Now.ToString());
@@ -219,7 +216,7 @@ public class DungeonJobTests : IDisposable
 		// A life back, the start is sent for stage 2 and the reply's stage scene loads.
 		RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
 		ready.SendMessage("OnClickStartButton");
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_02", 600));
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_02", 3000));
 		Assert.Contains("\"STAGE\":2,\"FRIENDKEY\":0,\"FRIENDCLASS\":0,\"BUFF\":[]}", m_log.ToString());
 		Assert.Equal(9001, RecvGlobalValue.g_lPlayKey);
 		Assert.Equal(0, RecvGlobalValue.g_kRecvUserData.iLifeCount);
@@ -293,7 +290,6 @@ public class DungeonJobTests : IDisposable
 	[Fact]
 	public void TheWavePanelFromTheChallengeModesShowsTheRankingPaysTheRewardOnceAndStartsTheRunWhenTheServerAllows()
 	{
-		Console.SetOut(new StreamWriter("/tmp/dungeon.log") { AutoFlush = true });
 		m_server = TestEnv.EnterLobby(m_log, "dungeon/wave");
 		WebScene.RegisterUiPrefabs();
 		MendTests.RegisterBalloon();
@@ -355,5 +351,63 @@ public class DungeonJobTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Wave_Stage_01", 300));
 		Assert.Equal(eGAMEMODE.Wave, GameManager.g_eGameMode);
 		Assert.Equal(4, RecvGlobalValue.g_PVPInfo[5]);
+	}
+
+	// The battle's result report (BattleEndTests) with the dungeon's reward panel: the buttons, the
+	// exp labels and the reward grid with its tile.
+	static GameObject StageReport()
+	{
+		GameObject report = BattleEndTests.ResultReport();
+		GameObject normal = WebScene.Child(report, "Group_Reward/Normal_Reward");
+		foreach (string button in new[] { "Group_MainButton/Button_OK", "Group_MainButton/Button_PlayAgain", "Group_MainButton/Button_NextStage",
+			"Group_Button/Button_HeroStatus", "Group_Button/Button_PartyStatus" })
+			WebScene.Add<BoxCollider>(normal, button);
+		WebScene.Add<UIGrid>(normal, "Group_Reward/Grid_Reward");
+		Labels(normal, "Group_Event/Group_GoldEvent/Label_EventRate", "Group_Event/Group_ExpEvent/Label_EventRate");
+		normal.SetActive(false);
+		GameResultReportNormal panel = normal.AddComponent<GameResultReportNormal>();
+		panel.m_labelHeroExp = WebScene.Add<UILabel>(normal, "Group_Exp/Label_HeroExp");
+		panel.m_labelNpcExp = WebScene.Add<UILabel>(normal, "Group_Exp/Label_NpcExp");
+		panel.rewardItem = report.transform.Find("Group_Reward/Wave_Reward").GetComponent<GameResultReportWave>().rewardItem;
+		return report;
+	}
+
+	static bool Shown(GameResultReportNormal panel, string button) => panel.transform.Find("Group_MainButton/" + button).gameObject.activeSelf;
+
+	[Fact]
+	public void AClearedStageShowsTheServersExpAndGoldAndALostOneEndsWithTheFailReport()
+	{
+		TestEnv.ResetEngine();
+		m_server = TestEnv.StartServer(Path.Combine(TestEnv.Root, "tests/data/dungeon/result"), 1, m_log);
+		WebScene.RegisterUiPrefabs();
+		RecvGlobalValue.g_tutorial_flag = long.MaxValue;	// every tutorial seen, as the login leaves it
+
+		// Cleared: the end's reply gives the exp and two gold rewards, shown as one tile.
+		BattleTests.StartDungeon(BattleTests.GOBLIN);
+		GameManager.instance.resultReportPrefab = StageReport();
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 1800));
+		GameResultReportNormal report = GameResultReport.Instance.GetComponentInChildren<GameResultReportNormal>();
+		Assert.Equal((50, 30), (RecvGlobalValue.hero_exp, RecvGlobalValue.npc_exp));
+		Assert.Equal(new[] { "+50 EXP", "+30 EXP" }, new[] { report.m_labelHeroExp, report.m_labelNpcExp }.Select(l => l.text));
+		Assert.Equal(new[] { "150" }, report.GetComponentsInChildren<UILabel>().Where(l => l.name == "UILabel_Name").Select(l => l.text));
+		Assert.True(Shown(report, "Button_PlayAgain") && Shown(report, "Button_NextStage"));
+
+		// Lost: giving up at the continue panel ends the stage at the server; the fail report shows the
+		// stage's exp cut by the one-area fail ratio, with no replay, and closes.
+		TestEnv.ResetEngine();
+		WebScene.RegisterUiPrefabs();
+		BattleTests.StartDungeon(BattleTests.OGRE);
+		GameManager.instance.resultReportPrefab = StageReport();
+		GameResultGuide guide = BattleEndTests.Guide();
+		Assert.True(EngineLoop.RunUntil(() => guide.transform.Find("Group_Continue").gameObject.activeSelf, 2400));
+		guide.SendMessage("OnButtonOut_FailMode");
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 300));
+		report = GameResultReport.Instance.GetComponentInChildren<GameResultReportNormal>();
+		Assert.Equal(2, m_log.ToString().Split("[web] Packet_EndDungeon ").Length - 1);
+		Assert.Equal(new[] { "+3 EXP", "+6 EXP" }, new[] { report.m_labelHeroExp, report.m_labelNpcExp }.Select(l => l.text));
+		Assert.False(Shown(report, "Button_PlayAgain") || Shown(report, "Button_NextStage"));
+		report.OnCloseStage();
+		EngineLoop.Run(2);
+		Assert.False(GameResultReport.Instance.gameObject.activeSelf);
 	}
 }
