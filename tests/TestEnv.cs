@@ -68,7 +68,15 @@ public static class TestEnv
 	/// knight; the given folders answer first. Returns the server stand-in, to be disposed by the caller.</summary>
 	public static GameServer.Server EnterLobby(TextWriter log, params string[] replies)
 	{
+		return EnterLobby(log, null, replies);
+	}
+
+	/// <summary>As above; build then completes each lobby scene the builder makes (the prefab fields its scene holds), before its start.</summary>
+	public static GameServer.Server EnterLobby(TextWriter log, Action build, params string[] replies)
+	{
 		GameServer.Server server = StartClient(log, replies.Append("lobby").ToArray());
+		if (build != null)
+			Application.RegisterSceneBuilder(SceneMain.sceneName, () => { StartScenes.BuildLobby(); build(); });
 		Xunit.Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
 		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
 		Xunit.Assert.True(EngineLoop.RunUntil(StartScenes.LobbyReady, 3000));
