@@ -130,6 +130,7 @@ public static class StartScenes
 	{
 		GameObject ui = Root("UI Root");
 		Child<MessageboxRoot>(ui, "AnchorCenter");
+		Child<Transform>(ui, "AnchorBottomRight");	// where the lobby's tutorial guide goes
 		Child<Transform>(ui, "Sprite_LeftArrow");
 		Child<Transform>(ui, "Sprite_RightArrow");
 		GameObject lobby = Child<Transform>(ui, "Panel_Lobby").gameObject;

@@ -91,4 +91,77 @@ public class LobbyJobTests : IDisposable
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "HeroStatusPanel(Clone)");
 		Assert.Single(Log.Split('\n'), line => line.StartsWith("[web] Packet_CharInfo"));
 	}
+
+	// The guide prefab (GameResultGuide): the guide girl, her message, the continue groups, the tutorial pointer and its dim,
+	// the panel of first NPCs with its card.
+	static GameObject GuidePrefab()
+	{
+		GameObject root = EngineLoop.NewPrefab("Guide_Result");
+		WebScene.Add<BoxCollider>(root, "Guide");
+		WebScene.Add<UITexture>(root, "Guide/Sprite_Guide");
+		WebScene.Add<UISprite>(root, "Group_Message/Sprite_MessageBackground");
+		foreach (string label in new[] { "Group_Message/Group_NonRotationObject/Label", "Group_Continue/Label_Note", "Group_ContinueWave/Label_Note",
+			"Group_ToNext/Label_Title", "Group_ToNext/Label_Counter" })
+			WebScene.Add<UILabel>(root, label);
+		foreach (string path in new[] { "Group_Continue/Group_Revive/Group_VIP", "Group_ContinueWave/Group_Revive/Group_VIP", "Guide/Sprite_TouchBlockInMoving", "Guide/Sprite_Hero1", "Guide/Sprite_Hero2", "Guide/Sprite_Hero3",
+			"Group_TutorialPoint/Group_Effect", "Group_TutorialPoint/FingerPoint", "Group_TutorialPoint/Object_Finger", "Group_TutorialPoint/Dummy" })
+			WebScene.Child(root, path);
+		WebScene.Add<UITexture>(root, "Group_Notice/Texture_Notice");
+		WebScene.Add<UISprite>(root, "Group_TutorialPoint/Sprite_Dimmed");
+		WebScene.Add<UIButtonMessage>(root, "Group_TutorialPoint/Sprite_Dimmed").target = root;
+		GameResultGuide guide = root.AddComponent<GameResultGuide>();
+		GameObject getNpc = EngineLoop.NewPrefab("GetNpcPanel");
+		WebScene.Add<UILabel>(getNpc, "Label");
+		WebScene.Add<UIGrid>(getNpc, "CardGrid");
+		guide.m_transGetNpcPrefab = getNpc.transform;
+		GameObject card = EngineLoop.NewPrefab("NPCCard");
+		UIAtlas portraits = card.AddComponent<UIAtlas>();
+		foreach (string sprite in new[] { "UISprite1", "UISprite2", "UISprite3" })
+			WebScene.Add<UISprite>(card, sprite).atlas = portraits;
+		guide.m_transNpcCardPrefab = card.transform;
+		return root;
+	}
+
+	// A first visit after the intro (its tutorial flags mark the intro alone done): the lobby's forced
+	// tutorial walks through its steps, shows the first NPCs, and sends its flag; the dungeon button ends it.
+	[Fact]
+	public void FirstVisit_RunsTheForcedLobbyTutorialAndSendsItsFlag()
+	{
+		m_server = TestEnv.EnterLobby(m_log, () =>
+		{
+			SceneMain.instance.m_guide = GuidePrefab();
+			SceneMain.instance.tutorialPointButton = Enumerable.Repeat<GameObject>(null, 10).Append(GameObject.Find("UI Root/Panel_Lobby/Group_Bottom/Button_Dungeon")).ToList();
+		}, "lobbyjobs/tutorial");
+		GameResultGuide guide = UnityEngine.Object.FindObjectOfType<GameResultGuide>();
+		Assert.NotNull(guide);
+		UILabel message = Find(guide, "Group_Message/Group_NonRotationObject/Label").GetComponent<UILabel>();
+		Transform dim = Find(guide, "Group_TutorialPoint/Sprite_Dimmed");
+		Assert.True(EngineLoop.RunUntil(() => message.text != "", 300));
+		Assert.Equal(StringManager.GetGameMessage(eGameMessage.MESSAGE_TUTORIAL_FORCEMAIN_1), message.text);
+
+		// While it runs, the top menu's settings stay shut.
+		TopMenuPanel.instance.optionPanelPrefab = EngineLoop.NewPrefab("OptionPanel");
+		TopMenuPanel.instance.OnClickSetting();
+		Assert.Empty(GameFramework.Instance.prevPanelList);
+
+		// A tap on the dim takes each step on; the eighth shows the hero's two first NPCs (StartReward), the tenth hides them.
+		for (int step = 1; step <= 10; step++)
+		{
+			dim.SendMessage("OnClick");
+			if (step == 7)
+				Assert.Equal(new[] { 81012, 81111 }, guide.GetComponentsInChildren<NPCCard>().Select(card => card.charKey.TableID));
+			Assert.Equal(StringManager.GetGameMessage(eGameMessage.MESSAGE_TUTORIAL_FORCEMAIN_1 + step), message.text);
+		}
+		Assert.Empty(guide.GetComponentsInChildren<NPCCard>());
+
+		// The last step sends the lobby tutorial's flag and points at the dungeon button: the dim no longer moves on, the
+		// button goes to the dungeon list.
+		string flag = "[web] Packet_OptionChange {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"TYPE\":1,\"VALUE\":" + (1L << (int)TutorialType.Intro | 1L << (int)TutorialType.ForceMain) + "}";
+		Assert.True(EngineLoop.RunUntil(() => Log.Contains(flag), 300));
+		dim.SendMessage("OnClick");
+		Assert.Equal(10, guide.tutorial_Index);
+		SceneMain.instance.GotoDungeonScene();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SceneDungeonList", 300));
+		Assert.True(LocalDataUtil.TutorialStart(TutorialType.ForceMain));
+	}
 }
