@@ -164,4 +164,105 @@ public class LobbyJobTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SceneDungeonList", 300));
 		Assert.True(LocalDataUtil.TutorialStart(TutorialType.ForceMain));
 	}
+
+	// The options prefab (OptionPanel): a tab and a body per OptionPanelType, the sound sliders, the profile image's on/off,
+	// the account buttons, the language toggles.
+	static GameObject OptionPrefab()
+	{
+		GameObject root = EngineLoop.NewPrefab("OptionPanel");
+		root.AddComponent<UIPanel>();
+		WebScene.Add<UIGrid>(root, "Title");
+		for (OptionPanelType tab = OptionPanelType.Game; tab < OptionPanelType.Count; tab++)
+		{
+			WebScene.Child(root, "Title/Tab_" + tab + "/Check");
+			WebScene.Child(root, "Title/Tab_" + tab + "/Sprite_Background");
+			WebScene.Child(root, "Body/Group_" + tab);
+		}
+		WebScene.Child(root, "Body/Group_Info/Group_Button/Button_PrivacyPolicy");
+		foreach (string toggle in new[] { "Button_On", "Button_Off" })
+			WebScene.Add<UIToggle>(root, "Body/Group_AcountInfo/Option_PublicProfileImg/" + toggle);
+		foreach (Language language in new[] { Language.Korean, Language.English })
+			WebScene.Add<UIToggle>(root, "Body/Group_Language/Toggle_Language/" + language);
+		OptionPanel panel = root.AddComponent<OptionPanel>();
+		panel.Slider_BGM = WebScene.Add<UISlider>(root, "Body/Group_Sound/Slider_BGM");
+		panel.Slider_ENV = WebScene.Add<UISlider>(root, "Body/Group_Sound/Slider_ENV");
+		panel.Slider_Effect = WebScene.Add<UISlider>(root, "Body/Group_Sound/Slider_Effect");
+		panel.Info_Version = WebScene.Add<UILabel>(root, "Body/Group_AcountInfo/Label_Version");
+		panel.Info_UsedName = WebScene.Add<UILabel>(root, "Body/Group_AcountInfo/Label_Name");
+		panel.portraitTexture = WebScene.Add<UITexture>(root, "Body/Group_AcountInfo/Texture_Portrait");
+		panel.Account_GooglePlus_Button = WebScene.Add<UIButton>(root, "Body/Group_AcountInfo/Button_Google");
+		panel.Account_GooglePlus_Connect_Label = WebScene.Add<UILabel>(root, "Body/Group_AcountInfo/Button_Google/Label");
+		panel.Account_AppleGameCenter_Button = WebScene.Add<UIButton>(root, "Body/Group_AcountInfo/Button_GameCenter");
+		panel.Account_AppleGameCenter_Label = WebScene.Add<UILabel>(root, "Body/Group_AcountInfo/Button_GameCenter/Label");
+		return root;
+	}
+
+	// The top menu's settings: closing saves the sounds (and the profile choice at the server), a new language goes back to
+	// the login and loads the tables again, logging out goes back to the login choice.
+	[Fact]
+	public void Settings_SaveOnCloseChangeTheLanguageAndLogOut()
+	{
+		m_server = TestEnv.EnterLobby(m_log);
+		TopMenuPanel top = TopMenuPanel.instance;
+		top.optionPanelPrefab = OptionPrefab();
+		Func<OptionPanel> open = () =>
+		{
+			top.OnClickSetting();
+			EngineLoop.Step();
+			Assert.Equal(new[] { OptionPanel.Instance.gameObject }, GameFramework.Instance.prevPanelList);
+			return OptionPanel.Instance;
+		};
+		Func<string, UIToggle> toggle = path => Find(OptionPanel.Instance, "Body/" + path).GetComponent<UIToggle>();
+
+		// The music turned down: closing keeps it and sends nothing, as the profile choice is as it was.
+		OptionPanel panel = open();
+		Assert.Equal(1f, panel.Slider_BGM.value);
+		panel.Slider_BGM.value = 0.25f;
+		panel.SendMessage("OnExitButton");
+		EngineLoop.Step();
+		Assert.True(panel == null);
+		Assert.Equal(0.25f, PlayerPrefs.GetFloat("Sound_BGMVolume"));
+
+		// The profile image made private: closing sends the open-option bits, and the panel goes once the server took them.
+		panel = open();
+		Assert.Equal(0.25f, panel.Slider_BGM.value);
+		Assert.True(toggle("Group_AcountInfo/Option_PublicProfileImg/Button_On").value);
+		toggle("Group_AcountInfo/Option_PublicProfileImg/Button_On").value = false;
+		toggle("Group_AcountInfo/Option_PublicProfileImg/Button_Off").value = true;
+		panel.OnPublicProfileImg();
+		panel.SendMessage("OnExitButton");
+		Assert.True(EngineLoop.RunUntil(() => panel == null, 300));
+		Assert.Contains("[web] Packet_OptionChange {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"TYPE\":0,\"VALUE\":" + RecvGlobalValue.g_iOptionOpenOption + "}", Log);
+		Assert.False(LocalDataUtil.OpenOptionCheck(OpenOptionType.ProfileImg));
+
+		// The language it has already only closes the panel; another asks first, then goes back to the login.
+		Language current = GlobalVersionDefine.g_eSelectLanguage, other = current == Language.English ? Language.Korean : Language.English;
+		foreach (Language language in new[] { current, other })
+		{
+			panel = open();
+			toggle("Group_Language/Toggle_Language/" + language).value = true;
+			panel.OnButtonSelectLanguage(toggle("Group_Language/Toggle_Language/" + language));
+			panel.SendMessage("OnButtonConfirmLanguage");
+			EngineLoop.Step();
+			Assert.Equal(language == other, panel != null && WebScene.MessageBox() != null);
+		}
+		Assert.Equal(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_SELECT_LANGUAGE), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		Assert.Equal(other, GlobalVersionDefine.g_eSelectLanguage);
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(EngineLoop.RunUntil(StartScenes.LobbyReady, 3000));
+		Assert.Equal(other, GlobalVersionDefine.g_eSelectLanguage);
+		Assert.Equal(2, Log.Split("[web] Packet_Login {").Length - 1);
+
+		// Logging out asks first, then says it is done and goes back to the login choice.
+		panel = open();
+		panel.SendMessage("OnKakaoLogout");
+		Assert.Equal(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_OPTION_KAKAO_LOGOUT), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Step();
+		Assert.Equal(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_OPTION_KAKAO_LOGOUT_COMPLETE), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+	}
 }
