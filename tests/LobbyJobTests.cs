@@ -48,7 +48,8 @@ public class LobbyJobTests : IDisposable
 		GameObject heroPanel = null;
 		m_server = TestEnv.EnterLobby(m_log, () =>
 		{
-			(TopMenuPanel.instance ?? ((GameObject)Resources.Load("Prefeb/TopUI/TopMenuRoot")).GetComponent<TopMenuPanel>()).m_objAttendCheckPrefab = AttendancePrefab();
+			TopMenuPanel top = TopMenuPanel.instance != null ? TopMenuPanel.instance : ((GameObject)Resources.Load("Prefeb/TopUI/TopMenuRoot")).GetComponent<TopMenuPanel>();
+			top.m_objAttendCheckPrefab = AttendancePrefab();
 			SceneMain.instance.heroStatusPanelPrefab = (heroPanel = EngineLoop.NewPrefab("HeroStatusPanel")).transform;
 		}, "lobbyjobs/lobby");
 		Func<int> lifeRequests = () => Log.Split("[web] Packet_Life {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001}").Length - 1;

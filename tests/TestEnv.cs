@@ -58,7 +58,10 @@ public static class TestEnv
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
+		RecvGlobalValue.g_bIsTutorial = false;
+		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
 		SceneMain.ms_bFirst = true;
+		SceneMain.m_iSelectClass = -1;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");
 		return server;
