@@ -12,7 +12,18 @@ public static class StartScenes
 		Application.RegisterSceneBuilder("SceneEmpty", () => Root("SceneEmpty", typeof(SceneEmpty)).SetActive(true));
 		Application.RegisterSceneBuilder("SceneMain_2D", BuildLobby);
 		RegisterMessageBox();
+		RegisterPanelTitle();
 		RegisterWidgets();
+	}
+
+	// The title bar prefab of the build's Resources that the lobby's panels show (PanelTitle.ShowPanelTitle).
+	public static void RegisterPanelTitle()
+	{
+		GameObject title = EngineLoop.NewPrefab("PanelTitle");
+		Child<UILabel>(title, "Title/Label_Title");
+		Child<Transform>(title, "Title/Button_Back");
+		title.AddComponent<PanelTitle>();
+		Resources.Register("LocalWidget/PanelTitle", title);
 	}
 
 	// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).

@@ -6,7 +6,8 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The start as example/ runs it (example/Scenes.cs): logo, loading scene, guest login, tables, the char list, a new hero, the lobby.
+// The start as example/ runs it (example/Scenes.cs): logo, loading scene, guest login, tables, the char list, a new hero, the lobby;
+// back in character select from the hero screen, a second hero bought with gold.
 public class StartFlowTests : IDisposable
 {
 	readonly StringWriter m_log = new StringWriter();
@@ -14,7 +15,7 @@ public class StartFlowTests : IDisposable
 
 	public StartFlowTests()
 	{
-		m_server = TestEnv.StartClient(m_log);
+		m_server = TestEnv.StartClient(m_log, "lobbyjobs/charselect");
 	}
 
 	public void Dispose()
@@ -26,6 +27,7 @@ public class StartFlowTests : IDisposable
 	[Fact]
 	public void GuestStart_CreatesAHeroAndReachesTheLobby()
 	{
+		HoldHeroScreen();
 		List<string> scenes = new List<string>();
 		Func<Func<bool>, bool> until = done => EngineLoop.RunUntil(() =>
 		{
@@ -57,13 +59,67 @@ public class StartFlowTests : IDisposable
 
 		Assert.Equal(new[] { "SceneLogo", "SceneLoading", SceneCharSelect_2D.sceneName, "SceneEmpty", SceneMain.sceneName }, scenes);
 		Transform top = TopMenuPanel.instance.transform;
-		Assert.Equal(new[] { "1,000", "10", "Guest", "Lv.1" }, new[] { "Group_Gold/Label", "Group_Juwel/Label", "Group_Profile/Label_Name", "Group_Profile/Label_Level" }.Select(p => Text(top, p)));
+		Assert.Equal(new[] { "15,000", "10", "Guest", "Lv.1" }, new[] { "Group_Gold/Label", "Group_Juwel/Label", "Group_Profile/Label_Name", "Group_Profile/Label_Level" }.Select(p => Text(top, p)));
 		string log = m_log.ToString();
 		string[] sent = { "Packet_Login {\"ID\":", "Packet_CharList {\"USERKEY\":1001", "Packet_CharCreate {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CHOISE\":1",
 			"Packet_CharSelect {\"USERKEY\":1001,\"USERDB\":1,\"CLASS\":1}", "Packet_TreasureSel {" };
 		Assert.All(sent, p => Assert.Contains("[web] " + p, log));
 		Assert.Equal(sent.OrderBy(p => log.IndexOf("[web] " + p)), sent);
 		Assert.All(new[] { "Packet_MissionSelect", "Packet_DungeonCheck", "Packet_FriendSelect" }, p => Assert.Contains("[web] " + p + " {\"USERKEY\":1001", log));
+
+		// From the hero screen (it opens again on the way back) to character select: the knight is owned, a ranger costs 10,000 gold (Global 80) of the
+		// 15,000, a cleric then 30,000 (Global 81): refused, nothing sent; the knight goes straight back to the lobby.
+		Func<string[]> lines = () => m_log.ToString().Split('\n');
+		Action toCharSelect = () =>
+		{
+			if (HeroStatusPanel.instance == null)
+				SceneMain.OpenPanel(PanelType.HeroStatus);
+			Assert.True(until(() => HeroStatusPanel.instance != null));
+			HeroStatusPanel.instance.SendMessage("GotoCharSelect");
+			Assert.True(until(() => SceneCharSelect_2D.instance != null && !StartScenes.LobbyReady()));
+			select = SceneCharSelect_2D.instance.transform;
+		};
+		toCharSelect();
+		Assert.False(select.Find("PopupLabel").gameObject.activeSelf);
+		select.Find("Button_Class/Ranger").SendMessage("OnClick");
+		Assert.Equal("Create", Text(select, "ChoiseAfter/Button_Choise/Label"));
+		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
+		Assert.Equal("Create a Ranger for 10,000 gold?", WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(until(() => WebScene.MessageBox() != null));
+		Assert.Equal("Your Ranger is ready.", WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(until(() => StartScenes.LobbyReady() && HeroStatusPanel.instance != null));
+		Assert.Equal("5,000", Text(top, "Group_Gold/Label"));
+		Assert.Contains("[web] Packet_CharCreate {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CHOISE\":2", m_log.ToString());
+
+		toCharSelect();
+		select.Find("Button_Class/Cleric").SendMessage("OnClick");
+		int asked = lines().Length;
+		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
+		Assert.Equal("Not enough gold.\nNeeded: 30,000  Owned: 5,000", WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Run(10);
+		Assert.Equal(asked, lines().Length);
+		select.Find("Button_Class/Knight").SendMessage("OnClick");
+		Assert.Equal("Select", Text(select, "ChoiseAfter/Button_Choise/Label"));
+		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
+		Assert.True(until(() => StartScenes.LobbyReady() && HeroStatusPanel.instance != null));
+		Assert.Equal(2, lines().Count(line => line.StartsWith("[web] Packet_CharCreate")));
+		Assert.Equal("[web] Packet_CharSelect {\"USERKEY\":1001,\"USERDB\":1,\"CLASS\":1}", lines().Last(line => line.StartsWith("[web] Packet_CharSelect")));
+	}
+
+	// The hero screen (SceneMain.heroStatusPanelPrefab) with the children its Awake finds, on every lobby built.
+	static void HoldHeroScreen()
+	{
+		GameObject panel = EngineLoop.NewPrefab("HeroStatusPanel");
+		WebScene.Child(panel, "Group_PlayerImage");
+		for (int i = 1; i <= 7; i++)
+			WebScene.Add<UILabel>(panel, "Group_PlayerInfo/Group_Ability/Grid_Label/Label_" + i + "_0");
+		WebScene.Add<ScrollViewPlayerParts>(panel, "Group_Inventory/UIPanel_ItemList");
+		WebScene.Add<UIPopupList>(panel, "Group_Inventory/Panel_Sort/SortOption_Popup");
+		panel.AddComponent<HeroStatusPanel>();
+		Application.RegisterSceneBuilder(SceneMain.sceneName, () => { StartScenes.BuildLobby(); SceneMain.instance.heroStatusPanelPrefab = panel.transform; });
 	}
 
 	static string Text(Transform root, string path) => root.Find(path).GetComponent<UILabel>().text;

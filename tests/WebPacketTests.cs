@@ -45,7 +45,7 @@ static class WebScene
 		ServiceManager.ms_bCDNLoaded = false;
 	}
 
-	// The Resources prefabs the jobs open: the loading icon, and the message box under its root.
+	// The Resources prefabs the jobs open: the loading icon, the message box under its root, the title bar.
 	public static void RegisterUiPrefabs()
 	{
 		GameObject icon = EngineLoop.NewPrefab("DataLoadingIcon");
@@ -60,11 +60,7 @@ static class WebScene
 
 		StartScenes.RegisterMessageBox();
 
-		GameObject title = EngineLoop.NewPrefab("PanelTitle");
-		Add<UILabel>(title, "Title/Label_Title");
-		Child(title, "Title/Button_Back");
-		title.AddComponent<PanelTitle>();
-		Resources.Register("LocalWidget/PanelTitle", title);
+		StartScenes.RegisterPanelTitle();
 		DynamicUIManager.g_MessageBoxRoot = new GameObject("MessageBoxRoot").transform;
 	}
 
