@@ -76,17 +76,7 @@ public class BattleEndTests : IDisposable
 	{
 		GameObject root = new GameObject("Guide_Result");
 		root.SetActive(false);
-		WebScene.Add<BoxCollider>(root, "Guide");
-		WebScene.Add<UITexture>(root, "Guide/Sprite_Guide");
-		WebScene.Add<UISprite>(root, "Group_Message/Sprite_MessageBackground");
-		foreach (string label in new[] { "Group_Message/Group_NonRotationObject/Label", "Group_Continue/Label_Note", "Group_ContinueWave/Label_Note",
-			"Group_ToNext/Label_Title", "Group_ToNext/Label_Counter" })
-			WebScene.Add<UILabel>(root, label);
-		foreach (string path in new[] { "Group_Continue/Group_Revive/Group_VIP", "Group_ContinueWave/Group_Revive/Group_VIP", "Guide/Sprite_TouchBlockInMoving",
-			"Group_Notice/Texture_Notice", "Group_TutorialPoint/Group_Effect", "Group_TutorialPoint/FingerPoint", "Group_TutorialPoint/Object_Finger", "Group_TutorialPoint/Dummy" })
-			WebScene.Child(root, path);
-		WebScene.Add<UIButtonMessage>(root, "Group_TutorialPoint/Sprite_Dimmed");
-		GameResultGuide guide = root.AddComponent<GameResultGuide>();
+		GameResultGuide guide = WebScene.Guide(root);
 		root.SetActive(true);
 		GameManager.instance.m_guide = root;
 		return guide;

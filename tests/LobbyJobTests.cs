@@ -93,24 +93,11 @@ public class LobbyJobTests : IDisposable
 		Assert.Single(Log.Split('\n'), line => line.StartsWith("[web] Packet_CharInfo"));
 	}
 
-	// The guide prefab (GameResultGuide): the guide girl, her message, the continue groups, the tutorial pointer and its dim,
-	// the panel of first NPCs with its card.
+	// The lobby's guide prefab (GameResultGuide) with the panel of first NPCs and its card.
 	static GameObject GuidePrefab()
 	{
 		GameObject root = EngineLoop.NewPrefab("Guide_Result");
-		WebScene.Add<BoxCollider>(root, "Guide");
-		WebScene.Add<UITexture>(root, "Guide/Sprite_Guide");
-		WebScene.Add<UISprite>(root, "Group_Message/Sprite_MessageBackground");
-		foreach (string label in new[] { "Group_Message/Group_NonRotationObject/Label", "Group_Continue/Label_Note", "Group_ContinueWave/Label_Note",
-			"Group_ToNext/Label_Title", "Group_ToNext/Label_Counter" })
-			WebScene.Add<UILabel>(root, label);
-		foreach (string path in new[] { "Group_Continue/Group_Revive/Group_VIP", "Group_ContinueWave/Group_Revive/Group_VIP", "Guide/Sprite_TouchBlockInMoving", "Guide/Sprite_Hero1", "Guide/Sprite_Hero2", "Guide/Sprite_Hero3",
-			"Group_TutorialPoint/Group_Effect", "Group_TutorialPoint/FingerPoint", "Group_TutorialPoint/Object_Finger", "Group_TutorialPoint/Dummy" })
-			WebScene.Child(root, path);
-		WebScene.Add<UITexture>(root, "Group_Notice/Texture_Notice");
-		WebScene.Add<UISprite>(root, "Group_TutorialPoint/Sprite_Dimmed");
-		WebScene.Add<UIButtonMessage>(root, "Group_TutorialPoint/Sprite_Dimmed").target = root;
-		GameResultGuide guide = root.AddComponent<GameResultGuide>();
+		GameResultGuide guide = WebScene.Guide(root);
 		GameObject getNpc = EngineLoop.NewPrefab("GetNpcPanel");
 		WebScene.Add<UILabel>(getNpc, "Label");
 		WebScene.Add<UIGrid>(getNpc, "CardGrid");

@@ -86,6 +86,26 @@ static class WebScene
 		return Child(root, path).AddComponent<T>();
 	}
 
+	/// <summary>The guide (GameResultGuide) on root: the guide girl and her heroes, her message, the continue groups, the
+	/// notice, the tutorial pointer and its dim, whose taps go to the guide.</summary>
+	public static GameResultGuide Guide(GameObject root)
+	{
+		Add<BoxCollider>(root, "Guide");
+		Add<UITexture>(root, "Guide/Sprite_Guide");
+		Add<UISprite>(root, "Group_Message/Sprite_MessageBackground");
+		foreach (string label in new[] { "Group_Message/Group_NonRotationObject/Label", "Group_Continue/Label_Note", "Group_ContinueWave/Label_Note",
+			"Group_ToNext/Label_Title", "Group_ToNext/Label_Counter" })
+			Add<UILabel>(root, label);
+		foreach (string path in new[] { "Group_Continue/Group_Revive/Group_VIP", "Group_ContinueWave/Group_Revive/Group_VIP", "Guide/Sprite_TouchBlockInMoving",
+			"Guide/Sprite_Hero1", "Guide/Sprite_Hero2", "Guide/Sprite_Hero3", "Group_TutorialPoint/Group_Effect", "Group_TutorialPoint/FingerPoint",
+			"Group_TutorialPoint/Object_Finger", "Group_TutorialPoint/Dummy" })
+			Child(root, path);
+		Add<UITexture>(root, "Group_Notice/Texture_Notice");
+		Add<UISprite>(root, "Group_TutorialPoint/Sprite_Dimmed");
+		Add<UIButtonMessage>(root, "Group_TutorialPoint/Sprite_Dimmed").target = root;
+		return root.AddComponent<GameResultGuide>();
+	}
+
 	/// <summary>The message box on screen, or null.</summary>
 	public static GlobalMessageBox MessageBox()
 	{
