@@ -973,7 +973,7 @@ public class TopMenuPanel : MonoBehaviour
 
         if (this.gameObject.activeInHierarchy)
         {
-            base.StartCoroutine(LifeRegenTimer());
+            base.StartCoroutine("LifeRegenTimer");
         }
     }
 

@@ -69,20 +69,20 @@ public class LobbyJobTests : IDisposable
 		Assert.Empty(GameFramework.Instance.prevPanelList);
 
 		// 3 of 5 lives (Global 1), the last refill 6 minutes before the login, a refill every 5 minutes (Global 79): the top
-		// menu asks the server at once and counts down to the next refill from the server's time.
+		// menu asks the server once, at once, counts down to the next refill on the server's clock, and asks again then.
 		Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.g_kRecvUserData.iLifeCount == 4, 300));
 		EngineLoop.Step();
 		UILabel life = Find(TopMenuPanel.instance, "Group_Life/Label").GetComponent<UILabel>();
 		Assert.StartsWith("4/5 4:", life.text);
-		int asked = lifeRequests();
-		Assert.True(asked > 0);
+		Assert.Equal(1, lifeRequests());
 		for (int second = 0; second < 280; second++)
 			EngineLoop.Step(1f);
-		Assert.Equal(asked, lifeRequests());
+		Assert.Equal(1, lifeRequests());
 		Assert.StartsWith("4/5 0:", life.text);
 		for (int second = 0; second < 30; second++)
 			EngineLoop.Step(1f);
-		Assert.True(EngineLoop.RunUntil(() => lifeRequests() > asked, 300));
+		Assert.True(EngineLoop.RunUntil(() => life.text == "5/5 MAX", 300));
+		Assert.Equal(2, lifeRequests());
 
 		// A lobby button's panel: its prefab instantiated once, though tapped twice.
 		SceneMain.OpenPanel(PanelType.HeroStatus);
@@ -210,6 +210,7 @@ public class LobbyJobTests : IDisposable
 		EngineLoop.Step();
 		Assert.True(panel == null);
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("Sound_BGMVolume"));
+		Assert.Equal("1", PlayerPrefs.GetString(NMSDKPlugin.instance.GetPID() + "AllAlarm"));
 
 		// The profile image made private: closing sends the open-option bits, and the panel goes once the server took them.
 		panel = open();
