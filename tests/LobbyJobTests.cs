@@ -45,12 +45,11 @@ public class LobbyJobTests : IDisposable
 	[Fact]
 	public void Lobby_ShowsAttendanceRefillsLifeAndOpensItsPanels()
 	{
-		GameObject heroPanel = null;
 		m_server = TestEnv.EnterLobby(m_log, () =>
 		{
 			TopMenuPanel top = TopMenuPanel.instance != null ? TopMenuPanel.instance : ((GameObject)Resources.Load("Prefeb/TopUI/TopMenuRoot")).GetComponent<TopMenuPanel>();
 			top.m_objAttendCheckPrefab = AttendancePrefab();
-			SceneMain.instance.heroStatusPanelPrefab = (heroPanel = EngineLoop.NewPrefab("HeroStatusPanel")).transform;
+			SceneMain.instance.heroStatusPanelPrefab = EngineLoop.NewPrefab("HeroStatusPanel").transform;
 		}, "lobbyjobs/lobby");
 		Func<int> lifeRequests = () => Log.Split("[web] Packet_Life {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001}").Length - 1;
 
@@ -84,7 +83,7 @@ public class LobbyJobTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => life.text == "5/5 MAX", 300));
 		Assert.Equal(2, lifeRequests());
 
-		// A lobby button's panel: its prefab instantiated once, though tapped twice.
+		// A lobby button's panel: the stale hero data asked for once, the prefab instantiated once, though tapped twice.
 		SceneMain.OpenPanel(PanelType.HeroStatus);
 		SceneMain.OpenPanel(PanelType.HeroStatus);
 		Assert.True(EngineLoop.RunUntil(() => GameObject.Find("HeroStatusPanel(Clone)") != null, 300));
@@ -185,8 +184,8 @@ public class LobbyJobTests : IDisposable
 		return root;
 	}
 
-	// The top menu's settings: closing saves the sounds (and the profile choice at the server), a new language goes back to
-	// the login and loads the tables again, logging out goes back to the login choice.
+	// The top menu's settings: closing saves the sounds and the alarm mask (and the profile choice at the server), a new
+	// language goes back to the login and on into the lobby in that language, logging out goes back to the login choice.
 	[Fact]
 	public void Settings_SaveOnCloseChangeTheLanguageAndLogOut()
 	{
