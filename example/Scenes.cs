@@ -11,8 +11,8 @@ public static class StartScenes
 		Application.RegisterSceneBuilder(SceneCharSelect_2D.sceneName, BuildCharSelect);
 		RegisterLobby();
 		RegisterMessageBox();
-		RegisterWidgets();
 		RegisterPanelTitle();
+		RegisterWidgets();
 	}
 
 	// The way into the lobby: the empty scene between two scenes, and the lobby's scene.
@@ -20,6 +20,16 @@ public static class StartScenes
 	{
 		Application.RegisterSceneBuilder("SceneEmpty", () => Root("SceneEmpty", typeof(SceneEmpty)).SetActive(true));
 		Application.RegisterSceneBuilder("SceneMain_2D", BuildLobby);
+	}
+
+	// The title bar prefab of the build's Resources that the lobby's panels show (PanelTitle.ShowPanelTitle).
+	public static void RegisterPanelTitle()
+	{
+		GameObject title = EngineLoop.NewPrefab("PanelTitle");
+		Child<UILabel>(title, "Title/Label_Title");
+		Child<Transform>(title, "Title/Button_Back");
+		title.AddComponent<PanelTitle>();
+		Resources.Register("LocalWidget/PanelTitle", title);
 	}
 
 	// The message box prefab of the build's Resources (DynamicUIManager: the patch question, login errors, the nickname confirmation).
@@ -34,16 +44,6 @@ public static class StartScenes
 		message.NoButton = Child<Transform>(box, "ButtonNO").gameObject;
 		message.NO_ButtonLabel = Child<UILabel>(message.NoButton, "Label");
 		Resources.Register("LocalWidget/GlobalMessageBox", box);
-	}
-
-	// The title bar prefab of the build's Resources that the lobby's panels show (PanelTitle.ShowPanelTitle).
-	public static void RegisterPanelTitle()
-	{
-		GameObject title = EngineLoop.NewPrefab("PanelTitle");
-		Child<UILabel>(title, "Title/Label_Title");
-		Child<Transform>(title, "Title/Button_Back");
-		title.AddComponent<PanelTitle>();
-		Resources.Register("LocalWidget/PanelTitle", title);
 	}
 
 	// The logo and the objects that live on through every scene.
@@ -155,6 +155,7 @@ public static class StartScenes
 	{
 		GameObject ui = Root("UI Root");
 		Child<MessageboxRoot>(ui, "AnchorCenter");
+		Child<Transform>(ui, "AnchorBottomRight");	// where the lobby's tutorial guide goes
 		Child<Transform>(ui, "Sprite_LeftArrow");
 		Child<Transform>(ui, "Sprite_RightArrow");
 		GameObject lobby = Child<Transform>(ui, "Panel_Lobby").gameObject;

@@ -59,9 +59,10 @@ public static class TestEnv
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
+		RecvGlobalValue.g_bIsTutorial = false;
+		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
 		SceneMain.ms_bFirst = true;
 		SceneMain.m_iSelectClass = -1;
-		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
 		RecvGlobalValue.g_bPacketLoad = false;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");
@@ -72,7 +73,15 @@ public static class TestEnv
 	/// knight; the given folders answer first. Returns the server stand-in, to be disposed by the caller.</summary>
 	public static GameServer.Server EnterLobby(TextWriter log, params string[] replies)
 	{
+		return EnterLobby(log, null, replies);
+	}
+
+	/// <summary>As above; build then completes each lobby scene the builder makes (the prefab fields its scene holds), before its start.</summary>
+	public static GameServer.Server EnterLobby(TextWriter log, Action build, params string[] replies)
+	{
 		GameServer.Server server = StartClient(log, replies.Append("lobby").ToArray());
+		if (build != null)
+			Application.RegisterSceneBuilder(SceneMain.sceneName, () => { StartScenes.BuildLobby(); build(); });
 		Xunit.Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
 		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
 		Xunit.Assert.True(EngineLoop.RunUntil(StartScenes.LobbyReady, 3000));
