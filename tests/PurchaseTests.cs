@@ -54,7 +54,7 @@ public class PurchaseTests : IDisposable
 		Start("web");
 		NMIAPManager.instance.sendIAPRegist(m_gemPack);
 		Assert.True(EngineLoop.RunUntil(() => IapRequests().Length == 1, 100));
-		EngineLoop.Run(30);
+		Assert.True(EngineLoop.RunUntil(() => !NMIAPManager.WaitingRegistReponseFromGameServer, 300));	// the reply and the store sheet
 
 		Assert.Contains("\"cmd\":0", IapRequests()[0]);
 		Assert.Contains("\"shopid\":301", IapRequests()[0]);

@@ -166,13 +166,13 @@ public class ShopPvpJobTests : IDisposable
 		for (int purchase = 1; purchase <= 2; purchase++)
 		{
 			gems.SendMessage("OnClickBuy");
+			Assert.Equal(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_IAP_CASH_CONNECT), WebScene.MessageBox().MessageLabel.text);
 			WebScene.MessageBox().SendMessage("OnNoButton");	// buy as a guest, without connecting an account
 			Assert.True(EngineLoop.RunUntil(() => Sent("Packet_IAP").Length == purchase, 100));
-			EngineLoop.Run(30);
+			Assert.True(EngineLoop.RunUntil(() => !NMIAPManager.WaitingRegistReponseFromGameServer, 300));	// the reply, then the store sheet
 		}
 		Assert.All(Sent("Packet_IAP"), p => Assert.Contains("\"shopid\":301", p));
 		Assert.Equal(10, RecvGlobalValue.g_kRecvUserData.iJuwel);
-		Assert.False(NMIAPManager.WaitingRegistReponseFromGameServer);
 	}
 
 	// The PVP window as the lobby's prefab holds it: my record, the ranking lists and their row prefab,

@@ -58,7 +58,7 @@ public static class TestEnv
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
-		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
+		RecvGlobalValue.ClearAllRecvData();	// no data received yet (an earlier test's lobby left its own)
 		SceneMain.ms_bFirst = true;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");
