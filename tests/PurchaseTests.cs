@@ -54,7 +54,7 @@ public class PurchaseTests : IDisposable
 		Start("web");
 		NMIAPManager.instance.sendIAPRegist(m_gemPack);
 		Assert.True(EngineLoop.RunUntil(() => IapRequests().Length == 1, 100));
-		EngineLoop.RunUntil(() => !NMIAPManager.WaitingRegistReponseFromGameServer, 100);	// the reply, the store sheet, the focus back
+		Assert.True(EngineLoop.RunUntil(() => !NMIAPManager.WaitingRegistReponseFromGameServer, 300));	// the reply and the store sheet
 		EngineLoop.Run(30);
 
 		Assert.Contains("\"cmd\":0", IapRequests()[0]);
