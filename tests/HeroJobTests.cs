@@ -163,13 +163,63 @@ public class HeroJobTests : IDisposable
 			WebScene.Add<T>(root, path);
 	}
 
-	// The NPC screen's prefab: its six tabs and their pages (built inactive, as NPCAdmin hides them),
-	// the model view, and the upgrade page with its gauge and result panels.
+	// A troop's info group at the path: level, maximum, enchant, name and class.
+	static void Info(GameObject page, string path)
+	{
+		foreach (string label in new[] { "Label_Lv", "Label_MaxLv", "Label_Enchant", "Label_NpcName", "Label_Class" })
+			WebScene.Add<UILabel>(page, path + "/" + label);
+		Add<UISprite>(page, path + "/Sprite_ClassIcon", path + "/Sprite_BackGround");
+	}
+
+	// A troop's description under the path: its info group, experience bar and ability grid.
+	static void Description(GameObject page, string path)
+	{
+		Info(page, path + "/Group_Info");
+		WebScene.Add<UISlider>(page, path + "/ProgressNextExp");
+		WebScene.Add<UILabel>(page, path + "/ProgressNextExp_Label");
+		for (int i = 1; i <= 8; i++)
+			Add<UILabel>(page, path + "/Grid_Ability/Label_0" + i + "_0", path + "/Grid_Ability/Label_0" + i + "_1", path + "/Grid_AbilityAddPoint/Label_0" + i + "_0");
+	}
+
+	// A page that takes troop cards (upgrade, evolution, compose, level expand): the target, the material grid and its
+	// slots, the troop list, the description, the menu with its price.
+	static GameObject CardPage(GameObject admin, NPCAdminCategory category, string button, int slots)
+	{
+		GameObject page = admin.transform.Find("Group_Panel/" + (int)category + "_Panel_" + category).gameObject;
+		WebScene.Child(page, "Group_Target/Group_TargetMain");
+		Add<UIGrid>(page, "Group_MaterialList/Grid", "Group_PartyList/Panel_PartyList/Grid");
+		page.transform.Find("Group_PartyList/Panel_PartyList/Grid").gameObject.AddComponent<UIScrollView>();
+		Add<UILabel>(page, "Group_PartyList/Label_Title", "Group_MaterialList/Label", "Group_Menu/" + button + "/Label", "Group_Menu/" + button + "/Label_price",
+			"Group_Menu/Button_Clear/Label", "Group_Description/Label_NonTarget", "Group_Description/Label_Info");
+		Add<UIButton>(page, "Group_Menu/" + button, "Group_Menu/Button_Clear");
+		Description(page, "Group_Description");
+		for (int i = 0; i < slots; i++)
+		{
+			string slot = "Group_MaterialList/Grid_Empty/Sprite_CardBackground_" + i;
+			Add<UISprite>(page, slot, slot + "/Sprite_Plus_" + i);
+			Add<UILabel>(page, slot + "/Label_Grade_" + i, slot + "/Label_Level_" + i);
+		}
+		return page;
+	}
+
+	// The card animation of compose and level expand: its target card and material places.
+	static GameObject CardEvent(GameObject page, string name)
+	{
+		GameObject panel = WebScene.Child(page, name);
+		panel.AddComponent<Animator>();
+		foreach (string path in new[] { "Group_Target/TargetCard", "Group_Material/Material_0", "Group_Material/Material_1", "Group_Material/Material_2" })
+			WebScene.Child(panel, path);
+		return panel;
+	}
+
+	// The NPC screen's prefab: its six tabs and their pages (built inactive, as NPCAdmin hides them), the model view,
+	// the result panel, and each page's objects.
 	static GameObject NPCAdminPrefab()
 	{
 		GameObject admin = EngineLoop.NewPrefab("NPCAdmin");
 		NPCAdmin npc = admin.AddComponent<NPCAdmin>();
 		npc.m_objNpcCardPrefab = NpcCardPrefab();
+		Transform card = npc.m_objNpcCardPrefab.transform;
 		for (NPCAdminCategory category = NPCAdminCategory.Upgrade; category < NPCAdminCategory.Count; category++)
 		{
 			WebScene.Add<UIToggle>(admin, "Group_Category/" + (int)category + "_Button_" + category);
@@ -187,32 +237,6 @@ public class HeroJobTests : IDisposable
 			WebScene.Child(admin, "Group_3DObject/" + path);
 		npc.GradeEffectPrefab = npc.GradeFrameEffectPrefab = new Transform[6];
 
-		GameObject upgrade = admin.transform.Find("Group_Panel/0_Panel_Upgrade").gameObject;
-		UpgradePanel page = upgrade.AddComponent<UpgradePanel>();
-		foreach (string path in new[] { "Sprite_EventBackground", "Group_Target/Group_TargetMain", "Group_Menu/Button_Upgrade" })
-			WebScene.Child(upgrade, path);
-		Add<UIGrid>(upgrade, "Group_MaterialList/Grid", "Group_PartyList/Panel_PartyList/Grid");
-		upgrade.transform.Find("Group_PartyList/Panel_PartyList/Grid").gameObject.AddComponent<UIScrollView>();
-		Add<UILabel>(upgrade, "Group_PartyList/Label_Title", "Group_Menu/Button_Upgrade/Label", "Group_Menu/Button_Upgrade/Label_price", "Group_Menu/Button_Clear/Label",
-			"Group_Description/ProgressNextExp_Label", "Group_Description/Sprite_UpgradeEvent/Label_UpgradeEvent", "Group_Description/Label_NonTarget");
-		foreach (string info in new[] { "Label_Lv", "Label_MaxLv", "Label_Enchant", "Label_NpcName", "Label_Class" })
-			WebScene.Add<UILabel>(upgrade, "Group_Description/Group_Info/" + info);
-		Add<UISprite>(upgrade, "Group_Description/Group_Info/Sprite_ClassIcon", "Group_Description/Group_Info/Sprite_BackGround");
-		WebScene.Add<UISlider>(upgrade, "Group_Description/ProgressNextExp");
-		for (int i = 1; i <= 8; i++)
-			Add<UILabel>(upgrade, "Group_Description/Grid_Ability/Label_0" + i + "_0", "Group_Description/Grid_Ability/Label_0" + i + "_1", "Group_Description/Grid_AbilityAddPoint/Label_0" + i + "_0");
-		Add<UIPopupList>(upgrade, "Group_PartyList/Group_Sort/Popup_Sort1", "Group_PartyList/Group_Sort/Popup_Sort2");
-
-		GameObject gauge = WebScene.Child(upgrade, "Panel_UpgradeEvent");
-		gauge.AddComponent<Animator>();
-		page.upgradeEventPanel = gauge.AddComponent<UpgradeEventPanel>();
-		page.upgradeEventPanel.CardPrefab = npc.m_objNpcCardPrefab.transform;
-		page.upgradeEventPanel.ProgressHideTime = 0.6f;
-		page.upgradeEventPanel.nextBarDeleyTime = page.upgradeEventPanel.progressFrame = 0.1f;
-		WebScene.Child(gauge, "Group_Target/Target");
-		WebScene.Add<UISlider>(gauge, "ProcessSlider");
-		WebScene.Child(gauge, "Group_Success");
-
 		GameObject result = EngineLoop.NewPrefab("UpgradeResultPanel");
 		result.AddComponent<Animator>();
 		WebScene.Child(result, "Group_Target/Group_TargetMain");
@@ -226,7 +250,59 @@ public class HeroJobTests : IDisposable
 			Add<UILabel>(result, "Grid_Ability/Label_0" + i + "_0", "Grid_Ability/Label_0" + i + "_1");
 		UpgradeResultPanel resultPanel = result.AddComponent<UpgradeResultPanel>();
 		resultPanel.npcCardPrefab = npc.m_objNpcCardPrefab;
+		npc.EvolutionResultPanel_Prefab = result;
+
+		GameObject upgrade = CardPage(admin, NPCAdminCategory.Upgrade, "Button_Upgrade", 0);
+		UpgradePanel page = upgrade.AddComponent<UpgradePanel>();
 		page.upgradeResultPanelPrefab = resultPanel;
+		WebScene.Child(upgrade, "Sprite_EventBackground");
+		WebScene.Add<UILabel>(upgrade, "Group_Description/Sprite_UpgradeEvent/Label_UpgradeEvent");
+		Add<UIPopupList>(upgrade, "Group_PartyList/Group_Sort/Popup_Sort1", "Group_PartyList/Group_Sort/Popup_Sort2");
+		GameObject gauge = WebScene.Child(upgrade, "Panel_UpgradeEvent");
+		gauge.AddComponent<Animator>();
+		page.upgradeEventPanel = gauge.AddComponent<UpgradeEventPanel>();
+		page.upgradeEventPanel.CardPrefab = card;
+		page.upgradeEventPanel.ProgressHideTime = 0.6f;
+		page.upgradeEventPanel.nextBarDeleyTime = page.upgradeEventPanel.progressFrame = 0.1f;
+		WebScene.Child(gauge, "Group_Target/Target");
+		WebScene.Add<UISlider>(gauge, "ProcessSlider");
+		WebScene.Child(gauge, "Group_Success");
+
+		CardPage(admin, NPCAdminCategory.Evolution, "Button_Evolution", 5).AddComponent<EvolutionPanel>();
+		WebScene.Child(admin, "Group_Panel/1_Panel_Evolution/Group_EventOn");
+
+		GameObject enchant = admin.transform.Find("Group_Panel/2_Panel_Enchant").gameObject;
+		EnchantPanel enchantPage = enchant.AddComponent<EnchantPanel>();
+		enchantPage.upgradeResultPanelPrefab = resultPanel;
+		enchantPage.stoneEffect = WebScene.Add<ParticleSystem>(enchant, "Group_Material/StoneEffect");
+		Description(enchant, "Group_Target");
+		Description(enchant, "Group_After");
+		Add<UILabel>(enchant, "Label_MaxEnchant", "Group_Material/Label_NeedCount", "Group_Material/Label_CurrEnchantCount", "Group_Menu/Button_Upgrade/Label", "Group_Menu/Button_Upgrade/Label_price");
+		WebScene.Add<UISprite>(enchant, "Group_Material/Group_MaterialMain/Sprite_Icon");
+		WebScene.Add<UIButton>(enchant, "Group_Menu/Button_Upgrade");
+		WebScene.Add<UIGrid>(enchant, "Group_EnchantStone");
+		foreach (string path in new[] { "Group_Menu/Group_NotEnouth", "Group_Menu/Button_GotoShop_Etc", "EnchantEventObject" })
+			WebScene.Child(enchant, path);
+
+		GameObject skill = admin.transform.Find("Group_Panel/3_Panel_SkillLevelUp").gameObject;
+		skill.AddComponent<SkillLevelUpPanel>();
+		Info(skill, "Group_Info");
+		Add<UILabel>(skill, "Group_Info/Progress_Exp/Label", "Group_Skill/0/Label_Name", "Group_Skill/0/Label_LockGrade", "Group_Skill/0/Label_SkillLevel", "Button_Upgrade/Label_Price", "Button_Upgrade/Label");
+		WebScene.Add<UISlider>(skill, "Group_Info/Progress_Exp");
+		Add<UISprite>(skill, "Group_Skill/0/Sprite_Icon", "Group_Skill/0/Sprite_LockGradeBG", "Group_Skill/0/Sprite_Lock");
+		Add<UIToggle>(skill, "Group_Skill/0");
+		Add<UIButton>(skill, "Group_Skill/0", "Button_Upgrade");
+		for (int i = 0; i < 5; i++)
+			Add<UILabel>(skill, "Group_CurrSkill/Group_Value/Label_" + i, "Group_NextSkill/Group_Value/Label_" + i);
+		WebScene.Child(skill, "SkillLevelUpEffect/Effect");
+
+		GameObject compose = CardPage(admin, NPCAdminCategory.Compose, "Button_Upgrade", 5);
+		CardEvent(compose, "Panel_ComposeEvent").AddComponent<ComposeEventPanel>().CardPrefab = card;
+		compose.AddComponent<ComposePanel>().upgradeResultPanelPrefab = resultPanel;
+
+		GameObject expand = CardPage(admin, NPCAdminCategory.LevelExpends, "Button_LevelExpends", 1);
+		CardEvent(expand, "Panel_LevelExpendEvent").AddComponent<LevelExpendEventPanel>().CardPrefab = card;
+		expand.AddComponent<LevelExpandPanel>();
 		return admin;
 	}
 
@@ -329,47 +405,176 @@ public class HeroJobTests : IDisposable
 		Assert.Empty(sets());
 	}
 
-	[Fact]
-	public void NPCScreen_UpgradesATroopWithTheGoldItHas()
+	// The message box shows the text (as the box lays out its line feeds); the player answers it.
+	static void Said(string text, string button = "OnOkButton")
 	{
-		// A grade 4 orc to grow (800 gold a material), two grade 1 troops to feed it, 1,000 gold.
-		OpenFromLobby("hero/npc", lobby => lobby.npcUpgradePanelPrefab = NPCAdminPrefab().transform, PanelType.NpcUpgrade, () => NPCAdmin.instance != null);
-		Transform upgrade = NPCAdmin.instance.Arr_Panel[(int)NPCAdminCategory.Upgrade].transform;
-		Func<long, NPCCard> card = seq => upgrade.GetComponentsInChildren<NPCCard>().First(c => c.charKey.genericID == seq);
-
-		// The enchant tab is shut before its stage is cleared: the page stays on the upgrade.
-		NPCAdmin.instance.SendMessage("OnButtonCategory", NPCAdmin.instance.transform.Find("Group_Category/2_Button_Enchant").gameObject);
-		Assert.StartsWith(StringManager.GetGameMessage(eGameMessage.MESSAGE_PARTYSTATUS_ENCHANT_LOCKED).Split('{')[0], WebScene.MessageBox().MessageLabel.text);
-		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.Equal(GameUtil.GetLineFeed(text), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage(button);
 		EngineLoop.Step();
-		Assert.True(upgrade.gameObject.activeSelf);
+	}
 
-		// The orc, then one troop to feed it: 800 from the grade's Global row; a second would cost 1,600.
-		card(31).SendMessage("OnClick");
-		card(32).SendMessage("OnClick");
-		Assert.Equal("800", Text(upgrade, "Group_Menu/Button_Upgrade/Label_price"));
-		card(33).SendMessage("OnClick");
-		Assert.Equal(GameUtil.GetLineFeed(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_NOT_ENOUGH_GOLD_BUY_YESNO)), WebScene.MessageBox().MessageLabel.text);
-		WebScene.MessageBox().SendMessage("OnNoButton");
-		EngineLoop.Step();
-		Assert.Equal(new long[] { 32 }, upgrade.Find("Group_MaterialList/Grid").GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID));
+	static string Format(eGameMessage message, params object[] args) => string.Format(StringManager.GetGameMessage(message), args);
 
-		upgrade.SendMessage("OnClickUpgradeBtn");
-		Wait(() => upgrade.Find("Panel_UpgradeEvent").gameObject.activeSelf);
-		Assert.Contains("[web] Packet_NpcStrengthen {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"destnpc\":31,\"srcnpcs\":[32]}", m_log.ToString());
-		// The animations end (their events, the engine's part): the gauge's, the result icon's, the result panel's slide.
-		upgrade.Find("Panel_UpgradeEvent").SendMessage("OnAnimationEnd");
+	// A result panel: its animations end (the engine's part: the icon's event) and the player closes it, which hands
+	// the page back to its tab (ResultOff).
+	static void CloseResult(Action<UpgradeResultPanel> shown = null)
+	{
 		Func<UpgradeResultPanel> result = () => UnityEngine.Object.FindObjectOfType<UpgradeResultPanel>();
 		Wait(() => result() != null && result().transform.Find("ResultIconPosition/Group_ResultIcon").gameObject.activeSelf);
+		shown?.Invoke(result());
 		result().SendMessage("OnSuccessAnimationEnd");
-		result().OnAnimationEnd();
+		result().SendMessage("OnClickClose");
 		Wait(() => result() == null && !RecvGlobalValue.g_bPacketLoad);
 		EngineLoop.Step();
-		Assert.Equal(200, RecvGlobalValue.g_kRecvUserData.iGold);
-		Assert.Equal(3, GameFramework.Instance.FindSupplyCharList(31).iLevel);
-		Assert.Null(GameFramework.Instance.FindSupplyCharList(32));
-		// The troops are read again and the page shows them: the orc at level 3, the fed troop gone.
-		Wait(() => m_log.ToString().Contains("[web] Packet_CharInfo_OnlyNpc") && upgrade.GetComponentsInChildren<NPCCard>().Length == 2);
+	}
+
+	[Fact]
+	public void NPCScreen_GrowsTroopsInEachTab()
+	{
+		// 12,580 gold, two fire enchant stones, stages 1-3 cleared; the troops of each tab (tests/data/hero/npc).
+		OpenFromLobby("hero/npc", lobby => lobby.npcUpgradePanelPrefab = NPCAdminPrefab().transform, PanelType.NpcUpgrade, () => NPCAdmin.instance != null);
+		Func<NPCAdminCategory, Transform> page = category => NPCAdmin.instance.Arr_Panel[(int)category].transform;
+		Func<NPCAdminCategory, GameObject> tab = category => NPCAdmin.instance.transform.Find("Group_Category/" + (int)category + "_Button_" + category).gameObject;
+		void press(NPCAdminCategory category)
+		{
+			NPCAdmin.instance.SendMessage("OnButtonCategory", tab(category));
+			EngineLoop.Step();
+		}
+		Action<NPCAdminCategory, long> pick = (category, seq) => page(category).GetComponentsInChildren<NPCCard>().First(c => c.charKey.genericID == seq).SendMessage("OnClick");
+		Func<long, CharKey> troop = seq => GameFramework.Instance.FindSupplyCharList(seq);
+		void sent(string packet) => Assert.Contains("[web] " + packet.Replace("{", "{\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,"), m_log.ToString());
+		void gold(int value)
+		{
+			Assert.Equal(value, RecvGlobalValue.g_kRecvUserData.iGold);
+			Assert.Equal(value.ToString("N0"), Text(TopMenuPanel.instance, "Group_Gold/Label"));
+		}
+
+		// A grade 1 troop as the upgrade target shows the tabs: enchant and skill level-up opened by the cleared stages,
+		// compose shut below grade 2 (Global 401), as it says when it is opened all the same.
+		pick(NPCAdminCategory.Upgrade, 32);
+		Assert.Equal(new[] { true, true, true, true, false, false }, Enumerable.Range(0, 6).Select(i => tab((NPCAdminCategory)i).activeSelf));
+		press(NPCAdminCategory.Compose);
+		Said(Format(eGameMessage.MESSAGE_PARTYSTATUS_REBIRTH_LOCKED, 2));
+		Assert.True(page(NPCAdminCategory.Upgrade).gameObject.activeSelf);
+
+		// Evolution: the orc at its grade's level cap, for 2,000 (Global 284); refused without the one material its grade needs.
+		press(NPCAdminCategory.Evolution);
+		Transform evolution = page(NPCAdminCategory.Evolution);
+		pick(NPCAdminCategory.Evolution, 41);
+		Assert.Equal("2,000", Text(evolution, "Group_Menu/Button_Evolution/Label_price"));
+		evolution.SendMessage("OnClickEvolutionBtn");
+		Said(StringManager.GetGameMessage(eGameMessage.MESSAGE_NOT_MATERIAL));
+		pick(NPCAdminCategory.Evolution, 42);
+		evolution.SendMessage("OnClickEvolutionBtn");
+		Said(Format(eGameMessage.MESSAGE_EVOLUTION_CHECK_START, "2,000"));
+		CloseResult();
+		sent("Packet_NpcGradeUpgrade {\"destnpc\":41,\"srcnpcs\":[42]}");
+		Assert.Equal(81012, troop(41).TableID);
+		Assert.Null(troop(42));
+		gold(10580);
+		// The page shows the evolved troop unselected, and the price with it goes back to 0.
+		Assert.Equal("0", Text(evolution, "Group_Menu/Button_Evolution/Label_price"));
+
+		// Enchant of the evolved troop: 1,000 (Global 155) x 1.5 for grade 2 (Global 161), one of its two fire stones.
+		press(NPCAdminCategory.Enchant);
+		Transform enchant = page(NPCAdminCategory.Enchant);
+		Assert.Equal("1,500", Text(enchant, "Group_Menu/Button_Upgrade/Label_price"));
+		enchant.SendMessage("OnClickUpgrade");
+		CloseResult();
+		sent("Packet_NpcEnchant {\"target\":41}");
+		Assert.Equal(1, troop(41).enchant);
+		Assert.Equal(1, GameFramework.Instance.supplyPartsList.Single(item => item.TableID == 300100200).count);
+		gold(9080);
+		// The next enchant costs 3,000 and two stones: the shop is offered in place of the button.
+		Assert.Equal("3,000", Text(enchant, "Group_Menu/Button_Upgrade/Label_price"));
+		Assert.False(enchant.Find("Group_Menu/Button_Upgrade").gameObject.activeSelf);
+		Assert.True(enchant.Find("Group_Menu/Button_GotoShop_Etc").gameObject.activeSelf);
+
+		// Skill level-up of its active skill from 4 to 5, for the level's 80 (Skill 600000104); at grade 2's cap of 5 the
+		// price is 0 and the button off.
+		press(NPCAdminCategory.SkillLevelUp);
+		Transform skill = page(NPCAdminCategory.SkillLevelUp);
+		Assert.Equal("80", Text(skill, "Button_Upgrade/Label_Price"));
+		skill.SendMessage("OnButtonUpgrade");
+		Said(Format(eGameMessage.MESSAGE_SKILL_LEVEL_UP_NOTICE, "80"));
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Said(Format(eGameMessage.MESSAGE_SKILL_GRADE_NOT, 4, 5));
+		sent("Packet_NpcSkillLevelUp {\"NPCSEQ\":41,\"TUTOCHECK\":true,\"SKILLIDX\":0}");
+		Assert.Equal("5", Text(skill, "Group_Skill/0/Label_SkillLevel"));
+		Assert.Equal(5, RecvGlobalValue.GetRecvNpcData(41).iSkillLevel);
+		Assert.Equal("0", Text(skill, "Button_Upgrade/Label_Price"));
+		Assert.False(skill.Find("Button_Upgrade").GetComponent<UIButton>().isEnabled);
+		gold(9000);
+
+		// Compose: the grade 2 troop, for 3,000 (Global 218), with three troops of its grade; two are refused.
+		Assert.True(tab(NPCAdminCategory.Compose).activeSelf);
+		press(NPCAdminCategory.Compose);
+		Transform compose = page(NPCAdminCategory.Compose);
+		Assert.Equal("3,000", Text(compose, "Group_Menu/Button_Upgrade/Label_price"));
+		pick(NPCAdminCategory.Compose, 51);
+		pick(NPCAdminCategory.Compose, 52);
+		compose.SendMessage("OnClickUpgrade");
+		Said(StringManager.GetGameMessage(eGameMessage.MESSAGE_REBIRTH_NOTENOUTHITEM));
+		pick(NPCAdminCategory.Compose, 53);
+		compose.SendMessage("OnClickUpgrade");
+		Said(Format(eGameMessage.MESSAGE_COMPOSE_CHECK, "3,000"));
+		Wait(() => compose.Find("Panel_ComposeEvent").gameObject.activeSelf);
+		compose.Find("Panel_ComposeEvent").SendMessage("OnAnimationEnd");
+		CloseResult();
+		sent("Packet_NpcRebirth {\"target\":41,\"add\":[51,52,53]}");
+		Assert.Equal(3, troop(71).grade);
+		Assert.All(new long[] { 41, 51, 52, 53 }, seq => Assert.Null(troop(seq)));
+		gold(6000);
+		// The new grade 3 troop is the target: 9,000 (Global 219), more than the gold.
+		Assert.Equal("[FF0000]9,000[-]", Text(compose, "Group_Menu/Button_Upgrade/Label_price"));
+
+		// Level expand: a grade 5 troop at its cap with enchant 5 as the target opens the last tab; 5,000 (Global 392),
+		// refused without a troop like it at its cap.
+		pick(NPCAdminCategory.Compose, 71);
+		pick(NPCAdminCategory.Compose, 61);
+		Assert.True(tab(NPCAdminCategory.LevelExpends).activeSelf);
+		press(NPCAdminCategory.LevelExpends);
+		Transform expand = page(NPCAdminCategory.LevelExpends);
+		Assert.Equal("5,000", Text(expand, "Group_Menu/Button_LevelExpends/Label_price"));
+		expand.SendMessage("OnClickLevelExpandBtn");
+		Said(StringManager.GetGameMessage(eGameMessage.MESSAGE_LEVELEXPAND_TARGET_EMPTY));
+		pick(NPCAdminCategory.LevelExpends, 62);
+		expand.SendMessage("OnClickLevelExpandBtn");
+		Said(string.Format(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_START_LEVELEXPAND), 70, 72, "5,000"));
+		Wait(() => expand.Find("Panel_LevelExpendEvent").gameObject.activeSelf);
+		expand.Find("Panel_LevelExpendEvent").SendMessage("OnAnimationEnd");
+		CloseResult(result => Assert.Equal(new[] { "72LV", "70LV" }, new[] { "Lable_CurrLevel", "Lable_OldLevel" }.Select(l => Text(result, "ResultIconPosition/Group_ResultIcon/Group_LevelText/" + l))));
+		sent("Packet_NpcTranscend {\"destnpc\":61,\"srcnpcs\":[62]}");
+		Assert.Equal(new[] { 72, 1 }, new[] { troop(61).maxLevel, troop(61).iLevelExpandCount });
+		Assert.Null(troop(62));
+		gold(1000);
+		// With the result closed the screen closes too (LevelExpandPanel.ResultOff).
+		Wait(() => NPCAdmin.instance == null);
+
+		// Opened again from the lobby, the screen has the expanded troop as the upgrade target; the player takes the orc instead and one
+		// troop to feed it: 800 (Global 369); a second would cost 1,600, more than the 1,000 left.
+		SceneMain.OpenPanel(PanelType.NpcUpgrade);
+		Wait(() => NPCAdmin.instance != null);
+		EngineLoop.Step();
+		Transform upgrade = page(NPCAdminCategory.Upgrade);
+		pick(NPCAdminCategory.Upgrade, 61);
+		pick(NPCAdminCategory.Upgrade, 31);
+		pick(NPCAdminCategory.Upgrade, 32);
+		Assert.Equal("800", Text(upgrade, "Group_Menu/Button_Upgrade/Label_price"));
+		pick(NPCAdminCategory.Upgrade, 33);
+		Said(StringManager.GetGameMessageFeed(eGameMessage.MESSAGE_NOT_ENOUGH_GOLD_BUY_YESNO), "OnNoButton");
+		Assert.Equal(new long[] { 32 }, upgrade.Find("Group_MaterialList/Grid").GetComponentsInChildren<NPCCard>().Select(c => c.charKey.genericID));
+		upgrade.SendMessage("OnClickUpgradeBtn");
+		Wait(() => upgrade.Find("Panel_UpgradeEvent").gameObject.activeSelf);
+		sent("Packet_NpcStrengthen {\"destnpc\":31,\"srcnpcs\":[32]}");
+		// The gauge's animation ends (its event), then the result.
+		upgrade.Find("Panel_UpgradeEvent").SendMessage("OnAnimationEnd");
+		CloseResult();
+		Assert.Equal(3, troop(31).iLevel);
+		Assert.Null(troop(32));
+		// The troops are read again and the page shows them, the orc at level 3, and takes taps again.
+		Wait(() => upgrade.GetComponentsInChildren<NPCCard>().Length == 4);
+		gold(200);
 		Assert.Equal("Lv 3", Text(upgrade, "Group_Description/Group_Info/Label_Lv"));
 		Assert.False(upgrade.Find("Sprite_EventBackground").gameObject.activeSelf);
 	}
