@@ -75,6 +75,20 @@ public class HeroJobTests : IDisposable
 		WebScene.Child(panel, "Group_Inventory/Group_SellButton");
 		WebScene.Child(panel, "Group_Inventory/Buttons/Button_Sell");
 
+		// The hero's skill list: an item per skill of the hero's row, whose icon's tooltip equips it.
+		GameObject skill = EngineLoop.NewPrefab("SkillItem");
+		WebScene.Child(skill, "Sprite_Equip");
+		GameObject skillIcon = WebScene.Add<UISprite>(skill, "Sprite_Icon").gameObject;
+		skillIcon.AddComponent<SlotIcon>();
+		skillIcon.AddComponent<BoxCollider>();
+		ScrollViewPlayerSkill skills = WebScene.Add<ScrollViewPlayerSkill>(panel, "Group_Inventory/UIPanel_SkillList");
+		skills.gameObject.AddComponent<UIPanel>();
+		skills.gameObject.AddComponent<UIScrollView>();
+		WebScene.Add<UIGrid>(skills.gameObject, "Grid_Item");
+		skills.prefab = skill.transform;
+		skills.playerPanel = hero;
+		skills.playerImage = parts.playerImage;
+
 		GameObject sell = EngineLoop.NewPrefab("SellMessageBoxPanel");
 		WebScene.Add<UILabel>(sell, "Group_Content/Label_Price");
 		WebScene.Add<UILabel>(sell, "Group_Content/Label_Sell");
@@ -245,7 +259,7 @@ public class HeroJobTests : IDisposable
 	}
 
 	[Fact]
-	public void HeroScreen_EquipsUnequipsAndSellsFromTheBag()
+	public void HeroScreen_EquipsUnequipsAndSellsFromTheBagAndSetsSkills()
 	{
 		// A knight wearing a sword (12 attack); in the bag a better sword (20, sells for 250), an armor (8/4, 100) and a ring (100).
 		OpenFromLobby("hero/status", lobby => lobby.heroStatusPanelPrefab = HeroStatusPrefab().transform, PanelType.HeroStatus, () => HeroStatusPanel.instance != null);
@@ -293,6 +307,21 @@ public class HeroJobTests : IDisposable
 		Assert.Equal(1200, RecvGlobalValue.g_kRecvUserData.iGold);
 		Assert.Equal("1,200", Text(TopMenuPanel.instance, "Group_Gold/Label"));
 		Assert.Equal(new long[] { 2, 4 }, GameFramework.Instance.supplyPartsList.Select(k => k.genericID).OrderBy(s => s));
+
+		// The knight's skills, bash then slash, go to its two slots by table ID; bash pressed again leaves its slot.
+		RecvCharData knight = RecvGlobalValue.GetSelectClassData();
+		Func<int, SlotIcon> skill = id => hero.transform.Find("Group_Inventory/UIPanel_SkillList/Grid_Item").GetComponentsInChildren<SlotIcon>().First(s => s.TableID == id);
+		Func<string[]> skillSlots = () => new[] { "03_Player_Skill0", "04_Player_Skill1" }
+			.Select(s => hero.transform.Find("Group_PlayerImage/Panel_UIAbove3dObject/Grid_EquipItem/" + s + "/Icon").GetComponent<UISprite>().spriteName).ToArray();
+		skill(501000201).SendMessage("OnClickTooltipButton", TooltipButtonIndex.Button_2);
+		Wait(() => knight.iSkillID1 == 501000201);
+		skill(501000101).SendMessage("OnClickTooltipButton", TooltipButtonIndex.Button_2);
+		Wait(() => knight.iSkillID2 == 501000101);
+		Assert.Equal(new[] { "icon_bash", "icon_slash" }, skillSlots());
+		skill(501000201).SendMessage("OnClickTooltipButton", TooltipButtonIndex.Button_2);
+		Wait(() => knight.iSkillID1 == -1);
+		Assert.Equal(new[] { "no_equip_skill", "icon_slash" }, skillSlots());
+		Assert.Equal(new[] { false, true }, new[] { 501000201, 501000101 }.Select(id => skill(id).transform.parent.Find("Sprite_Equip").gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -327,6 +356,13 @@ public class HeroJobTests : IDisposable
 		Assert.Contains("[web] Packet_CharNpcSlot {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"CLASS\":1,\"SLOT\":2}", m_log.ToString());
 		Assert.Equal(new long[] { 12 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
 		Assert.Empty(sets());
+
+		// The troop info's unequip (UnEquipMessageCallBack) takes the soldier out of every group: the party counts none.
+		party.SendMessage("Send_Packet_EquipUnitTarget", GameFramework.Instance.FindSupplyCharList(12));
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Contains("[web] Packet_EquipUnitTarget {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"VALUE\":12}", m_log.ToString());
+		Assert.Equal(0, GameFramework.Instance.EquipPartyCount);
+		Assert.Empty(cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
 	}
 
 	[Fact]
