@@ -121,7 +121,9 @@ public static class StartScenes
 		Child<UISlider>(top, "Group_Profile/Progress_EXP");
 		panel.go_Vip = Child<Transform>(top, "Group_Vip").gameObject;
 		panel.VipWing = Child<Transform>(top, "Group_Vip/Wing").gameObject;
-		panel.VipLevel = new GameObject[0];
+		panel.VipLevel = new GameObject[6];	// a mark per VIP grade above 0 (VIP.txt)
+		for (int i = 0; i < panel.VipLevel.Length; i++)
+			panel.VipLevel[i] = Child<Transform>(top, "Group_Vip/Grade" + (i + 1)).gameObject;
 		// the chat window: the lobby's first entry makes it hidden (InitChatWindow); its parts are read once chat opens
 		panel.chattingPanelPrefab = EngineLoop.NewPrefab("Panel_Chatting");
 		panel.chattingPanelPrefab.SetActive(false);

@@ -62,10 +62,7 @@ public class HeroJobTests : IDisposable
 		ItemInventory inventory = item.AddComponent<ItemInventory>();
 		WebScene.Add<UIToggle>(item, "Button_Select").onChange.Add(new EventDelegate(inventory.ToggleChangeFunc));
 
-		ScrollViewPlayerParts parts = WebScene.Add<ScrollViewPlayerParts>(panel, "Group_Inventory/UIPanel_ItemList");
-		parts.gameObject.AddComponent<UIPanel>();
-		parts.gameObject.AddComponent<UIScrollView>();
-		WebScene.Add<UIGrid>(parts.gameObject, "Grid_Item");
+		ScrollViewPlayerParts parts = InventoryList<ScrollViewPlayerParts>(panel, "UIPanel_ItemList");
 		parts.prefab = item.transform;
 		parts.playerPanel = hero;
 		parts.playerInfo = info.AddComponent<scPlayerInfo>();
@@ -81,10 +78,7 @@ public class HeroJobTests : IDisposable
 		GameObject skillIcon = WebScene.Add<UISprite>(skill, "Sprite_Icon").gameObject;
 		skillIcon.AddComponent<SlotIcon>();
 		skillIcon.AddComponent<BoxCollider>();
-		ScrollViewPlayerSkill skills = WebScene.Add<ScrollViewPlayerSkill>(panel, "Group_Inventory/UIPanel_SkillList");
-		skills.gameObject.AddComponent<UIPanel>();
-		skills.gameObject.AddComponent<UIScrollView>();
-		WebScene.Add<UIGrid>(skills.gameObject, "Grid_Item");
+		ScrollViewPlayerSkill skills = InventoryList<ScrollViewPlayerSkill>(panel, "UIPanel_SkillList");
 		skills.prefab = skill.transform;
 		skills.playerPanel = hero;
 		skills.playerImage = parts.playerImage;
@@ -96,6 +90,16 @@ public class HeroJobTests : IDisposable
 		WebScene.Add<UIGrid>(sell, "Group_ItemList");
 		hero.sellMessageBoxPanelPrefab = sell.AddComponent<SellMessageBoxPanel>();
 		return panel;
+	}
+
+	// A list of the hero screen's inventory group: its clip panel, scroll view and item grid.
+	static T InventoryList<T>(GameObject panel, string name) where T : Component
+	{
+		T list = WebScene.Add<T>(panel, "Group_Inventory/" + name);
+		list.gameObject.AddComponent<UIPanel>();
+		list.gameObject.AddComponent<UIScrollView>();
+		WebScene.Add<UIGrid>(list.gameObject, "Grid_Item");
+		return list;
 	}
 
 	// A troop card: its portrait sprites (atlas without portraits), the disabled cover, the drag handle.

@@ -1,12 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using NetmarbleS.IAP;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// Jobs that hung or showed nothing until mended (issue 17), each run from the panel the lobby opens:
-/// the period missions with their reward and help balloon.
+/// the period missions with their reward and help balloon, the VIP level-up a shop purchase brings.
 /// </summary>
 public class MendTests : IDisposable
 {
@@ -15,6 +16,7 @@ public class MendTests : IDisposable
 
 	public void Dispose()
 	{
+		Resources.Register(BuildInfo.Path, null);
 		WebScene.Stop(m_server);
 	}
 
@@ -122,5 +124,46 @@ public class MendTests : IDisposable
 		balloon.SendMessage("OnClickLeft");
 		EngineLoop.Step();
 		Assert.Null(MessageboxRoot.instance.GetComponentInChildren<GlobalMessageBallon>());
+	}
+
+	// Two paid gem packs in the shop from the lobby: the first one's points reach VIP grade 2, so the level-up panel
+	// shows 0 and 2, the top bar takes grade 2's mark and the panel closes; the second one's points stay in grade 2: no panel.
+	[Fact]
+	public void VipLevelUp_FromAPurchaseIsShownAndTaken()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "mends/vip", "shop");
+		WebScene.RegisterUiPrefabs();
+		GameObject prefab = EngineLoop.NewPrefab("Panel_VipLevelUp");
+		VipLevelUp vip = prefab.AddComponent<VipLevelUp>();
+		vip.LNumberLabel = WebScene.Add<UILabel>(prefab, "Label_Now");
+		vip.RNumberLabel = WebScene.Add<UILabel>(prefab, "Label_Next");
+		Resources.Register("LocalWidget/Panel_VipLevelUp", prefab);
+		Application.RegisterSceneBuilder(SceneShop.sceneName, ShopPvpJobTests.BuildShop);
+		SceneMain.instance.SendMessage("GotoShop");
+		Assert.True(EngineLoop.RunUntil(() => SceneShop.instance != null && SceneShop.instance.transform.parent.Find("Group_Normal/Grid_Item").childCount > 0, 600));
+		Transform shop = SceneShop.instance.transform.parent;
+		shop.Find("Panel_Shop/Group_Item/Grid_Tab").GetComponentsInChildren<ShopCategory>()[3].SendMessage("OnClickCategory");
+		ShopItem gems = shop.Find("Group_Normal/Grid_Item").GetComponentsInChildren<ShopItem>().First();
+		Func<VipLevelUp> panel = () => MessageboxRoot.instance.GetComponentInChildren<VipLevelUp>();
+		Action<int> buy = juwel =>
+		{
+			IAP.PayNextPurchase("juwel_600");
+			gems.SendMessage("OnClickBuy");
+			WebScene.MessageBox().SendMessage("OnNoButton");	// as a guest
+			Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.g_kRecvUserData.iJuwel == juwel, 300));
+		};
+
+		buy(610);
+		Assert.Equal(new[] { "0", "2" }, new[] { panel().LNumberLabel.text, panel().RNumberLabel.text });
+		Assert.Equal(2, RecvGlobalValue.g_iVipGrade);
+		Assert.Equal(new[] { false, true, false }, TopMenuPanel.instance.VipLevel.Take(3).Select(mark => mark.activeSelf));
+		panel().SendMessage("OnClickClose");
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Step();
+		Assert.Null(panel());
+
+		buy(1210);
+		Assert.Equal(1200, RecvGlobalValue.g_iVipPoint);
+		Assert.Null(panel());
 	}
 }

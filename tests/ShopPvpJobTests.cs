@@ -57,7 +57,7 @@ public class ShopPvpJobTests : IDisposable
 	}
 
 	// The shop scene: the groups and labels SceneShop's Awake finds, its tab and item prefabs, the lottery result panel.
-	static void BuildShop()
+	internal static void BuildShop()
 	{
 		GameObject ui = new GameObject("UI Root");
 		ui.SetActive(false);
