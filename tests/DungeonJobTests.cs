@@ -20,22 +20,10 @@ public class DungeonJobTests : IDisposable
 		Resources.Register(BuildInfo.Path, null);
 	}
 
-	static void Labels(GameObject root, params string[] paths)
-	{
-		foreach (string path in paths)
-			WebScene.Add<UILabel>(root, path);
-	}
-
-	static void Sprites(GameObject root, params string[] paths)
-	{
-		foreach (string path in paths)
-			WebScene.Add<UISprite>(root, path);
-	}
-
 	static GameObject Prefab(string name, params string[] labels)
 	{
 		GameObject prefab = EngineLoop.NewPrefab(name);
-		Labels(prefab, labels);
+		StartScenes.Children<UILabel>(prefab, labels);
 		return prefab;
 	}
 
@@ -79,13 +67,13 @@ public class DungeonJobTests : IDisposable
 			WebScene.Child(world, "Group_StageIcon/Position_" + i);
 		WebScene.Child(world, "Group_EnableThemeEffect");
 		WebScene.Child(world, "Group_Button");
-		Labels(world, "Group_Difficulty/Label_Difficulty", "Group_Difficulty/Label_Caption", "Group_Crystal/Button_Crystal/Label_Count");
+		StartScenes.Children<UILabel>(world, "Group_Difficulty/Label_Difficulty", "Group_Difficulty/Label_Caption", "Group_Crystal/Button_Crystal/Label_Count");
 		WebScene.Add<UISprite>(world, "Group_Line/Sprite_Line");
 		GameObject themeIcon = Prefab("ThemeIcon", "Label_Title");
 		themeIcon.AddComponent<UIButton>();
 		themeIcon.AddComponent<TweenScale>();
 		themeIcon.AddComponent<UIButtonMessage>().functionName = "OnButtonTheme";
-		Sprites(themeIcon, "Background", "Sprite_LabelBackGround");
+		StartScenes.Children<UISprite>(themeIcon, "Background", "Sprite_LabelBackGround");
 		world.AddComponent<UIPanel_WorldMap>().ThemeIconPrefab = themeIcon;
 		WebScene.Child(root, "Group_Panel/Group_World_2");
 
@@ -96,7 +84,7 @@ public class DungeonJobTests : IDisposable
 			for (int column = 0; column < 2; column++)
 				WebScene.Child(area, "Group_Position/Row_" + row + "/Column_" + column);
 		WebScene.Add<UISprite>(area, "Sprite_ThemeTitle");
-		Labels(area, "Label_ThemeTitle", "Label_Difficulty", "Group_SpecialCoin/Coin/lbl_coin", "Group_SpecialCoin/Group_CoinResetTImer/Label_SpecialCoinInfo",
+		StartScenes.Children<UILabel>(area, "Label_ThemeTitle", "Label_Difficulty", "Group_SpecialCoin/Coin/lbl_coin", "Group_SpecialCoin/Group_CoinResetTImer/Label_SpecialCoinInfo",
 			"Group_GuildDungeon/Label_EnterCount", "GroupStarGethering/Label_RewardName", "GroupStarGethering/Label_Info", "GroupStarGethering/Label_Progress");
 		WebScene.Add<UIButton>(area, "GroupStarGethering/Button_GetReward");
 		WebScene.Add<UISprite>(area, "GroupStarGethering/Sprite_RewardIcon");
@@ -104,12 +92,12 @@ public class DungeonJobTests : IDisposable
 		GameObject stageIcon = Prefab("StageIcon", "Label_Boss");
 		stageIcon.AddComponent<UIButton>();
 		stageIcon.AddComponent<UIButtonMessage>();
-		Sprites(stageIcon, "Sprite_Property", "Sprite_Lock", "Sprite_BossLock", "Group_CharSprite/Sprite_0");
+		StartScenes.Children<UISprite>(stageIcon, "Sprite_Property", "Sprite_Lock", "Sprite_BossLock", "Group_CharSprite/Sprite_0");
 		for (int star = 0; star < 3; star++)
 			WebScene.Add<UISprite>(stageIcon, "Sprite_Property/Group_Star/Sprite_" + star);
 		WebScene.Child(stageIcon, "Sprite_Property/Group_Star_Default");
 		GameObject line = EngineLoop.NewPrefab("StageLine");
-		Sprites(line, "Sprite1", "Sprite_Clear1");
+		StartScenes.Children<UISprite>(line, "Sprite1", "Sprite_Clear1");
 		UIPanel_Area areaPanel = area.AddComponent<UIPanel_Area>();
 		areaPanel.StageIconPrefab = stageIcon;
 		areaPanel.StageLinePrefab = line;
@@ -117,10 +105,10 @@ public class DungeonJobTests : IDisposable
 		areaPanel.starEffect = WebScene.Child(area, "FX_Star").transform;
 
 		GameObject info = WebScene.Child(root, "Group_Panel/UIPanel_StageInfo");
-		Labels(info, "Group_Title/Label_StageTitle", "Group_Tip/Label_Desc");
+		StartScenes.Children<UILabel>(info, "Group_Title/Label_StageTitle", "Group_Tip/Label_Desc");
 		for (int i = 0; i < 4; i++)
 			WebScene.Add<UILabel>(info, "Group_Info/Grid_Value/Label_" + i);
-		Sprites(info, "Group_Info/Sprite_DungeonProperty", "Group_Info/Sprite_SuperiorProperty", "Sprite_BossIcon");
+		StartScenes.Children<UISprite>(info, "Group_Info/Sprite_DungeonProperty", "Group_Info/Sprite_SuperiorProperty", "Sprite_BossIcon");
 		WebScene.Add<UIGrid>(info, "Group_Party/UIPanel_Party/Grid");
 		WebScene.Add<UIGrid>(info, "Group_Enemy/EnemyList/Grid");
 		foreach (string child in new[] { "Sprite_Tutorial_1", "Sprite_Tutorial_2", "Group_Tip/FX_V2_ETC_UI_BgTip", "Group_Party/Group_ComparativeDifficulty/Group_Easy",
@@ -129,7 +117,7 @@ public class DungeonJobTests : IDisposable
 		info.AddComponent<UIPanel_StageInfo>().npcCardPrefab = NpcCard();
 
 		GameObject ready = WebScene.Child(root, "Group_Panel/UIPanel_Ready");
-		Labels(ready, "Group_Background/Label_Title", "Button_GoToDungeon/Label_Cost", "Button_GoToDungeon/UILabel_Default", "Button_GoToDungeon/UILabel_Guild",
+		StartScenes.Children<UILabel>(ready, "Group_Background/Label_Title", "Button_GoToDungeon/Label_Cost", "Button_GoToDungeon/UILabel_Default", "Button_GoToDungeon/UILabel_Guild",
 			"Group_Item/Group_Description/Label_Effect_Title", "Group_Item/Group_Description/Label_Effect_Description", "Label_GuildWarReward",
 			"Group_GuildBuff/Label_GuildNotRegister", "Group_EvolutionDungeonStartMessage/Label_Message", "Group_StageMissionReward/Label_RewardName",
 			"Group_StageMissionReward/Label_Info", "Group_StageMissionReward/Label_Progress", "Group_Tab/Tab_NormalItem/Label", "Group_Tab/Tab_GuildItem/Label");
@@ -139,7 +127,7 @@ public class DungeonJobTests : IDisposable
 			GameObject slot = WebScene.Child(ready, "Group_Item/Grid_Item/Item_" + i);
 			slot.AddComponent<UIToggle>();
 			slot.AddComponent<UIButtonMessage>();
-			Labels(slot, "Label_Price", "Label_ItemName");
+			StartScenes.Children<UILabel>(slot, "Label_Price", "Label_ItemName");
 			WebScene.Add<UISprite>(slot, "Sprite_Icon");
 		}
 		WebScene.Add<UIGrid>(ready, "Group_FriendList/List/Grid");
@@ -154,7 +142,7 @@ public class DungeonJobTests : IDisposable
 
 		// the life panel hides itself in its first frame, before the map starts
 		GameObject life = WebScene.Child(root, "LifeMore");
-		Labels(life, "Group_Main/lbl_text");
+		StartScenes.Children<UILabel>(life, "Group_Main/lbl_text");
 		life.AddComponent<UIPanel_LifeMore>();
 		DungeonMapPanel map = root.AddComponent<DungeonMapPanel>();
 		map.list_DungeonTheme = new List<Texture> { new Texture2D() };
@@ -231,7 +219,7 @@ public class DungeonJobTests : IDisposable
 		{
 			GameObject button = WebScene.Child(panel, "GroupBtn/Button_" + mode);
 			button.AddComponent<BoxCollider>();
-			Labels(button, "Label_Desc", "Label_ComingSoon", "Label_Checking", "Label_Level", "Label_Name");
+			StartScenes.Children<UILabel>(button, "Label_Desc", "Label_ComingSoon", "Label_Checking", "Label_Level", "Label_Name");
 			WebScene.Add<UISprite>(button, "Background_Alpha");
 		}
 		WebScene.Child(panel, "Button_Close");
@@ -244,12 +232,12 @@ public class DungeonJobTests : IDisposable
 	static GameObject WavePanelPrefab()
 	{
 		GameObject row = Prefab("WaveRankingListItem", "Label_Level", "Label_Name", "Label_Rank", "Label_Area", "Label_Record");
-		Sprites(row, "Sprite_HeroPortrait", "Sprite_NpcPortrait");
+		StartScenes.Children<UISprite>(row, "Sprite_HeroPortrait", "Sprite_NpcPortrait");
 		WebScene.Child(row, "Button_Visit");
 		row.AddComponent<WaveRankingListItem>();
 
 		GameObject rewardItem = Prefab("PVPRewardListItem", "Label_Ranking", "Label_Item", "Label_Description");
-		Sprites(rewardItem, "Sprite_CashShopItem", "Sprite_NpcPortrait", "Sprite_ItemIcon", "Sprite_ItemIcon/Sprite_ItemGrade", "Sprite_ItemBackground");
+		StartScenes.Children<UISprite>(rewardItem, "Sprite_CashShopItem", "Sprite_NpcPortrait", "Sprite_ItemIcon", "Sprite_ItemIcon/Sprite_ItemGrade", "Sprite_ItemBackground");
 		WebScene.Child(rewardItem, "Sprite_Top");
 		rewardItem.AddComponent<PVPRewardListItem>();
 		GameObject rewards = Prefab("PVPRewardList", "Group_RewardInfo/Label_RewardInfo", "Group_RewardInfo/Group_Wave/Label_WaveTitle",
@@ -267,14 +255,14 @@ public class DungeonJobTests : IDisposable
 		GameObject panel = Prefab("Panel_SpecialMode", "Group_Ranking/MyRanking/Label_Level", "Group_Ranking/MyRanking/Label_Name", "Group_Ranking/MyRanking/Label_Rank",
 			"Group_Ranking/MyRanking/Label_Area", "Group_Ranking/MyRanking/Label_Record", "Group_RecordInfo/Group_Step_0/Label_ResetTimer",
 			"Group_Background/Label_CostCount", "Group_Background/Button_Start/Label", "Group_Background/Button_Start/Label_Cost");
-		Sprites(panel, "Group_Ranking/MyRanking/Sprite_HeroPortrait", "Group_Ranking/MyRanking/Sprite_NpcPortrait");
+		StartScenes.Children<UISprite>(panel, "Group_Ranking/MyRanking/Sprite_HeroPortrait", "Group_Ranking/MyRanking/Sprite_NpcPortrait");
 		foreach (string list in new[] { "Group_Ranking/Group_RankAll", "Group_Ranking/Group_RankFriend", "Group_RecordInfo/Group_Step_2/Group_PartyList" })
 		{
 			WebScene.Add<UIScrollView>(panel, list);
 			WebScene.Add<UIGrid>(panel, list + "/Grid");
 		}
 		for (int i = 0; i < 2; i++)
-			Labels(panel, "Group_Ranking/Button_" + i + "/Background/Label", "Group_Ranking/Button_" + i + "/Check/Label");
+			StartScenes.Children<UILabel>(panel, "Group_Ranking/Button_" + i + "/Background/Label", "Group_Ranking/Button_" + i + "/Check/Label");
 		for (int i = 0; i < 3; i++)
 			WebScene.Add<UILabel>(panel, "Group_RecordInfo/Group_Step_1/Group_InfoValue/Label_Value_" + i);
 		WebScene.Add<UIButton>(panel, "Group_RecordInfo/Button_RewardGet");
@@ -363,7 +351,7 @@ public class DungeonJobTests : IDisposable
 			"Group_Button/Button_HeroStatus", "Group_Button/Button_PartyStatus" })
 			WebScene.Add<BoxCollider>(normal, button);
 		WebScene.Add<UIGrid>(normal, "Group_Reward/Grid_Reward");
-		Labels(normal, "Group_Event/Group_GoldEvent/Label_EventRate", "Group_Event/Group_ExpEvent/Label_EventRate");
+		StartScenes.Children<UILabel>(normal, "Group_Event/Group_GoldEvent/Label_EventRate", "Group_Event/Group_ExpEvent/Label_EventRate");
 		normal.SetActive(false);
 		GameResultReportNormal panel = normal.AddComponent<GameResultReportNormal>();
 		panel.m_labelHeroExp = WebScene.Add<UILabel>(normal, "Group_Exp/Label_HeroExp");

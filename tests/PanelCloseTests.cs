@@ -10,49 +10,27 @@ using Xunit;
 /// </summary>
 public class PanelCloseTests
 {
-	static T Child<T>(GameObject root, string path) where T : Component
-	{
-		return Node(root, path).AddComponent<T>();
-	}
-
-	// The child at path under root, made with the ones above it.
-	static GameObject Node(GameObject root, string path)
-	{
-		Transform parent = root.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform child = parent.Find(name);
-			if (child == null)
-			{
-				child = new GameObject(name).transform;
-				child.parent = parent;
-			}
-			parent = child;
-		}
-		return parent.gameObject;
-	}
-
 	// The continue panel of the battle scene with the children GameResultGuide finds.
 	static GameResultGuide BuildGuide()
 	{
 		GameObject guide = new GameObject("GameResultGuide");
 		guide.SetActive(false);
-		Child<BoxCollider>(guide, "Guide");
-		Child<UITexture>(guide, "Guide/Sprite_Guide").mainTexture = new Texture2D();
-		Node(guide, "Guide/Sprite_TouchBlockInMoving");
-		Child<UISprite>(guide, "Group_Message/Sprite_MessageBackground");
-		Child<UILabel>(guide, "Group_Message/Group_NonRotationObject/Label");
+		WebScene.Add<BoxCollider>(guide, "Guide");
+		WebScene.Add<UITexture>(guide, "Guide/Sprite_Guide").mainTexture = new Texture2D();
+		WebScene.Child(guide, "Guide/Sprite_TouchBlockInMoving");
+		WebScene.Add<UISprite>(guide, "Group_Message/Sprite_MessageBackground");
+		WebScene.Add<UILabel>(guide, "Group_Message/Group_NonRotationObject/Label");
 		foreach (string group in new[] { "Group_Continue", "Group_ContinueWave" })
 		{
-			Child<UILabel>(guide, group + "/Label_Note");
-			Node(guide, group + "/Group_Revive/Group_VIP");
+			WebScene.Add<UILabel>(guide, group + "/Label_Note");
+			WebScene.Child(guide, group + "/Group_Revive/Group_VIP");
 		}
-		Node(guide, "Group_Notice");
-		Child<UILabel>(guide, "Group_ToNext/Label_Title");
-		Child<UILabel>(guide, "Group_ToNext/Label_Counter");
+		WebScene.Child(guide, "Group_Notice");
+		WebScene.Add<UILabel>(guide, "Group_ToNext/Label_Title");
+		WebScene.Add<UILabel>(guide, "Group_ToNext/Label_Counter");
 		foreach (string point in new[] { "Group_Effect", "FingerPoint", "Object_Finger", "Dummy" })
-			Node(guide, "Group_TutorialPoint/" + point);
-		Child<UIButtonMessage>(guide, "Group_TutorialPoint/Sprite_Dimmed");
+			WebScene.Child(guide, "Group_TutorialPoint/" + point);
+		WebScene.Add<UIButtonMessage>(guide, "Group_TutorialPoint/Sprite_Dimmed");
 		GameResultGuide component = guide.AddComponent<GameResultGuide>();
 		guide.SetActive(true);
 		return component;
@@ -69,11 +47,11 @@ public class PanelCloseTests
 		admin.SetActive(false);
 		for (NPCAdminCategory category = NPCAdminCategory.Upgrade; category < NPCAdminCategory.Count; category++)
 		{
-			Child<UIToggle>(admin, "Group_Category/" + (int)category + "_Button_" + category);
-			Child<UILabel>(admin, "Group_Category/" + (int)category + "_Button_" + category + "/Background/Label");
-			Node(admin, "Group_Panel/" + (int)category + "_Panel_" + category);
+			WebScene.Add<UIToggle>(admin, "Group_Category/" + (int)category + "_Button_" + category);
+			WebScene.Add<UILabel>(admin, "Group_Category/" + (int)category + "_Button_" + category + "/Background/Label");
+			WebScene.Child(admin, "Group_Panel/" + (int)category + "_Panel_" + category);
 		}
-		Node(admin, "Group_3DObject/Group_Event/Group_UpgradeEvent");
+		WebScene.Child(admin, "Group_3DObject/Group_Event/Group_UpgradeEvent");
 		admin.AddComponent<NPCAdmin>();
 		admin.SetActive(true);
 		return admin;

@@ -29,18 +29,6 @@ public class ShopPvpJobTests : IDisposable
 
 	string[] Sent(string protocol) => m_log.ToString().Split('\n').Where(l => l.StartsWith("[web] " + protocol + " {")).ToArray();
 
-	static void Labels(GameObject root, params string[] paths)
-	{
-		foreach (string path in paths)
-			WebScene.Add<UILabel>(root, path);
-	}
-
-	static void Sprites(GameObject root, params string[] paths)
-	{
-		foreach (string path in paths)
-			WebScene.Add<UISprite>(root, path);
-	}
-
 	// An NPC card (NPCCard): its three portrait sprites, with their colliders, on an atlas.
 	static GameObject NpcCard()
 	{
@@ -67,41 +55,41 @@ public class ShopPvpJobTests : IDisposable
 		foreach (string group in new[] { "Group_Normal", "Group_ETC", "Group_Special" })
 			WebScene.Add<UIGrid>(ui, group + "/Grid_Item");
 		WebScene.Child(ui, "Group_DiscountInfo");
-		Labels(ui, "Group_Loading/Label", "Label_DiscountTimer", "lbl_text", "Label_PurchaseWarning", "Label_Not_SpecialItem", "WaitInapp/Label");
+		StartScenes.Children<UILabel>(ui, "Group_Loading/Label", "Label_DiscountTimer", "lbl_text", "Label_PurchaseWarning", "Label_Not_SpecialItem", "WaitInapp/Label");
 
 		GameObject tab = EngineLoop.NewPrefab("ShopCategory");
 		tab.AddComponent<UIToggle>();
 		foreach (string state in new[] { "Sprite_Background", "Sprite_Checked" })
 		{
-			Labels(tab, state + "/Label_Name");
-			Sprites(tab, state + "/Sprite_Icon");
+			StartScenes.Children<UILabel>(tab, state + "/Label_Name");
+			StartScenes.Children<UISprite>(tab, state + "/Sprite_Icon");
 		}
 
 		GameObject item = EngineLoop.NewPrefab("ShopItem");
-		Labels(item, "Label_Name", "Label_Description", "Sprite_BonusInfo/Label_BonusInfo", "Button_GachaList/Label", "Button_Buy/Group_NonDiscount/Label_Count",
+		StartScenes.Children<UILabel>(item, "Label_Name", "Label_Description", "Sprite_BonusInfo/Label_BonusInfo", "Button_GachaList/Label", "Button_Buy/Group_NonDiscount/Label_Count",
 			"Button_Buy/Group_Discount/Label_OriginCount", "Button_Buy/Group_Discount/Label_Discount", "Button_Buy/Group_Discount/Label_Deco",
 			"Button_Buy/Group_FreeLottery/FreeLottery_Label", "Button_Buy/Group_FreeLottery/ProgressBar_Label",
 			"Group_flatrate/Label_flatRateShop", "Group_flatrate/Label_flatRateShop_Price_1", "Group_flatrate/Label_flatRateShop_Price_2");
-		Sprites(item, "Sprite_Icon_Big", "Sprite_Background", "Button_Buy/Group_NonDiscount/Sprite_Coin", "Button_Buy/Group_Discount/Sprite_Coin");
+		StartScenes.Children<UISprite>(item, "Sprite_Icon_Big", "Sprite_Background", "Button_Buy/Group_NonDiscount/Sprite_Coin", "Button_Buy/Group_Discount/Sprite_Coin");
 		WebScene.Add<UIButton>(item, "Button_Buy");
 		WebScene.Add<UIProgressBar>(item, "Button_Buy/Group_FreeLottery/ProgressBar");
 
 		GameObject special = EngineLoop.NewPrefab("ShopSpecialItem");
 		WebScene.Add<UITexture>(special, "Group_CharacterImage/Texture_CharImage");
 		WebScene.Add<UITexture>(special, "Group_Description/Group_BackGround/Texture_BackGround");
-		Labels(special, "Group_CharacterImage/Group_CharName/Label_CharName", "Group_CharacterImage/Button_Buy/Label_Amonut", "Group_CharacterImage/Group_Type/Label_Type",
+		StartScenes.Children<UILabel>(special, "Group_CharacterImage/Group_CharName/Label_CharName", "Group_CharacterImage/Button_Buy/Label_Amonut", "Group_CharacterImage/Group_Type/Label_Type",
 			"Group_Description/Group_Story/Label_Story", "Group_Description/Group_Story/Label_Caption");
-		Sprites(special, "Group_CharacterImage/Group_CharName/Sprite_BackGround", "Group_CharacterImage/Group_Type/Sprite_Type");
+		StartScenes.Children<UISprite>(special, "Group_CharacterImage/Group_CharName/Sprite_BackGround", "Group_CharacterImage/Group_Type/Sprite_Type");
 		Resources.Register("LocalWidget/SpecailShop/SpecailShopItemAlpha", new Material());
 
 		// The result panels start hidden (SceneShop's Awake hides them): their own Awake runs when one is shown.
 		GameObject lottery = WebScene.Child(ui, "LotteryResult");
 		lottery.SetActive(false);
-		Labels(lottery, "GroupResult/Label_BonusGold", "GroupResult/Button_ReTry/Group_RetryNormal/Label", "GroupResult/Group_Class/lbl_class",
+		StartScenes.Children<UILabel>(lottery, "GroupResult/Label_BonusGold", "GroupResult/Button_ReTry/Group_RetryNormal/Label", "GroupResult/Group_Class/lbl_class",
 			"GroupResult/Group_Level/label_Level", "Group_SpecialLabel/Label_Special");
 		for (int i = 1; i <= 8; i++)
-			Labels(lottery, "GroupResult/Group_Description/Label_0" + i + "_0", "GroupResult/Group_Description/Label_0" + i + "_1");
-		Sprites(lottery, "GroupResult/Group_Class/class_Icon", "GroupResult/Group_Skill/Skill_Sprite_0", "GroupResult/Group_Skill/Skill_Sprite_1");
+			StartScenes.Children<UILabel>(lottery, "GroupResult/Group_Description/Label_0" + i + "_0", "GroupResult/Group_Description/Label_0" + i + "_1");
+		StartScenes.Children<UISprite>(lottery, "GroupResult/Group_Class/class_Icon", "GroupResult/Group_Skill/Skill_Sprite_0", "GroupResult/Group_Skill/Skill_Sprite_1");
 		foreach (string path in new[] { "GroupEffect/LayerObject", "GroupEffect/Sprite_CardBack", "GroupResult/Button_Close", "GroupResult/Button_ShowAll", "Group_Target" })
 			WebScene.Child(lottery, path);
 		GameObject list = WebScene.Child(ui, "LotteryResultList");
@@ -181,14 +169,14 @@ public class ShopPvpJobTests : IDisposable
 	{
 		GameObject panel = EngineLoop.NewPrefab("PVPInfoPanel");
 		WebScene.Add<UIPanel>(panel, "Group_Loading");
-		Labels(panel, "Group_MyInfo/Group_Title/Label", "Group_MyInfo/Button_RewardGet/Label", "Group_MyInfo/Button_RewardInfo/Label", "Button_Start/Label");
+		StartScenes.Children<UILabel>(panel, "Group_MyInfo/Group_Title/Label", "Group_MyInfo/Button_RewardGet/Label", "Group_MyInfo/Button_RewardInfo/Label", "Button_Start/Label");
 		WebScene.Add<BoxCollider>(panel, "Group_MyInfo/Button_RewardGet");
 		WebScene.Child(panel, "Group_MyInfo/Button_RewardGet/Hide");
 		for (int i = 0; i < 5; i++)
-			Labels(panel, "Group_MyInfo/Group_Index/Label_" + i, "Group_MyInfo/Group_IndexValue/Label_" + i);
+			StartScenes.Children<UILabel>(panel, "Group_MyInfo/Group_Index/Label_" + i, "Group_MyInfo/Group_IndexValue/Label_" + i);
 		for (int i = 0; i < 2; i++)
 		{
-			Labels(panel, "Group_Ranking/Group_Tab/Button_" + i + "/Background/Label", "Group_Ranking/Group_Tab/Button_" + i + "/Check/Label");
+			StartScenes.Children<UILabel>(panel, "Group_Ranking/Group_Tab/Button_" + i + "/Background/Label", "Group_Ranking/Group_Tab/Button_" + i + "/Check/Label");
 			WebScene.Add<UISprite>(panel, "Group_Ranking/Group_Tab/Button_" + i + "/Check");
 		}
 		foreach (string list in new[] { "Group_RankAll", "Group_RankFriend" })
@@ -198,8 +186,8 @@ public class ShopPvpJobTests : IDisposable
 			WebScene.Add<UIPanel>(panel, "Group_Ranking/" + list);
 		}
 		WebScene.Add<UIDragScrollView>(panel, "Group_Ranking/Sprite_Background");
-		Labels(panel, "Group_Ranking/MyRanking/Label_name", "Group_Ranking/MyRanking/Label_score", "Group_Ranking/MyRanking/Label_Level", "Group_Ranking/MyRanking/Label_ranking");
-		Sprites(panel, "Group_Ranking/MyRanking/Sprite_HeroPortrait", "Group_Ranking/MyRanking/Sprite_NpcPortrait", "Group_Ranking/MyRanking/Sprite_RankingGrade",
+		StartScenes.Children<UILabel>(panel, "Group_Ranking/MyRanking/Label_name", "Group_Ranking/MyRanking/Label_score", "Group_Ranking/MyRanking/Label_Level", "Group_Ranking/MyRanking/Label_ranking");
+		StartScenes.Children<UISprite>(panel, "Group_Ranking/MyRanking/Sprite_HeroPortrait", "Group_Ranking/MyRanking/Sprite_NpcPortrait", "Group_Ranking/MyRanking/Sprite_RankingGrade",
 			"Group_Ranking/MyRanking/Sprite_RankingGradeNumber");
 		WebScene.Add<UIScrollView>(panel, "Group_MyInfo/Group_PartyInfo/Group_PartyList");
 		WebScene.Add<UIGrid>(panel, "Group_MyInfo/Group_PartyInfo/Group_PartyList/Grid");
@@ -208,9 +196,9 @@ public class ShopPvpJobTests : IDisposable
 
 		pvp.ListItem = EngineLoop.NewPrefab("FriendItem");
 		WebScene.Add<UIToggle>(pvp.ListItem, "Group_Dungeon/Button_Dungeon");
-		Labels(pvp.ListItem, "Group_Dungeon/Button_Dungeon/Label", "Group_Shop/Button_Gift/Label", "Group_PVP/Label_name", "Group_PVP/Label_Level", "Group_PVP/Label_ranking",
+		StartScenes.Children<UILabel>(pvp.ListItem, "Group_Dungeon/Button_Dungeon/Label", "Group_Shop/Button_Gift/Label", "Group_PVP/Label_name", "Group_PVP/Label_Level", "Group_PVP/Label_ranking",
 			"Group_PVP/Label_score", "Group_PVP/Button_VisitGuild/Label", "Group_PVP/Button_Visit/Label");
-		Sprites(pvp.ListItem, "DefaultObject/Check", "Group_PVP/Sprite_RankingGrade", "Group_PVP/Sprite_RankingGradeNumber");
+		StartScenes.Children<UISprite>(pvp.ListItem, "DefaultObject/Check", "Group_PVP/Sprite_RankingGrade", "Group_PVP/Sprite_RankingGradeNumber");
 		WebScene.Add<UITexture>(pvp.ListItem, "DefaultObject/Sprite_profileImg");
 		WebScene.Add<UITexture>(pvp.ListItem, "Group_PVP/Sprite_profileImg");
 		pvp.ListItem.AddComponent<FriendItem>();
@@ -218,15 +206,15 @@ public class ShopPvpJobTests : IDisposable
 		pvp.m_NpcCardPrefab = NpcCard().transform;
 
 		pvp.RewardList = EngineLoop.NewPrefab("PVPRewardList");
-		Labels(pvp.RewardList, "Group_RewardInfo/Label_RewardInfo", "Group_RewardInfo/Group_Wave/Label_WaveTitle", "Group_RewardInfo/Group_Pvp/Label_PvpTitle",
+		StartScenes.Children<UILabel>(pvp.RewardList, "Group_RewardInfo/Label_RewardInfo", "Group_RewardInfo/Group_Wave/Label_WaveTitle", "Group_RewardInfo/Group_Pvp/Label_PvpTitle",
 			"Group_RewardInfo/Group_GuildWar/Label_GuildWarTitle");
 		foreach (string path in new[] { "Group_RewardInfo/Group_Wave/Grid_Tab", "Group_MyReward/Button_Close", "Group_MyReward/Button_Get" })
 			WebScene.Child(pvp.RewardList, path);
 		WebScene.Add<UIScrollView>(pvp.RewardList, "Group_MyReward/List_Reward");
 		WebScene.Add<UIGrid>(pvp.RewardList, "Group_MyReward/List_Reward/Grid");
 		pvp.RewardList.AddComponent<PVPRewardList>().RewardListItem = EngineLoop.NewPrefab("PVPRewardListItem");
-		Labels(pvp.RewardList.GetComponent<PVPRewardList>().RewardListItem, "Label_Ranking", "Label_Item", "Label_Description");
-		Sprites(pvp.RewardList.GetComponent<PVPRewardList>().RewardListItem, "Sprite_CashShopItem", "Sprite_NpcPortrait", "Sprite_ItemIcon", "Sprite_ItemIcon/Sprite_ItemGrade", "Sprite_ItemBackground");
+		StartScenes.Children<UILabel>(pvp.RewardList.GetComponent<PVPRewardList>().RewardListItem, "Label_Ranking", "Label_Item", "Label_Description");
+		StartScenes.Children<UISprite>(pvp.RewardList.GetComponent<PVPRewardList>().RewardListItem, "Sprite_CashShopItem", "Sprite_NpcPortrait", "Sprite_ItemIcon", "Sprite_ItemIcon/Sprite_ItemGrade", "Sprite_ItemBackground");
 		WebScene.Child(pvp.RewardList.GetComponent<PVPRewardList>().RewardListItem, "Sprite_Top");
 		pvp.RewardList.GetComponent<PVPRewardList>().RewardListItem.AddComponent<PVPRewardListItem>();
 
@@ -234,14 +222,14 @@ public class ShopPvpJobTests : IDisposable
 		for (int i = 0; i < 2; i++)
 		{
 			WebScene.Add<UISprite>(pvp.PVPLoading, "Group_" + i + "/Group_Card/ProfileImg");
-			Labels(pvp.PVPLoading, "Group_" + i + "/Group_Card/Label_Name", "Group_" + i + "/Label_NickName", "Group_" + i + "/Group_IndexValue/Label_0", "Group_" + i + "/Group_IndexValue/Label_1");
+			StartScenes.Children<UILabel>(pvp.PVPLoading, "Group_" + i + "/Group_Card/Label_Name", "Group_" + i + "/Label_NickName", "Group_" + i + "/Group_IndexValue/Label_0", "Group_" + i + "/Group_IndexValue/Label_1");
 		}
 		pvp.PVPLoading.AddComponent<PVPLoadingPanel>();
 
 		// the icon message box of the build's Resources (DynamicSingleIconMsg)
 		GameObject iconBox = EngineLoop.NewPrefab("SingleIconBox");
 		WebScene.Add<UISprite>(iconBox, "Group_Item/Sprite_Item");
-		Labels(iconBox, "Group_Item/Label_Discription", "Group_TwoButton/Button_Left/Label_Left", "Group_TwoButton/Button_Right/Label_Right");
+		StartScenes.Children<UILabel>(iconBox, "Group_Item/Label_Discription", "Group_TwoButton/Button_Left/Label_Left", "Group_TwoButton/Button_Right/Label_Right");
 		WebScene.Child(iconBox, "Group_OneButton");
 		iconBox.AddComponent<SingleIconMsgBox>();
 		Resources.Register("Prefeb/UI/SingleIconBox", iconBox);

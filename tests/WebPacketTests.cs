@@ -65,21 +65,7 @@ static class WebScene
 	}
 
 	/// <summary>The child at the path under root, made with the missing objects on the way.</summary>
-	public static GameObject Child(GameObject root, string path)
-	{
-		Transform t = root.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform c = t.Find(name);
-			if (c == null)
-			{
-				c = NGUITools.AddChild(t.gameObject).transform;
-				c.name = name;
-			}
-			t = c;
-		}
-		return t.gameObject;
-	}
+	public static GameObject Child(GameObject root, string path) => StartScenes.Child<Transform>(root, path).gameObject;
 
 	public static T Add<T>(GameObject root, string path) where T : Component
 	{
