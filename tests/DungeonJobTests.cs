@@ -9,17 +9,8 @@ using Xunit;
 /// The dungeon jobs from the lobby: the world map and a stage's entry (SceneDungeonList), the report
 /// of a stage's end, and the wave panel reached through the challenge modes.
 /// </summary>
-public class DungeonJobTests : IDisposable
+public class DungeonJobTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	GameServer.Server m_server;
-
-	public void Dispose()
-	{
-		m_server?.Dispose();
-		Resources.Register(BuildInfo.Path, null);
-	}
-
 	static GameObject Prefab(string name, params string[] labels)
 	{
 		GameObject prefab = EngineLoop.NewPrefab(name);

@@ -9,17 +9,8 @@ using static StartScenes;
 /// The guild window as the lobby's guild button opens it (SceneMain.GuildPrefab), the server stand-in
 /// answering from tests/data/guild: a level-8 knight with 60,000 gold and no guild.
 /// </summary>
-public class GuildJobTests : IDisposable
+public class GuildJobTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	GameServer.Server m_server;
-
-	public void Dispose()
-	{
-		Resources.Register(BuildInfo.Path, null);
-		m_server?.Dispose();
-	}
-
 	/// <summary>
 	/// The guild window prefab with the parts its groups look up: the tabs and the guild coin (SetBottom), the
 	/// guild's info and its create / war button (SetLeft), the lists, board, attendance bar and buffs (SetRight),

@@ -8,17 +8,8 @@ using Xunit;
 /// The hero and troop screens as the lobby opens them from its prefab fields: the hero's equipment
 /// and the bag, the party's slots, the NPC screen's growth tabs.
 /// </summary>
-public class HeroJobTests : IDisposable
+public class HeroJobTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	GameServer.Server m_server;
-
-	public void Dispose()
-	{
-		Resources.Register(BuildInfo.Path, null);
-		m_server?.Dispose();
-	}
-
 	// The hero screen's prefab: the equipment slots and ability labels, the bag with its item
 	// prefab and sort popup, the sell buttons and the sell confirmation.
 	public static GameObject HeroStatusPrefab()

@@ -6,17 +6,8 @@ using Xunit;
 
 // The lobby's jobs from the lobby's start (SceneMain_2D, TestEnv.EnterLobby): its pop-ups and panels, the top
 // menu's options, and the forced tutorial of a first visit.
-public class LobbyJobTests : IDisposable
+public class LobbyJobTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	GameServer.Server m_server;
-
-	public void Dispose()
-	{
-		Resources.Register(BuildInfo.Path, null);
-		m_server?.Dispose();
-	}
-
 	string Log => m_log.ToString();
 
 	static Transform Find(Component root, string path) => root.transform.Find(path);

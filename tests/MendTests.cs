@@ -9,12 +9,9 @@ using Xunit;
 /// Jobs that hung or showed nothing until mended (issue 17), each run from the panel the lobby opens:
 /// the period missions with their reward and help balloon, the VIP level-up a shop purchase brings.
 /// </summary>
-public class MendTests : IDisposable
+public class MendTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	GameServer.Server m_server;
-
-	public void Dispose()
+	public override void Dispose()
 	{
 		Resources.Register(BuildInfo.Path, null);
 		WebScene.Stop(m_server);

@@ -8,21 +8,12 @@ using Xunit;
 /// The shop (SceneShop, from the lobby's shop button) and the PVP window (PVPInfoPanel, the lobby's
 /// PVP prefab), each from the lobby with the server stand-in answering from tests/data/shop.
 /// </summary>
-public class ShopPvpJobTests : IDisposable
+public class ShopPvpJobTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	readonly GameServer.Server m_server;
-
 	public ShopPvpJobTests()
 	{
 		m_server = TestEnv.EnterLobby(m_log, "shop");
 		WebScene.RegisterUiPrefabs();	// the title bar the shop and the PVP window show
-	}
-
-	public void Dispose()
-	{
-		Resources.Register(BuildInfo.Path, null);
-		m_server.Dispose();
 	}
 
 	static string Text(Component root, string path) => root.transform.Find(path).GetComponent<UILabel>().text;

@@ -9,17 +9,8 @@ using Xunit;
 /// collection from its prefab field, the friend list from its lobby button, the treasure box from
 /// its lobby icon. The server stand-in answers from tests/data/social/&lt;job&gt;.
 /// </summary>
-public class SocialJobTests : IDisposable
+public class SocialJobTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	GameServer.Server m_server;
-
-	public void Dispose()
-	{
-		Resources.Register(BuildInfo.Path, null);
-		m_server?.Dispose();
-	}
-
 	static string Text(Transform root, string path) => root.Find(path).GetComponent<UILabel>().text;
 
 	// The lines the server stand-in logged for a protocol, in order.

@@ -8,20 +8,11 @@ using Xunit;
 
 // The start as example/ runs it (example/Scenes.cs): logo, loading scene, guest login, tables, the char list, a new hero, the lobby;
 // back in character select from the hero screen, a second hero bought with gold.
-public class StartFlowTests : IDisposable
+public class StartFlowTests : ClientTest
 {
-	readonly StringWriter m_log = new StringWriter();
-	readonly GameServer.Server m_server;
-
 	public StartFlowTests()
 	{
 		m_server = TestEnv.StartClient(m_log, "lobbyjobs/charselect");
-	}
-
-	public void Dispose()
-	{
-		Resources.Register(BuildInfo.Path, null);
-		m_server.Dispose();
 	}
 
 	[Fact]

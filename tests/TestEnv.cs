@@ -88,3 +88,17 @@ public static class TestEnv
 		return server;
 	}
 }
+
+/// <summary>A test class whose tests start the client (TestEnv.StartClient / EnterLobby): the server stand-in's log, and
+/// the server and the build info put away after each test.</summary>
+public abstract class ClientTest : IDisposable
+{
+	protected readonly StringWriter m_log = new StringWriter();
+	protected GameServer.Server m_server;
+
+	public virtual void Dispose()
+	{
+		Resources.Register(BuildInfo.Path, null);
+		m_server?.Dispose();
+	}
+}
