@@ -380,6 +380,7 @@ public static class RecvGlobalValue
 		    g_lVisitGuildMemberDataList.Clear();
 
 		g_lMyGuildMemberData = new RecvGuildMemberData();
+		g_fUserGuildData = new RecvGuildData();
 
         if (g_dicMissionProgress != null)
 		    g_dicMissionProgress.Clear();

@@ -102,7 +102,8 @@ public class TcpChatTests : IDisposable
 		m_input.Submit();
 	}
 
-	static bool Until(Func<bool> done, int frames = 300)
+	// The TCP replies come on the sockets' own threads, which RunUntil does not wait for: frames enough for a few seconds of a busy machine.
+	static bool Until(Func<bool> done, int frames = 3000)
 	{
 		return EngineLoop.RunUntil(done, frames);
 	}

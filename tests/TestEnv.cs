@@ -63,6 +63,7 @@ public static class TestEnv
 		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
 		SceneMain.ms_bFirst = true;
 		SceneMain.m_iSelectClass = -1;
+		DungeonMapPanel.isArea = DungeonMapPanel.isReady = false;	// set for a dungeon list that an earlier test loaded without its map
 		RecvGlobalValue.g_bPacketLoad = false;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");

@@ -180,8 +180,9 @@ namespace CalnoLia
 
 			if (null != m_AsyncSocket)
 			{
-				m_AsyncSocket.Close();
-				m_AsyncSocket = null;
+				Socket kClosed = m_AsyncSocket;
+				m_AsyncSocket = null;	// before the close: the receive it cancels finds its socket out of use and leaves the next connection be
+				kClosed.Close();
 			}
 
 			m_bAsync = false;

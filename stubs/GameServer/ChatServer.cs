@@ -83,7 +83,7 @@ namespace GameServer
 				lock (m_sessions)
 					m_sessions.Add(session);
 				m_owner.Log("[tcp] :" + Port + " connect " + client.Client.RemoteEndPoint);
-				_ = Task.Run(() => Serve(client, session));
+				_ = Task.Factory.StartNew(() => Serve(client, session), TaskCreationOptions.LongRunning);	// its own thread: a session's blocking reads hold no pool thread the client's socket callbacks wait for
 			}
 		}
 

@@ -77,12 +77,12 @@ namespace UnityEngine
 		// Stand-in hook: the app loses or regains the focus (a store sheet, a call); every live script gets OnApplicationFocus.
 		public static void SetApplicationFocus(bool focus) { Lifecycle.CallAllWithArg("OnApplicationFocus", focus); }
 
-		// Stand-in hook: destroys every object and clears the loop state (for tests).
+		// Stand-in hook: destroys every object and clears the loop state and the registered resources, as a new process has them (for tests).
 		public static void Reset()
 		{
 			foreach (GameObject go in s_objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			s_objects.Clear(); s_behaviours.Clear(); s_ticked.Clear(); s_destroys.Clear(); s_endOfFrame.Clear();
-			Coroutines.Clear(); Invokes.Clear();
+			Coroutines.Clear(); Invokes.Clear(); Resources.Clear();
 			Time.ResetClock();
 			Application.ResetScene();
 		}

@@ -136,6 +136,7 @@ namespace UnityEngine
 
 		// Stand-in hook: makes Load(path) answer this asset (prefabs, textures, clips the scene would ship).
 		public static void Register(string path, Object asset) { s_registered[path] = asset; }
+		internal static void Clear() { s_registered.Clear(); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
