@@ -25,7 +25,6 @@ public class BattleEndTests : IDisposable
 	public void Dispose()
 	{
 		m_server.Dispose();
-		Resources.Register("Table/Wave", null);
 	}
 
 	void Serve(string replies)

@@ -13,7 +13,6 @@ public class MendTests : ClientTest
 {
 	public override void Dispose()
 	{
-		Resources.Register(BuildInfo.Path, null);
 		WebScene.Stop(m_server);
 	}
 

@@ -91,7 +91,7 @@ public static class TestEnv
 }
 
 /// <summary>A test class whose tests start the client (TestEnv.StartClient / EnterLobby): the server stand-in's log, and
-/// the server and the build info put away after each test.</summary>
+/// the server stopped after each test (the next test's engine reset drops the registered build info).</summary>
 public abstract class ClientTest : IDisposable
 {
 	protected readonly StringWriter m_log = new StringWriter();
@@ -99,7 +99,6 @@ public abstract class ClientTest : IDisposable
 
 	public virtual void Dispose()
 	{
-		Resources.Register(BuildInfo.Path, null);
 		m_server?.Dispose();
 	}
 }
