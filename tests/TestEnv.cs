@@ -54,17 +54,12 @@ public static class TestEnv
 		var server = new GameServer.Server(folders, GameServer.Server.DefaultCdn, 0, new[] { 0 }, log);
 		string buildInfo = File.ReadAllText(Path.Combine(Root, "src/Resources/LocalString/BuildInfo.xml")).Replace("http://127.0.0.1:18080/", server.Url);
 		Resources.Register(BuildInfo.Path, new TextAsset("BuildInfo", Encoding.UTF8.GetBytes(buildInfo)));
-		// What a newly started process has (the received data as a logout leaves it: no friends, the treasure box to load).
+		// What a newly started process has (the received data as a logout leaves it: no friends, no class chosen, the treasure box to load).
 		RecvGlobalValue.ClearAllRecvData();
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
-		RecvGlobalValue.g_bIsTutorial = false;
-		RecvGlobalValue.g_RecvTreasureBox.needLoad = true;
-		SceneMain.ms_bFirst = true;
-		SceneMain.m_iSelectClass = -1;
 		DungeonMapPanel.isArea = DungeonMapPanel.isReady = false;	// set for a dungeon list that an earlier test loaded without its map
-		RecvGlobalValue.g_bPacketLoad = false;
 		StartScenes.Register();
 		Application.LoadLevel("SceneLogo");
 		return server;
