@@ -49,6 +49,21 @@ public partial class GameManager
 	}
 
 	/// <summary>
+	/// A unit cloned for battle: the lobby switches its loaded prefabs off (SceneMain), so the clone's logic and navigation go back on.
+	/// </summary>
+	static Entity SwitchOn(GameObject unitObject)
+	{
+		Entity entity = unitObject.GetComponent<Entity>();
+		if (entity != null)
+		{
+			entity.__fbEnable = true;
+			entity.enabled = true;
+			entity.GetComponent<NavMeshAgent>().enabled = true;
+		}
+		return entity;
+	}
+
+	/// <summary>
 	/// Creates an NPC from the NPC table. A dynamic unit is one made during play, like a summon.
 	/// Team None leaves the team to the unit's leader. The AI type turns the unit's own auto skill
 	/// use on when above 0.
@@ -81,7 +96,7 @@ public partial class GameManager
 		GameObject unitObject = Instantiate(source, position, rotation) as GameObject;
 		unitObject.transform.parent = (parent != null) ? parent : EntityRoot;
 
-		Entity entity = unitObject.GetComponent<Entity>();
+		Entity entity = SwitchOn(unitObject);
 		if (entity == null)
 		{
 			Destroy(unitObject);
@@ -148,7 +163,7 @@ public partial class GameManager
 		GameObject heroObject = Instantiate(source, position, rotation) as GameObject;
 		heroObject.transform.parent = EntityRoot;
 
-		Entity entity = heroObject.GetComponent<Entity>();
+		Entity entity = SwitchOn(heroObject);
 		if (entity == null)
 		{
 			Destroy(heroObject);
