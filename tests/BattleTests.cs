@@ -55,8 +55,7 @@ public class BattleTests : IDisposable
 
 	/// <summary>
 	/// What the game holds when a battle starts (tables, the hero, the party, stage 1, no opponent
-	/// yet) and the battle scene: the battle camera, the player marker and GameManager, which
-	/// starts on the next frame.
+	/// yet) and the battle scene.
 	/// </summary>
 	internal static GameManager StartBattle(eGAMEMODE mode)
 	{
@@ -77,7 +76,12 @@ public class BattleTests : IDisposable
 		RecvGlobalValue.g_iStartDungeonTableID = 1;
 		framework._StageTable.GetData(1, out RecvGlobalValue.g_kStartDungeonTable);
 		GameManager.g_eGameMode = mode;
+		return BattleScene();
+	}
 
+	/// <summary>A battle scene's objects: the battle camera, the player marker and GameManager, which starts on the next frame.</summary>
+	internal static GameManager BattleScene()
+	{
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
@@ -97,6 +101,12 @@ public class BattleTests : IDisposable
 	internal static DummyEntity StartDungeon(int enemyTableID, string triggerName = "Trigger_01", string dummyName = "Enemy_01")
 	{
 		StartBattle(eGAMEMODE.Dungeon);
+		return StageTrigger(enemyTableID, triggerName, dummyName);
+	}
+
+	/// <summary>The stage's script trigger of a dungeon scene, as above.</summary>
+	internal static DummyEntity StageTrigger(int enemyTableID, string triggerName = "Trigger_01", string dummyName = "Enemy_01")
+	{
 		GameObject triggers = new GameObject("ScriptTriggerManager");
 		triggers.AddComponent<ScriptTriggerManager>();
 		GameObject triggerObject = new GameObject(triggerName);
