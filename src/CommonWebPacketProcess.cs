@@ -860,9 +860,9 @@ public class CommonWebPacketProcess : MonoBehaviour
                     {
                         strMissionType = StringManager.GetUIString(eUIString.UISTRING_TITLE_NAME18);
                     }
-                    else if (MissionAchievementPanel.instance != null)
+                    else if (MissionQuestPanel.instance != null)
                     {
-                        strMissionType = StringManager.GetUIString(eUIString.UISTRING_TITLE_NAME18);
+                        strMissionType = StringManager.GetUIString(eUIString.UISTRING_TITLE_NAME19);
                     }
 
                     TopMenuPanel.ShowMailNewIcon(true);

@@ -1168,6 +1168,7 @@ public class PartyStatusPanel : MonoBehaviour
         bool bIsSameNpcEquip = false;
 
         m_lEquipTarget1 = charKey.genericID;
+        m_SelPartyChar = charKey;
         RecvNpcData targetRecvNpc = charList.GetRecvNpcDataFromEquipSlot(eNpcEquipSlot);
         if (targetRecvNpc != null)
         {
@@ -1391,8 +1392,6 @@ public class PartyStatusPanel : MonoBehaviour
             }
             else if (result == (int)eResult.RESULT_EQUIP_NPC_OVER)
             {
-                // m_SelPartyChar is read here on the error paths, but OnClickPartyEquip never sets
-                // it. This path relies on an earlier lock or unequip action having left it set.
                 GameFramework.Instance.EquipsupplyCharList(m_SelPartyChar, !GameUtil.IsPartyEquipGroup(m_SelPartyChar.genericID));
                 DynamicUIManager.ShowMessageBox(eGameMessage.MESSAGE_NPC_EQUIP_TOTALCOUNT_OVER, eMessageBox.MSG_TYPE_OK);
             }

@@ -427,6 +427,14 @@ public class HeroJobTests : ClientTest
 		Assert.Equal(new long[] { 12 }, cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
 		Assert.Empty(sets());
 
+		// The goblin to its slot 2: the server finds the group full (-3); the player is told and the goblin stays out.
+		party.charList.OnEquipMode(GameFramework.Instance.FindSupplyCharList(14));
+		slotIcon(NpcEquipSlot.Slot2).SendMessage("OnClick");
+		Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		Assert.Contains("\"CLASS\":1,\"TYPE\":2,\"VALUE\":[12,14,0,0,0,0,0,0]}", m_log.ToString());
+		Said(StringManager.GetGameMessage(eGameMessage.MESSAGE_NPC_EQUIP_TOTALCOUNT_OVER));
+		Assert.Empty(cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot2"));
+
 		// The troop info's unequip (UnEquipMessageCallBack) takes the soldier out of every group: the party counts none.
 		party.SendMessage("Send_Packet_EquipUnitTarget", GameFramework.Instance.FindSupplyCharList(12));
 		Wait(() => !RecvGlobalValue.g_bPacketLoad);

@@ -6,7 +6,7 @@ using Xunit;
 
 /// <summary>
 /// Jobs that hung or showed nothing until mended (issue 17), each run from the panel the lobby opens:
-/// the period missions with their reward and help balloon, the VIP level-up a shop purchase brings.
+/// the period missions and a quest with their rewards, the help balloon, the VIP level-up a shop purchase brings.
 /// </summary>
 public class MendTests : ClientTest
 {
@@ -74,15 +74,35 @@ public class MendTests : ClientTest
 		return missions;
 	}
 
+	// The quest panel as its prefab holds it: the first quest's place and the quest item prefab with its groups.
+	static MissionQuestPanel OpenQuestPanel()
+	{
+		GameObject item = EngineLoop.NewPrefab("MissionQuestItem");
+		WebScene.Add<UISlider>(item, "Group_MissionProc/Slider_Progress");
+		WebScene.Add<UIButton>(item, "Group_MissionProc/Button_GetReward");
+		foreach (string group in new[] { "Group_Complete", "Group_NotOpen" })
+			WebScene.Child(item, group);
+		item.AddComponent<MissionQuestItem>();
+
+		GameObject panel = new GameObject("MissionQuestPanel");
+		panel.SetActive(false);
+		WebScene.Child(panel, "Group_ItemPosition/1");
+		MissionQuestPanel quests = panel.AddComponent<MissionQuestPanel>();
+		quests.m_transMissionItemPrefab = item.transform;
+		panel.SetActive(true);
+		return quests;
+	}
+
 	static MissionItem[] Items(MissionPanel panel)
 	{
 		return panel.Grid.GetComponentsInChildren<MissionItem>();
 	}
 
 	// Collecting two daily rewards counts the daily clears, lists the missions again and tells the
-	// player; a second press while the reward is on its way only says to wait.
+	// player; a second press while the reward is on its way only says to wait. A quest's reward then
+	// tells of the quests.
 	[Fact]
-	public void DailyRewards_AreCollectedAndTheListRefreshes()
+	public void DailyAndQuestRewards_AreCollectedAndTheListRefreshes()
 	{
 		Start("missions");
 		RecvGlobalValue.g_bNeedMissionSelect = true;
@@ -98,8 +118,17 @@ public class MendTests : ClientTest
 
 		Assert.Single(m_log.ToString().Split('\n'), l => l.StartsWith("[web] Packet_MissionComplete {") && l.Contains("\"INDEX\":\"10101,10102\""));
 		Assert.All(Items(panel), i => Assert.Equal(MissionState.Completion, i.Mission_Data.missionState));
-		string notice = string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_MISSION_COMPLETE_GET_REWARD), StringManager.GetUIString(eUIString.UISTRING_TITLE6));
-		Assert.Equal(GameUtil.GetLineFeed(notice), GlobalMessageTopView.Instance.GetComponentInChildren<UILabel>().text);
+		Func<eUIString, string> notice = title => GameUtil.GetLineFeed(string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_MISSION_COMPLETE_GET_REWARD), StringManager.GetUIString(title)));
+		Assert.Equal(notice(eUIString.UISTRING_TITLE6), GlobalMessageTopView.Instance.GetComponentInChildren<UILabel>().text);
+
+		// The period panel closed, the first quest's reward from the quest panel: the notice names the quests.
+		UnityEngine.Object.Destroy(panel.gameObject);
+		MissionQuestItem quest = OpenQuestPanel().GetComponentInChildren<MissionQuestItem>();
+		EngineLoop.Step();
+		quest.SendMessage("OnButtonGetReward");
+		Assert.True(EngineLoop.RunUntil(() => m_log.ToString().Split("[web] Packet_MissionSelect").Length == 4 && !RecvGlobalValue.g_bPacketLoad, 300));
+		Assert.Contains("[web] Packet_MissionComplete {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":77,\"INDEX\":\"30101\"}", m_log.ToString());
+		Assert.Equal(notice(eUIString.UISTRING_TITLE_NAME19), GlobalMessageTopView.Instance.GetComponentInChildren<UILabel>().text);
 	}
 
 	// The help button shows its balloon under the message box root; the left button closes it.
