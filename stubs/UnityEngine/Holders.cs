@@ -383,7 +383,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Navigation: the whole world is walkable ground; an agent walks straight to its destination at its speed.
+	// Navigation: the whole world is walkable ground; an agent's path is pending until its next tick computes it, then it walks straight to its destination at its speed.
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; set; }
@@ -408,27 +408,28 @@ namespace UnityEngine
 	public class NavMeshAgent : Behaviour, ITicked
 	{
 		Vector3 m_destination;
-		bool m_hasPath, m_stopped;
+		bool m_hasPath, m_stopped, m_pending;
 		public float speed { get; set; } = 3.5f;
 		public float angularSpeed;
 		public float stoppingDistance { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public Vector3 velocity;
 		public Vector3 nextPosition { set { transform.position = value; } }
-		public bool pathPending { get { return false; } }
+		public bool pathPending { get { return m_pending; } }
 		public NavMeshPathStatus pathStatus { get { return m_hasPath ? NavMeshPathStatus.PathComplete : NavMeshPathStatus.PathInvalid; } }
 		public float remainingDistance { get { return m_hasPath ? Vector3.Distance(transform.position, m_destination) : 0f; } }
 		public Vector3 destination { set { SetDestination(value); } }
 
-		public bool SetDestination(Vector3 target) { m_destination = target; m_hasPath = true; m_stopped = false; return true; }
+		public bool SetDestination(Vector3 target) { m_destination = target; m_hasPath = true; m_stopped = false; m_pending = true; return true; }
 		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { path.status = NavMeshPathStatus.PathComplete; return true; }
-		public void ResetPath() { m_hasPath = false; }
+		public void ResetPath() { m_hasPath = false; m_pending = false; }
 		public void Stop() { m_stopped = true; }
 		public void Resume() { m_stopped = false; }
-		public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; return true; }
+		public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_hasPath = false; m_pending = false; return true; }
 
 		void ITicked.Tick(float dt)
 		{
+			m_pending = false;
 			if (!enabled || !m_hasPath || m_stopped) return;
 			Vector3 to = m_destination - transform.position;
 			float dist = to.magnitude;
