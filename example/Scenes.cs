@@ -152,7 +152,7 @@ public static class StartScenes
 		ui.SetActive(true);
 	}
 
-	// The lobby (SceneMain): the button groups of Panel_Lobby, the arrows and the zoom slider, the troop positions.
+	// The lobby (SceneMain): the button groups of Panel_Lobby, the arrows and the zoom slider, the cameras, the troop positions.
 	public static void BuildLobby()
 	{
 		GameObject ui = Root("UI Root");
@@ -180,6 +180,9 @@ public static class StartScenes
 			"Group_Left/Grid_Button/Button_PeriodGarnet/Label_Type", "Group_Left/Grid_Button/Button_PeriodGarnet/Label_Bonus");
 		Child<UIGrid>(lobby, "Group_Left/Grid_Button/Group_TreasureBox");
 
+		Child<Camera>(ui, "UICamera_Background");
+		GameObject camera = Root("Main Camera", typeof(Camera));	// the camera over the lobby's units
+		camera.tag = "MainCamera";
 		GameObject positions = Root("Character_Position");
 		Child<Transform>(positions, "Hero_Position");
 		for (int i = 1; i <= 8; i++)
@@ -199,6 +202,7 @@ public static class StartScenes
 		Child<Tooltip>(ui, "Tooltip");
 
 		ui.SetActive(true);
+		camera.SetActive(true);
 		positions.SetActive(true);
 		main.SetActive(true);
 	}

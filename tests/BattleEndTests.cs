@@ -122,7 +122,6 @@ public class BattleEndTests : IDisposable
 		Serve("wave");
 		// a run of two waves (test data in place of the shipped ten)
 		Resources.Register("Table/Wave", new TextAsset("Wave", File.ReadAllBytes(Path.Combine(TestEnv.Root, "tests/data/battle/Wave.txt"))));
-		BattleTests.UnitPrefab("Prefeb/Unit/NPC/Orc/Orc_2");
 		GameManager game = BattleTests.StartBattle(eGAMEMODE.Wave);
 		game.resultReportPrefab = ResultReport();
 		GameObject marker = new GameObject(GameManager.ENEMY_POSITION);

@@ -25,12 +25,14 @@ public class BattleTests : IDisposable
 		m_server.Dispose();
 	}
 
-	// A unit prefab as the code loads it: Entity and NavMeshAgent on the root, the model child with
+	// A unit prefab as the code loads it: Entity and NavMeshAgent (and a hero's SwitchEquipment) on the root, the model child with
 	// its collider, its animations and the receiver of their events; attack and skill hit halfway.
 	internal static void UnitPrefab(string path)
 	{
 		GameObject unit = EngineLoop.NewPrefab(Path.GetFileName(path));
 		unit.AddComponent<NavMeshAgent>();
+		if (path.Contains("/HERO/"))
+			unit.AddComponent<SwitchEquipment>();
 		Entity entity = unit.AddComponent<Entity>();
 		entity.modelName = "Model";
 		entity.attackDatas = new[] { new AttackData { id = "Attack1", animationName = "attack" } };
@@ -53,6 +55,22 @@ public class BattleTests : IDisposable
 		Resources.Register(path, unit);
 	}
 
+	/// <summary>The unit prefabs the build's Resources hold for the knight and the units of the tables' battles.</summary>
+	internal static void UnitPrefabs()
+	{
+		foreach (string path in new[] { "Prefeb/Unit/HERO/Knight", "Prefeb/Unit/NPC/Soldier/Soldier", "Prefeb/Unit/NPC/Goblin/Goblin", "Prefeb/Unit/NPC/Ogre/Ogre", "Prefeb/Unit/NPC/Orc/Orc_1", "Prefeb/Unit/NPC/Orc/Orc_2" })
+			UnitPrefab(path);
+	}
+
+	/// <summary>The lobby's part in the units (an EnterLobby build): the unit prefabs it loads and the name card it puts over them.</summary>
+	internal static void LobbyUnits()
+	{
+		UnitPrefabs();
+		GameObject card = EngineLoop.NewPrefab("LobbyNameCard");
+		StartScenes.Children<UILabel>(card, "Group_Name/Label_Name", "Group_Name/Label_Grade", "Group_Name/Label_Hero", "Group_Name/Label_MainTroop", "Group_Lock/Label_UnlockInfo");
+		SceneMain.instance.lobbyNameCardPrefab = card.AddComponent<LobbyNameCard>();
+	}
+
 	/// <summary>
 	/// What the game holds when a battle starts (tables, the hero, the party, stage 1, no opponent
 	/// yet) and the battle scene.
@@ -65,8 +83,7 @@ public class BattleTests : IDisposable
 		app.AddComponent<WebPacketModule>();
 		LocalValueFloat.Load();
 		framework.ReloadTable(GlobalVersionDefine.g_eSelectLanguage.ToString());
-		foreach (string path in new[] { "Prefeb/Unit/HERO/Knight", "Prefeb/Unit/NPC/Soldier/Soldier", "Prefeb/Unit/NPC/Goblin/Goblin", "Prefeb/Unit/NPC/Ogre/Ogre" })
-			UnitPrefab(path);
+		UnitPrefabs();
 
 		framework.SetPlayer(RecvGlobalValue.TableIDToCharKey(KNIGHT));
 		RecvGlobalValue.g_kStartDungeonPlayerOldCharkey = framework.PlayerKey;

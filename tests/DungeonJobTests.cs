@@ -7,7 +7,7 @@ using Xunit;
 
 /// <summary>
 /// The dungeon jobs from the lobby: the world map and a stage's entry (SceneDungeonList), the report
-/// of a stage's end, and the wave panel reached through the challenge modes.
+/// of a stage's end, and the wave panel reached through the challenge modes, with the run it starts to its end.
 /// </summary>
 public class DungeonJobTests : ClientTest
 {
@@ -269,7 +269,7 @@ public class DungeonJobTests : ClientTest
 	[Fact]
 	public void TheWavePanelFromTheChallengeModesShowsTheRankingPaysTheRewardOnceAndStartsTheRunWhenTheServerAllows()
 	{
-		m_server = TestEnv.EnterLobby(m_log, "dungeon/wave");
+		m_server = TestEnv.EnterLobby(m_log, BattleTests.LobbyUnits, "dungeon/wave", "battle/wave");
 		WebScene.RegisterUiPrefabs();
 		MendTests.RegisterBalloon();
 		GameObject iconBox = Prefab("SingleIconBox", "Group_Item/Label_Discription");
@@ -326,10 +326,20 @@ public class DungeonJobTests : ClientTest
 		refusal.SendMessage("OnRightButton");
 		EngineLoop.Run(2);
 		Assert.Null(MessageboxRoot.instance.GetComponentInChildren<SingleIconMsgBox>());
+		Application.RegisterSceneBuilder("Wave_Stage_01", () => BattleTests.BattleScene().resultReportPrefab = BattleEndTests.ResultReport());
 		Panel_SpecialMode.instance.SendMessage("OnButtonStart");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Wave_Stage_01", 300));
 		Assert.Equal(eGAMEMODE.Wave, GameManager.g_eGameMode);
 		Assert.Equal(4, RecvGlobalValue.g_PVPInfo[5]);
+
+		// The hero alone clears the first wave and falls in the second: the run is reported with the one wave, and the
+		// report shows it with the reply's gold.
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 9000));
+		Assert.False(GameManager.instance.m_bIsDungeonClear);
+		Assert.Contains("[web] Packet_EndDungeon {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"GIVEUP\":0,\"WAVE\":1}", m_log.ToString());
+		GameResultReportWave report = GameResultReport.Instance.GetComponentInChildren<GameResultReportWave>();
+		Assert.Equal(new[] { "Wave 1", "240" }, new[] { "Group_Record/Label_LastStage", "Group_Reward/Grid_Reward/RewardItem(Clone)/UILabel_Name" }.Select(p => Text(report, p)));
+		Assert.Equal(1240, RecvGlobalValue.g_kRecvUserData.iGold);
 	}
 
 	// The battle's result report (BattleEndTests) with the dungeon's reward panel: the buttons, the

@@ -5,13 +5,13 @@ using Xunit;
 
 /// <summary>
 /// The shop (SceneShop, from the lobby's shop button) and the PVP window (PVPInfoPanel, the lobby's
-/// PVP prefab), each from the lobby with the server stand-in answering from tests/data/shop.
+/// PVP prefab) with the match it starts, each from the lobby with the server stand-in answering from tests/data/shop.
 /// </summary>
 public class ShopPvpJobTests : ClientTest
 {
 	public ShopPvpJobTests()
 	{
-		m_server = TestEnv.EnterLobby(m_log, "shop");
+		m_server = TestEnv.EnterLobby(m_log, BattleTests.LobbyUnits, "shop");
 		WebScene.RegisterUiPrefabs();	// the title bar the shop and the PVP window show
 	}
 
@@ -264,6 +264,7 @@ public class ShopPvpJobTests : ClientTest
 
 		// With a life the match starts: no opponent on the match server, so a practice match against the dummy troops.
 		RecvGlobalValue.g_PVPInfo[5] = 1;
+		Application.RegisterSceneBuilder("PVP_01", () => BattleTests.BattleScene().resultReportPrefab = BattleEndTests.ResultReport());
 		pvp.SendMessage("OnClickStart");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "PVP_01", 900));
 		Assert.Contains("{\"PKUSERKEY\":0,\"PKUSERDB\":0,", Sent("Packet_PKStart").Single());
@@ -272,5 +273,13 @@ public class ShopPvpJobTests : ClientTest
 		Assert.Equal(4, rival._supplyCharList.Count);
 		Assert.All(rival._supplyCharList, npc => Assert.Contains(npc.TableID, new[] { 81141, 81261, 81381, 81441, 81931, 81111, 81131 }));
 		Assert.Equal("Cal", RecvGlobalValue.g_strEnemyNickName);
+
+		// The units fight by their own AI: the lone hero falls to the rival's party, and the loss is reported as given up
+		// and shown with the reply's rating (1100 before) and streak.
+		Assert.True(EngineLoop.RunUntil(() => GameResultReportPVP.instance != null, 9000));
+		Assert.True(GameManager.instance.player.IsDead && GameManager.instance.boss.IsAlive);
+		Assert.Matches("\"PLAYKEY\":7002,.*\"GIVEUP\":1}", Sent("Packet_EndDungeon").Single());
+		Assert.Equal(new[] { "Defeat", "1100(-20)", "0 wins in a row" },
+			new[] { "Label_PVPResult", "Label_RankPoint", "Label_StraightVictories" }.Select(l => Text(GameResultReportPVP.instance, "Group_Record/" + l)));
 	}
 }
