@@ -1,6 +1,7 @@
 // The start: does the engine's part (paths, the server stand-in, the first scene, the frame loop) and prints what the program does.
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -19,7 +20,7 @@ static class Program
 		using GameServer.Server server = new GameServer.Server(GameServer.Server.DefaultReplies, GameServer.Server.DefaultCdn, 18080, new[] { 18101 });
 
 		StartScenes.Register();
-		Application.LoadLevel("SceneLogo");
+		Application.LoadLevel("SceneStart");
 
 		if (!Run("the login choice", () => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf))
 			return 1;
@@ -48,6 +49,12 @@ static class Program
 		Transform top = TopMenuPanel.instance.transform;
 		Console.WriteLine("[lobby] scene " + Application.loadedLevelName + ", gold " + Label(top, "Group_Gold/Label") + ", gems " + Label(top, "Group_Juwel/Label")
 			+ ", name " + Label(top, "Group_Profile/Label_Name") + ", level " + Label(top, "Group_Profile/Label_Level"));
+
+		// the lobby's first entry joined chat; the top bar's chat button shows the window
+		if (!Run("chat room 0", () => RecvGlobalValue.g_iGameRoomID == 0))
+			return 1;
+		TopMenuPanel.instance.OnClickChatting();
+		Console.WriteLine("[chat] room " + RecvGlobalValue.g_iGameRoomID + ", window: " + string.Join(" / ", ChattingPanel.instance.m_kCurrChatListBox.GetComponentsInChildren<ChatListItem>().Select(i => i.m_kText.text)));
 		return 0;
 	}
 

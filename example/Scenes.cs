@@ -6,6 +6,7 @@ public static class StartScenes
 {
 	public static void Register()
 	{
+		Application.RegisterSceneBuilder("SceneStart", BuildStart);	// first in the build: the scene the engine loads first
 		Application.RegisterSceneBuilder("SceneLogo", BuildLogo);
 		Application.RegisterSceneBuilder("SceneLoading", BuildLoading);
 		Application.RegisterSceneBuilder(SceneCharSelect_2D.sceneName, BuildCharSelect);
@@ -44,6 +45,12 @@ public static class StartScenes
 		message.NoButton = Child<Transform>(box, "ButtonNO").gameObject;
 		message.NO_ButtonLabel = Child<UILabel>(message.NoButton, "Label");
 		Resources.Register("LocalWidget/GlobalMessageBox", box);
+	}
+
+	// The scene the engine loads first: AsyncUpdate, kept through every scene; its Start loads the logo, the lobby's first entry connects chat with it.
+	public static void BuildStart()
+	{
+		Root("AsyncUpdate", typeof(AsyncUpdate)).SetActive(true);
 	}
 
 	// The logo and the objects that live on through every scene.
@@ -124,10 +131,30 @@ public static class StartScenes
 		panel.VipLevel = new GameObject[6];	// a mark per VIP grade above 0 (VIP.txt)
 		for (int i = 0; i < panel.VipLevel.Length; i++)
 			panel.VipLevel[i] = Child<Transform>(top, "Group_Vip/Grade" + (i + 1)).gameObject;
-		// the chat window: the lobby's first entry makes it hidden (InitChatWindow); its parts are read once chat opens
-		panel.chattingPanelPrefab = EngineLoop.NewPrefab("Panel_Chatting");
-		panel.chattingPanelPrefab.SetActive(false);
+		panel.chattingPanelPrefab = ChatWindow();
 		Resources.Register("Prefeb/TopUI/TopMenuRoot", top);
+	}
+
+	// The chat window (ChattingPanel), which the lobby's first entry makes hidden (InitChatWindow) and the top bar shows:
+	// its channel title, the line list with its line prefab, the input, the channel buttons and the channel list (hidden).
+	static GameObject ChatWindow()
+	{
+		GameObject chat = EngineLoop.NewPrefab("Panel_Chatting");
+		Child<UILabel>(chat, "Group_ChatTitle/Label_Channel");
+		string bottom = "Group_Chat/Anchor_Bottom/";
+		Children<UILabel>(chat, bottom + "Button_Send/Label", bottom + "Button_Channel/Label", bottom + "Button_GChannel/Label", bottom + "ChattingWidget/Label");
+		Child<UIInput>(chat, bottom + "ChattingWidget").gameObject.AddComponent<Chatting>();
+		Child<UIGrid>(chat, "Group_Chat/ChattingBox/Grid");
+		GameObject line = EngineLoop.NewPrefab("ChatItem");
+		line.AddComponent<ChatListItem>().m_kText = Child<UILabel>(line, "Label");
+		ChatListBox box = Child<ChatListBox>(chat, "Group_Chat/ChattingBox");
+		box.m_kGridItem = line;
+		box.DragPanel = box.gameObject.AddComponent<UIScrollView>();
+		ChattingPanel panel = chat.AddComponent<ChattingPanel>();
+		panel.Group_Chat = chat.transform.Find("Group_Chat").gameObject;
+		panel.ChannelList = Child<Transform>(chat, "ChannelList").gameObject;
+		panel.ChannelList.SetActive(false);
+		return chat;
 	}
 
 	// Character select: the three class buttons, the choice button and its labels.

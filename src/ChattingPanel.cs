@@ -168,6 +168,12 @@ public class ChattingPanel : MonoBehaviour
         GameFramework.Instance.Panel_close(ChannelList.activeInHierarchy ? "channelListClose" : string.Empty);
     }
 
+    // The close Panel_close finds: the window is kept and hidden with its lines (OnDisable resets the view).
+    void CloseCallBack()
+    {
+        gameObject.SetActive(false);
+    }
+
     // Click Buttons
 
     void OnButtonChannel()

@@ -5,7 +5,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The start as example/ runs it (example/Scenes.cs): logo, loading scene, guest login, tables, the char list, a new hero, the lobby;
+// The start as example/ runs it (example/Scenes.cs): first scene, logo, loading scene, guest login, tables, the char list, a new hero, the lobby;
 // back in character select from the hero screen, a second hero bought with gold.
 public class StartFlowTests : ClientTest
 {
@@ -47,7 +47,7 @@ public class StartFlowTests : ClientTest
 		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
 		Assert.True(until(StartScenes.LobbyReady));
 
-		Assert.Equal(new[] { "SceneLogo", "SceneLoading", SceneCharSelect_2D.sceneName, "SceneEmpty", SceneMain.sceneName }, scenes);
+		Assert.Equal(new[] { "SceneStart", "SceneLogo", "SceneLoading", SceneCharSelect_2D.sceneName, "SceneEmpty", SceneMain.sceneName }, scenes);
 		Transform top = TopMenuPanel.instance.transform;
 		Assert.Equal(new[] { "15,000", "10", "Guest", "Lv.1" }, new[] { "Group_Gold/Label", "Group_Juwel/Label", "Group_Profile/Label_Name", "Group_Profile/Label_Level" }.Select(p => Text(top, p)));
 		string log = m_log.ToString();

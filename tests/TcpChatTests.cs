@@ -27,14 +27,6 @@ public class TcpChatTests : IDisposable
 	public TcpChatTests()
 	{
 		TestEnv.ResetEngine();
-		Client.Close();
-		lock (Client.m_listPacket)
-			Client.m_listPacket.Clear();
-		RecvGlobalValue.g_iGameRoomID = -1;
-		ClientInfo.m_curChatServerIndex = -1;
-		ClientInfo.m_wantChatRoom = -1;
-		ClientInfo.m_wantGuildRoom = -1;
-		AsyncUpdate.ms_bTryGuildWar = false;
 
 		// the signed-in player, as the login reply leaves it
 		RecvGlobalValue.g_iUserID = 1001;
@@ -63,11 +55,11 @@ public class TcpChatTests : IDisposable
 		public int Count(string part) => m_lines.Count(l => l.Contains(part));
 	}
 
-	/// <summary>The kept first-scene object and the chat window's parts; SceneMain's first entry starts the link.</summary>
+	/// <summary>The first scene's AsyncUpdate with its link started, as the lobby's first entry starts it, and the chat window's parts.</summary>
 	void StartGame(int port)
 	{
 		ClientInfo.m_port = port;
-		new GameObject("AsyncUpdate").AddComponent<AsyncUpdate>();
+		BuildStart();
 		AsyncUpdate.kInst.InitAsync();
 
 		GameObject box = new GameObject("ChattingBox");
@@ -93,7 +85,7 @@ public class TcpChatTests : IDisposable
 
 	string[] Lines()
 	{
-		return m_list.GetComponentsInChildren<ChatListItem>().Select(i => i.m_kText.text).ToArray();
+		return m_list.GetComponentsInChildren<ChatListItem>(true).Select(i => i.m_kText.text).ToArray();
 	}
 
 	void Say(string text)
@@ -161,23 +153,45 @@ public class TcpChatTests : IDisposable
 		public void Dispose() { m_tcp.Dispose(); }
 	}
 
+	/// <summary>
+	/// From the start into the lobby, whose first entry joins room 0 through the first scene's AsyncUpdate; the top bar's
+	/// chat button shows the window, lines sent (not an empty one) reach the room, and a close keeps the window and its
+	/// lines, so a line heard while it is closed is there at the next opening.
+	/// </summary>
 	[Fact]
 	public void ChatLinesAreRelayedThroughTheRoomAndShown()
 	{
-		m_server = TestEnv.StartServer();
-		StartGame(m_server.TcpPorts[0]);
+		m_server = TestEnv.EnterLobby(m_log);
 		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == 0));
+		TopMenuPanel.instance.OnClickChatting();
+		EngineLoop.Step();
+		ChattingPanel window = ChattingPanel.instance;
+		m_list = window.m_kCurrChatListBox;
+		m_input = window.transform.Find("Group_Chat/Anchor_Bottom/ChattingWidget").GetComponent<UIInput>();
+		Assert.True(Until(() => Lines().Length == 1));
+		Assert.Equal("Moved to chat channel 1.", Lines()[0]);
 		using OtherPlayer rival = new OtherPlayer(m_server.TcpPorts[0], 0);
 
 		Say("hello room");
-		Packet heard = rival.Read(Protocol.CHATTING_ACK);
-		Assert.Equal(new object[] { "Hero", "hello room", 0L }, new object[] { heard.ReadStringUTF(), heard.ReadStringUTF(), heard.ReadLong() });
+		Say("");
+		Say("and all");
+		foreach (string text in new[] { "hello room", "and all" })
+		{
+			Packet heard = rival.Read(Protocol.CHATTING_ACK);
+			Assert.Equal(new object[] { "Guest", text, 0L }, new object[] { heard.ReadStringUTF(), heard.ReadStringUTF(), heard.ReadLong() });
+		}
 		Assert.Equal("", m_input.value);
 
-		rival.Say("hi Hero", 0);
-		Assert.True(Until(() => Lines().Length == 3));
-		Assert.Equal(new[] { "Moved to chat channel 1.", "[u][ffff00]Hero[-][/u] : hello room", "[u][ffff00]Rival[-][/u] : hi Hero" }, Lines());
-		Assert.True(Until(() => m_miniChat.text == "[u][ffff00]Rival[-][/u] : hi Hero"));
+		// the title bar's back closes it: hidden and kept
+		window.SendMessage("OnClickClose");
+		Assert.False(window.gameObject.activeSelf);
+		Assert.Empty(GameFramework.Instance.prevPanelList);
+		rival.Say("hi Guest", 0);
+		Assert.True(Until(() => Lines().Length == 4));
+		TopMenuPanel.instance.OnClickChatting();
+		Assert.Same(window, ChattingPanel.instance);
+		Assert.True(window.gameObject.activeSelf);
+		Assert.Equal(new[] { "Moved to chat channel 1.", "[u][ffff00]Guest[-][/u] : hello room", "[u][ffff00]Guest[-][/u] : and all", "[u][ffff00]Rival[-][/u] : hi Guest" }, Lines());
 	}
 
 	[Fact]
@@ -288,6 +302,7 @@ public class TcpChatTests : IDisposable
 		Assert.Equal(new object[] { "Hero", "hold the gate", 7L }, new object[] { heard.ReadStringUTF(), heard.ReadStringUTF(), heard.ReadLong() });
 		Assert.True(Until(() => Lines().Length == 5));
 		Assert.Equal(new[] { "[u][ff0000]Rival[-][/u] : for guild 9", "[u][ffff00]Hero[-][/u] : hold the gate" }, Lines().Skip(3));
+		Assert.True(Until(() => m_miniChat.text == "[u][ff0000]Rival[-][/u] : for guild 9"));
 
 		// the war ends: back to the chat server
 		GuildBattleTcp.Instance.AllClose();

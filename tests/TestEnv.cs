@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using UnityEngine;
@@ -26,6 +27,14 @@ public static class TestEnv
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("persist").FullName;
 		Application.temporaryCachePath = Directory.CreateTempSubdirectory("cache").FullName;
 		Application.platform = RuntimePlatform.Android;	// as the example: the patch folder goes under the persistent path
+		// The chat link as a new process has it: no socket, packet or room, and AsyncUpdate's link not set up (its Start loads the logo only then).
+		CalnoLia.Client.Close();
+		lock (CalnoLia.Client.m_listPacket)
+			CalnoLia.Client.m_listPacket.Clear();
+		typeof(AsyncUpdate).GetField("ms_bInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		AsyncUpdate.ms_bTryGuildWar = false;
+		RecvGlobalValue.g_iGameRoomID = CalnoLia.ClientInfo.m_curChatServerIndex = CalnoLia.ClientInfo.m_wantChatRoom = -1;
+		CalnoLia.ClientInfo.m_wantGuildRoom = -1;
 	}
 
 	/// <summary>Starts the server stand-in (replies from the given folder, else its default ones) and points the client at it:
@@ -46,7 +55,7 @@ public static class TestEnv
 
 	/// <summary>A newly started client and the server stand-in, as example/ runs them: the build's BuildInfo.xml with its CDN
 	/// address pointed at the server, which answers from the given folders under tests/data, then from its default replies.
-	/// The logo scene is loaded; the frame loop is the caller's.</summary>
+	/// The first scene is loaded; the frame loop is the caller's.</summary>
 	public static GameServer.Server StartClient(TextWriter log, params string[] replies)
 	{
 		ResetEngine();
@@ -61,7 +70,7 @@ public static class TestEnv
 		RecvGlobalValue.g_loginReady = false;
 		DungeonMapPanel.isArea = DungeonMapPanel.isReady = false;	// set for a dungeon list that an earlier test loaded without its map
 		StartScenes.Register();
-		Application.LoadLevel("SceneLogo");
+		Application.LoadLevel("SceneStart");
 		return server;
 	}
 
