@@ -396,7 +396,8 @@ public partial class GameFramework
 	/// <summary>
 	/// Ends the running dungeon, PvP match or wave run (giving up from the pause menu with bGiveUp).
 	/// A wave run has no play key or stage (its start, Packet_WaveDungeonCheck, returns none): it
-	/// tells how many waves it cleared. The reply (gold got, "getgold") goes to callBack.
+	/// tells how many waves it cleared. The reply's gold and stage records are kept; the reply
+	/// (gold got, "getgold") goes to callBack.
 	/// Without the network the game ends with nothing got.
 	/// </summary>
 	public void Send_Packet_DungeonClose(delegate_DungeonClose callBack, bool bGiveUp)
@@ -438,6 +439,13 @@ public partial class GameFramework
 		{
 			if (jsonObject.ContainsKey("gold"))
 				RecvGlobalValue.g_kRecvUserData.iGold = (int)jsonObject.GetNumber("gold");
+			// The stage records, as Packet_CharSelect gives them to the lobby.
+			if (jsonObject.ContainsKey("stage_list"))
+			{
+				RecvGlobalValue.SetRecvDungeonData(jsonObject.GetString("stage_list"));
+				RecvGlobalValue.SetRecvStarGatheringData(jsonObject.GetString("star_list"));
+				stageInfoUpdateOpen();
+			}
 
 			delegate_DungeonClose func = m_funcDungeonClose;
 			m_funcDungeonClose = null;
