@@ -336,7 +336,7 @@ public partial class GameManager
 		}
 		else if (stage != null)
 		{
-			m_gamePanel.ShowTitle(stage.DungeonName);
+			m_gamePanel.ShowTitle(stage.SpriteString);
 		}
 
 		m_gamePanel.IntroSkipButtonEnable(g_eGameMode == eGAMEMODE.Intro);
