@@ -79,7 +79,8 @@ public class BattleTests : IDisposable
 		return BattleScene();
 	}
 
-	/// <summary>A battle scene's objects: the battle camera, the player marker and GameManager, which starts on the next frame.</summary>
+	/// <summary>A battle scene's objects: the battle camera, the player marker and GameManager, which starts on the next frame,
+	/// with the floating text of an effect's duration.</summary>
 	internal static GameManager BattleScene()
 	{
 		GameObject camera = new GameObject("Main Camera");
@@ -91,7 +92,73 @@ public class BattleTests : IDisposable
 		manager.AddComponent<ObjectManager>();
 		GameManager game = manager.AddComponent<GameManager>();
 		game.searchingTargetAlram = EngineLoop.NewPrefab("FX_SearchingTarget");
+		GameObject effectString = EngineLoop.NewPrefab("DurationEffectString");
+		WebScene.Add<UILabel>(effectString, "Label");
+		game.durationEffectStrObj = effectString.AddComponent<DurationEffectString>().transform;
 		return game;
+	}
+
+	/// <summary>
+	/// The battle panel (GamePanel) under the scene's UI root, as the game's scene holds it: the title, the
+	/// hero's status bar and skill buttons, the HP bars, the bottom buttons, the messages and the party's
+	/// portraits (the portrait prefab of GameManager), with the target indicator and drag line they make.
+	/// </summary>
+	internal static GamePanel BattlePanel(GameManager game)
+	{
+		GameObject panel = new GameObject("GamePanel");
+		panel.SetActive(false);
+		panel.transform.parent = new GameObject("UI Root").transform;
+		StartScenes.Children<UILabel>(panel, "Skill_bar/SkillAlramLabel", "StatusBar/Progress_HP/Label", "StatusBar/Progress_MP/Label", "StatusBar/Label_Level",
+			"EnemyHP/Progress_HP/Label", "EnemyHP/Label_Level", "AllHP/Progress_HP_Left/Label", "AllHP/Progress_HP_Left/Label_LvAndName",
+			"AllHP/Progress_HP_Right/Label", "AllHP/Progress_HP_Right/Label_LvAndName", "AllHP/PvP_Info/Left_Rank", "AllHP/PvP_Info/Right_Rank",
+			"AllHP/GuildBattle_Info/Left_GuildName", "AllHP/GuildBattle_Info/Right_GuildName", "Label_Time", "Label_Time_PvPAndGuildBattle", "Label_Title",
+			"Label_ProgressState", "Label_CenterMessage", "Group_recallFriendMsg/Label_recallFriendMsg", "Group_SkillDescription/Label_Description",
+			"Group_SkillDescription/Label_Name", "Group_SkillDescription/Label_Cooltime", "Group_BottomRight/Button_RecallFriend/Label_CoolTime",
+			"GroupConditionMessage/Label_Condition");
+		StartScenes.Children<UISlider>(panel, "StatusBar/Progress_HP", "StatusBar/Progress_HP_Bg", "StatusBar/Progress_MP", "BossHP/Progress", "EnemyHP/Progress_HP",
+			"AllHP/Progress_HP_Left", "AllHP/Progress_HP_Bg_Left", "AllHP/Progress_HP_Right", "AllHP/Progress_HP_Bg_Right");
+		StartScenes.Children<UISprite>(panel, "EnemyHP/Sprite_Portrait", "AllHP/Sprite_Portrait_Left", "AllHP/Sprite_Portrait_Right", "AllHP/GuildBattle_Info/Left_GuildMark",
+			"AllHP/GuildBattle_Info/Right_GuildMark", "AllHP/GuildBattle_Info/Left_GuildMarkWing", "AllHP/GuildBattle_Info/Right_GuildMarkWing",
+			"StatusBar/Button_Portrait/Sprite", "GuildWarMiniMap/Sprite_Map", "Group_BottomRight/Button_RecallFriend/Sprite_Portrait",
+			"Group_BottomRight/Button_RecallFriend/Sprite_Portrait_CoolTime");
+		StartScenes.Children<Transform>(panel, "Group_BottomRight/Button_Auto/Checkmark", "Group_BottomRight/Button_Auto/FX_ETC_UI_AUTO_Button",
+			"Group_BottomRight/Button_SpeedUp/Checkmark", "Group_BottomRight/Button_SpeedUp/FX_ETC_UI_Quick_Button", "Group_BottomRight/Button_WarMessage/Checkmark",
+			"Button_Pause", "StatusBar/Button_Portrait/Sprite_Select", "StatusBar/Button_Portrait/FX_ETC_UI_Team_HP_Danger", "Group_Msg",
+			"Group_AutoSkillMsg", "Group_UseSkill", "Button_IntroSkip", "Button_Chat");
+		StartScenes.Children<UIGrid>(panel, "StatusParty/Grid", "Skill_bar/Grid_HeroSkill", "StatusBar/Grid_Skill");
+		StartScenes.Child<UISprite>(panel, "StatusBar/Sprite_Skill").atlas = panel.AddComponent<UIAtlas>();
+		WebScene.Add<TweenAlpha>(panel, "Group_SkillDescription");
+		WebScene.Add<UIPanel>(panel, "Group_SkillDescription");
+		WebScene.Add<TweenPosition>(panel, "GroupConditionMessage");
+		WebScene.Add<UIButtonMessage>(panel, "StatusBar/Button_Portrait");
+		foreach (string button in new[] { "Skill_bar/Grid_HeroSkill/Button_Skill1", "Skill_bar/Grid_HeroSkill/Button_Skill2", "Button_ItemSkill" })
+		{
+			WebScene.Add<UILabel>(panel, button + "/Label");
+			StartScenes.Children<UISprite>(panel, button + "/Background", button + "/Foreground");
+			WebScene.Add<UIButton>(panel, button);
+			WebScene.Add<UIPlaySound>(panel, button);
+			WebScene.Add<SkillButton>(panel, button);
+		}
+		GamePanel gamePanel = panel.AddComponent<GamePanel>();
+		gamePanel.tutorial = panel.AddComponent<GamePanelTutorial>();
+		gamePanel.tutorial.tutoGWar = WebScene.Child(panel, "Tutorial_GWar");
+		gamePanel.searchingEnemyIndicator = EngineLoop.NewPrefab("FX_SearchingEnemy").transform;
+		GameObject line = EngineLoop.NewPrefab("SearchingLine");
+		WebScene.Add<LineRenderer>(line, "Line");
+		gamePanel.searchingLine = line.transform;
+
+		GameObject portrait = EngineLoop.NewPrefab("SlotPortrait");
+		StartScenes.Children<UISprite>(portrait, "Sprite_Icon", "Sprite_HP", "Sprite_HP_Bg", "Sprite_MP", "Sprite_Skill", "Sprite_Icon2");
+		StartScenes.Children<UILabel>(portrait, "Label_Level", "Label_ReserveSkill", "lbl_cooltime");
+		StartScenes.Children<Transform>(portrait, "FX_ETC_UI_Team_HP_Danger", "FX_ETC_UI_Skill_Button03", "Group_Die");
+		portrait.AddComponent<UIButton>();
+		portrait.AddComponent<TweenScale>();
+		portrait.AddComponent<UIEventTrigger>();
+		portrait.AddComponent<SkillButtonNPC>();
+		game.prefebSlotPortrait = portrait;
+		game.m_gamePanel = gamePanel;
+		panel.SetActive(true);
+		return gamePanel;
 	}
 
 	/// <summary>

@@ -6,8 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The dungeon jobs from the lobby: the world map and a stage's entry (SceneDungeonList), the report
-/// of a stage's end, and the wave panel reached through the challenge modes.
+/// The dungeon jobs from the lobby: the world map and a stage's entry (SceneDungeonList), played to its
+/// clear and back on the map, a lost stage, the report of a stage's end, and the wave panel reached
+/// through the challenge modes.
 /// </summary>
 public class DungeonJobTests : ClientTest
 {
@@ -143,11 +144,24 @@ public class DungeonJobTests : ClientTest
 	}
 
 	[Fact]
-	public void TheWorldMapOpensStagesByTheRecordsRefusesALockedOneAndEntersTheChosenStage()
+	public void TheWorldMapOpensStagesByTheRecordsEntersTheChosenOneKeepsItsClearAndALostStageChangesNothing()
 	{
 		m_server = TestEnv.EnterLobby(m_log, "dungeon/list");
 		WebScene.RegisterUiPrefabs();
 		Application.RegisterSceneBuilder("SceneDungeonList", BuildDungeonList);
+		// The stages' scenes: the battle scene with its panel, guide and report, and the stage's trigger.
+		void Stage(string scene, int enemy, string trigger, string dummy) => Application.RegisterSceneBuilder(scene, () =>
+		{
+			GameManager battle = BattleTests.BattleScene();
+			battle.resultReportPrefab = StageReport();
+			BattleTests.BattlePanel(battle);
+			BattleEndTests.Guide();
+			BattleTests.StageTrigger(enemy, trigger, dummy);
+		});
+		Stage("Stage_02", 0, "Stage_02", "EntityBoss");	// its boss from the stage's position rows
+		Stage("Stage_03", BattleTests.OGRE, "Trigger_01", "Enemy_01");
+		foreach (string path in new[] { "Prefeb/Unit/HERO/Knight", "Prefeb/Unit/NPC/Orc/Orc_2", "Prefeb/Unit/NPC/Orc/Orc_3", "Prefeb/Unit/NPC/Ogre/Ogre" })
+			BattleTests.UnitPrefab(path);
 
 		// The lobby's dungeon button: the world map, where the first theme is open (stage 1 was cleared,
 		// which opens stage 2) and the second still locked.
@@ -200,6 +214,56 @@ public class DungeonJobTests : ClientTest
 		Assert.Equal(9001, RecvGlobalValue.g_lPlayKey);
 		Assert.Equal(0, RecvGlobalValue.g_kRecvUserData.iLifeCount);
 		Assert.Equal(2u, RecvGlobalValue.g_kStartDungeonTable.StageNo);
+
+		// Stage 2's battle (one area): the panel's title is the stage's name, the guide announces its boss.
+		Assert.True(EngineLoop.RunUntil(() => GameManager.g_bGameStart, 600));
+		GameManager game = GameManager.instance;
+		GamePanel panel = game.m_gamePanel;
+		Assert.Equal("Old Bridge (1/1)", Text(panel, "Label_Title"));
+		Func<string> caution = () => Text(game.m_guide.transform, "Group_Message/Group_NonRotationObject/Label");
+		Assert.True(EngineLoop.RunUntil(() => caution() != "", 300));
+		Assert.Equal("Guest, watch out!\nOrc Warrior is coming.", caution());
+
+		// The hero's skill buttons and the troop's portrait, the first pressed before the enemy is in reach
+		// (kept until the hero comes close): each skill fires.
+		Entity hero = game.player, troop = game.gameNPCInfoList[0].entity;
+		BattleSummary.Info heroSkills = game.battleSummary.getInfo(hero), troopSkills = game.battleSummary.getInfo(troop);
+		panel.OnClickSkill1();
+		Assert.True(game.reserveSkillManager.IsReserveEntity(hero, 0));
+		Assert.True(EngineLoop.RunUntil(() => heroSkills.skillFireCount == 1, 600));
+		panel.OnClickPortrait(game.gameNPCInfoList[0].portrait.gameObject);
+		Assert.True(EngineLoop.RunUntil(() => troopSkills.skillFireCount == 1, 600));
+		panel.OnClickSkill2();
+		Assert.True(EngineLoop.RunUntil(() => heroSkills.skillFireCount == 2, 600));
+
+		// Cleared: the report with the end's reply, and its close back to the map, where the reply's records
+		// show: stage 2 with its 3 stars and stage 3 open.
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 1800));
+		Assert.Equal(3, game.m_iGetStarCount);
+		GameResultReportNormal report = GameResultReport.Instance.GetComponentInChildren<GameResultReportNormal>();
+		Assert.Equal("+60 EXP", report.m_labelHeroExp.text);
+		report.OnCloseStage();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SceneDungeonList" && DungeonMapPanel.instance?.Group_Area != null && DungeonMapPanel.instance.Group_Area.activeSelf, 3000));
+		area = DungeonMapPanel.instance.Group_Area.GetComponent<UIPanel_Area>();
+		Assert.Equal(new[] { 2, 3, 0 }, new[] { 1, 2, 3 }.Select(id => stage(id).Find("Sprite_Property/Group_Star").GetComponentsInChildren<UISprite>().Length));
+		Assert.False(stage(3).Find("Sprite_Lock").gameObject.activeSelf);
+
+		// Stage 3 lost (a life back for it): the ogre beats the party, the stage is left at the continue
+		// offer and its end reported; the fail report shows and the records stay as they were.
+		stage(3).SendMessage("OnClick");
+		UIPanel_StageInfo.instance.SendMessage("OnButtonStart");
+		RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
+		DungeonMapPanel.instance.UIPanel_Ready.SendMessage("OnClickStartButton");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_03", 3000));
+		GameObject guide = GameManager.instance.m_guide;
+		Assert.True(EngineLoop.RunUntil(() => guide.transform.Find("Group_Continue").gameObject.activeSelf, 2400));
+		guide.SendMessage("OnButtonOut_FailMode");
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 300));
+		Assert.False(GameManager.instance.m_bIsDungeonClear);
+		Assert.False(Shown(GameResultReport.Instance.GetComponentInChildren<GameResultReportNormal>(), "Button_NextStage"));
+		Assert.Contains("\"PLAYKEY\":9002,\"STAGE\":3,\"GIVEUP\":0}", m_log.ToString());
+		Assert.True(GameFramework.Instance.IsNotClearedStage(3));
+		Assert.Equal(3, GameUtil.GetStageStarCount(2));
 	}
 
 	// The challenge modes: one button per mode, with the labels its state shows.
