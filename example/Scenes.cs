@@ -136,10 +136,12 @@ public static class StartScenes
 	}
 
 	// The chat window (ChattingPanel), which the lobby's first entry makes hidden (InitChatWindow) and the top bar shows:
-	// its channel title, the line list with its line prefab, the input, the channel buttons and the channel list (hidden).
+	// its panel (whose depth a battle's message box goes above), its channel title, the line list with its line prefab,
+	// the input, the channel buttons and the channel list (hidden).
 	static GameObject ChatWindow()
 	{
 		GameObject chat = EngineLoop.NewPrefab("Panel_Chatting");
+		chat.AddComponent<UIPanel>();
 		Child<UILabel>(chat, "Group_ChatTitle/Label_Channel");
 		string bottom = "Group_Chat/Anchor_Bottom/";
 		Children<UILabel>(chat, bottom + "Button_Send/Label", bottom + "Button_Channel/Label", bottom + "Button_GChannel/Label", bottom + "ChattingWidget/Label");

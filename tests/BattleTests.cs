@@ -116,7 +116,7 @@ public class BattleTests : IDisposable
 	}
 
 	/// <summary>
-	/// The battle panel (GamePanel) under the scene's UI root, as the game's scene holds it: the title, the
+	/// The battle panel (GamePanel) under the scene's UI root (with its message box root), as the game's scene holds it: the title, the
 	/// hero's status bar and skill buttons, the HP bars, the bottom buttons, the messages and the party's
 	/// portraits (the portrait prefab of GameManager), with the target indicator and drag line they make.
 	/// </summary>
@@ -125,6 +125,7 @@ public class BattleTests : IDisposable
 		GameObject panel = new GameObject("GamePanel");
 		panel.SetActive(false);
 		panel.transform.parent = new GameObject("UI Root").transform;
+		StartScenes.Child<MessageboxRoot>(panel.transform.parent.gameObject, "AnchorCenter");
 		StartScenes.Children<UILabel>(panel, "Skill_bar/SkillAlramLabel", "StatusBar/Progress_HP/Label", "StatusBar/Progress_MP/Label", "StatusBar/Label_Level",
 			"EnemyHP/Progress_HP/Label", "EnemyHP/Label_Level", "AllHP/Progress_HP_Left/Label", "AllHP/Progress_HP_Left/Label_LvAndName",
 			"AllHP/Progress_HP_Right/Label", "AllHP/Progress_HP_Right/Label_LvAndName", "AllHP/PvP_Info/Left_Rank", "AllHP/PvP_Info/Right_Rank",
@@ -234,6 +235,21 @@ public class BattleTests : IDisposable
 		Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.hero_exp == 50, 300));
 		Assert.False(GameManager.g_bGameStart);
 		Assert.Matches("Packet_EndDungeon .*\"STAGE\":1,\"GIVEUP\":0}", m_log.ToString());
+	}
+
+	[Fact]
+	public void AClearPastTheThreeStarTimeButWithinTheTwoStarTimeGetsTwoStars()
+	{
+		StartDungeon(GOBLIN);
+		GameManager game = GameManager.instance;
+		Assert.True(EngineLoop.RunUntil(() => GameManager.g_bGameStart, 60));
+
+		// A frame of 125 s: past stage 1's 3-star time (120 s), within its 2-star time (150 s).
+		EngineLoop.Step(125f);
+		Assert.True(EngineLoop.RunUntil(() => game.clearDunjeonTime, 1800));
+		Assert.True(game.m_bIsDungeonClear);
+		Assert.InRange(game.ElapsedTime, 125f, 150f);
+		Assert.Equal(2, game.m_iGetStarCount);
 	}
 
 	[Fact]

@@ -155,6 +155,8 @@ public class DungeonJobTests : ClientTest
 			GameManager battle = BattleTests.BattleScene();
 			battle.resultReportPrefab = StageReport();
 			BattleTests.BattlePanel(battle);
+			battle.pauseMenuPrefab = EngineLoop.NewPrefab("PauseMenu");
+			battle.pauseMenuPrefab.AddComponent<GamePause>();
 			BattleEndTests.Guide();
 			BattleTests.StageTrigger(enemy, trigger, dummy);
 		});
@@ -246,13 +248,29 @@ public class DungeonJobTests : ClientTest
 		Assert.Equal(new[] { 2, 3, 0 }, new[] { 1, 2, 3 }.Select(id => stage(id).Find("Sprite_Property/Group_Star").GetComponentsInChildren<UISprite>().Length));
 		Assert.False(stage(3).Find("Sprite_Lock").gameObject.activeSelf);
 
-		// Stage 3 lost (a life back for it): the ogre beats the party, the stage is left at the continue
-		// offer and its end reported; the fail report shows and the records stay as they were.
+		// Stage 3 (a life back for each start): given up from the pause menu's exit, with the lobby's chat
+		// window kept hidden, its end is reported as given up and the map comes back with the stage's info.
+		void StartStage3()
+		{
+			UIPanel_StageInfo.instance.SendMessage("OnButtonStart");
+			RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
+			DungeonMapPanel.instance.UIPanel_Ready.SendMessage("OnClickStartButton");
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_03" && GameManager.g_bGameStart, 3000));
+		}
 		stage(3).SendMessage("OnClick");
-		UIPanel_StageInfo.instance.SendMessage("OnButtonStart");
-		RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
-		DungeonMapPanel.instance.UIPanel_Ready.SendMessage("OnClickStartButton");
-		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_03", 3000));
+		StartStage3();
+		Assert.NotNull(ChattingPanel.instance);
+		GameManager.instance.m_gamePanel.SendMessage("OnClickPause");
+		UnityEngine.Object.FindObjectOfType<GamePause>().OnClickExit();
+		Assert.Equal("Quit the game?", WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SceneDungeonList" && UIPanel_StageInfo.instance != null && UIPanel_StageInfo.instance.gameObject.activeInHierarchy, 3000));
+		Assert.Equal(3u, UIPanel_StageInfo.instance.rewardData.stageNo);
+		Assert.Contains("\"PLAYKEY\":9002,\"STAGE\":3,\"GIVEUP\":1}", m_log.ToString());
+
+		// Stage 3 lost: the ogre beats the party, the stage is left at the continue offer and its end
+		// reported; the fail report shows and the records stay as they were.
+		StartStage3();
 		GameObject guide = GameManager.instance.m_guide;
 		Assert.True(EngineLoop.RunUntil(() => guide.transform.Find("Group_Continue").gameObject.activeSelf, 2400));
 		guide.SendMessage("OnButtonOut_FailMode");
