@@ -26,6 +26,7 @@ public partial class GameFramework
 	void OnLevelWasLoaded(int level)
 	{
 		++m_iLevelLoadCount;
+		prevPanelList.RemoveAll(panel => panel == null);
 	}
 
 	public string GetCurrSceneName()

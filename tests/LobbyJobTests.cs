@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,18 @@ public class LobbyJobTests : ClientTest
 		EngineLoop.Run(10);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "HeroStatusPanel(Clone)");
 		Assert.Single(Log.Split('\n'), line => line.StartsWith("[web] Packet_CharInfo"));
+
+		// The dungeon button, a theme opened on the world map, the map's home button: the lobby loaded again finds the
+		// panels of the scenes left gone, so its pop-ups run again (the gift requests asked for, TABNO 5).
+		Func<int> giftRequests = () => Log.Split('\n').Count(line => line.StartsWith("[web] Packet_FriendSelect") && line.Contains("\"TABNO\":5"));
+		Assert.Equal(1, giftRequests());
+		Application.RegisterSceneBuilder("SceneDungeonList", () => typeof(DungeonJobTests).GetMethod("BuildDungeonList", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+		SceneMain.instance.SendMessage("GotoDungeonScene");
+		Assert.True(EngineLoop.RunUntil(() => DungeonMapPanel.instance?.Group_World != null && DungeonMapPanel.instance.Group_World.activeSelf, 3000));
+		DungeonMapPanel.instance.themeIconList[1].themeIcon.SendMessage("OnClick");
+		DungeonMapPanel.instance.OnButtonMainScene();
+		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == SceneMain.sceneName && StartScenes.LobbyReady(), 3000));
+		Assert.True(EngineLoop.RunUntil(() => giftRequests() == 2, 300));
 	}
 
 	// The lobby's guide prefab (GameResultGuide) with the panel of first NPCs and its card.
