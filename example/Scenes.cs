@@ -137,7 +137,8 @@ public static class StartScenes
 
 	// The chat window (ChattingPanel), which the lobby's first entry makes hidden (InitChatWindow) and the top bar shows:
 	// its panel (whose depth a battle's message box goes above), its channel title, the line list with its line prefab,
-	// the input, the channel buttons and the channel list (hidden).
+	// the input, the channel buttons and the channel list (ChatChannel with its category and room prefabs; active in the
+	// prefab, as its Awake builds the categories and hides it).
 	static GameObject ChatWindow()
 	{
 		GameObject chat = EngineLoop.NewPrefab("Panel_Chatting");
@@ -155,7 +156,25 @@ public static class StartScenes
 		ChattingPanel panel = chat.AddComponent<ChattingPanel>();
 		panel.Group_Chat = chat.transform.Find("Group_Chat").gameObject;
 		panel.ChannelList = Child<Transform>(chat, "ChannelList").gameObject;
-		panel.ChannelList.SetActive(false);
+		Children<UIGrid>(panel.ChannelList, "Group_Category/Grid", "Group_Channel/Grid");
+		Child<UIScrollView>(panel.ChannelList, "Group_Channel");
+		Children<UILabel>(panel.ChannelList, "Anchor_Bottom/Button_Ok/Label", "Anchor_Bottom/Button_Close/Label");
+		GameObject category = EngineLoop.NewPrefab("ChannelCategory");
+		Children<UISprite>(category, "Sprite_Background", "Sprite_Check");
+		Child<UILabel>(category, "Label");
+		category.AddComponent<ChatChannelCategory>();
+		category.AddComponent<UIButtonMessage>();
+		category.AddComponent<UIToggle>();
+		GameObject room = EngineLoop.NewPrefab("ChannelItem");
+		Child<UISprite>(room, "Sprite_Check");
+		Child<UILabel>(room, "Label_No");
+		room.AddComponent<ChatChannelItem>();
+		room.AddComponent<UIButtonMessage>();
+		room.AddComponent<UIToggle>();
+		ChatChannel channel = panel.ChannelList.AddComponent<ChatChannel>();
+		channel.category = category;
+		channel.item = room;
+		channel.GroupChat = panel.Group_Chat;
 		return chat;
 	}
 

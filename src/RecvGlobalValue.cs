@@ -381,6 +381,7 @@ public static class RecvGlobalValue
 
 		g_lMyGuildMemberData = new RecvGuildMemberData();
 		g_fUserGuildData = new RecvGuildData();
+		ClientInfo.m_wantGuildRoom = -1;
 
         if (g_dicMissionProgress != null)
 		    g_dicMissionProgress.Clear();

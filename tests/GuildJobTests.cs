@@ -149,7 +149,7 @@ public class GuildJobTests : ClientTest
 	/// From the lobby's guild button, as a player without a guild: the recommended guilds, the ranking and a
 	/// search; an empty name for a new guild refused; joining the found guild and its members, a donation,
 	/// the attendance reward and check, a shop purchase, the board; leaving it, founding one's own guild and
-	/// raising one of its buffs.
+	/// raising one of its buffs; its chat room, which the account logged in next is not put in.
 	/// </summary>
 	[Fact]
 	public void APlayerFindsJoinsAndTakesPartInAGuildFromTheLobby()
@@ -251,5 +251,15 @@ public class GuildJobTests : ClientTest
 		Assert.Equal(string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_BUFF_LEARN_POINT_VALUE1), 4), Text(right, "Buff/Label_UsingPointsValue"));
 		Assert.Equal(new[] { 1, 0, 0, 0 }.Select(l => string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_BUFF_LEVEL), l)),
 			Enumerable.Range(0, 4).Select(i => Text(right, "Buff/Buff/" + i + "/Icon/Label")));
+
+		// the guild's chat room from the chat window; back at the login (as a language change does), the account there,
+		// in no guild, is put in room 0, not in this guild's room
+		TopMenuPanel.instance.OnClickChatting();
+		ChattingPanel.instance.SendMessage("OnButtonGChannel");
+		Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.g_iGameRoomID == -1, 3000));
+		GameFramework.Instance.GotoFirstScene();
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(EngineLoop.RunUntil(() => LobbyReady() && RecvGlobalValue.g_iGameRoomID == 0, 3000));
 	}
 }

@@ -156,7 +156,8 @@ public class TcpChatTests : IDisposable
 	/// <summary>
 	/// From the start into the lobby, whose first entry joins room 0 through the first scene's AsyncUpdate; the top bar's
 	/// chat button shows the window, lines sent (not an empty one) reach the room, and a close keeps the window and its
-	/// lines, so a line heard while it is closed is there at the next opening.
+	/// lines, so a line heard while it is closed is there at the next opening. Its channel button's list: a category, a
+	/// room and OK move the client to that room, shown in the window's title.
 	/// </summary>
 	[Fact]
 	public void ChatLinesAreRelayedThroughTheRoomAndShown()
@@ -192,6 +193,18 @@ public class TcpChatTests : IDisposable
 		Assert.Same(window, ChattingPanel.instance);
 		Assert.True(window.gameObject.activeSelf);
 		Assert.Equal(new[] { "Moved to chat channel 1.", "[u][ffff00]Guest[-][/u] : hello room", "[u][ffff00]Guest[-][/u] : and all", "[u][ffff00]Rival[-][/u] : hi Guest" }, Lines());
+
+		// the channel button: the third category's room 258 (257 counted from 0)
+		window.SendMessage("OnButtonChannel");
+		ChatChannel list = window.ChannelList.GetComponent<ChatChannel>();
+		Assert.True(window.ChannelList.activeSelf);
+		list.SendMessage("OnCategoryClick", list.GetComponentsInChildren<ChatChannelCategory>(true).First(c => c.index == 2).gameObject);
+		list.SendMessage("OnChannelItemClick", list.GetComponentsInChildren<ChatChannelItem>(true).First(i => i.Channel_Number == 257).gameObject);
+		list.SendMessage("OnButtonOk");
+		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == 257));
+		Assert.Equal(1, m_log.Count("CLIENT_ROOM_CHANGE_REQ 01010000"));
+		EngineLoop.Step();
+		Assert.Equal("Current channel : Channel 258", window.label_Channel.text);
 	}
 
 	[Fact]
