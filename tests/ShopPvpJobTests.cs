@@ -281,5 +281,13 @@ public class ShopPvpJobTests : ClientTest
 		Assert.Matches("\"PLAYKEY\":7002,.*\"GIVEUP\":1}", Sent("Packet_EndDungeon").Single());
 		Assert.Equal(new[] { "Defeat", "1100(-20)", "0 wins in a row" },
 			new[] { "Label_PVPResult", "Label_RankPoint", "Label_StraightVictories" }.Select(l => Text(GameResultReportPVP.instance, "Group_Record/" + l)));
+
+		// Play again: the next match's report counts from the rating the first one left (1080).
+		GameResultReportPVP first = GameResultReportPVP.instance;
+		first.objPVPLoading = pvp.PVPLoading;
+		first.OnPlayAgain();
+		Assert.True(EngineLoop.RunUntil(() => GameResultReportPVP.instance != null && GameResultReportPVP.instance != first, 9000));
+		Assert.Equal(2, Sent("Packet_EndDungeon").Length);
+		Assert.Equal("1080(0)", Text(GameResultReportPVP.instance, "Group_Record/Label_RankPoint"));
 	}
 }

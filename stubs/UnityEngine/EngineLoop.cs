@@ -13,6 +13,7 @@ namespace UnityEngine
 		static readonly List<GameObject> s_objects = new List<GameObject>();
 		static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
 		static readonly List<Action> s_endOfFrame = new List<Action>();
+		static readonly List<Action> s_endOfNextFrame = new List<Action>();
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Component> s_ticked = new List<Component>();
 		internal static bool s_inFrame;
@@ -32,6 +33,8 @@ namespace UnityEngine
 		public static void Step(float deltaTime = 1f / 30f)
 		{
 			s_inFrame = true;
+			s_endOfFrame.AddRange(s_endOfNextFrame);
+			s_endOfNextFrame.Clear();
 			try
 			{
 				Time.Advance(deltaTime);
@@ -81,7 +84,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in s_objects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
-			s_objects.Clear(); s_behaviours.Clear(); s_ticked.Clear(); s_destroys.Clear(); s_endOfFrame.Clear();
+			s_objects.Clear(); s_behaviours.Clear(); s_ticked.Clear(); s_destroys.Clear(); s_endOfFrame.Clear(); s_endOfNextFrame.Clear();
 			Coroutines.Clear(); Invokes.Clear(); Resources.Clear();
 			Time.ResetClock();
 			Application.ResetScene();
@@ -90,6 +93,7 @@ namespace UnityEngine
 		internal static void Register(GameObject go) { s_objects.Add(go); }
 		internal static GameObject[] AllObjects() { return s_objects.Where(g => !g.m_destroyed && !g.IsAsset).ToArray(); }
 		internal static void AtEndOfFrame(Action a) { if (s_inFrame) s_endOfFrame.Add(a); else a(); }
+		internal static void AtEndOfNextFrame(Action a) { s_endOfNextFrame.Add(a); }
 
 		internal static void ScheduleDestroy(Object obj, float delay)
 		{

@@ -52,7 +52,7 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			AsyncOperation op = new AsyncOperation();
-			EngineLoop.AtEndOfFrame(() => { DoLoad(name); op.m_done = true; });
+			EngineLoop.AtEndOfNextFrame(() => { DoLoad(name); op.m_done = true; });
 			return op;
 		}
 
