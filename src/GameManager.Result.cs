@@ -58,7 +58,7 @@ public partial class GameManager
 	bool IsFirstTimeStage()
 	{
 		StageData stage = RecvGlobalValue.g_kStartDungeonTable;
-		return stage != null && !stage.bClear;
+		return stage != null && GameFramework.Instance.IsNotClearedStage((int)stage.StageNo);
 	}
 
 	/// <summary>

@@ -242,6 +242,7 @@ public partial class GameManager : MonoBehaviour
 		g_bGameStart = false;
 		isPauseGame = false;
 		g_bIsNotTimer = false;
+		RecvGlobalValue.g_bIsSceneOut = false;
 		ms_abChestDead = new bool[4];
 		eFirstClearFlag_ = eFirstClearFlag.None;
 
@@ -261,6 +262,8 @@ public partial class GameManager : MonoBehaviour
 
 	void OnDestroy()
 	{
+		if (m_gamePanel != null)
+			m_gamePanel.SaveUserPlayData();
 		if (kInst == this)
 			kInst = null;
 

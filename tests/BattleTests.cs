@@ -90,6 +90,7 @@ public class BattleTests : IDisposable
 		RecvGlobalValue.g_listStartDungeonPartyOldKey.Clear();
 		RecvGlobalValue.g_listStartDungeonPartyOldKey.Add(GameUtil.ConvertToCharKey(new RecvNpcData { iResID = SOLDIER, iLevel = 1 }));
 		RecvGlobalValue.ClearAIPlayer();
+		RecvGlobalValue.g_listRecvDungeons.Clear();	// no stage played yet (an earlier test's records would make stage 1 a replay)
 		RecvGlobalValue.g_iStartDungeonTableID = 1;
 		framework._StageTable.GetData(1, out RecvGlobalValue.g_kStartDungeonTable);
 		GameManager.g_eGameMode = mode;

@@ -242,24 +242,42 @@ public class DungeonJobTests : ClientTest
 		Assert.Equal(3, game.m_iGetStarCount);
 		GameResultReportNormal report = GameResultReport.Instance.GetComponentInChildren<GameResultReportNormal>();
 		Assert.Equal("+60 EXP", report.m_labelHeroExp.text);
+
+		// The report's play again: the cleared stage's replay is no first clear, and the auto skill turned on in it
+		// (left from the pause menu) comes back on in the next replay, which is cleared.
+		report.OnPlayAgain();
+		StartStage("Stage_02");
+		Assert.False(GameManager.instance.isThisDungeonFirstTime);
+		GameManager.instance.m_gamePanel.SendMessage("OnToggleAuto");
+		Assert.True(GameManager.instance.UseAutoSkill);
+		GameManager.instance.m_gamePanel.SendMessage("OnClickPause");
+		UnityEngine.Object.FindObjectOfType<GamePause>().OnClickGoTo();
+		StartStage("Stage_02");
+		Assert.True(EngineLoop.RunUntil(() => GameManager.instance.UseAutoSkill, 60));
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 1800));
+		report = GameResultReport.Instance.GetComponentInChildren<GameResultReportNormal>();
 		report.OnCloseStage();
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SceneDungeonList" && DungeonMapPanel.instance?.Group_Area != null && DungeonMapPanel.instance.Group_Area.activeSelf, 3000));
 		area = DungeonMapPanel.instance.Group_Area.GetComponent<UIPanel_Area>();
 		Assert.Equal(new[] { 2, 3, 0 }, new[] { 1, 2, 3 }.Select(id => stage(id).Find("Sprite_Property/Group_Star").GetComponentsInChildren<UISprite>().Length));
 		Assert.False(stage(3).Find("Sprite_Lock").gameObject.activeSelf);
 
-		// Stage 3 (a life back for each start): given up from the pause menu's exit, with the lobby's chat
-		// window kept hidden, its end is reported as given up and the map comes back with the stage's info.
-		void StartStage3()
+		// A stage's start from its info, once the map shows it (a life back for each start). Stage 3: given up from
+		// the pause menu's exit after the battle panel's chat button opened the lobby's chat window, its end is
+		// reported as given up and the map comes back with the stage's info.
+		void StartStage(string scene)
 		{
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "SceneDungeonList" && UIPanel_StageInfo.instance != null && UIPanel_StageInfo.instance.gameObject.activeInHierarchy, 3000));
 			UIPanel_StageInfo.instance.SendMessage("OnButtonStart");
 			RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
 			DungeonMapPanel.instance.UIPanel_Ready.SendMessage("OnClickStartButton");
-			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Stage_03" && GameManager.g_bGameStart, 3000));
+			Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == scene && GameManager.g_bGameStart, 3000));
 		}
 		stage(3).SendMessage("OnClick");
-		StartStage3();
-		Assert.NotNull(ChattingPanel.instance);
+		StartStage("Stage_03");
+		Assert.False(ChattingPanel.instance.gameObject.activeSelf);
+		GameManager.instance.m_gamePanel.SendMessage("OnClickChat");
+		Assert.True(ChattingPanel.instance.gameObject.activeSelf);
 		GameManager.instance.m_gamePanel.SendMessage("OnClickPause");
 		UnityEngine.Object.FindObjectOfType<GamePause>().OnClickExit();
 		Assert.Equal("Quit the game?", WebScene.MessageBox().MessageLabel.text);
@@ -270,7 +288,7 @@ public class DungeonJobTests : ClientTest
 
 		// Stage 3 lost: the ogre beats the party, the stage is left at the continue offer and its end
 		// reported; the fail report shows and the records stay as they were.
-		StartStage3();
+		StartStage("Stage_03");
 		GameObject guide = GameManager.instance.m_guide;
 		Assert.True(EngineLoop.RunUntil(() => guide.transform.Find("Group_Continue").gameObject.activeSelf, 2400));
 		guide.SendMessage("OnButtonOut_FailMode");
@@ -406,15 +424,23 @@ public class DungeonJobTests : ClientTest
 		refusal.SendMessage("OnRightButton");
 		EngineLoop.Run(2);
 		Assert.Null(MessageboxRoot.instance.GetComponentInChildren<SingleIconMsgBox>());
-		Application.RegisterSceneBuilder("Wave_Stage_01", () => BattleTests.BattleScene().resultReportPrefab = BattleEndTests.ResultReport());
+		Application.RegisterSceneBuilder("Wave_Stage_01", () =>
+		{
+			BattleTests.BattleScene().resultReportPrefab = BattleEndTests.ResultReport();
+			BattleEndTests.Guide();
+		});
 		Panel_SpecialMode.instance.SendMessage("OnButtonStart");
 		Assert.True(EngineLoop.RunUntil(() => Application.loadedLevelName == "Wave_Stage_01", 300));
 		Assert.Equal(eGAMEMODE.Wave, GameManager.g_eGameMode);
 		Assert.Equal(4, RecvGlobalValue.g_PVPInfo[5]);
 
-		// The hero alone clears the first wave and falls in the second: the run is reported with the one wave, and the
-		// report shows it with the reply's gold.
-		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 9000));
+		// The hero alone clears the first wave and falls in the second: the continue offer tells the revives left; closed,
+		// the run is reported with the one wave, and the report shows it with the reply's gold.
+		Transform guide = GameManager.instance.m_guide.transform;
+		Assert.True(EngineLoop.RunUntil(() => guide.Find("Group_ContinueWave").gameObject.activeSelf, 9000));
+		Assert.Equal("Revive for 10 gems and keep going? (3 revives left)", Text(guide, "Group_ContinueWave/Label_Note"));
+		guide.SendMessage("OnButtonCloseWaveRevive");
+		Assert.True(EngineLoop.RunUntil(() => GameResultReport.Instance != null, 300));
 		Assert.False(GameManager.instance.m_bIsDungeonClear);
 		Assert.Contains("[web] Packet_EndDungeon {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"GIVEUP\":0,\"WAVE\":1}", m_log.ToString());
 		GameResultReportWave report = GameResultReport.Instance.GetComponentInChildren<GameResultReportWave>();
