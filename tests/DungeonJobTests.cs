@@ -46,7 +46,7 @@ public class DungeonJobTests : ClientTest
 	}
 
 	/// <summary>The dungeon list scene: the world map, a theme's stages, the stage info, the ready panel and the life panel.</summary>
-	static void BuildDungeonList()
+	internal static void BuildDungeonList()
 	{
 		GameObject root = new GameObject("Panel_DungeonMap");
 		root.SetActive(false);

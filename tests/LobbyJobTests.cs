@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -86,7 +85,7 @@ public class LobbyJobTests : ClientTest
 		// panels of the scenes left gone, so its pop-ups run again (the gift requests asked for, TABNO 5).
 		Func<int> giftRequests = () => Log.Split('\n').Count(line => line.StartsWith("[web] Packet_FriendSelect") && line.Contains("\"TABNO\":5"));
 		Assert.Equal(1, giftRequests());
-		Application.RegisterSceneBuilder("SceneDungeonList", () => typeof(DungeonJobTests).GetMethod("BuildDungeonList", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+		Application.RegisterSceneBuilder("SceneDungeonList", DungeonJobTests.BuildDungeonList);
 		SceneMain.instance.SendMessage("GotoDungeonScene");
 		Assert.True(EngineLoop.RunUntil(() => DungeonMapPanel.instance?.Group_World != null && DungeonMapPanel.instance.Group_World.activeSelf, 3000));
 		DungeonMapPanel.instance.themeIconList[1].themeIcon.SendMessage("OnClick");
