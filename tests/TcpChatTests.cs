@@ -426,6 +426,7 @@ public class TcpChatTests : IDisposable
 		GameFramework framework = GameFramework.Instance;
 		RegisterLobby();
 		SceneMain.ms_bFirst = false;	// the player came to the guild window from the lobby, with this hero
+		RecvGlobalValue.g_tutorial_flag = long.MaxValue;	// every tutorial seen, as the login leaves it
 		SceneMain.m_iSelectClass = RecvGlobalValue.GetSelectClassIndex();
 		Application.RegisterSceneBuilder("SceneGuildWarLobby", BuildWarLobby);
 		Application.RegisterSceneBuilder("PVP_01", BuildWarBattle);
