@@ -58,6 +58,7 @@ public class TcpChatTests : IDisposable
 	/// <summary>The first scene's AsyncUpdate with its link started, as the lobby's first entry starts it, and the chat window's parts.</summary>
 	void StartGame(int port)
 	{
+		ClientInfo.m_hostAdress = "127.0.0.1";
 		ClientInfo.m_port = port;
 		BuildStart();
 		AsyncUpdate.kInst.InitAsync();
