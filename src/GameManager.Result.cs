@@ -530,6 +530,7 @@ public partial class GameManager
 	public void EndIntro()
 	{
 		g_bGameStart = false;
+		CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.Intro);
 		GameFramework.Instance.GotoScene(SceneMain.sceneName, false, false);
 	}
 

@@ -134,3 +134,54 @@ public class StartFlowTests : ClientTest
 		Assert.Equal(2, m_log.ToString().Split("[web] Packet_Login {").Length - 1);
 	}
 }
+
+// A new account's start: the nickname, the first hero, the intro stage and its skip, the lobby.
+public class NewAccountStartTests : ClientTest
+{
+	[Fact]
+	public void NewAccount_NamesItselfCreatesAHeroAndMarksTheSkippedIntroDone()
+	{
+		m_server = TestEnv.StartClient(m_log, "newaccount");
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst.NameInput.activeSelf, 600));
+		EngineLoop.Step();	// its Start takes the input
+
+		// One letter is refused as too short; a valid name is asked about, then sent.
+		GameObject nameInput = LoadingSceneManager.kInst.NameInput;
+		nameInput.GetComponent<UIInput>().value = "A";
+		nameInput.SendMessage("OnButtonOk");
+		Assert.Equal("The nickname is too short.\nUse at least 2 letters.", WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		EngineLoop.Step();
+		nameInput.GetComponent<UIInput>().value = "Ann";
+		nameInput.SendMessage("OnButtonOk");
+		Assert.Equal("Use \"Ann\" as your nickname?", WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(EngineLoop.RunUntil(() => SceneCharSelect_2D.instance != null, 3000));
+
+		// The Knight's creation goes on to the intro stage (no intro flag yet); its skip button goes to the lobby and marks the intro done.
+		BattleTests.UnitPrefabs();
+		Application.RegisterSceneBuilder("Stage_01", () => BattleTests.BattlePanel(BattleTests.BattleScene()));
+		Application.RegisterSceneBuilder(SceneMain.sceneName, () =>
+		{
+			StartScenes.BuildLobby();
+			BattleTests.LobbyUnits();
+			SceneMain.instance.m_guide = EngineLoop.NewPrefab("Guide_Result");	// the lobby tutorial's guide, at its first of 11 steps
+			WebScene.Guide(SceneMain.instance.m_guide);
+			SceneMain.instance.tutorialPointButton = new List<GameObject>(new GameObject[11]);
+		});
+		Transform select = SceneCharSelect_2D.instance.transform;
+		select.Find("Button_Class/Knight").SendMessage("OnClick");
+		select.Find("Button_Class/Knight").SendMessage("OnClick");
+		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => GameManager.instance != null && GameManager.g_bGameStart, 1200));
+		Assert.Equal(("Stage_01", eGAMEMODE.Intro), (Application.loadedLevelName, GameManager.g_eGameMode));
+		GameManager.instance.m_gamePanel.SendMessage("OnButtonIntroSkip");
+		Assert.True(EngineLoop.RunUntil(() => StartScenes.LobbyReady() && RecvGlobalValue.g_iGameRoomID == 0, 3000));	// chat joined too: the server stand-in's log is still
+		Assert.True(LocalDataUtil.TutorialStart(TutorialType.Intro));
+		string log = m_log.ToString();
+		Assert.Contains("[web] Packet_Login {\"NICK\":\"QW5u\"", log);
+		Assert.Contains("[web] Packet_OptionChange {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"TYPE\":1,\"VALUE\":" + (1L << (int)TutorialType.Intro) + "}", log);
+	}
+}
