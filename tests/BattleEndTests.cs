@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class BattleEndTests : IDisposable
 {
-	readonly StringWriter m_log = new StringWriter();
+	readonly StringWriter m_log = new LockedLog();
 	GameServer.Server m_server;
 
 	public BattleEndTests()

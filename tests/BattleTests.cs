@@ -11,7 +11,7 @@ public class BattleTests : IDisposable
 {
 	internal const int KNIGHT = 901000001, GOBLIN = 1000011, SOLDIER = 1000021, OGRE = 1000031;
 
-	readonly StringWriter m_log = new StringWriter();
+	readonly StringWriter m_log = new LockedLog();
 	readonly GameServer.Server m_server;
 
 	public BattleTests()

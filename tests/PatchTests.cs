@@ -9,7 +9,7 @@ public class PatchTests : IDisposable
 {
 	static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data", "patch");
 	readonly string m_cdn = Directory.CreateTempSubdirectory("cdn").FullName;
-	readonly StringWriter m_log = new StringWriter();
+	readonly StringWriter m_log = new LockedLog();
 	readonly GameServer.Server m_server;
 	readonly bool m_cdnLoaded = ServiceManager.ms_bCDNLoaded;
 

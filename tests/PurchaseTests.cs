@@ -11,7 +11,7 @@ using Xunit;
 /// </summary>
 public class PurchaseTests : IDisposable
 {
-	readonly StringWriter m_log = new StringWriter();
+	readonly StringWriter m_log = new LockedLog();
 	GameServer.Server m_server;
 	CashShopData m_gemPack;
 

@@ -35,6 +35,7 @@ public static class TestEnv
 		AsyncUpdate.ms_bTryGuildWar = false;
 		RecvGlobalValue.g_iGameRoomID = CalnoLia.ClientInfo.m_curChatServerIndex = CalnoLia.ClientInfo.m_wantChatRoom = -1;
 		CalnoLia.ClientInfo.m_wantGuildRoom = -1;
+		RecvGlobalValue.g_bPacketLoad = false;	// no packet in flight (a test left with one would make the next ignore a close)
 	}
 
 	/// <summary>Starts the server stand-in (replies from the given folder, else its default ones) and points the client at it:
@@ -98,11 +99,21 @@ public static class TestEnv
 /// the server stopped after each test (the next test's engine reset drops the registered build info).</summary>
 public abstract class ClientTest : IDisposable
 {
-	protected readonly StringWriter m_log = new StringWriter();
+	protected readonly StringWriter m_log = new LockedLog();
 	protected GameServer.Server m_server;
 
 	public virtual void Dispose()
 	{
 		m_server?.Dispose();
 	}
+}
+
+/// <summary>The server stand-in's log as a test reads it: the server's threads write while the test reads, so both take
+/// the writer's lock (a StringBuilder read while it grows can throw).</summary>
+public sealed class LockedLog : StringWriter
+{
+	public override void Write(char value) { lock (this) base.Write(value); }
+	public override void Write(string value) { lock (this) base.Write(value); }
+	public override void Write(char[] buffer, int index, int count) { lock (this) base.Write(buffer, index, count); }
+	public override string ToString() { lock (this) return base.ToString(); }
 }

@@ -101,7 +101,7 @@ static class WebScene
 
 public class WebPacketTests : IDisposable
 {
-	readonly StringWriter m_log = new StringWriter();
+	readonly StringWriter m_log = new LockedLog();
 	readonly GameServer.Server m_server;
 
 	public WebPacketTests()
