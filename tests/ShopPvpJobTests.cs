@@ -85,6 +85,12 @@ public class ShopPvpJobTests : ClientTest
 		GameObject list = WebScene.Child(ui, "LotteryResultList");
 		list.SetActive(false);
 
+		GameObject buy = EngineLoop.NewPrefab("BuyMessageBox");
+		StartScenes.Children<UILabel>(buy, "Label_ItemName", "Group_Normal/Label_Price", "Group_Discount/Label_OriginPrice", "Group_Discount/Label_DiscountPrice",
+			"Label_Message", "Button_Ok/Label", "Button_Cancle/Label");
+		StartScenes.Children<UISprite>(buy, "Group_Normal/Sprite_Cost", "Group_Discount/Sprite_Cost");
+		buy.AddComponent<BuyMessageBoxPanel>();
+
 		SceneShop shop = WebScene.Add<SceneShop>(ui, "SceneShop");
 		shop.waitInappObject = ui.transform.Find("WaitInapp").gameObject;
 		shop.shopCategoryPrefab = tab.AddComponent<ShopCategory>();
@@ -93,11 +99,12 @@ public class ShopPvpJobTests : ClientTest
 		shop.lotteryResultPanel = lottery.AddComponent<LotteryResultPanel>();
 		shop.lotteryResultPanel.npcCardPrefab = NpcCard();
 		shop.lotteryResultListPanel = list.AddComponent<LotteryResultListPanel>();
+		shop.buyMessageBoxPrefab = buy;
 		ui.SetActive(true);
 	}
 
 	[Fact]
-	public void TheShopListsItsTabsRefusesAShortPurseDrawsFreeAndBuysGemsOnlyWhenPaid()
+	public void TheShopListsItsTabsRefusesAShortPurseDrawsFreeAndPaidAndBuysGemsOnlyWhenPaid()
 	{
 		Application.RegisterSceneBuilder(SceneShop.sceneName, BuildShop);
 		SceneMain.instance.SendMessage("GotoShop");
@@ -127,6 +134,17 @@ public class ShopPvpJobTests : ClientTest
 		result.OnClickClose();
 		EngineLoop.Run(2);
 		Assert.False(result.gameObject.activeSelf);
+
+		// The premium draw paid with the 300 gems it costs: ordered paid, the drawn troop shown and added, the gems the reply's.
+		RecvGlobalValue.g_kRecvUserData.iJuwel = 300;
+		items()[2].SendMessage("OnClickBuy");
+		BuyMessageBoxPanel.instance.SendMessage("OnButtonBuy");
+		Assert.True(EngineLoop.RunUntil(() => result.gameObject.activeSelf && Text(result, "GroupResult/Group_Class/lbl_class") == "Shield Bearer", 300));
+		Assert.Contains("\"index\":3,\"FREE\":0}", Sent("Packet_CashShopOrder")[1]);
+		Assert.True(RecvGlobalValue.g_listRecvNpcs.ContainsKey(3002));
+		Assert.Equal(10, RecvGlobalValue.g_kRecvUserData.iJuwel);
+		result.OnClickClose();
+		EngineLoop.Run(2);
 
 		// The special tab holds the event's troop (Packet_EventSelect), priced in special coins the player lacks.
 		tabs[5].SendMessage("OnClickCategory");
