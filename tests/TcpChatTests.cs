@@ -311,12 +311,12 @@ public class TcpChatTests : IDisposable
 		using OtherPlayer rival = new OtherPlayer(warPort, -1, 7);
 		rival.Say("for guild 9", 9);
 		rival.Read(Protocol.CHATTING_ACK);
+		Assert.True(Until(() => m_miniChat.text == "[u][ff0000]Rival[-][/u] : for guild 9"));	// before a next line, which it shows 2 s later
 		Say("hold the gate");
 		Packet heard = rival.Read(Protocol.CHATTING_ACK);
 		Assert.Equal(new object[] { "Hero", "hold the gate", 7L }, new object[] { heard.ReadStringUTF(), heard.ReadStringUTF(), heard.ReadLong() });
 		Assert.True(Until(() => Lines().Length == 5));
 		Assert.Equal(new[] { "[u][ff0000]Rival[-][/u] : for guild 9", "[u][ffff00]Hero[-][/u] : hold the gate" }, Lines().Skip(3));
-		Assert.True(Until(() => m_miniChat.text == "[u][ff0000]Rival[-][/u] : for guild 9"));
 
 		// the war ends: back to the chat server
 		GuildBattleTcp.Instance.AllClose();
