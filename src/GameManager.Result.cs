@@ -530,6 +530,7 @@ public partial class GameManager
 	public void EndIntro()
 	{
 		g_bGameStart = false;
+		g_eGameMode = eGAMEMODE.Dungeon;	// out of the intro, whose mode keeps MiniChatView and GlobalMessageView from showing
 		CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.Intro);
 		GameFramework.Instance.GotoScene(SceneMain.sceneName, false, false);
 	}

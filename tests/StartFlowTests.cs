@@ -180,6 +180,7 @@ public class NewAccountStartTests : ClientTest
 		GameManager.instance.m_gamePanel.SendMessage("OnButtonIntroSkip");
 		Assert.True(EngineLoop.RunUntil(() => StartScenes.LobbyReady() && RecvGlobalValue.g_iGameRoomID == 0, 3000));	// chat joined too: the server stand-in's log is still
 		Assert.True(LocalDataUtil.TutorialStart(TutorialType.Intro));
+		Assert.NotEqual(eGAMEMODE.Intro, GameManager.g_eGameMode);	// the lobby's mini chat and notices show
 		string log = m_log.ToString();
 		Assert.Contains("[web] Packet_Login {\"NICK\":\"QW5u\"", log);
 		Assert.Contains("[web] Packet_OptionChange {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"TYPE\":1,\"VALUE\":" + (1L << (int)TutorialType.Intro) + "}", log);

@@ -36,6 +36,7 @@ public static class TestEnv
 		RecvGlobalValue.g_iGameRoomID = CalnoLia.ClientInfo.m_curChatServerIndex = CalnoLia.ClientInfo.m_wantChatRoom = -1;
 		CalnoLia.ClientInfo.m_wantGuildRoom = -1;
 		RecvGlobalValue.g_bPacketLoad = false;	// no packet in flight (a test left with one would make the next ignore a close)
+		GameManager.g_eGameMode = default;	// no battle mode yet (the intro's would keep the mini chat from showing)
 	}
 
 	/// <summary>Starts the server stand-in (replies from the given folder, else its default ones) and points the client at it:
