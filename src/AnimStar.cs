@@ -12,6 +12,11 @@ public class AnimStar : MonoBehaviour
 	}
 
 
+	private void Update()
+	{
+		Upata();
+	}
+
 	private void Upata()
 	{ 
 
