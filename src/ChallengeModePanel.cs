@@ -432,6 +432,8 @@ public class ChallengeModePanel : MonoBehaviour
 		RecvGlobalValue.g_RecvGuildMainData.my_guild_user_status_type = GuildUserStatusType.Ready;
 		RecvGlobalValue.g_RecvGuildMainData.remain_battle_cnt = 2;
 		RecvGlobalValue.g_RecvGuildMainData.max_battle_cnt = 2;
+		RecvGlobalValue.g_RecvGuildMainData.user_list1.Clear();
+		RecvGlobalValue.g_RecvGuildMainData.user_list2.Clear();
 		
 		for(int i=0;i<5;i++)
 		{
@@ -449,8 +451,8 @@ public class ChallengeModePanel : MonoBehaviour
 			userData.guild_grid = GuildGridType.Member;
 			userData.attack_yn = "Y";
 			userData.last_class_no = ClassType.Magic;			
-			// The lists are added to and never cleared, so each run of this method adds five more
-			// users per side and ten more log entries.
+			// The lists are cleared before they are filled, so each run of this method leaves five
+			// users per side and ten log entries.
 			RecvGlobalValue.g_RecvGuildMainData.user_list1.Add(userData);			
 			userData = null;
 		}
@@ -476,6 +478,7 @@ public class ChallengeModePanel : MonoBehaviour
 			userData = null;
 		}
 		
+		RecvGlobalValue.g_RecvGuildAttackLogData.Clear();
 		for(int i=0;i<10;i++)
 		{
 			RecvGuildAttackLogData attackData = new RecvGuildAttackLogData();
