@@ -117,8 +117,8 @@ public class CharKey : ItemKey
         this.bMain = source.bMain;
 
         this.skillLevel = source.skillLevel;
-        // This list is shared, not copied, so changes through either key show in both.
-        this.passiveSkillLevel = source.passiveSkillLevel;
+        // A new list, so editing the clone's passive skill levels leaves the source untouched.
+        this.passiveSkillLevel = new List<int>(source.passiveSkillLevel);
         this.grade = source.grade;
         this.enchant = source.enchant;
 
