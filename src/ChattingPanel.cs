@@ -92,6 +92,9 @@ public class ChattingPanel : MonoBehaviour
 
     void OnEnable()
     {
+        if (instance != this)
+            return;
+
         SetLabelString();
 
         PanelTitle.ShowPanelTitle(PanelType.Chatting, false, OnClickClose);
@@ -138,6 +141,9 @@ public class ChattingPanel : MonoBehaviour
 
     void OnDisable()
     {
+        if (instance != this)
+            return;
+
         // Restores the default view so the panel reopens on the chat group, not the channel list.
         ChannelList.SetActive(false);
         Group_Chat.SetActive(true);
@@ -157,7 +163,8 @@ public class ChattingPanel : MonoBehaviour
     void OnDestroy()
     {
         // Clears the static reference so a later panel can register itself in Awake.
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
     //---------------------------------------------------------
