@@ -3143,6 +3143,7 @@ public class CommonWebPacketProcess : MonoBehaviour
         if (jsonObject != null)
         {
             RecvGlobalValue.g_GuildShopList.Clear();
+            RecvGlobalValue.g_GuildShopListSort.Clear();
 
             JSONArray jsonArray = jsonObject.GetArray("guild_shop_list");
             for (int i = 0; i < jsonArray.Length; i++)
