@@ -36,6 +36,8 @@ public class CoolTimeIcon {
 		// tint.
 		color_coolNumber = coolTimeNumber.color;
 		color_iconLayer1 = iconLayer1.color;
+		// No state applied yet, so the first updateIconState call always applies its styling.
+		iconState_ = (IconState)(-1);
 		iconLayer2.fillAmount = 0f;
 		coolTimeNumber.gameObject.SetActive(false);
 		
