@@ -71,8 +71,8 @@ public class cActActiveObject : cBaseTrigger
 	{
 		bool enableEntity = false;
 		ScriptTrigger scriptTriggerSetting = null;
-		// The group list is rebuilt on every call. The chest branch below returns early, so units
-		// after a chest in the array are neither processed nor added.
+		// The group list is rebuilt on every call. A delayed chest in the branch below is skipped,
+		// so it is not added to the list.
 		GameManager.instance.CurrentGroupEntityList.Clear();
 		for (int i = 0; i < __ObjectList.Length; i++)
 		{
@@ -118,9 +118,9 @@ public class cActActiveObject : cBaseTrigger
 								dieAnimationTimeSec = dieAnimationTImeSecDefault;
 							}
 							scriptTrigger.StartDelayActive(entity, dieAnimationTimeSec);
-							// Returns before the progress update below, so spawning a delayed
-							// chest never advances progress.
-							return true;
+							// Moves on to the next object, so spawning a delayed chest does not
+							// by itself advance progress.
+							continue;
 						}
 					}
 				}
