@@ -439,7 +439,7 @@ public class cConControlEntityInArea : cBaseTrigger
 			}
 		}
 		//전원이 다 죽었습니다.
-		if(count == entityMainControl.m_friends.Count+1)
+		if(entityMainControl == null || count == entityMainControl.m_friends.Count+1)
 			return false;
 		
 		return true;
