@@ -18,7 +18,8 @@ public class DialogCommon : MonoBehaviour
 
     void Awake()
     {
-        // Runs before Start assigns m_grid, so the grid must already be set in the inspector.
+        // Runs before Start, so the grid is looked up here before the dialog is set up.
+        m_grid = transform.FindChild("Body/ScrollArea/Grid");
         SetDialogType(eDialogType.DIALOG_FRIENDS);  
     }
 
