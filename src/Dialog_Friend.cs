@@ -779,6 +779,10 @@ public class Dialog_Friend : MonoBehaviour
             //parent => Grid_
             for (int i = 0; i < SortList.Count; i++)
             {
+                if (friendType != 4 ? friendType != (int)selecttab : selecttab != FriendType.NewGameFriend)
+                {
+                    yield break;
+                }
                 //1. prefab 띄우기
                 GameObject friendItem = (GameObject)Instantiate(item, Vector3.zero, Quaternion.identity);
                 FriendListItem mitem = friendItem.GetComponent<FriendListItem>();
