@@ -87,7 +87,7 @@ public class Dialog_FriendGiftPlease : MonoBehaviour
 				_item.friendDB = item.Value.friendDB;
 				_item.pester_seq = item.Value.pester_seq;
 				_item.Init();
-				_item.transform.parent = grid_view.transform;
+				_item.transform.parent = grid.transform;
 				_item.transform.localScale = Vector3.one;
 				_item.grid = grid;
 				_item.grid_view = grid_view;
