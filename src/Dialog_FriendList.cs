@@ -210,7 +210,7 @@ public class Dialog_FriendShip : MonoBehaviour
 			if(friends[i] != null)
 			{
 				GameObject go = Instantiate(FriendItem) as GameObject;
-				GlobalUtils.SetLayer(FriendItem, scroll.gameObject.layer);   
+				GlobalUtils.SetLayer(go, scroll.gameObject.layer);   
 			
 				go.transform.parent = scroll;
                 go.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -305,9 +305,9 @@ public class Dialog_FriendShip : MonoBehaviour
 			Boomlagoon.JSON.JSONArray jsonRankArray = json.GetArray("dungeonrank");
 			for(int i = 0 ; i < jsonRankArray.Length ; ++i)
 			{
-				// The response is indexed straight into the four slots, so an array longer than
-				// four entries would go past rankingItem.
-				if(rankingItem[i].m_transform == null)
+				// Only entries that line up with one of the four slots are checked here; rows are
+				// placed by rank below.
+				if(i < rankingItem.Length && rankingItem[i].m_transform == null)
 				{
 					return;
 				}
