@@ -28,7 +28,7 @@ public class DirectRun : MonoBehaviour
 	
     /// <summary>
     /// Tables must finish loading before any parts keys are built. If GameFramework.Instance is
-    /// null, the loading step is skipped, but the code after it still uses the instance.
+    /// null, the loading step and the parts keys are skipped.
     /// </summary>
     IEnumerator Start()
     {
@@ -41,6 +41,7 @@ public class DirectRun : MonoBehaviour
 		Debug.LogWarning("yield return StartCoroutine(GameFramework.Instance.LoadTable() ~~end : " + Time.time );
 
 		partsItemKeyList					= new List<ItemKey>();
+		if ( GameFramework.Instance != null )
 		foreach ( int partsItemTableID in partsItemTableIDList )
 		{
 			ItemKey partsItemKey			= GameFramework.Instance.AddsupplyPartsList(partsItemTableID);
@@ -58,7 +59,7 @@ public class DirectRun : MonoBehaviour
 		string[] prefabPaths				= Directory.GetFiles(Application.dataPath + "/Resources/Prefeb/Unit/Hero", "*.prefab", SearchOption.AllDirectories);
 		foreach ( string prefabPath in prefabPaths )
 		{
-			string directoryName			= Path.GetDirectoryName(prefabPath).Replace(Application.dataPath + "/Resources/", string.Empty).Replace("\\", "/");
+			string directoryName			= Path.GetDirectoryName(prefabPath).Replace("\\", "/").Replace(Application.dataPath + "/Resources/", string.Empty);
 			string fileName					= Path.GetFileName(prefabPath).Replace(".prefab", string.Empty);
 			
 			CharacterInfo characterInfo		= new CharacterInfo();
@@ -110,6 +111,8 @@ public class DirectRun : MonoBehaviour
 		
 		// This replaces selectedEntity, and the camera line below reads the new value.
 		setLocationAndPosition(goCharacter);
+		if ( goCharacter == null )
+			return;
 		switchEquipment(goCharacter);
 		
 		
