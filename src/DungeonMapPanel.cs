@@ -1424,9 +1424,19 @@ public class DungeonMapPanel : MonoBehaviour
                     UIPanel_Ready.SendMessage("ItemClickEnable");
                 }
             }
+            else
+            {
+                RecvGlobalValue.g_bIsSceneOut = false;
+                UIPanel_Ready.SendMessage("ItemClickEnable");
+            }
             // Set after any parsed reply, success or failure, so the next status panel opened from
             // here asks the server for fresh character info first.
             RecvGlobalValue.g_bNeedRefreshInfo = true;
+        }
+        else
+        {
+            RecvGlobalValue.g_bIsSceneOut = false;
+            UIPanel_Ready.SendMessage("ItemClickEnable");
         }
     }
 
