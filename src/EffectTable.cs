@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Effect rows are an ID, MAX_INFO slots of 5 columns each, then sound, visual FX and two position
@@ -97,8 +98,8 @@ public class EffectTable : CSVParser
             EffectInfo info = new EffectInfo();
             info.type = (EffectType)etype;
             info.valueType = (EffectValueType)valueType;
-            info.value = Convert.ToSingle(inputData[count++]);
-            info.effectTime = Convert.ToSingle(inputData[count++]);
+            info.value = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+            info.effectTime = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
             info.effectGroup = Convert.ToInt32(inputData[count++]);
 
             // Odd codes map to sign 0 and even codes to sign 1; e.g. code 3 gives (3-1)%2 = 0, and
