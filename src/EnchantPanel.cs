@@ -235,6 +235,7 @@ public class EnchantPanel: MonoBehaviour
 
 
 		isSetTutorial = true;
+		tutorialList = new List<TutorialProgress>();
 		for(int i = 0; i < tutorialPointButton.Count; i++)
 		{
 			TutorialProgress progress = new TutorialProgress();
@@ -960,6 +961,10 @@ public class EnchantPanel: MonoBehaviour
 				}
 			}
 			GameUtil.g_iNpcEnchantFailedCount = 0;
+		}
+		else
+		{
+			ResultOff();
 		}
 
 		UpdateDescription();
