@@ -1086,7 +1086,12 @@ public partial class Entity : MonoBehaviour
 			}
 		}
 
-		float castingRange = skillDatas[skillIndex].skill.castingRange;
+		if (skill == null)
+		{
+			return false;
+		}
+
+		float castingRange = skill.castingRange;
 		return ComputeDistance(target) <= castingRange;
 	}
 
