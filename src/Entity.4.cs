@@ -651,7 +651,6 @@ public partial class Entity : MonoBehaviour
 				{
 					// 디버프 하나 걸러주는 스킬 사용 시 걸러준 버프/디버프 효과는 구분하여 처리하도록 함.
 					// RemoveEffect가 예약만 걸어놓기에.. 바로적용이 되지 않았음..... 그래서 reserve 가 아닌 실제 사용 함수를 직접 호출 함.
-					ReserveRemoveEffect(EffectInfo.Genus.Debuff);
 					removeBuffDebuffEffects(applyEffectInfo.effectInfo);
 				}
 				break;
