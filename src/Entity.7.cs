@@ -1255,7 +1255,8 @@ public partial class Entity : MonoBehaviour
                 {
                     foreach (var troop in m_friends)
                     {
-                        troop.SetTarget(foundTarget);
+                        if (troop != null)
+                            troop.SetTarget(foundTarget);
                     }
                 }
             }
