@@ -477,7 +477,7 @@ public partial class Entity : MonoBehaviour
         PlayAnimation(approachAnimationName);
         
         float fRealRange = UnityEngine.Random.Range(2.0f, 10.0f);
-        Vector3 destination = transform.right * fRealRange;
+        Vector3 destination = transform.position + transform.right * fRealRange;
         
         agent.SetDestination(destination);
 
