@@ -928,6 +928,7 @@ public class EntityIndicatorManager : MonoBehaviour
 						entity.indicatorTarget.Add(findTarget);
 						findTargetList.Add(findTarget);
 					}
+					indicatorCount = findTargetList.Count;
 				}
 				else	// 나머지는 한개만 표시
 				{
