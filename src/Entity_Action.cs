@@ -105,9 +105,9 @@ public partial class Entity : MonoBehaviour
                 TargetAttachCamera.kInst.SetOffsetTarget(kTarget.transform);
             }
 
-            // A null target on the controlled entity always clears the camera offset, which
-            // assumes TargetAttachCamera.kInst exists.
-            if( kTarget == null )
+            // A null target on the controlled entity clears the camera offset when
+            // TargetAttachCamera.kInst exists.
+            if( kTarget == null && TargetAttachCamera.kInst != null )
                 TargetAttachCamera.kInst.SetOffsetTarget(null);
 
             if (GameManager.instance.useTargetHighlight)
