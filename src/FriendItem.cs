@@ -101,6 +101,7 @@ public class FriendItem : MonoBehaviour {
 		case SelectScene.DungeonList:
 			DefaultGroup.gameObject.SetActive(false);
 			GroupDungeon.SetActive(true);
+			button_action.gameObject.SetActive(true);
 			button_Toggle.enabled = true;
 			
 			Transform StateLayer = GroupDungeon.transform;
