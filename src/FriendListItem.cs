@@ -778,7 +778,7 @@ public class FriendListItem : MonoBehaviour
           // before the loading icon is hidden.
           DateTime time = DateTime.Parse(json.GetString("expiredate"));
           TimeSpan timeSpan = time - GlobalUtils.GetNowTime(false);
-          this.StartCoroutine(this.buttonActiveTimer((float) timeSpan.Seconds));
+          this.StartCoroutine(this.buttonActiveTimer((float) timeSpan.TotalSeconds));
           TopMenuPanel.UpdateUI();
           this.Send_OK(false);
         }
