@@ -1248,23 +1248,31 @@ public static class FriendLoad
 
 		if(jsonObj != null)
 		{
+			bool needSave = false;
+
 			if(jsonObj.ContainsKey("Count"))
 			{
 				JSONObject deleteObj = jsonObj.GetObject("Count");
 
 				DateTime date = DateTime.Parse(deleteObj.GetString("Date"));
 
-				// The stored date must be set before ingameDayReset so the saved count is kept
-				// only when it was written today; otherwise the reset zeroes it and saves.
+				// The stored date must be set before the day check so the saved count is kept
+				// only when it was written today; otherwise the count is zeroed and saved after
+				// the invites below are loaded.
 				tLastDeleteResetTime = date;
 
-				if(!ingameDayReset())
+				DateTime nowTime = GlobalUtils.GetNowTime(false);
+				if(tLastDeleteResetTime.Date != nowTime.Date)
+				{
+					tLastDeleteResetTime = nowTime;
+					iDailyGameFriendDeleteCount = 0;
+					needSave = true;
+				}
+				else
 				{
 					iDailyGameFriendDeleteCount = (int)deleteObj.GetNumber("DeleteCount");
 				}
 			}
-
-			bool needSave = false;
 
 			if(jsonObj.ContainsKey("InviteFriend"))
 			{ 
