@@ -2172,7 +2172,8 @@ public class GamePanel : MonoBehaviour {
                 // The cut-in freezes the game by setting the time scale to zero.
                 // UseSkillCutSceneAnimationEndFunc restores the saved scale when the BG1 tween
                 // finishes.
-                oldTimeScale = Time.timeScale;
+                if (Time.timeScale != 0)
+                    oldTimeScale = Time.timeScale;
                 Time.timeScale = 0.0f;
 
                 m_transGroupUseSkillCutSceen.gameObject.SetActive(true);
