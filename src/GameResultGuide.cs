@@ -219,7 +219,7 @@ public class GameResultGuide : MonoBehaviour
                 // to index 0.
                 for (int i = 1; i < Character_Sprite.Length; i++)
                 {
-                    Character_Sprite[i].SetActive(false);
+                    if (Character_Sprite[i] != null) Character_Sprite[i].SetActive(false);
                     Character_Sprite[i] = null;
                 }
             }
@@ -837,6 +837,7 @@ public class GameResultGuide : MonoBehaviour
 
     void GameBossCaution()
     {
+        bool slideIn = (m_active == false);
         // 처음 보스 소개하는 경우에는 Show Guide 를 날림
         if ( m_active == false )
         {
@@ -854,7 +855,21 @@ public class GameResultGuide : MonoBehaviour
         text = text.ToString().Replace("\\", string.Empty);
         Message.text = text.ToString();
         m_collider.enabled = true;
-        StartCoroutine(WaitForNext(new NextFuncHandler(hideGuide), 2.0f));
+        if (slideIn)
+        {
+            // The wait starts after the slide in ends, so the caution stays for the full time.
+            nextFunc = new NextFuncHandler(() => StartCoroutine(BossCautionWait()));
+        }
+        else
+        {
+            StartCoroutine(WaitForNext(new NextFuncHandler(hideGuide), 2.0f));
+        }
+    }
+
+    private IEnumerator BossCautionWait()
+    {
+        yield return null;
+        yield return StartCoroutine(WaitForNext(new NextFuncHandler(hideGuide), 2.0f));
     }
 
     private void ShowFailResultAlarm()
@@ -1697,7 +1712,7 @@ public class GameResultGuide : MonoBehaviour
                     int cost = 0;
 
                     GlobalData gd;
-                    if (GameFramework.Instance._GlobalTable.GetData(GlobalContentsDefine.GLOBAL_Revival_JuwelCount, out gd))
+                    if (GameFramework.Instance._GlobalTable.GetData(ReviveFlag == 3 ? GlobalContentsDefine.GLOBAL_Wave_Revive_Cost : GlobalContentsDefine.GLOBAL_Revival_JuwelCount, out gd))
                     {
                         cost = (int)gd.Value;
                     }
@@ -1713,8 +1728,7 @@ public class GameResultGuide : MonoBehaviour
                     // 부활 확인 팝업
                     DynamicUIManager.ShowMessageBox( text, eMessageBox.MSG_TYPE_OK, OnClickRevivalOK );              
 
-                    // Adds the table cost even for flag 3, whose price comes from
-                    // GLOBAL_Wave_Revive_Cost; the shown amount and this total use
+                    // Adds the table cost; flag 3 uses GLOBAL_Wave_Revive_Cost and flag 0 uses
                     // GLOBAL_Revival_JuwelCount, default 20.
                     RecvGlobalValue.g_iRevivalCash += cost;
 
