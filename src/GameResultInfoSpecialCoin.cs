@@ -698,9 +698,8 @@ public class GameResultInfoSpecialCoin : MonoBehaviour
                         if (GameFramework.Instance._StageTable.GetData((uint)RecvGlobalValue.g_kStartDungeonTable.NextDungeon1, out stageData))
                         {
                             RecvGlobalValue.g_selectDungeonTheme = stageData.Category;
-                            // Keyed by category, but it stores the current stage ID, not the next
-                            // stage's.
-                            RecvGlobalValue.g_dicStartDungeonThemeAndStage[stageData.Category] = RecvGlobalValue.g_iStartDungeonTableID;
+                            // Keyed by category, and it stores the next stage's ID.
+                            RecvGlobalValue.g_dicStartDungeonThemeAndStage[stageData.Category] = (int)stageData.StageNo;
                         }
                     }
                 }
