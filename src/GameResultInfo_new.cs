@@ -155,7 +155,13 @@ public class GameResultInfo_new : MonoBehaviour
 			// With an empty reward list, the event badges, the next-stage button check and the
 			// tutorial step are all skipped, but the title and its effect below still run.
 			if (GameManager.instance.rewardList.Count <= 0)
+			{
+				SetTitle(bIsGameClear);
+				RecvGlobalValue.PauseCameraMove();
+				RecvGlobalValue.g_bMainSceneShowLevelReward = true;
+				StartCoroutine(ShowTitleEffect());
 				return;
+			}
 
 			StageData kStageTable;
 			if(GameFramework.Instance._StageTable.GetData((uint)RecvGlobalValue.g_iStartDungeonTableID, out kStageTable))
