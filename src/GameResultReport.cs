@@ -664,7 +664,7 @@ public class GameResultReport : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// In ADVENTURE mode, this reads the stage's dungeon type, so a stage entry must exist there.
+	/// In ADVENTURE mode, this reads the stage's dungeon type when a stage entry exists.
 	/// </summary>
 	bool IsShowEXPSlider()
 	{
@@ -673,7 +673,7 @@ public class GameResultReport : MonoBehaviour
 		if(GameManager.g_eGameMode ==  eGAMEMODE.ADVENTURE)
 		{
 			StageData stage = GetStageData ();
-			if(stage.dungeonType == DungeonType.Special_Coin)
+			if(stage != null && stage.dungeonType == DungeonType.Special_Coin)
 				return false;
 		}
 		return true;
