@@ -710,7 +710,7 @@ public class GameResultReportGuild : MonoBehaviour
 						if (GameFramework.Instance._StageTable.GetData((uint)RecvGlobalValue.g_kStartDungeonTable.NextDungeon1, out stageData))
 						{
 							RecvGlobalValue.g_selectDungeonTheme = stageData.Category;
-							RecvGlobalValue.g_dicStartDungeonThemeAndStage[stageData.Category] = RecvGlobalValue.g_iStartDungeonTableID;
+							RecvGlobalValue.g_dicStartDungeonThemeAndStage[stageData.Category] = (int)stageData.StageNo;
 						}
 					}
 				}
