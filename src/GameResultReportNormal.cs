@@ -1005,7 +1005,7 @@ public class GameResultReportNormal : MonoBehaviour
 				}
 				else if (_panelType == PanelType.DungeonList)
 				{
-					Transform transform3 = GameUtil.FindChildRecursiveType<Transform>(base.transform, "Group_Button/Button_OK");
+					Transform transform3 = GameUtil.FindChildRecursiveType<Transform>(base.transform, "Group_MainButton/Button_OK");
 					if (transform3 != null)
 					{
 						tutorialProgress.button_Background = transform3.gameObject;
@@ -1014,7 +1014,7 @@ public class GameResultReportNormal : MonoBehaviour
 			}
 			if (i == 2)
 			{
-				Transform transform4 = GameUtil.FindChildRecursiveType<Transform>(base.transform, "Group_Button/Button_OK");
+				Transform transform4 = GameUtil.FindChildRecursiveType<Transform>(base.transform, "Group_MainButton/Button_OK");
 				if (transform4 != null)
 				{
 					tutorialProgress.button_Background = transform4.gameObject;
@@ -1246,10 +1246,6 @@ public class GameResultReportNormal : MonoBehaviour
 	{
 		this.SetGotoButton(false);
 		SoundManager.kInst.PlayUISound(eUISound.UISOUND_CLICK1, false);
-		if (this.tutoType == TutorialType.None)
-		{
-			this.EndTutorial();
-		}
 		this.CallEndTutorial();
 		RecvGlobalValue.ResumeCameraMove();
 		RecvGlobalValue.g_TutorialStap = false;
@@ -1260,10 +1256,6 @@ public class GameResultReportNormal : MonoBehaviour
 	{
 		this.SetGotoButton(false);
 		SoundManager.kInst.PlayUISound(eUISound.UISOUND_CLICK1, false);
-		if (this.tutoType == TutorialType.None)
-		{
-			this.EndTutorial();
-		}
 		this.CallEndTutorial();
 		RecvGlobalValue.ResumeCameraMove();
 		RecvGlobalValue.g_TutorialStap = false;
