@@ -645,7 +645,7 @@ public class GameResultReportSpecialCoin : MonoBehaviour {
 					if(GameFramework.Instance._StageTable.GetData((uint)RecvGlobalValue.g_kStartDungeonTable.NextDungeon1, out theStageData) == true)
 					{
 						RecvGlobalValue.g_selectDungeonTheme = theStageData.Category;
-						RecvGlobalValue.g_dicStartDungeonThemeAndStage[(int)theStageData.Category] = RecvGlobalValue.g_iStartDungeonTableID;
+						RecvGlobalValue.g_dicStartDungeonThemeAndStage[(int)theStageData.Category] = (int)theStageData.StageNo;
 					}
 				}
 				SetEtherPPL();
