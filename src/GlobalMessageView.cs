@@ -141,6 +141,7 @@ public class GlobalMessageView : MonoBehaviour
 		if(bClear == true || m_kTextList.Count > 100)
 		{
 			m_kTextList.Clear();	
+			m_bShowing = false;
 		}
 		
 		m_kTextList.Add(text);
