@@ -237,6 +237,14 @@ public class GrowGuidePanel : MonoBehaviour
 		// index is the same, handled by the caller check.
 		if(m_iBeforeLayoutIndex > -1)
 			m_LayoutList[m_iBeforeLayoutIndex].SetActive(false);
+		else
+		{
+			for(int i = 0; i < m_LayoutList.Count; ++i)
+			{
+				if(i != curLayoutIndex)
+					m_LayoutList[i].SetActive(false);
+			}
+		}
 		
 		m_iBeforeLayoutIndex = curLayoutIndex;
 	}
