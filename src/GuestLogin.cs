@@ -63,7 +63,7 @@ public class GuestLogin : MonoBehaviour {
 
 	public void OnClick_Button()
 	{
-		// Only one login packet may be in flight. The flag is cleared only on transport failure.
+		// Only one login packet may be in flight. The flag is cleared on transport failure or an error reply.
 		if (m_bSend)
 		{
 			return;
@@ -163,14 +163,16 @@ public class GuestLogin : MonoBehaviour {
 				}
 				else
 				{
-					// Error boxes call OnClick_Button again on confirm. m_bSend is still true
-					// after a received reply, so that retry returns without resending.
+					// Error boxes call OnClick_Button again on confirm. m_bSend is cleared first
+					// so that retry resends the login.
+					m_bSend = false;
 					DynamicUIManager.ShowMessageBoxLocal(eLocalString.LOCAL_MESSAGE5, OnClick_Button);
 				}
 			}
 		}
 		else
 		{
+			m_bSend = false;
 			DynamicUIManager.ShowMessageBoxLocal(eLocalString.LOCAL_MESSAGE11, OnClick_Button);
 		}
 	}
