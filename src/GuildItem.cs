@@ -731,7 +731,7 @@ public class GuildItem : MonoBehaviour
 
                     RecvGlobalValue.g_fUserGuildData.GuildSeq           = (long)root.GetNumber("guild_seq");
                     RecvGlobalValue.g_lMyGuildMemberData.MemberGuildSeq = (long)root.GetNumber("guild_seq");
-                    RecvGlobalValue.g_lMyGuildMemberData.MemberJoinFlag = (int)eGuildMemberJoinFlag.Invite;
+                    RecvGlobalValue.g_lMyGuildMemberData.MemberJoinFlag = (int)eGuildMemberJoinFlag.None;
 
                     GuildMainPanel.instance.Bottom.GetComponent<SetBottom>().SetButton();
                 }
@@ -1125,11 +1125,20 @@ public class GuildItem : MonoBehaviour
     }
     /// <summary>
     /// Rejecting skips the guild reload and only refreshes the member list, through
-    /// RequestCallBack.
+    /// RequestDisagreeCallBack.
     /// </summary>
     void RequestDisagreeOK()
     {
-        GuildMainPanel.instance.Send_Packet_GuildUpdate(GuildEnum.GuildUpdateFlag.GUILD_JOIN_CANCEL, 0, string.Empty, 0, MemberData.MemberSeq, MemberData.MemberDB, string.Empty, RequestCallBack);
+        GuildMainPanel.instance.Send_Packet_GuildUpdate(GuildEnum.GuildUpdateFlag.GUILD_JOIN_CANCEL, 0, string.Empty, 0, MemberData.MemberSeq, MemberData.MemberDB, string.Empty, RequestDisagreeCallBack);
+    }
+    private void RequestDisagreeCallBack()
+    {
+        GuildMainPanel.instance.Send_Packet_GuildUserSelect(RecvGlobalValue.g_fUserGuildData.GuildSeq, 0, false, RequestDisagreeListCallBack);
+    }
+    private void RequestDisagreeListCallBack()
+    {
+        GuildMainPanel.currTab = GuildTab.GuildInfo;
+        GuildMainPanel.instance.UpdateTab();
     }
     #endregion
 
