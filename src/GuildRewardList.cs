@@ -160,10 +160,12 @@ public class GuildRewardList : MonoBehaviour
 		{
 			for (int i = Grid.transform.childCount - 1; i >= 0; --i)
 			{
-				// Destroy only takes effect at the end of the frame, so the old rows are still
-				// children when Reposition runs below. Walking backwards keeps each GetChild index
-				// valid while the loop runs.
-				Destroy(Grid.transform.GetChild(i).gameObject);
+				// Destroy only takes effect at the end of the frame, so each old row is detached
+				// first and Reposition below does not lay it out. Walking backwards keeps each
+				// GetChild index valid while the loop runs.
+				Transform kChild = Grid.transform.GetChild(i);
+				kChild.parent = null;
+				Destroy(kChild.gameObject);
 			}
 		}
 		
