@@ -167,13 +167,15 @@ public class GuildWarLobby_Tab : MonoBehaviour
 
     void SettingGuildBattleAttackLog()
     {
-        // Destroy is deferred, so the old rows still count as children until the end of the frame;
+        // Destroy is deferred, so the old rows are detached from the grid before being destroyed;
         // the grid is repositioned once new rows are added.
         if (LogUIGrid.transform.childCount > 0)
         {
             for (int i = LogUIGrid.transform.childCount - 1; i >= 0; --i)
             {
-                GameObject.Destroy(LogUIGrid.transform.GetChild(i).gameObject);
+                Transform child = LogUIGrid.transform.GetChild(i);
+                child.parent = null;
+                GameObject.Destroy(child.gameObject);
             }
         }
 
