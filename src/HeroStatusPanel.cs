@@ -166,6 +166,7 @@ public class HeroStatusPanel : MonoBehaviour
 	}
 	void OnDestroy()
 	{
+		if (instance != null && instance != this) return;
 		UICamera.genericEventHandler		= m_kOldgenericEventHandler;
 
 		// Listeners are notified once, then the reference is cleared so a later panel does not
