@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Hero stats keyed by ID; a duplicate ID throws on Add.
@@ -42,18 +43,18 @@ public class HeroTable : CSVParser
 		gameData.Name = NameStringTable.GetNameString(nameCode);
        
         gameData.attackDefenseType = (AttackDefenseType)System.Convert.ToInt32(inputData[iCount++]);
-        gameData.AttackPointPhysical = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.ArmorClassPhysical = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.AttackPointMagical = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.ArmorClassMagical = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.AttackPointPhysical = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.ArmorClassPhysical = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.AttackPointMagical = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.ArmorClassMagical = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
-        gameData.MoveSpeed = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.AttackRange = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.MoveSpeed = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.AttackRange = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
-        gameData.MaxHP = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.MaxMP = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.MaxHP = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.MaxMP = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
-        gameData.CriticalProbability = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.CriticalProbability = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
         gameData.FireAttribute = System.Convert.ToInt32(inputData[iCount++]);
         gameData.WaterAttribute = System.Convert.ToInt32(inputData[iCount++]);
@@ -62,14 +63,14 @@ public class HeroTable : CSVParser
 		// Skips a column so the following fields line up.
 		iCount++; //   스킬TableID		
 
-		gameData.TargetFindCycle = System.Convert.ToSingle(inputData[iCount++]);
-		gameData.TargetFindRange = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.ApproachRange = System.Convert.ToSingle(inputData[iCount++]);
-        gameData.ApproachRenewalTime = System.Convert.ToSingle(inputData[iCount++]);
+		gameData.TargetFindCycle = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+		gameData.TargetFindRange = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.ApproachRange = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        gameData.ApproachRenewalTime = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
-        gameData.AttackPointRandomRange = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.AttackPointRandomRange = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
-        gameData.PushDamping = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.PushDamping = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
         gameData.PreemptiveAttack = false;
         // Any positive value turns on preemptive attack; zero or negative leaves it off.
