@@ -44,7 +44,7 @@ public class InitFile : MonoBehaviour
         if (keyValues == null)
             keyValues = new Hashtable();
         keyValues.Clear();
-        string szLine = string.Empty ;
+        string szLine = null ;
         string szFileName = string.Empty ;
 
         // A missing file skips the read loop and leaves the table empty.
@@ -69,7 +69,8 @@ public class InitFile : MonoBehaviour
                 }
                 szLine = sr.ReadLine();
             }
-            sr.Close();
+            if (sr != null)
+                sr.Close();
             return true;
 
         }
