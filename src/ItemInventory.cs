@@ -20,7 +20,7 @@ public class ItemInventory : MonoBehaviour
 	private UILabel m_labelAbility = null;
 
 	/// <summary>
-	/// Never set back to true once a treasure item turns it off, so a reused slot stays unsellable.
+	/// Turned off for treasure items and set back to true on every UpdateItem call.
 	/// </summary>
 	private bool m_bEnableSell = true;
 	[NonSerialized]
@@ -248,6 +248,8 @@ public class ItemInventory : MonoBehaviour
 		m_kItemKey = itemKey;
 		// Reset on every call, because slots are updated again with different items.
 		m_bDisableEquipGear = false;
+		m_bEnableSell = true;
+		showItemAbility(false, -1);
 
 		PartsType partsType = GameFramework.Instance.GetPartsType((uint)itemKey.TableID);
 
