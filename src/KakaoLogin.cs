@@ -523,6 +523,7 @@ public class KakaoLogin : MonoBehaviour
 			string cid = NMSDKPlugin.instance.GetCID((NMChannel)i);
 			if(cid!=null)
 			{
+				jsonItem = new JSONObject();
 				jsonItem.Add("channel_type",i);
 				jsonItem.Add("channel_id",cid);
 				chanel_list.Add(jsonItem);
