@@ -262,9 +262,10 @@ public class LotteryResultListPanel : MonoBehaviour
 			cardInstance.Add (npcCard);
 			
 		}
-		// Only the animation object is destroyed. The slot positions were already copied into
-		// CardPosition and the TweenRot and texture transforms.
+		// The animation object and the front card are destroyed. The slot positions were already
+		// copied into CardPosition and the TweenRot and texture transforms.
 		Destroy(animationObject.gameObject); // 10회 카드 뽑기 연출
+		Destroy(mainCardInstance.gameObject);
 		isOnesView = false;
 		Button_ViewOnes.gameObject.SetActive(true); // 모두보기버튼 활성화
 	}
