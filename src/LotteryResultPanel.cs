@@ -676,11 +676,11 @@ public class LotteryResultPanel : MonoBehaviour
 			}
 		}
 		
-		// Hides the first two skill slots before filling them. This indexes m_listSpriteSkill
-		// directly, so Group_Skill needs at least two children.
-		for(int i = 0; i < 2; i++ )
+		// Hides every skill slot before filling them, skipping entries that were not found.
+		for(int i = 0; i < m_listSpriteSkill.Count; i++ )
 		{
-			m_listSpriteSkill[i].gameObject.SetActive(false);
+			if(m_listSpriteSkill[i] != null)
+				m_listSpriteSkill[i].gameObject.SetActive(false);
 		}
 		// skill state setting
 		if(m_listSpriteSkill[0] != null)
