@@ -232,9 +232,9 @@ public class MailItem : MonoBehaviour
                             reward = string.Format(receives, StringManager.GetUIString((eUIString)((int)eUIString.UISTRING_MAILCONTENTTYPE_WEAPON + (int)mailInfo.itemType)) + value);
                         }
 
-                        // This runs after the lookup whether or not it succeeded, so a failed
-                        // GetData leaves accessoryData null when it is read here.
-                        if (mailInfo.itemType == MailItemType.Friend)
+                        // This runs after the lookup and is skipped when a failed GetData
+                        // left accessoryData null.
+                        if (mailInfo.itemType == MailItemType.Friend && accessoryData != null)
                         {
                             // Points above the item's CashUseValue are shown as a bonus on a new
                             // line. For example, count 150 and CashUseValue 100 add a line showing
@@ -312,8 +312,8 @@ public class MailItem : MonoBehaviour
 
         descriptionLabel.text = mailAll;
 
-        // A new countdown starts on every update and earlier ones are not stopped, so reusing this
-        // row runs several coroutines against the same label.
+        // A new countdown starts on every update after any earlier one on this row is stopped.
+        StopAllCoroutines();
         StartCoroutine(ProcessRemainTimeTick(mailInfo));
 
         return true;
