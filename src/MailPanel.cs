@@ -133,8 +133,13 @@ public class MailPanel : MonoBehaviour
 
     void OnDestroy()
     {
-        // The previous handler is restored before anything else. g_bPacketLoad is also cleared, so
-        // a reply still pending does not block other panels.
+        if (instance != this)
+        {
+            return;
+        }
+
+        // For the live panel, the previous handler is restored first. g_bPacketLoad is also
+        // cleared, so a reply still pending does not block other panels.
         UICamera.genericEventHandler = m_kOldgenericEventHandler;
 
         PanelTitle.HidePanelTitle();
@@ -1562,8 +1567,8 @@ public class MailPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Mirrors the post reply handler. Differences: no gear count event, lottery effects use fixed
-    /// grades 0 or 2, and an NPC table miss is not checked.
+    /// Mirrors the post reply handler. Differences: no gear count event, and lottery effects use
+    /// fixed grades 0 or 2.
     /// </summary>
     IEnumerator Recv_Packet_ReceivePackageCo(string packet)
     {
@@ -1652,7 +1657,11 @@ public class MailPanel : MonoBehaviour
                                         recvNpcData.iEXP = 0;
 
                                         NPCData npcData;
-                                        GameFramework.Instance._NPCTable.GetDataFromTableID(recvNpcData.iResID, out npcData);
+                                        if (false == GameFramework.Instance._NPCTable.GetDataFromTableID(recvNpcData.iResID, out npcData))
+                                        {
+                                            DynamicUIManager.ShowMessageBox(eGameMessage.MESSAGE_UNKNOWN_ERROR, null, null);
+                                            yield break;
+                                        }
 
                                         NpcUniqueData uniqueData = NPCUtil.GetNpcUniqueData(npcData.iUnique);
                                         // max level : global data
@@ -2327,8 +2336,9 @@ public class MailPanel : MonoBehaviour
     {
         string totalmessage = null;
         MailItemType itemType = MailItemType.Gold;
-        // Unlike the receive-all summary, this version does not show the friend-cap notice or
-        // clear its flag.
+        // Unlike the receive-all summary, this version does not show the friend-cap notice, but it
+        // still clears its flag.
+        recvPost_FriendPoint_Over = false;
         if (dic_Receive.Count <= 0)
             return;
 
