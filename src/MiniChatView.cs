@@ -137,7 +137,13 @@ public class MiniChatView : MonoBehaviour
 		}
 
 		if(bClear == true)
-			m_kTextList.Clear();	
+		{
+			// Keep the message currently on screen; it is removed when its display ends.
+			if(m_bShowing == true && m_kTextList.Count > 0)
+				m_kTextList.RemoveRange(1, m_kTextList.Count - 1);
+			else
+				m_kTextList.Clear();
+		}
 
 		m_kTextList.Add(text);
 	}
