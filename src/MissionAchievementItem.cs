@@ -24,6 +24,8 @@ public class MissionAchievementItem : MonoBehaviour
 	private UILabel m_labelMissionDescription;
 	// 미션 보상 아이콘
 	private UISprite m_spriteRewardIcon;		
+	// 미션 보상 아이콘의 기본 아틀라스
+	private UIAtlas m_atlasRewardDefault;
 	// 미션 보상 개수
 	private UILabel m_labelRewardCount;		
 
@@ -57,6 +59,8 @@ public class MissionAchievementItem : MonoBehaviour
 		m_transButtonGetReward				= GameUtil.FindChildRecursiveType<Transform>(this.transform, "Group_Reward/Button_GetReward");
 		m_sliderMissionProc					= GameUtil.FindChildRecursiveType<UISlider>(this.transform, "Group_Description/Slider_MissionProc");
 		m_labelMissionProc					= GameUtil.FindChildRecursiveType<UILabel>(this.transform, "Group_Description/Slider_MissionProc/Label_Progress");
+
+		m_atlasRewardDefault = m_spriteRewardIcon.atlas;
 
 		// 문자열 설정
 		SetLabelText();
@@ -119,6 +123,7 @@ public class MissionAchievementItem : MonoBehaviour
 
 			// Icon height is fixed at rewardIconHeight and width follows the sprite aspect; with
 			// aspect 1.5 the width is 75.
+			m_spriteRewardIcon.atlas = m_atlasRewardDefault;
 			GameUtil.SetUISprite(m_spriteRewardIcon, rewardSpriteName);
 			m_spriteRewardIcon.height = rewardIconHeight;
 			m_spriteRewardIcon.width = (int)(rewardIconHeight * GameUtil.GetSpriteAspectValue(m_spriteRewardIcon));
