@@ -38,6 +38,8 @@ public class MissionItem : MonoBehaviour
 	private UISlider m_sliderMissionProc;
 	// 미션 슬라이더 당성도 Label
 	private UILabel m_labelMissionProc;
+	// Atlas the reward icon had in the prefab
+	private UIAtlas m_atlasRewardDefault;
 
 
 
@@ -57,6 +59,8 @@ public class MissionItem : MonoBehaviour
 		m_transButtonGetReward				= GameUtil.FindChildRecursiveType<Transform>(this.transform, "Group_Reward/Button_GetReward");
 		m_sliderMissionProc					= GameUtil.FindChildRecursiveType<UISlider>(this.transform, "Group_Description/Slider_MissionProc");
 		m_labelMissionProc					= GameUtil.FindChildRecursiveType<UILabel>(this.transform, "Group_Description/Slider_MissionProc/Label_Progress");
+
+		m_atlasRewardDefault = m_spriteRewardIcon.atlas;
 
 		// 문자열 설정
 		SetLabelText();
@@ -119,6 +123,7 @@ public class MissionItem : MonoBehaviour
 
 			// Icon height is fixed and width follows the sprite aspect; with aspect 1.5 the width
 			// is 75.
+			m_spriteRewardIcon.atlas = m_atlasRewardDefault;
 			GameUtil.SetUISprite(m_spriteRewardIcon, rewardSpriteName);
 			m_spriteRewardIcon.height = rewardIconHeight;
 			m_spriteRewardIcon.width = (int)(rewardIconHeight * GameUtil.GetSpriteAspectValue(m_spriteRewardIcon));
