@@ -95,9 +95,12 @@ public class MissionQuestPanel : MonoBehaviour
         {
             SceneMain.instance.SetNewIconInMainButton();
         }
-        PanelTitle.HidePanelTitle();
+        if (instance == this)
+        {
+            PanelTitle.HidePanelTitle();
 
-        instance = null;
+            instance = null;
+        }
     }
 
     private void SetTutorial()
