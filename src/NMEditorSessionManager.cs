@@ -271,7 +271,16 @@ public class NMEditorSessionManager {
         // A null error covers transport only. The server's own result code is checked in
         // ProcessData.
         if (www.error == null) {
-            ProcessData(www.text, callback);
+            try {
+                ProcessData(www.text, callback);
+            } catch (Exception e) {
+                if (this.status == SessionStatus.SIGNING && callback != null) {
+                    NMResult r = new NMResult("FENRETOS_DOMAIN", 
+                            65538, e.Message);
+                    NMLog.Log("[NMEditorSessionManager] SignIn Fail (" + r + ")");
+                    callback(r);
+                }
+            }
         } else {
             if (callback != null && callback is SignInDelegate) {
                 NMResult r = new NMResult("FENRETOS_DOMAIN", 
@@ -283,8 +292,8 @@ public class NMEditorSessionManager {
     }
 
     /// <summary>
-    /// Nothing here catches a malformed body or a missing field, so such a response ends the
-    /// coroutine without calling back.
+    /// Nothing here catches a malformed body or a missing field; WaitForSignIn reports such a
+    /// response as a failure.
     /// </summary>
     void ProcessData(string jsonString, SignInDelegate callback) {
         JsonData jsonData = JsonMapper.ToObject(jsonString);        
