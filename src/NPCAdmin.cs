@@ -66,11 +66,11 @@ public class NPCAdmin : MonoBehaviour {
 
     #region Instance Management.
     void Awake() {
-        // A second copy destroys its own GameObject but still takes over the static instance
-        // below. From here on, instance points at a component whose object is about to be
-        // destroyed.
+        // A second copy destroys its own GameObject and stops here, leaving the static instance
+        // with the live screen.
         if (NPCAdmin.instance != null) {
             Destroy(this.gameObject);
+            return;
         }
         NPCAdmin.instance = this;
 
@@ -437,9 +437,11 @@ public class NPCAdmin : MonoBehaviour {
 
     void OnDestroy () {
         UICamera.genericEventHandler = m_kOldgenericEventHandler;
-        // This is cleared unconditionally, so destroying a duplicate copy also clears the live
-        // screen's reference.
-        NPCAdmin.instance = null;
+        // This is cleared only when this copy is the live screen, so destroying a duplicate
+        // keeps the live screen's reference.
+        if (NPCAdmin.instance == this) {
+            NPCAdmin.instance = null;
+        }
 
         m_kUpgradeEventData = null;
     }
