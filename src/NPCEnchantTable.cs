@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Character enhancement odds by ID: five stone-count and chance pairs per row.
@@ -44,20 +45,20 @@ public class NPCEnchantTable : CSVParser
         data.grade = Convert.ToUInt32(inputData[i++]);
        
         data.stonecount[0] = Convert.ToUInt32(inputData[i++]);
-        // Parsed with the current culture's number format.
-        data.chance[0] = Convert.ToSingle(inputData[i++]);
+        // Parsed with the invariant culture's number format.
+        data.chance[0] = Convert.ToSingle(inputData[i++], CultureInfo.InvariantCulture);
 
         data.stonecount[1] = Convert.ToUInt32(inputData[i++]);
-        data.chance[1] = Convert.ToSingle(inputData[i++]);
+        data.chance[1] = Convert.ToSingle(inputData[i++], CultureInfo.InvariantCulture);
 
         data.stonecount[2] = Convert.ToUInt32(inputData[i++]);
-        data.chance[2] = Convert.ToSingle(inputData[i++]);
+        data.chance[2] = Convert.ToSingle(inputData[i++], CultureInfo.InvariantCulture);
        
         data.stonecount[3] = Convert.ToUInt32(inputData[i++]);
-        data.chance[3] = Convert.ToSingle(inputData[i++]);
+        data.chance[3] = Convert.ToSingle(inputData[i++], CultureInfo.InvariantCulture);
         
         data.stonecount[4] = Convert.ToUInt32(inputData[i++]);
-        data.chance[4] = Convert.ToSingle(inputData[i++]);
+        data.chance[4] = Convert.ToSingle(inputData[i++], CultureInfo.InvariantCulture);
 
         npcEnchantDataMap.Add(data.id, data);
     }
