@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 // 추가컬럼 추가시 수정
 public class NPCPositionDataCommon
@@ -157,13 +158,13 @@ public class NPCPositionData
         /// </summary>
         public void parse(string[] inputData, int offset)
         {
-            // Convert.ToSingle uses the current culture, so a comma-decimal locale can misread
-            // values like 1.5.
-            HPRate = Convert.ToSingle(inputData[offset++]);
-            physicalAttackPointRate = Convert.ToSingle(inputData[offset++]);
-            physicalDefensePointRate = Convert.ToSingle(inputData[offset++]);
-            magicalAttackPointRate = Convert.ToSingle(inputData[offset++]);
-            magicalDefensePointRate = Convert.ToSingle(inputData[offset++]);
+            // Values are read with the invariant culture, so values like 1.5 parse the same
+            // on every locale.
+            HPRate = Convert.ToSingle(inputData[offset++], CultureInfo.InvariantCulture);
+            physicalAttackPointRate = Convert.ToSingle(inputData[offset++], CultureInfo.InvariantCulture);
+            physicalDefensePointRate = Convert.ToSingle(inputData[offset++], CultureInfo.InvariantCulture);
+            magicalAttackPointRate = Convert.ToSingle(inputData[offset++], CultureInfo.InvariantCulture);
+            magicalDefensePointRate = Convert.ToSingle(inputData[offset++], CultureInfo.InvariantCulture);
 
             ValueInterpolate(ref HPRate);
             ValueInterpolate(ref physicalAttackPointRate);
