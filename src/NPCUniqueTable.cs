@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -37,14 +38,14 @@ public class NPCUniqueTable : CSVParser
         npcUniqueData.iTableID = Convert.ToInt32(inputData[iCount++]);
         // Skips the localized text code column.
         iCount++;   // 다국어 코드        
-        npcUniqueData.fMoveSpeed = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fPropertyValue = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fTargetFindCycle = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fTargetFindRange = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fApproachRange = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fApproachRenewalTime = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fPushDamping = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fAttackRange = Convert.ToSingle(inputData[iCount++]);
+        npcUniqueData.fMoveSpeed = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fPropertyValue = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fTargetFindCycle = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fTargetFindRange = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fApproachRange = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fApproachRenewalTime = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fPushDamping = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fAttackRange = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
         npcUniqueData.ePropertyType = (PropertyType)Convert.ToInt32(inputData[iCount++]);
         npcUniqueData.eTroopClassType = (TroopClassType)Convert.ToInt32(inputData[iCount++]);
         npcUniqueData.iGroup = Convert.ToInt32(inputData[iCount++]);
@@ -54,9 +55,9 @@ public class NPCUniqueTable : CSVParser
         npcUniqueData.iMaxGrade = Convert.ToInt32(inputData[iCount++]);
 
         npcUniqueData.bPreemptiveAttack = Convert.ToInt32(inputData[iCount++]) == 0 ? false : true;
-        npcUniqueData.fAniMoveSpeed = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fRunAniMoveSpeed = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fMainSceneScale = Convert.ToSingle(inputData[iCount++]);
+        npcUniqueData.fAniMoveSpeed = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fRunAniMoveSpeed = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fMainSceneScale = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 
         int uniqueNameCode = Convert.ToInt32(inputData[iCount++]);
         // strAttackSpeed is filled from the name table by code, so the name table must be loaded
@@ -64,8 +65,8 @@ public class NPCUniqueTable : CSVParser
         npcUniqueData.strAttackSpeed = NameStringTable.GetNameString(uniqueNameCode);
         npcUniqueData.troopSetType = (TroopSetType)Convert.ToInt32(inputData[iCount++]);
         npcUniqueData.strBundleAddress = inputData[iCount++];
-        npcUniqueData.fViwerScale = Convert.ToSingle(inputData[iCount++]);
-        npcUniqueData.fViwerPartyScale = Convert.ToSingle(inputData[iCount++]);
+        npcUniqueData.fViwerScale = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcUniqueData.fViwerPartyScale = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
         // Two passive skill slots, each an ID followed by the grade that locks it.
         npcUniqueData.iPassiveSkill_ID[0] = Convert.ToInt32(inputData[iCount++]);
         npcUniqueData.iLockPassiveSkill_Grade[0] = Convert.ToInt32(inputData[iCount++]);
