@@ -667,6 +667,11 @@ public class NonTargetingBullet : MonoBehaviour {
             isReserveDestroyFlyEffect = true;
             flyEffectInst.TrySoftLanding();
         }
+        else if (flyEffectInst == null && isOverOfFlyTime <= 0.0f)
+        {
+            isDestroyFlyEffect = true;
+            SelfDestroy();
+        }
     }
 
     private float UpdatePosition()
@@ -1054,7 +1059,7 @@ public class NonTargetingBullet : MonoBehaviour {
         else if (isNextAttachPrj == false) { createChildBullet(); }
         
         if (damageEffectInst != null) { damageEffectInst.TrySoftLanding(); }
-        else {Destroy(damageEffectInst); }
+        else {Destroy(damageEffectInst); isDestroyDamageEffect = true; SelfDestroy(); }
 
         Collider collider = GetComponent<Collider>();
         if(collider)
