@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -35,14 +36,14 @@ public class NpcAbilityTable : CSVParser
         // Skips the localized text code column.
         iCount++;   // 다국어 코드        
         npcAbilityData.iCalculType = Convert.ToInt32(inputData[iCount++]);
-        npcAbilityData.fAttackPointPhysical = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fDefencePointPhysical = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fAttackPointMagical = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fDefencePointMagical = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fMaxHP = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fMaxMP = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fPropertyValue = Convert.ToSingle(inputData[iCount++]);
-        npcAbilityData.fCriticalProbability = Convert.ToSingle(inputData[iCount++]);
+        npcAbilityData.fAttackPointPhysical = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fDefencePointPhysical = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fAttackPointMagical = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fDefencePointMagical = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fMaxHP = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fMaxMP = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fPropertyValue = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+        npcAbilityData.fCriticalProbability = Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
         npcAbilityData.iMpRewardPoint = Convert.ToInt32(inputData[iCount++]);
         npcAbilityData.iSellGold = Convert.ToInt32(inputData[iCount++]);
         
