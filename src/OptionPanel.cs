@@ -1366,15 +1366,15 @@ public class OptionPanel : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The All bit is written first. The child bits are then copied from the current globals before
-	/// the EnableSetting calls below rewrite those globals.
+	/// The All bit is written first. The child bits are then copied from the current globals (NOTICE
+	/// from its toggle) before the EnableSetting calls below rewrite those globals.
 	/// </summary>
 	void SetAllAlram(bool isActive)
 	{
 		SetAllAlarmState((int)LocalAlarmData.All, isActive);
 		SetAllAlarmState((int)LocalAlarmData.GAME_ALARM, RecvGlobalValue.g_iOptionInviteRecvNoti.Equals(1));
 		SetAllAlarmState((int)LocalAlarmData.STAGE_END, RecvGlobalValue.g_iOptionStageEnd.Equals(1));
-		SetAllAlarmState((int)LocalAlarmData.NOTICE, RecvGlobalValue.g_iOptionPushReceiveBlack.Equals(1));
+		SetAllAlarmState((int)LocalAlarmData.NOTICE, Option_Notice.FindChild("Button_On").GetComponent<UIToggle>().value);
 		SetAllAlarmState((int)LocalAlarmData.NIGHT_PUSH, RecvGlobalValue.g_iOptionNightPush.Equals(1));
 
 		GameAlarmEnableSetting(isActive);
