@@ -1288,7 +1288,8 @@ public class PVPInfoPanel : MonoBehaviour
 		MyData.Rating_Grade = RecvGlobalValue.g_iPVPRating_Grade;
 		MyData.Level = GameUtil.GetLevel(GameFramework.Instance.PlayerKey.TableID);
 		CharKey charKey = GameFramework.Instance.FindSupplyCharList( RecvGlobalValue.g_iMainNpc );
-		MyData.delegateNpcTableID = charKey.TableID;
+		if (charKey != null)
+			MyData.delegateNpcTableID = charKey.TableID;
 
 		// Same class extraction as in PlayerRankingSet: (903000123 − 900000000) × 0.000001
 		// truncates to 3.
@@ -1719,7 +1720,7 @@ public class PVPInfoPanel : MonoBehaviour
 				DestroyImmediate(m_transPartyListGrid.GetChild(0).gameObject);
 			}
 
-			// The player card is created here and again in the loop below, since the player key is
+			// The player card is created here; the loop below skips the player key, which is
 			// also in npcList.
 			CreateCardInPartyList(GameFramework.Instance.PlayerKey);
 
@@ -1740,6 +1741,7 @@ public class PVPInfoPanel : MonoBehaviour
 			bool firstCharKeySet = false;		// 뜨면 계속 뜨니까 한번만. PlayerMan 이 대표 operate control target 이 되므로 자식 좌표의 영향도 커지므로 이렇게 리셋해준다.
 			for (int i = 0; i < npcList.Count; i++) {
                 if (!GameUtil.IsPartyEquipGroup(npcList[i].genericID)) continue;
+				if (npcList[i] == GameFramework.Instance.PlayerKey) continue;
 				CreateCardInPartyList(npcList[i]);
 
 				// The scroll position is reset once after the first card only, before the grid is
