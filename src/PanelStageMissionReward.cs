@@ -396,7 +396,7 @@ public class PanelStageMissionReward : MonoBehaviour {
     {
         // Passing true includes inactive sprites, so stars hidden on an earlier call are found
         // again.
-        var arr_sprite = parent.GetComponentsInChildren<UISprite>(true);
+        var arr_sprite = parent != null ? parent.GetComponentsInChildren<UISprite>(true) : null;
         if (arr_sprite != null && parent != null)
         {
             // Turn off every star, then turn on the first iGrade of them. iGrade must not be more
