@@ -23,11 +23,11 @@ public class PanelTitle : MonoBehaviour {
 
     void Awake()
     {
-        // A second copy destroys its GameObject but still takes over instance, so the newest Awake
-        // always wins.
+        // A second copy destroys its GameObject and leaves instance pointing at the existing one.
         if (instance != null)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         instance = this;
@@ -38,7 +38,8 @@ public class PanelTitle : MonoBehaviour {
 
     void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
     public static void ShowPanelTitle(PanelType type, bool isPrevTitle = false, BackFunc _func = null, int layer = -1)
@@ -188,11 +189,10 @@ public class PanelTitle : MonoBehaviour {
                 titleString = instance.label_title.text;
                 break;
 
-		// An unlisted type pops the stack and may re-show or hide the title, then the code below
-		// still runs with an empty titleString.
+		// An unlisted type pops the stack and may re-show or hide the title, then returns.
 		default:
 			HidePanelTitle();
-			break;
+			return;
         }
 
         instance.m_func = _func;
