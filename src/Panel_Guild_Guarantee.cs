@@ -80,7 +80,7 @@ public class Panel_GuildRewardBox : MonoBehaviour
 	void SettingGuildRewardBox()
 	{
 		// Every tab switch tears down all existing rows before rebuilding. Destroy is deferred to
-		// the end of the frame, so the old rows still count as children when Reposition runs
+		// the end of the frame, so the old rows are detached first to keep them out of Reposition
 		// below.
 		if(UIGrid.transform.childCount > 0)
 		{
@@ -88,6 +88,7 @@ public class Panel_GuildRewardBox : MonoBehaviour
 			for (int i = UIGrid.transform.childCount - 1; i >= 0; i--)
 			{
 				Destroy(UIGrid.transform.GetChild(i).gameObject);
+				UIGrid.transform.GetChild(i).parent = null;
 			}
 		}
 
