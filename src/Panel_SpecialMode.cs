@@ -66,16 +66,20 @@ public class Panel_SpecialMode : MonoBehaviour
 
     private void OnDestroy()
     {
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     void Awake()
     {
-        // Keeps a single live panel. The duplicate is destroyed, but the code below still runs,
-        // and instance ends up pointing at this object.
+        // Keeps a single live panel. The duplicate is destroyed and stops here, so instance keeps
+        // pointing at the live panel.
         if (instance != null)
         {
             DestroyImmediate(gameObject);
+            return;
         }
 
         instance = this;
