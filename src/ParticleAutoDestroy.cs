@@ -52,6 +52,8 @@ public class ParticleAutoDestroy : MonoBehaviour
             // disable 후 일정시간이 경과되면 파괴한다
             if (Time.time - startTime > timeOut)
                 Destroy(this.gameObject); // 이미 파괴된것들은 destory가 무시한다
+            else if (false == isDelayDestroy && true == isSmoothDestroy && startTime > 0f)
+                StartCoroutine(TrySoftLanding(timeOut - (Time.time - startTime)));
         }
     }
 
