@@ -77,10 +77,9 @@ public class ParticleSoftLandingDestroy : MonoBehaviour
 
             foreach (ParticleSystem particle in particles)
             {
-                // Same rule as the root system: empty or past duration means finished; the first
+                // Same rule as the root system: empty means finished; the first
                 // still-running child ends the scan.
-                isAllStop = isAllStop && (particle.particleCount <= 0
-                                        || particle.time >= particle.duration);
+                isAllStop = isAllStop && (particle.particleCount <= 0);
 
                 if (!isAllStop)
                     break;
