@@ -47,7 +47,7 @@ public class ParticleTweenColor : MonoBehaviour
                 if (null != mat.shader && mat.shader.name == "Mobile/Particles/Additive-Alpha-Multiple")
                 {
                     Color color = mat.color;
-                    if(turningPointTime > time)
+                    if(time > turningPointTime)
                     {
                         color.a = 1f - Mathf.Abs((time - turningPointTime) / increaseTime);
                     }
