@@ -484,8 +484,8 @@ public static class RecvGlobalValue
 
     public static void SetRecvLoginData(JSONObject jsonObject)
     {
-        // kUserObject is dereferenced unconditionally later on (guild_seq and the rest), so a
-        // missing "user" object throws there.
+        // The fields read from kUserObject later on (guild_seq and the rest) are skipped when the
+        // "user" object is missing.
         JSONObject kUserObject = jsonObject.GetObject("user");
         if(kUserObject != null)
         {
@@ -547,6 +547,8 @@ public static class RecvGlobalValue
         else
             g_iOptionOpenOption = 1;
 
+		if (kUserObject != null)
+		{
 		g_lMyGuildMemberData.MemberGuildSeq = (long)kUserObject.GetNumber("guild_seq");
 		g_lMyGuildMemberData.MemberJoinFlag = (int)kUserObject.GetNumber("guild_join");
 
@@ -565,15 +567,19 @@ public static class RecvGlobalValue
 		
 		//최초 진입 주인공
 		g_iMainNpc = (long)kUserObject.GetNumber("delegate_npc");
+		}
 	
         g_iReview_On = (int)jsonObject.GetNumber("review_on");
         g_iReview_Type = (int)jsonObject.GetNumber("review_type");
         g_iReview_Period = (int)jsonObject.GetNumber("review_period");
         g_iReview_Flag = (int)jsonObject.GetNumber("review_flag");
 
+        if (kUserObject != null)
+        {
         g_PVPInfo[(int)PVPInfo.Life] = (int)kUserObject.GetNumber("pvp_life");
 		// Unlike the other dates, this one has no empty check, so a missing or empty value throws.
 		g_tPVPLifeRegenTime = DateTime.Parse(kUserObject.GetString("last_pvp_life_date"));
+        }
         g_iDailyInviteCount = (int)jsonObject.GetNumber("invite_daily_cnt");
 
         if(jsonObject.ContainsKey("resultsend"))
@@ -600,10 +606,10 @@ public static class RecvGlobalValue
         if (jsonObject.ContainsKey("pester_cnt"))             g_pester_cnt = (int)jsonObject.GetNumber("pester_cnt");
         if (jsonObject.ContainsKey("pester_on"))             g_pester_on = (int)jsonObject.GetNumber("pester_on");
 
-        if (kUserObject.ContainsKey("attend_flag"))          g_attend_flag = (int)kUserObject.GetNumber("attend_flag");
-        if (kUserObject.ContainsKey("attend_cnt"))           g_attend_cnt =  (int)kUserObject.GetNumber("attend_cnt");
-        if (kUserObject.ContainsKey("new_attend_cnt"))       g_newAttend_cnt = (int)kUserObject.GetNumber("new_attend_cnt");
-        if (kUserObject.ContainsKey("guild_attend_cnt"))       g_guild_attend_cnt = (int)kUserObject.GetNumber("guild_attend_cnt");
+        if (kUserObject != null && kUserObject.ContainsKey("attend_flag"))          g_attend_flag = (int)kUserObject.GetNumber("attend_flag");
+        if (kUserObject != null && kUserObject.ContainsKey("attend_cnt"))           g_attend_cnt =  (int)kUserObject.GetNumber("attend_cnt");
+        if (kUserObject != null && kUserObject.ContainsKey("new_attend_cnt"))       g_newAttend_cnt = (int)kUserObject.GetNumber("new_attend_cnt");
+        if (kUserObject != null && kUserObject.ContainsKey("guild_attend_cnt"))       g_guild_attend_cnt = (int)kUserObject.GetNumber("guild_attend_cnt");
         if (jsonObject.ContainsKey("stage_fail_flag")) g_babyUser_flag = (long)jsonObject.GetNumber("stage_fail_flag");
         if (jsonObject.ContainsKey("stage_fail_max")) g_iNoviceGuideMaxCount = (int)jsonObject.GetNumber("stage_fail_max");
         if (jsonObject.ContainsKey("tutorial_flag")) 
