@@ -489,9 +489,9 @@ public class RecvSpcealDungeon
 
 			if (info.startTime < time && time < info.endTime)
 			{
-				// Only the day-of-month fields are subtracted; for example, an end on the 20th
+				// The calendar dates are subtracted; for example, an end on the 20th
 				// checked on the 17th gives 3.
-				return info.endTime.Day - time.Day;
+				return (info.endTime.Date - time.Date).Days;
 			}
 
 			// The stage is listed, but the current time is outside its window.
