@@ -350,7 +350,7 @@ public class SceneCharSelect : MonoBehaviour
 			}
 			
 			RecvGlobalValue.g_iSelectClass = selectedCharIndex + 1;
-			// m_bSendPacket is never reset, so only one create request goes out per scene.
+			// m_bSendPacket blocks another create request until the response to this one arrives.
 			if(m_bSendPacket == false && isCreateMode)
 			{
 				DataLoadingIcon.ShowLoadingIcon(true, -100);
@@ -401,6 +401,7 @@ public class SceneCharSelect : MonoBehaviour
 	private void Recv_Packet_CharCreate(string packet)
 	{
 		DataLoadingIcon.ShowLoadingIcon(false, -100);
+		m_bSendPacket = false;
 		
 		Debug.Log(packet);
 
