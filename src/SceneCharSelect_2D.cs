@@ -313,7 +313,7 @@ public class SceneCharSelect_2D : MonoBehaviour
 		RecvGlobalValue.g_iSelectClass = m_iSelectedCharIndex + 1;
 
 		// m_bSendPacket blocks a second create request while one is still in flight. It is cleared
-		// only by the fail callback.
+		// when the reply or the fail callback arrives.
 		if (m_bSendPacket == false) {
 			if (m_isCreateMode) {
 				DataLoadingIcon.ShowLoadingIcon(true, -100);
@@ -441,6 +441,7 @@ public class SceneCharSelect_2D : MonoBehaviour
 
 	void Recv_Packet_CharCreate(string packet) {
         DataLoadingIcon.ShowLoadingIcon(false, -100);
+        m_bSendPacket = false;
         Debug.Log(packet);
 
         if (packet.Length > 0) {
