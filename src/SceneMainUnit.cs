@@ -266,6 +266,7 @@ public class SceneMainUnit
         }
         // Cancels any pending move so Update stops touching the destroyed transforms.
         _vNextTargetPos = Vector3.zero;
+        _iMotion = 0;
     }
     private void DoOnlyFX( string strFXName )
     {
