@@ -466,8 +466,8 @@ public class SceneShop : MonoBehaviour {
 		float cellWidth = gachaGrid.cellWidth;
 		// The scroll view is disabled even when no move is needed, so the tutorial highlight
 		// cannot drift.
-		if (idx*cellWidth > panel.baseClipRegion.w) {
-			int moveWidth = (int) (((idx * cellWidth) - panel.baseClipRegion.w) / cellWidth);
+		if (idx*cellWidth > panel.baseClipRegion.z) {
+			int moveWidth = (int) (((idx * cellWidth) - panel.baseClipRegion.z) / cellWidth);
 			Vector3 scrollMove = new Vector3(-(cellWidth*moveWidth),0,0);
 			scrollView.MoveRelative(scrollMove);
 		}
