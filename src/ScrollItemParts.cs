@@ -50,8 +50,8 @@ public class ScrollItemParts : MonoBehaviour
 		if(col == null)
 			return true;
 
-		float panelTop		= uiPanel.baseClipRegion.y + uiPanel.baseClipRegion.w*0.5f;
-		float panelBottom	= uiPanel.baseClipRegion.y - uiPanel.baseClipRegion.w*0.5f;
+		float panelTop		= uiPanel.baseClipRegion.y + uiPanel.clipOffset.y + uiPanel.baseClipRegion.w*0.5f;
+		float panelBottom	= uiPanel.baseClipRegion.y + uiPanel.clipOffset.y - uiPanel.baseClipRegion.w*0.5f;
 		// The item is padded by the full clip height above and below, so it stays active up to one
 		// clip height beyond the edge. For example, with a clip centered at y 0 and height 400, an
 		// item stays active from y -600 up to 600.
