@@ -152,12 +152,13 @@ public class ScrollViewChar : MonoBehaviour
         m_transEquipModeSlotGroup.gameObject.SetActive(false);
         m_kEquipTarget = null;
 
-        // The list is not cleared, so cards added by earlier calls get the effect turned off again
-        // on each call.
+        // The list is cleared after the effects are turned off; cards already destroyed are skipped.
         for (int i = 0; i < m_listSelectEquipModeNpcCard.Count; ++i)
         {
-            m_listSelectEquipModeNpcCard[i].ShowSelectEffect(false);
+            if (m_listSelectEquipModeNpcCard[i] != null)
+                m_listSelectEquipModeNpcCard[i].ShowSelectEffect(false);
         }
+        m_listSelectEquipModeNpcCard.Clear();
     }
    
    private void OnButtonNpcSlotIcon(GameObject obj)
