@@ -248,8 +248,8 @@ public class ScrollViewCharInven : MonoBehaviour
 				float miny = panel.baseClipRegion.y - panel.baseClipRegion.w*0.5f + panel.clipOffset.y;
 				
 				// bottom-left corner and top-right corner to normalized world coordinates
-				Vector3 worldRectMin = cam.WorldToViewportPoint( panel.transform.TransformPoint( new Vector3(minx, maxy, 0) ) );
-				Vector3 worldRectMax = cam.WorldToViewportPoint( panel.transform.TransformPoint( new Vector3(maxx, miny, 0) ) );
+				Vector3 worldRectMin = cam.WorldToViewportPoint( panel.transform.TransformPoint( new Vector3(minx, miny, 0) ) );
+				Vector3 worldRectMax = cam.WorldToViewportPoint( panel.transform.TransformPoint( new Vector3(maxx, maxy, 0) ) );
 				
 				Renderer[] renderers = GetComponentsInChildren<Renderer>();
 				foreach(Renderer ren in renderers)
@@ -379,15 +379,15 @@ public class ScrollViewCharInven : MonoBehaviour
 		UIScrollView scrollView = (UIScrollView)transform.GetComponent<UIScrollView>();
 		UIGrid uiGrid = transform.Find("Grid").GetComponent<UIGrid>();
 		
-		// The target's row, plus 2 as a margin. The comparison uses baseClipRegion.z, the clip
-		// width.
+		// The target's row, plus 2 as a margin. The comparison uses baseClipRegion.w, the clip
+		// height.
 		int row = uiGrid.GetIndex(target)/uiGrid.maxPerLine + 2;
 		float cellHeight = uiGrid.cellHeight;
-		if(row*cellHeight > panel.baseClipRegion.z)
+		if(row*cellHeight > panel.baseClipRegion.w)
 		{
-			// Moves whole rows. With row 5, cellHeight 100 and z 300: (500-300)/100 + 1 = 3 rows,
+			// Moves whole rows. With row 5, cellHeight 100 and w 300: (500-300)/100 + 1 = 3 rows,
 			// 300 units.
-			int movey = (int)((row*cellHeight - panel.baseClipRegion.z)/cellHeight) + 1;
+			int movey = (int)((row*cellHeight - panel.baseClipRegion.w)/cellHeight) + 1;
 			Vector3 v= new Vector3(0, cellHeight*movey, 0);
 			scrollView.MoveRelative( v);
 		}
