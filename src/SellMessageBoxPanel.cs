@@ -15,6 +15,8 @@ public class SellMessageBoxPanel : MonoBehaviour {
 
 	UISprite m_spriteItemListBackground;
 	UIGrid m_gridItemList;
+	int m_iBaseBackgroundWidth;
+	int m_iBaseBackgroundHeight;
 
 	OkButtonCallbackFun onClickOK;
 	OkButtonCallbackFun onClickCancel;
@@ -29,6 +31,8 @@ public class SellMessageBoxPanel : MonoBehaviour {
 		Label_Sell = content.Find ("Label_Sell").GetComponent<UILabel> ();
 
 		m_spriteItemListBackground = GameUtil.FindChildRecursiveType<UISprite> (content, "Sprite_Background");
+		m_iBaseBackgroundWidth = m_spriteItemListBackground.width;
+		m_iBaseBackgroundHeight = m_spriteItemListBackground.height;
 		m_gridItemList =GameUtil.FindChildRecursiveType<UIGrid>(transform, "Group_ItemList");
 
 		// 문자열 설정
@@ -58,8 +62,10 @@ public class SellMessageBoxPanel : MonoBehaviour {
 		
 		this.gameObject.SetActive(true);
 		
-		// The background grows wider past 4 cards and taller past 5; the sizes add on every call
-		// and are never reset.
+		// The background grows wider past 4 cards and taller past 5; the sizes start from the
+		// original size on every call.
+		m_spriteItemListBackground.width  = m_iBaseBackgroundWidth;
+		m_spriteItemListBackground.height = m_iBaseBackgroundHeight;
 		if( itemKeyList.Count > 4 ) {
 			
 			m_spriteItemListBackground.width  += 150;
