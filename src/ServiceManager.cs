@@ -789,7 +789,14 @@ public class ServiceManager : UnityEngine.MonoBehaviour
 		if(response != null && response.DataAsText != null)
 		{
 			Debug.Log ("Download CDN File!");
-			LoadCDNString(response.DataAsText);
+			try
+			{
+				LoadCDNString(response.DataAsText);
+			}
+			catch(Exception e)
+			{
+				Debug.Log ("Parse Fail : CDN File " + e.Message);
+			}
 		}
 		else
 		{
@@ -815,7 +822,14 @@ public class ServiceManager : UnityEngine.MonoBehaviour
 		// Any WWW error skips parsing but still runs the callback below.
 		if(wwwCDN.error == null)
 		{
-			LoadCDNString(wwwCDN.text);
+			try
+			{
+				LoadCDNString(wwwCDN.text);
+			}
+			catch(Exception e)
+			{
+				Debug.Log ("Parse Fail : CDN File " + e.Message);
+			}
 		}
 
 		// CND JOB
