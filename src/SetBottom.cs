@@ -42,7 +42,7 @@ public class SetBottom : MonoBehaviour
 		/// </summary>
 		private int[] hasGuildTabIndex = new int[7]{2,0,1,3,4,5,6}; // 초기 설정을 위해... 정해진 오브젝트 위치
 		
-		void Awake()	{	SetLabelString();	}
+		void Awake()	{	SetLabelString();	SetFirst();	}
 		
 		/// <summary>
 		/// Runs only once because of LoadOk. TabObject order must match the GuildTab values, since
@@ -83,6 +83,8 @@ public class SetBottom : MonoBehaviour
 		
 		public void SetButton()
 		{
+			SetFirst();
+			
 			if(!GuildMainPanel.instance.IsVisitGuild)
 			{
 				GameUtil.SetActive(Group_Tab.gameObject, true);
