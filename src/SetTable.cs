@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class SetTable : CSVParser
@@ -74,13 +75,13 @@ public class SetTable : CSVParser
 		SetData.Effect		effect	= new SetData.Effect();
 		
 		// Rates are parsed as float; property value and skill ids stay integral.
-		effect.attackPointPhysicalRate	=  Convert.ToSingle( inputData[prefix++]);
-		effect.attackPointMagicalRate	=  Convert.ToSingle( inputData[prefix++]);
-		effect.defensePointPhysicalRate	=  Convert.ToSingle( inputData[prefix++]);
-		effect.defensePointMagicalRate	=  Convert.ToSingle( inputData[prefix++]);
-		effect.hpRate					=  Convert.ToSingle( inputData[prefix++]);
-		effect.mpRate					=  Convert.ToSingle( inputData[prefix++]);
-		effect.moveSpeedAdd				=  Convert.ToSingle( inputData[prefix++]);
+		effect.attackPointPhysicalRate	=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
+		effect.attackPointMagicalRate	=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
+		effect.defensePointPhysicalRate	=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
+		effect.defensePointMagicalRate	=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
+		effect.hpRate					=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
+		effect.mpRate					=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
+		effect.moveSpeedAdd				=  Convert.ToSingle( inputData[prefix++], CultureInfo.InvariantCulture);
 		effect.propertyType				= (PropertyType)Convert.ToInt32( inputData[prefix++]);
 		effect.propertyValue			=  Convert.ToInt32( inputData[prefix++]);
 		effect.skillIDs					= new uint[2];
