@@ -65,6 +65,7 @@ public class ShopItem : MonoBehaviour
     RecvEventData m_kShopEvent;
     [System.NonSerialized]
     public RecvFreeCash m_kFreeCash;
+    Coroutine m_kFreeCashTimer;
 
     Transform Button_GachaList;
     public GachaListPanel m_PanelGachaList;
@@ -329,9 +330,9 @@ public class ShopItem : MonoBehaviour
         if(kData.strMessage.Length > 0)
         {
             GroupBonusInfo.SetActive(true);
-            // Every letter n in the table message is replaced, not only line-break markers, so
-            // plain words containing n are altered too.
-            string str = kData.strMessage.Replace("n", "\\n");
+            // Real line breaks in the table message are turned into markers that GetLineFeed
+            // converts back.
+            string str = kData.strMessage.Replace("\n", "\\n");
             str = str;
             if(eventString.Length > 0) { eventString = "\\n" + eventString; }
             str += eventString;
@@ -362,15 +363,15 @@ public class ShopItem : MonoBehaviour
         }
         // 무료 뽑기
         m_kFreeCash = null;
-        // Same enumerator caveat as the event timer above.
-        StopCoroutine(FreeCashTimer());
+        // The running timer is stopped through its stored handle.
+        if (m_kFreeCashTimer != null) { StopCoroutine(m_kFreeCashTimer); m_kFreeCashTimer = null; }
         if(SceneShop.instance != null)
         {
             string spriteName = "BgSlot";
             if(SceneShop.instance.m_dicFreeCash.ContainsKey(shopTableID))
             {
                 m_kFreeCash = SceneShop.instance.m_dicFreeCash[shopTableID];
-                StartCoroutine(FreeCashTimer());
+                m_kFreeCashTimer = StartCoroutine(FreeCashTimer());
             }
             else
             {

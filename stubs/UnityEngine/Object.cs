@@ -236,6 +236,7 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_method == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_routine == routine); }
+		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
 		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time); }
