@@ -321,7 +321,7 @@ public class SingleIconMsgBox : MonoBehaviour
 	bool IsIconOverSize(UISprite sprite)
 	{	
 		UISpriteData sprite1		= sprite.GetAtlasSprite();
-		if( sprite1.width > m_ibaseWidht || sprite1.height > m_ibaseHeight )
+		if( sprite1 != null && ( sprite1.width > m_ibaseWidht || sprite1.height > m_ibaseHeight ) )
  		{
  			return true;
 		}
