@@ -327,7 +327,9 @@ public class SkillButtonNPC : MonoBehaviour {
 			}
 		}
 		
-		goActiveToggledEffect.SetActive(isActive);
+		if (goActiveToggledEffect != null) {
+			goActiveToggledEffect.SetActive(isActive);
+		}
 	}
 
 	public Vector3 GetSpriteScale()
