@@ -28,7 +28,7 @@ public class SkillFocusEntityInfo
             entity.EffectResume();
         }
 
-        // Set last; OnDefocus reads focusOwner, so calling it before OnFocus throws.
+        // Set last; OnDefocus reads focusOwner, so calling it before OnFocus reverts no colours.
         focusOwner = target;
     }
 
@@ -47,6 +47,8 @@ public class SkillFocusEntityInfo
             }
         }
         targetsLayer.Clear();
+
+        if (focusOwner == null) return;
 
         Entity entity = focusOwner.GetComponent<Entity>();
         // When isHolding is true, the owner is paused again after leaving focus.
