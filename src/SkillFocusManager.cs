@@ -179,10 +179,9 @@ public class SkillFocusManager : MonoBehaviour
 		
 		if(GameManager.instance)
 		{
-			// Saves the speed only on the first focus, so nested focus does not record an
-			// already-slowed speed. It is never reset, so later sessions keep the first saved
-			// value.
-			if(prevTimeScale <= 0)
+			// Saves the speed only on the first focus of a session, so nested focus does not
+			// record an already-slowed speed.
+			if(pushFocusObjs.Count <= 0)
 			{
 				prevTimeScale = GameManager.instance.GameTimeSpeed;
 			}
@@ -297,7 +296,7 @@ public class SkillFocusManager : MonoBehaviour
 		
 		foreach(SkillFocusEntityInfo info in pushFocusObjs)
 		{
-			Entity entity = info.focusOwner.GetComponent<Entity>();
+			Entity entity = info.focusOwner ? info.focusOwner.GetComponent<Entity>() : null;
 			if(entity)
 			{
 				entity.AnimationResume();
@@ -428,13 +427,17 @@ public class SkillFocusManager : MonoBehaviour
 			TargetAttachCamera.kInst.SkillFocusObject = null;
 		}
 		
+		foreach(SkillFocusEntityInfo info in pushFocusObjs)
+		{
+			info.OnDefocus(false);
+		}
 		pushFocusObjs.Clear();
 		isFocusing = false;
 		
 		
 		// 그려주는 트윈이 최우선, 다른 작업들은 그 다음
-		// 효과가 target이 null이 아니면 그리는 트윈이니까
-		if(target != null && enabled)
+		// The fade-out runs on every full reset while enabled.
+		if(enabled)
 		{
 			StartCoroutine(TweenAlpha(defocusTime, toAlphaSetting, 0));
 		}
