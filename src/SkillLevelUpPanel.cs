@@ -124,12 +124,12 @@ public class SkillLevelUpPanel : MonoBehaviour
             m_currCharkey = NPCAdmin.reservedTargetKey;
         }
 
-        // The panel is only filled while a reserved target exists; a reserved tutorial character
+        // The panel is filled whenever a character is known; a reserved tutorial character
         // replaces any other shown character and resets the selection to slot 0.
-        if (NPCAdmin.reservedTargetKey != null && m_currCharkey != null)
+        if (m_currCharkey != null)
         {
             // 튜토리얼에 쓰일 캐릭터가 호출되었을 때, 다른 캐릭터가 보여지고 있을 때, 쓰일 캐릭터를 보여준다.
-            if (m_currCharkey.genericID != NPCAdmin.reservedTargetKey.genericID)
+            if (NPCAdmin.reservedTargetKey != null && m_currCharkey.genericID != NPCAdmin.reservedTargetKey.genericID)
             {
                 m_currCharkey = NPCAdmin.reservedTargetKey;
                 m_iCurrSkillIndex = 0;
