@@ -263,7 +263,7 @@ public class SkillTarget : SkillTargetField
                     // A self pivot excludes the finder and aims along the finder's facing.
                     // Otherwise the direction is taken toward the pivot.
                     Entity		exEntity		= ref_pivotEntity == finder ? finder : null;
-                    Vector3		forward			= ref_pivotEntity == finder ? finder.transform.forward : (ref_pivotEntity.transform.position - finder.transform.forward).normalized;
+                    Vector3		forward			= ref_pivotEntity == finder ? finder.transform.forward : (ref_pivotEntity.transform.position - finder.transform.position).normalized;
                     
                     switch(type)
                     {
