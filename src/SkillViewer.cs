@@ -25,6 +25,8 @@ public class SkillViewer : MonoBehaviour
 		partsItemKeyList					= new List<ItemKey>();
 		foreach ( int partsItemTableID in partsItemTableIDList )
 		{
+			if ( GameFramework.Instance == null )
+				break;
 			ItemKey partsItemKey			= GameFramework.Instance.AddsupplyPartsList(partsItemTableID);
 			// A negative genericID marks a key that was not added, so it is skipped.
 			if ( partsItemKey.genericID < 0 )
@@ -42,7 +44,7 @@ public class SkillViewer : MonoBehaviour
 		string[] prefabPaths				= Directory.GetFiles(Application.dataPath + "/Resources/Prefeb/Unit", "*.prefab", SearchOption.AllDirectories);
 		foreach ( string prefabPath in prefabPaths )
 		{
-			string directoryName			= Path.GetDirectoryName(prefabPath).Replace(Application.dataPath + "/Resources/", string.Empty).Replace("\\", "/");
+			string directoryName			= Path.GetDirectoryName(prefabPath).Replace("\\", "/").Replace(Application.dataPath.Replace("\\", "/") + "/Resources/", string.Empty);
 			string fileName					= Path.GetFileName(prefabPath).Replace(".prefab", string.Empty);
 			
 			CharacterInfo characterInfo		= new CharacterInfo();
