@@ -39,6 +39,7 @@ public class SlotIcon : MonoBehaviour
 		tooltipEventReceiver = null;
 		mainTooltipInfo = null;
 		subTooltipInfo = null;
+		tooltipType = Tooltip.Type.Default;
 		flipHorizontal = false;
 	}
 
