@@ -184,7 +184,7 @@ public class SmartPopup_Set : MonoBehaviour
 
                 CashShopData kCurShopData = null;
                 if (GameFramework.Instance._CashShopTable.GetData((uint)m_aiShopIDs[i], out kCurShopData) == false)
-                    return;
+                    break;
                 if (kCurShopData.android.Length > 0)
                 {
                     // 리소스 받기 준비 2014-04-14
