@@ -168,12 +168,15 @@ public class SmartPopup_TitleSet : MonoBehaviour
 
         //----- 1) 보유세트 다운 -------------------------------------------------------
         string[] pstrArray;
-        // With an empty inappset nothing loads and the timeout timer is never started, so the
-        // popup stays transparent.
+        // With an empty inappset nothing loads; only the timeout timer is started, which closes
+        // the popup.
         if (DynamicUIManager.m_shopData.inappset.Length > 0)
             pstrArray = DynamicUIManager.m_shopData.inappset.Split(';');
         else
+        {
+            StartCoroutine(LoadPPLPicTimer());
             return;
+        }
         for (int i = 0; i < pstrArray.Length; i++)
         {
             if (pstrArray[i].Length > 0)
@@ -184,7 +187,10 @@ public class SmartPopup_TitleSet : MonoBehaviour
 
                 CashShopData kCurShopData = null;
                 if (GameFramework.Instance._CashShopTable.GetData((uint)m_aiShopIDs[i], out kCurShopData) == false)
+                {
+                    StartCoroutine(LoadPPLPicTimer());
                     return;
+                }
                 if (kCurShopData.android.Length > 0)
                 {
                     // 리소스 받기 준비 2014-04-14
