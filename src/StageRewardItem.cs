@@ -61,7 +61,10 @@ public class StageRewardItem : MonoBehaviour
 						rewardName = accData.Name;
 					}
 					else
+					{
 						DestroyImmediate(this.gameObject);
+						return;
+					}
 					break;
 			}
 
