@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class SwitchEquipment : MonoBehaviour
 {
     private GameObject _ObjParts;
+    private List<GameObject> _ObjPartsList = new List<GameObject>();
     private GameObject _ObjWeapon_R;
     private GameObject _ObjWeapon_L;
     private GameObject _ObjWing;
@@ -169,7 +170,9 @@ public class SwitchEquipment : MonoBehaviour
 
     private void DetachArmor()
     {
-        Destroy(_ObjParts);
+        foreach (GameObject part in _ObjPartsList)
+            Destroy(part);
+        _ObjPartsList.Clear();
         _ObjParts = null;
     }
 
@@ -180,9 +183,10 @@ public class SwitchEquipment : MonoBehaviour
     /// </summary>
     private void ProcessBonedObject(SkinnedMeshRenderer ThisRenderer)
     {
-        // _ObjParts keeps only the last renderer built, so with several skinned meshes in one
-        // armour prefab, DetachArmor removes only that last one.
+        // _ObjParts keeps only the last renderer built, while _ObjPartsList keeps every one, so
+        // DetachArmor removes all skinned meshes of an armour prefab.
         _ObjParts = new GameObject(ThisRenderer.gameObject.name);
+        _ObjPartsList.Add(_ObjParts);
         _ObjParts.transform.parent = this.transform;
         _ObjParts.layer = this.gameObject.layer;
 
