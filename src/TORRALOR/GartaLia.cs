@@ -131,9 +131,10 @@ namespace TORRALOR
 		//////////////////////////////////////////////////////////////////////////
 		public CSecureInt(CSecureInt sInt)
 		{
-			// The copy takes the same handle as the source instead of allocating a new one, so
-			// both objects refer to one stored value.
-			this.m_handle = sInt.m_handle;
+			// The copy allocates its own handle and stores the source's current value, so the
+			// two objects hold separate stored values.
+			this.m_handle = CSecureVar.ctsvar(CONST_VARIABLE_INT);
+			set(sInt.get());
 		}
 		//////////////////////////////////////////////////////////////////////////
 		~CSecureInt()
