@@ -87,12 +87,12 @@ public class TalkBox : MonoBehaviour
 
         if( m_IsAnimate != true )
         {
-            m_kBG.transform.localScale = vScale;
+            m_kBG.SetDimensions( (int)vScale.x, (int)vScale.y );
         }
         else
         {
             m_kLabel.text = string.Empty;
-            m_kBG.transform.localScale = Vector2.zero;
+            m_kBG.SetDimensions( 0, 0 );
             m_vAniScale = vScale;
 
             // Growth speed is multiplied by this factor each frame, and it never drops below 1.
@@ -179,7 +179,7 @@ public class TalkBox : MonoBehaviour
 
             if( m_IsAnimate != true )
             {
-                m_kBG.transform.localScale = vScale;
+                m_kBG.SetDimensions( (int)vScale.x, (int)vScale.y );
 
                 if( m_kFace != null )
                 {
@@ -204,7 +204,7 @@ public class TalkBox : MonoBehaviour
                 m_iIndex = 0;
                 m_bPause = true;
                 m_kLabel.text = string.Empty;
-                m_kBG.transform.localScale = Vector2.zero;
+                m_kBG.SetDimensions( 0, 0 );
                 m_vAniScale = vScale;
 
                 m_fScaleFactor = vScale.x / 400.0f;
@@ -233,7 +233,7 @@ public class TalkBox : MonoBehaviour
                 m_fAniTime += Time.deltaTime;
             else
             {
-                Vector2 vScale = m_kBG.transform.localScale;
+                Vector2 vScale = new Vector2( (float)m_kBG.width, (float)m_kBG.height );
                 if( m_BoxAniSpeed > 0.0f )
                 {
                     vScale.x += ( Time.smoothDeltaTime * m_BoxAniSpeed );
