@@ -161,7 +161,19 @@ public class TargetAttachCamera : MonoBehaviour
 		}
 		set
 		{
-			getPitch.SetCurrent(value);
+			switch (eGameMode_)
+			{
+				case eGAMEMODE.Dungeon:
+				case eGAMEMODE.Intro:
+					pitchForDungeon.SetCurrent(value);
+					break;
+				case eGAMEMODE.Wave:
+					pitchForWave.SetCurrent(value);
+					break;
+				default:
+					pitchForOther.SetCurrent(value);
+					break;
+			}
 		}
 	}
 
@@ -331,6 +343,8 @@ public class TargetAttachCamera : MonoBehaviour
 	public void setGameMode(eGAMEMODE eGameMode)
 	{
 		eGameMode_ = eGameMode;
+		zoomRange = MaxZoom - m_fMinZoom;
+		pitchRange = MaxPitch - MinPitch;
 		// bgAsset is set in Start, so this must not be called before Start has run.
 		SetEnvironmentFromFog(bgAsset.fogNear, bgAsset.fogFar);
 	}
@@ -359,8 +373,8 @@ public class TargetAttachCamera : MonoBehaviour
 			}
 		}
 
-		// The ranges are taken once here from the game mode current at Start, so a later
-		// setGameMode does not rescale ZoomRate or the pitch.
+		// The ranges are taken here from the game mode current at Start, and setGameMode
+		// recomputes them for the new mode.
 		zoomRange = MaxZoom - m_fMinZoom;
 		pitchRange = MaxPitch - MinPitch;
 
