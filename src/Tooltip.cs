@@ -127,11 +127,12 @@ public class Tooltip : MonoBehaviour {
 				{
 					subTooltipItem.Show( subTooltipInfo );
 
-					Vector3 tempVec = mainTooltipItem.transform.localPosition;
-					// Only x is moved so the main popup slides aside to make room for the sub
-					// popup; y and z keep the prefab position.
+					TooltipItem movedTooltipItem = flipHorizontal == false ? mainTooltipItem : subTooltipItem;
+					Vector3 tempVec = movedTooltipItem.transform.localPosition;
+					// Only x is moved so the popup at the main position slides aside to make room for
+					// the other popup; y and z keep the prefab position.
 					tempVec.x = MAIN_TOOLTIP_MOVE_VALUE;
-					mainTooltipItem.transform.localPosition = tempVec;
+					movedTooltipItem.transform.localPosition = tempVec;
 				}
 			}
 		}
