@@ -51,6 +51,7 @@ public class TooltipItem : MonoBehaviour
     Transform content2Group;
     Transform m_transContent2Group_Option;
     Transform content0LabelGrid;
+    Vector3 content0LabelGridPosition;
 
     List<UISprite> optionSprites;
     List<UILabel> optionLabels;
@@ -134,6 +135,7 @@ public class TooltipItem : MonoBehaviour
         }
 
         content0LabelGrid = group1.Find("Grid_Label");
+        content0LabelGridPosition = content0LabelGrid.localPosition;
         contentLabels = new Dictionary<int, UILabel>();
         for (int i = 0; i < content0LabelGrid.childCount; ++i)
         {
@@ -264,6 +266,8 @@ public class TooltipItem : MonoBehaviour
 
         content2Group.gameObject.SetActive(false);
 
+        content0LabelGrid.localPosition = content0LabelGridPosition;
+
         foreach (var optionSprite in optionSprites)
         {
             optionSprite.transform.parent.gameObject.SetActive(false);
@@ -356,7 +360,7 @@ public class TooltipItem : MonoBehaviour
 
         if (tooltipInfo.classIconSpriteInfo != null)
         {
-            this.classIconSprite.gameObject.SetActive(false);
+            this.classIconSprite.gameObject.SetActive(true);
             this.classIconSprite.spriteName = tooltipInfo.classIconSpriteInfo.spriteName;
         }
 
