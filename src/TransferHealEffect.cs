@@ -104,6 +104,7 @@ public class TransferHealEffect : MonoBehaviour {
 					// effect
 					if(target.gameObject.activeSelf) {
 						Transform effect = ObjectManager.instance.CreateParticle(healEffect, target.CalculateHitPosition(healEffectPosIdx), target.transform.rotation, null, true);
+						if (effect != null) {
 						ParticleAutoDestroy pad = effect.GetComponent<ParticleAutoDestroy>();
 						if (pad != null) {
 							pad.isSmoothDestroy = false;
@@ -120,6 +121,7 @@ public class TransferHealEffect : MonoBehaviour {
 						DestroySender ds = effect.gameObject.AddComponent<DestroySender>();
 						if(ds){
 							ds.AddCaller(target.RemoveEffect);
+						}
 						}
 						// HP 회복
 						target.RecoverHP(recoverHp, healer, true);
