@@ -492,8 +492,8 @@ public class TreasureBoxPanel : MonoBehaviour
 
     /// <summary>
     /// Fills in and shows an NPC card for NPC rewards. If the NPC or its unique data is missing it
-    /// stops early, and the logs and icon fields then keep their earlier values. Nothing calls this
-    /// in the shown code, since ShowGetItemEffect only branches on Item and everything else.
+    /// stops early, and the logs and icon fields then keep their earlier values. ShowGetItemEffect
+    /// calls this when the reward is flagged as an NPC reward.
     /// </summary>
     private IEnumerator rewardSetNpcAndLottery(TreasureRewardInfo info)
     {
@@ -824,6 +824,11 @@ public class TreasureBoxPanel : MonoBehaviour
         // Default count for the log. rewardSetItem overwrites it with 1 for items it finds, so
         // currency rewards log their amount here.
         itemCntLog = info.typeValue;
+        if (info.isNpcReward)
+        {
+            yield return StartCoroutine(rewardSetNpcAndLottery(info));
+        }
+        else
         switch (info.type)
         {
             case CashUseType.Item:
