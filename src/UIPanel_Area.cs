@@ -64,6 +64,7 @@ public class UIPanel_Area : MonoBehaviour {
 
 	private GameObject m_objectCoinResetTimer;
 	private UILabel m_labelSpecialDungeonTimer;
+	private Coroutine m_coSpecialDungeonTimer;
 
 	private List< Transform > dungeonIcon = new List< Transform > ();
 
@@ -160,7 +161,11 @@ public class UIPanel_Area : MonoBehaviour {
 			PanelTitle.ShowPanelTitle(PanelType.DungeonArea, false, DungeonMapPanel.instance.returnSpecialDungeonThemaListPopup);
 		}
 
-		StopCoroutine("SpecialDungeonTimer");
+		if( m_coSpecialDungeonTimer != null )
+		{
+			StopCoroutine( m_coSpecialDungeonTimer );
+			m_coSpecialDungeonTimer = null;
+		}
 		RecvGlobalValue.g_RecvSpcealDungeon.SetSpecialStage();
 
 		SelectTheme = ThemeIndex;
@@ -610,7 +615,7 @@ public class UIPanel_Area : MonoBehaviour {
 		
 		if( specialThemaEndTime.Year > 1970 )
 		{
-			StartCoroutine( SpecialDungeonTimer( specialThemaEndTime, ShowSpecialCoin ) );
+			m_coSpecialDungeonTimer = StartCoroutine( SpecialDungeonTimer( specialThemaEndTime, ShowSpecialCoin ) );
 		}
 		
 		m_labelDifficulty.text = stageDifficultyInfo;
