@@ -45,6 +45,7 @@ public class VIPTable : CSVParser
             VIPData.VIPReward reward = new VIPData.VIPReward();
             reward.rewardType = System.Convert.ToInt32(inputData[iCount++]);
             reward.RewardValue = System.Convert.ToInt32(inputData[iCount++]);
+            data.RewardList.Add(reward);
         }
 
         data.revivalCount = System.Convert.ToInt32(inputData[iCount++]);
