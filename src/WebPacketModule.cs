@@ -139,7 +139,9 @@ public class WebPacketModule : MonoBehaviour
     void RetryPacketNo()
     {
         currentRecvState = null;
-        StopCoroutine("WaitForRequest");
+        StopAllCoroutines();
+        ClearAllRecvState();
+        StartCoroutine(CoWebPacketState());
         RecvGlobalValue.ClearAllRecvData();
         RecvGlobalValue.g_loginReady = false;
         GameFramework.Instance.GotoScene("SceneLoading", false, false);
