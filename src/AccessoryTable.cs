@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Accessory rows keyed by ID; unlike weapons and armour, a repeated ID throws on Add.
@@ -60,7 +61,7 @@ public class AccessoryTable : CSVParser
 		gameData.AttributeNoUse = (PropertyType)System.Convert.ToInt32(inputData[iCount++]);
 		gameData.AttributeValue = System.Convert.ToInt32(inputData[iCount++]);
 		
-		gameData.MoveSpeed = System.Convert.ToSingle(inputData[iCount++]);
+		gameData.MoveSpeed = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 		gameData.ItemEffect = System.Convert.ToInt32(inputData[iCount++]);
 		gameData.MaxLevel = System.Convert.ToInt32(inputData[iCount++]);
 		gameData.CashUseType = (CashUseType)System.Convert.ToInt32(inputData[iCount++]);
@@ -79,7 +80,7 @@ public class AccessoryTable : CSVParser
 		for(int i=0; i<MAX_STATE; i++)
 		{
 			gameData.statType[i] = (StatAccessory)System.Convert.ToInt32(inputData[iCount++]);
-			gameData.statvalue[i] = System.Convert.ToSingle(inputData[iCount++]);
+			gameData.statvalue[i] = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 		}
 		gameData.SellType = System.Convert.ToInt32(inputData[iCount++]);
 		
