@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Weapon rows keyed by ID.
@@ -51,13 +52,13 @@ public class WeaponTable : CSVParser
 		
 		gameData.AttackPointPhysical = System.Convert.ToInt32(inputData[iCount++]);
 		gameData.AttackPointMagical = System.Convert.ToInt32(inputData[iCount++]);
-		gameData.CriticalProbability = System.Convert.ToSingle(inputData[iCount++]);
+		gameData.CriticalProbability = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 		
 		gameData.AttributeNoUse = (PropertyType)System.Convert.ToInt32(inputData[iCount++]);
 		gameData.AttributeValue = System.Convert.ToInt32(inputData[iCount++]);
 		
-		gameData.AttackRange = System.Convert.ToSingle(inputData[iCount++]);
-		gameData.AttackSpeed = System.Convert.ToSingle(inputData[iCount++]);
+		gameData.AttackRange = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
+		gameData.AttackSpeed = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 		gameData.MaxLevel = System.Convert.ToInt32(inputData[iCount++]);
 		
 		// Skips twenty columns between MaxLevel and the description code; changing the file's
