@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Armour rows keyed by ID.
@@ -60,7 +61,7 @@ public class ArmorTable : CSVParser
 		gameData.AttributeNoUse = (PropertyType)System.Convert.ToInt32(inputData[iCount++]);
 		gameData.AttributeValue = System.Convert.ToInt32(inputData[iCount++]);
 		
-		gameData.MoveSpeed = System.Convert.ToSingle(inputData[iCount++]);
+		gameData.MoveSpeed = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
 		gameData.MaxLevel = System.Convert.ToInt32(inputData[iCount++]);
 
         uint descriptionCode = System.Convert.ToUInt32(inputData[iCount++]);
