@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 public class RewardTable : CSVParser
 {
@@ -68,7 +69,7 @@ public class RewardTable : CSVParser
 		for( int i = 0; i < 3; i++ )
 		{
 			int grade = Convert.ToInt32(inputData[prefix++]);
-			float chance = Convert.ToSingle(inputData[prefix++]);
+			float chance = Convert.ToSingle(inputData[prefix++], CultureInfo.InvariantCulture);
 			data.NPCGrade.Add(grade);
 			data.NPCGradeChance.Add(chance);
 		}
