@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Each row is read strictly left to right through one running column index, so every block must
@@ -92,8 +93,8 @@ public class SkillTable : CSVParser
         // pushType is cast without a range check, so an out-of-range number becomes an undefined
         // enum value instead of an error.
         data.pushType = (SkillPushType)Convert.ToInt32(inputData[count++]);
-        data.pushPower = Convert.ToSingle(inputData[count++]);
-        data.skillDelay = Convert.ToSingle(inputData[count++]);
+        data.pushPower = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+        data.skillDelay = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
 
         data.skillIcon = inputData[count++];
         data.FXPositionIndex = Convert.ToInt32(inputData[count++]);
@@ -178,7 +179,7 @@ public class SkillTable : CSVParser
             isProjectileFly = true;
 
         data.isProjectileFly = isProjectileFly;
-        data.projectileFlyMinSpeed = Convert.ToSingle(inputData[count++]);
+        data.projectileFlyMinSpeed = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
         data.indicatorType = (SkillIndicatorType)Convert.ToInt32(inputData[count++]);
 
         List<SkillProjectile> listData = new List<SkillProjectile>();
@@ -220,12 +221,12 @@ public class SkillTable : CSVParser
         {
             SkillProjectile data = new SkillProjectile();
             data.type = (SkillProjectileType)type;
-            data.angle = Convert.ToSingle(inputData[count++]);
+            data.angle = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
             data.prjCnt = Convert.ToInt32(inputData[count++]);
             data.prjTraceType = (SkillProjectileTraceType)Convert.ToInt32(inputData[count++]);
             data.prjLifeType = (SkillProjectileLifeType)Convert.ToInt32(inputData[count++]);
-            data.prjLifeValue = Convert.ToSingle(inputData[count++]);
-            data.moveSpeed = Convert.ToSingle(inputData[count++]);
+            data.prjLifeValue = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+            data.moveSpeed = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
             data.hitSectionCnt = Convert.ToInt32(inputData[count++]);
             
             data.overLapHit = false;
@@ -235,11 +236,11 @@ public class SkillTable : CSVParser
             }
 
             data.areaType = (SkillProjectileAreaType)Convert.ToInt32(inputData[count++]);
-            data.rangeAngle = Convert.ToSingle(inputData[count++]);
-            data.rangeRotateSpeed = Convert.ToSingle(inputData[count++]);
-            data.unreachableAttackRange = Convert.ToSingle(inputData[count++]);
-            data.attackBeginRange = Convert.ToSingle(inputData[count++]);
-            data.attackEndRange = Convert.ToSingle(inputData[count++]);
+            data.rangeAngle = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+            data.rangeRotateSpeed = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+            data.unreachableAttackRange = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+            data.attackBeginRange = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
+            data.attackEndRange = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
             data.attackRangeSectionCnt = Convert.ToInt32(inputData[count++]);
             
             data.isExcludePrevAttackRange = false;
@@ -308,7 +309,7 @@ public class SkillTable : CSVParser
                 {
                     Debug.LogError ("not found effect : " + effType);
                 }
-                target.effectRange = Convert.ToSingle(inputData[count++]);
+                target.effectRange = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
 
                 listData.Add(target);
             }
@@ -328,7 +329,7 @@ public class SkillTable : CSVParser
         }
 
         data.targets = listData.ToArray();
-        data.castingRange = Convert.ToSingle(inputData[count++]);
+        data.castingRange = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
 
         return true;
     }
@@ -354,7 +355,7 @@ public class SkillTable : CSVParser
             {
                 SkillCondition condition = new SkillCondition();
                 condition.type = (SkillConditionType)type;
-                condition.value = Convert.ToSingle(inputData[count++]);
+                condition.value = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
                 listData.Add(condition);
             }
             else 
@@ -369,7 +370,7 @@ public class SkillTable : CSVParser
         if (0 < resultCount) 
         {
             data.conditions = listData.ToArray();
-            data.conditionRatio = Convert.ToSingle(inputData[count++]);
+            data.conditionRatio = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
         }
         else 
         {
@@ -406,7 +407,7 @@ public class SkillTable : CSVParser
             {
                 SkillAI AI = new SkillAI();
                 AI.type = (SkillAIType)type;
-                AI.value = Convert.ToSingle(inputData[count++]);
+                AI.value = Convert.ToSingle(inputData[count++], CultureInfo.InvariantCulture);
                 listData.Add(AI);
             }
             else 
