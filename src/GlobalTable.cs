@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Holds the global tuning rows by ID and copies known IDs into static fields of Entity,
@@ -128,7 +129,7 @@ public class GlobalTable : CSVParser
         GlobalData gameData = new GlobalData();
 
         gameData.ID = System.Convert.ToUInt32(inputData[iCount++]);
-        gameData.Value = System.Convert.ToSingle(inputData[iCount++]);
+        gameData.Value = System.Convert.ToSingle(inputData[iCount++], CultureInfo.InvariantCulture);
         gameData.ValueInt = System.Convert.ToInt32(inputData[iCount++]);
 
         // A duplicate ID throws here, before SetStaticValue runs, so the later row never reaches
