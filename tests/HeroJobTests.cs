@@ -616,4 +616,26 @@ public class HeroJobTests : ClientTest
 		Assert.Equal("Lv 3", Text(upgrade, "Group_Description/Group_Info/Label_Lv"));
 		Assert.False(upgrade.Find("Sprite_EventBackground").gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void NPCScreen_EnchantAnsweredWithResultTwoLetsTheNextTryGoOut()
+	{
+		// The server answers every enchant with result 2 (tests/data/hero/enchantfail): the effect ends and the next tap is sent.
+		m_server = TestEnv.EnterLobby(m_log, "hero/enchantfail", "hero/npc");
+		SceneMain.instance.npcUpgradePanelPrefab = NPCAdminPrefab().transform;
+		SceneMain.OpenPanel(PanelType.NpcUpgrade);
+		Wait(() => NPCAdmin.instance != null);
+		EngineLoop.Step();
+		NPCAdmin.instance.Arr_Panel[(int)NPCAdminCategory.Upgrade].GetComponentsInChildren<NPCCard>().First(c => c.charKey.genericID == 32).SendMessage("OnClick");
+		NPCAdmin.instance.SendMessage("OnButtonCategory", NPCAdmin.instance.transform.Find("Group_Category/" + (int)NPCAdminCategory.Enchant + "_Button_" + NPCAdminCategory.Enchant).gameObject);
+		EngineLoop.Step();
+		Transform enchant = NPCAdmin.instance.Arr_Panel[(int)NPCAdminCategory.Enchant].transform;
+		for (int i = 1; i <= 2; i++)
+		{
+			enchant.SendMessage("OnClickUpgrade");
+			Wait(() => m_log.ToString().Split('\n').Count(l => l.Contains("[web] Packet_NpcEnchant")) == i);
+			Wait(() => !RecvGlobalValue.g_bPacketLoad);
+		}
+		Assert.Equal(0, GameFramework.Instance.FindSupplyCharList(32).enchant);
+	}
 }
