@@ -262,4 +262,16 @@ public class GuildJobTests : ClientTest
 		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
 		Assert.True(EngineLoop.RunUntil(() => LobbyReady() && RecvGlobalValue.g_iGameRoomID == 0, 3000));
 	}
+
+	[Fact]
+	public void TheGuildShopListAnsweredTwiceHoldsEachWareOnce()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "guild");
+		for (int i = 1; i <= 2; i++)
+		{
+			CommonWebPacketProcess.kInst.Send_Packet_GuildShopList();
+			Assert.True(Until(() => m_log.ToString().Split('\n').Count(l => l.Contains("[web] Packet_GuildShopList")) == i));
+		}
+		Assert.Equal(new uint[] { 2, 1 }, RecvGlobalValue.g_GuildShopListSort.Select(ware => ware.id));
+	}
 }
