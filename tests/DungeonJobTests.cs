@@ -300,6 +300,26 @@ public class DungeonJobTests : ClientTest
 		Assert.Equal(3, GameUtil.GetStageStarCount(2));
 	}
 
+	[Fact]
+	public void AStartAnsweredWithAnUnreadableReplyLetsTheNextStartGoOut()
+	{
+		// The server answers every start with a reply that is no JSON (tests/data/dungeon/unreadable).
+		m_server = TestEnv.EnterLobby(m_log, BattleTests.LobbyUnits, "dungeon/unreadable", "dungeon/list");
+		WebScene.RegisterUiPrefabs();
+		Application.RegisterSceneBuilder("SceneDungeonList", BuildDungeonList);
+		SceneMain.instance.SendMessage("GotoDungeonScene");
+		Assert.True(EngineLoop.RunUntil(() => DungeonMapPanel.instance?.Group_World != null && DungeonMapPanel.instance.Group_World.activeSelf, 3000));
+		DungeonMapPanel.instance.themeIconList[1].themeIcon.SendMessage("OnClick");
+		DungeonMapPanel.instance.Group_Area.GetComponentsInChildren<UIButton>().First(b => b.name == "2").SendMessage("OnClick");
+		UIPanel_StageInfo.instance.SendMessage("OnButtonStart");
+		for (int i = 1; i <= 2; i++)
+		{
+			RecvGlobalValue.g_kRecvUserData.iLifeCount = 1;
+			DungeonMapPanel.instance.UIPanel_Ready.SendMessage("OnClickStartButton");
+			Assert.True(EngineLoop.RunUntil(() => m_log.ToString().Split('\n').Count(l => l.Contains("[web] Packet_StartDungeon")) == i && !RecvGlobalValue.g_bIsSceneOut, 300));
+		}
+	}
+
 	// The challenge modes: one button per mode, with the labels its state shows.
 	static GameObject ChallengeModePrefab()
 	{
