@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// NPC rows grouped first by unique, then by grade within that unique.
@@ -73,15 +74,15 @@ public class NPCTable : CSVParser
         // Skips one column between the name code and the attack and defence type.
         iCount++;
         npcData.attackDefenseType = (AttackDefenseType)Convert.ToInt32(inputData[iCount++]);
-        npcData.fAttackPointPhysical = System.Convert.ToSingle( inputData[iCount++] );
-        npcData.fDefencePointPhysical = System.Convert.ToSingle( inputData[iCount++] );
-        npcData.fAttackPointMagical = System.Convert.ToSingle( inputData[iCount++] );
-        npcData.fDefencePointMagical = System.Convert.ToSingle( inputData[iCount++] );
+        npcData.fAttackPointPhysical = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
+        npcData.fDefencePointPhysical = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
+        npcData.fAttackPointMagical = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
+        npcData.fDefencePointMagical = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
 
-        npcData.fMaxHP = System.Convert.ToSingle( inputData[iCount++] );
-        npcData.fMaxMP = System.Convert.ToSingle( inputData[iCount++] );
+        npcData.fMaxHP = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
+        npcData.fMaxMP = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
 
-        npcData.fCriticalProbability = System.Convert.ToSingle( inputData[iCount++] );
+        npcData.fCriticalProbability = System.Convert.ToSingle( inputData[iCount++], CultureInfo.InvariantCulture );
 
         npcData.SetPrefabs( inputData[iCount++] );
 
