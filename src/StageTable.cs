@@ -1,6 +1,7 @@
 using	System;
 using	System.Collections.Generic;
 using	UnityEngine;
+using	System.Globalization;
 
 /// <summary>
 /// Rows are keyed by stage number; a repeated StageNo throws from Dictionary.Add.
@@ -63,9 +64,9 @@ public	class	StageTable	: CSVParser
 		int spriteId					= Convert.ToInt32( inputData[ nPrefix++ ] );
 		gameData.SpriteString				= NameStringTable.GetNameString(spriteId);
 		// The two star thresholds are compared against remaining time, per the column notes.
-		gameData.LapTime					= Convert.ToSingle( inputData[ nPrefix++ ] );	//	잔여시간
-		gameData.LapTimeEarn3Star			= Convert.ToSingle( inputData[ nPrefix++ ] );	//	잔여시간에 따른 3성 기준
-		gameData.LapTimeEarn2Star			= Convert.ToSingle( inputData[ nPrefix++ ] );	//	잔여시간에 따른 2성 기준
+		gameData.LapTime					= Convert.ToSingle( inputData[ nPrefix++ ], CultureInfo.InvariantCulture );	//	잔여시간
+		gameData.LapTimeEarn3Star			= Convert.ToSingle( inputData[ nPrefix++ ], CultureInfo.InvariantCulture );	//	잔여시간에 따른 3성 기준
+		gameData.LapTimeEarn2Star			= Convert.ToSingle( inputData[ nPrefix++ ], CultureInfo.InvariantCulture );	//	잔여시간에 따른 2성 기준
 		gameData.bOpen						= false;	if( Convert.ToInt32( inputData[ nPrefix ] ) > 0 ) gameData.bOpen = true;	nPrefix++;
 
 		gameData.strBGM						= inputData[ nPrefix++ ];
