@@ -1,6 +1,7 @@
 using	System;
 using	System.Collections.Generic;
 using	UnityEngine;
+using	System.Globalization;
 
 public class	NPCPositionTable	: CSVParser
 {
@@ -87,12 +88,12 @@ public class	NPCPositionTable	: CSVParser
 			{
 			}else if( i == NPCPositionData.DUMMY_ENTITY_BOSS ){
 				data.IsBoss = 	(data.npcTableID > 0);
-				data.scale				= Convert.ToSingle( inputData[ 6 ] );
+				data.scale				= Convert.ToSingle( inputData[ 6 ], CultureInfo.InvariantCulture );
 				data.gradePrefab		= Convert.ToInt32( inputData[ 7 ] );
 			}
 			else
 			{
-				data.scale			= Convert.ToSingle( inputData[ entityNameIndex++ ] );
+				data.scale			= Convert.ToSingle( inputData[ entityNameIndex++ ], CultureInfo.InvariantCulture );
 				data.gradePrefab	= Convert.ToInt32( inputData[ entityNameIndex++ ] );
 			}
 
