@@ -885,9 +885,9 @@ public class GameResultInfo_new : MonoBehaviour
 				if (table.NextDungeon1 > 0 && RecvGlobalValue.g_RecvSpcealDungeon.GetDungeonScheduleState(RecvGlobalValue.g_kStartDungeonTable.NextDungeon1) && GameFramework.Instance._StageTable.GetData((uint)table.NextDungeon1, out stageTable))
 				{
 					RecvGlobalValue.g_selectDungeonTheme = stageTable.Category;
-					// Stores the current stage ID under the next stage's category, and only when
-					// that next dungeon is scheduled.
-					RecvGlobalValue.g_dicStartDungeonThemeAndStage[stageTable.Category] = RecvGlobalValue.g_iStartDungeonTableID;
+					// Stores the next stage's ID under its category, and only when that next
+					// dungeon is scheduled.
+					RecvGlobalValue.g_dicStartDungeonThemeAndStage[stageTable.Category] = (int)stageTable.StageNo;
 				}
             }
 		}
