@@ -1323,7 +1323,7 @@ public class GameResultReportNormal : MonoBehaviour
 						if (RecvGlobalValue.g_kStartDungeonTable.NextDungeon1 > 0 && RecvGlobalValue.g_RecvSpcealDungeon.GetDungeonScheduleState(RecvGlobalValue.g_kStartDungeonTable.NextDungeon1) && GameFramework.Instance._StageTable.GetData((uint)RecvGlobalValue.g_kStartDungeonTable.NextDungeon1, out stageData2))
 						{
 							RecvGlobalValue.g_selectDungeonTheme = (int)stageData2.Category;
-							RecvGlobalValue.g_dicStartDungeonThemeAndStage[(int)stageData2.Category] = RecvGlobalValue.g_iStartDungeonTableID;
+							RecvGlobalValue.g_dicStartDungeonThemeAndStage[(int)stageData2.Category] = (int)stageData2.StageNo;
 						}
 						this.SetEtherPPL();
 					}
