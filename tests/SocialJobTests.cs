@@ -302,4 +302,24 @@ public class SocialJobTests : ClientTest
 		Assert.Equal(new[] { "Alice", "Dave" }, names(2));
 		Assert.Equal(new[] { "4:3001", "6:3002", "3:3002", "1:3004", "0:3003" }, Sent("Packet_FriendCall").Select(Boomlagoon.JSON.JSONObject.Parse).Select(p => p.GetNumber("FLAG") + ":" + p.GetNumber("FRIENDKEY")));
 	}
+
+	// The friend list's first load on a new day with invites saved on disk: the day's delete count starts
+	// again at zero and the saved invite stays in the file.
+	[Fact]
+	public void Friends_FirstLoadOnANewDayKeepsTheSavedInvites()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "social/friends");
+		typeof(FriendLoad).GetField("bFriendSavedDataLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		RecvGlobalValue.g_tRecvInvitedFriends.Clear();
+		string file = ServiceManager.g_strAppSavePath + "/" + typeof(FriendLoad).GetField("fileName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		DateTime now = GlobalUtils.GetNowTime(false);
+		System.IO.File.WriteAllText(file, GlobalUtils.Base64Incoding("{\"Count\":{\"DeleteCount\":3,\"Date\":\"" + now.AddDays(-1) + "\"},\"InviteFriend\":[{\"ID\":\"88001\",\"InviteDate\":\"" + now.AddDays(-2) + "\"}]}"));
+
+		SceneMain.instance.FriendPanelPrefab = FriendPrefab();
+		SceneMain.instance._OpenPanel(PanelType.FriendList);
+		Assert.True(EngineLoop.RunUntil(() => Dialog_Friend.instance != null, 300));
+		Assert.Equal(0, FriendLoad.iDailyGameFriendDeleteCount);
+		Assert.True(RecvGlobalValue.g_tRecvInvitedFriends.ContainsKey("88001"));
+		Assert.Contains("\"ID\":\"88001\"", GlobalUtils.Base64Decoding(System.IO.File.ReadAllText(file)));
+	}
 }
