@@ -168,6 +168,19 @@ public class BattleEndTests : IDisposable
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<Panel_BossAppear>());
 	}
 
+	// The guide slides in with the boss caution, keeps it up for its wait and then slides out.
+	[Fact]
+	public void TheBossCautionStaysUpForItsWaitAfterTheGuideSlidesIn()
+	{
+		Serve("replies");
+		DummyEntity boss = BattleTests.StartDungeon(BattleTests.OGRE, "Stage_01", "EntityBoss");
+		GameObject message = Guide().transform.Find("Group_Message").gameObject;
+		Assert.True(EngineLoop.RunUntil(() => boss.entity != null && boss.entity.gameObject.activeSelf && message.activeSelf, 60));
+		EngineLoop.Run(45);
+		Assert.True(message.activeSelf);
+		Assert.True(EngineLoop.RunUntil(() => !message.activeSelf, 60));
+	}
+
 	[Fact]
 	public void ANoviceWhoFailsAStageSeesTheNextNoviceGuideBeforeTheContinueOffer()
 	{
