@@ -51,11 +51,11 @@ public class MissionPanel : MonoBehaviour
     public static MissionPanel instance = null;
     private void Awake()
     {
-        // A second panel destroys its own object, but the static instance is still overwritten by
-        // it below.
+        // A second panel destroys its own object and leaves the static instance to the first.
         if (instance != null)
         {
             Destroy(gameObject);
+            return;
         }
         instance = this;
 
@@ -157,6 +157,11 @@ public class MissionPanel : MonoBehaviour
 
     void OnDestroy()
     {
+        if (instance != this)
+        {
+            return;
+        }
+
         SceneMain.newIconSet[SceneMain.LeftMenuName.Button_MissionPeriod] = false;
         if (SceneMain.instance != null)
         {
