@@ -38,6 +38,7 @@ public class MissionAchievementPanel : MonoBehaviour
         if (instance != null)
         {
             Destroy(this.gameObject);
+            return;
         }
         instance = this;
 
@@ -125,6 +126,11 @@ public class MissionAchievementPanel : MonoBehaviour
 
     void OnDestroy()
     {
+        if (instance != this)
+        {
+            return;
+        }
+
         // Closing the panel clears the New mark on the main menu's mission button and refreshes it
         // if the main scene is present.
         SceneMain.newIconSet[SceneMain.LeftMenuName.Button_MissionAchievement] = false;
