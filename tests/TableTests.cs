@@ -82,4 +82,16 @@ public class TableTests
 		Assert.True(fw._LoadingDisplayTable.GetData(1, out LoadingDisplayData loading)); Assert.Equal("loading_01", loading.ImageName[0]);
 		Assert.True(fw._DurationVfxTable.GetData((int)EffectType.Stun, out EffectDurationVfxData vfx)); Assert.Equal("FX_Stun", vfx.durationVfx);
 	}
+
+	[Fact]
+	public void OnACommaDecimalDevice_DecimalCellsKeepTheirValue()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		GameFramework fw;
+		try { fw = StartWithTables(); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+		Assert.True(fw._HeroTable.GetData(901000001, out GameDataHero hero)); Assert.Equal(3.5f, hero.MoveSpeed); Assert.Equal(1.5f, hero.AttackRange);
+	}
 }
