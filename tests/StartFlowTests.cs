@@ -185,4 +185,17 @@ public class NewAccountStartTests : ClientTest
 		Assert.Contains("[web] Packet_Login {\"NICK\":\"QW5u\"", log);
 		Assert.Contains("[web] Packet_OptionChange {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":5001,\"TYPE\":1,\"VALUE\":" + (1L << (int)TutorialType.Intro) + "}", log);
 	}
+
+	[Fact]
+	public void GuestLogin_AnErrorReplyConfirmed_SendsTheLoginAgain()
+	{
+		m_server = TestEnv.StartClient(m_log, "loginretry");
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(EngineLoop.RunUntil(DynamicUIManager.GetIsShowMessageBox, 600));
+		Assert.Equal(StringManager.GetLocalString(eLocalString.LOCAL_MESSAGE5), WebScene.MessageBox().MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
+		Assert.True(EngineLoop.RunUntil(() => SceneCharSelect_2D.instance != null, 3000));
+		Assert.Equal(2, m_log.ToString().Split("[web] Packet_Login {").Length - 1);
+	}
 }
