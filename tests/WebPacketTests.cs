@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -102,7 +103,7 @@ static class WebScene
 public class WebPacketTests : IDisposable
 {
 	readonly StringWriter m_log = new LockedLog();
-	readonly GameServer.Server m_server;
+	GameServer.Server m_server;
 
 	public WebPacketTests()
 	{
@@ -164,6 +165,30 @@ public class WebPacketTests : IDisposable
 		Assert.Equal(1300, RecvGlobalValue.g_kRecvUserData.iGold);
 		Assert.Empty(rows());
 		Assert.Contains("[web] Packet_ReceivePost {\"USERKEY\":1001,\"USERDB\":1,\"SESSION\":77,\"CLASS\":1,\"POSTSEQS\":\"501\"}", m_log.ToString());
+	}
+
+	[Fact]
+	public void MailClaimedAfterAFriendPointCapIsTakenOffTheList()
+	{
+		WebScene.Stop(m_server);
+		m_server = WebScene.Start(m_log, "mailcap");
+		RecvGlobalValue.g_kRecvUserData.iGold = 1000;
+		MailPanel mail = OpenMailPanel();
+		Func<MailItem[]> rows = () => mail.GetComponentsInChildren<MailItem>();
+		Func<bool, MailItem> gold = isGold => rows().Single(r => r.transform.Find("Label_Description").GetComponent<UILabel>().text.Contains("300") == isGold);
+		Assert.True(EngineLoop.RunUntil(() => rows().Length == 2, 100));
+
+		// the friend points are over their cap: that mail stays
+		gold(false).SendMessage("OnClickReceive");
+		Assert.True(EngineLoop.RunUntil(() => m_log.ToString().Contains("\"POSTSEQS\":\"501\"}"), 100));
+		EngineLoop.Run(10);
+		Assert.Equal(2, rows().Length);
+
+		gold(true).SendMessage("OnClickReceive");
+		Assert.True(EngineLoop.RunUntil(() => RecvGlobalValue.g_kRecvUserData.iGold != 1000, 100));
+		EngineLoop.Step();
+		Assert.Equal(1300, RecvGlobalValue.g_kRecvUserData.iGold);
+		Assert.Single(rows());
 	}
 
 	bool ListMissions()
