@@ -411,7 +411,7 @@ public class Panel_SpecialMode : MonoBehaviour
 
             List<CharKey> sortCharKey = new List<CharKey>();
             // The player key is added so the leader sorts along with the party. The leader card is
-            // also created above, so it can appear twice if it passes the group filter.
+            // created above, so the loop below skips it.
             sortCharKey.Add(GameFramework.Instance.PlayerKey);
 
             foreach (CharKey tempkey in GameFramework.Instance.supplyCharList)
@@ -434,6 +434,8 @@ public class Panel_SpecialMode : MonoBehaviour
             for (int i = 0; i < sortCharKey.Count; ++i)
             {
                 if (GameUtil.IsPartyEquipGroup(sortCharKey[i].genericID) == false)
+                    continue;
+                if (sortCharKey[i] == GameFramework.Instance.PlayerKey)
                     continue;
 
                 CreateCardInPartyList(sortCharKey[i]);
