@@ -132,10 +132,8 @@ public class ParticleAutoDestroy : MonoBehaviour
 
             foreach (ParticleSystem particle in particles)
             {
-                // A child counts as stopped when empty or past its duration; the loop stops at the
-                // first running one.
-                isAllStop = isAllStop && (particle.particleCount <= 0
-                                        || particle.time >= particle.duration);
+                // A child counts as stopped when empty; the loop stops at the first running one.
+                isAllStop = isAllStop && (particle.particleCount <= 0);
 
                 if(!isAllStop)
                     break;
