@@ -93,5 +93,8 @@ public class TableTests
 		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
 		Assert.True(fw._HeroTable.GetData(901000001, out GameDataHero hero)); Assert.Equal(3.5f, hero.MoveSpeed); Assert.Equal(1.5f, hero.AttackRange);
+		Assert.True(fw._NpcUniqueTable.GetData(100001, out NpcUniqueData unique)); Assert.Equal(0.5f, unique.fTargetFindCycle); Assert.Equal(1.5f, unique.fAttackRange);
+		Assert.True(fw._NPCTable.GetDataFromTableID(1000011, out NPCData npc)); Assert.Equal(0.05f, npc.fCriticalProbability);
+		Assert.Equal(1.5f, fw._NPCPositionTable.getStageNpcList("Stage_020")[8101].scale);
 	}
 }
