@@ -130,4 +130,18 @@ public class PanelCloseTests
 		Assert.Equal(PanelType.None, NPCAdmin.nextPanel);
 		Assert.False(PanelTitle.instance.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void ASecondTitleBarLeavesTheFirstInCharge()
+	{
+		TestEnv.ResetEngine();
+		PanelTitle.instance = null;
+		GameObject first = new GameObject("PanelTitle", typeof(PanelTitle));
+		GameObject second = new GameObject("PanelTitle", typeof(PanelTitle));
+		EngineLoop.Run(1);
+		Assert.True(second == null);
+		Assert.Same(first.GetComponent<PanelTitle>(), PanelTitle.instance);
+		PanelTitle.HidePanelTitle();
+		Assert.False(first.activeSelf);
+	}
 }
