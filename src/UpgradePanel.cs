@@ -1971,9 +1971,9 @@ public class UpgradePanel : MonoBehaviour
 
 		// The list scrolls only when the card lies beyond the clip width. Example: cell 100, index
 		// 7, clip width 400 gives a shift of (700 - 400) / 100 = 3 cells, a move of -300.
-		if( (iIndex * fCellWidth) > uiPanel.baseClipRegion.w )
+		if( (iIndex * fCellWidth) > uiPanel.baseClipRegion.z )
 		{
-			int iScrollCount = (int)((iIndex * fCellWidth - uiPanel.baseClipRegion.w) / fCellWidth);
+			int iScrollCount = (int)((iIndex * fCellWidth - uiPanel.baseClipRegion.z) / fCellWidth);
 
 			Vector3 vPostion = new Vector3(-(fCellWidth * iScrollCount), 0.0f, 0.0f);
 
