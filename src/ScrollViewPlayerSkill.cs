@@ -233,10 +233,10 @@ public class ScrollViewPlayerSkill : MonoBehaviour {
 			{
 				UIPanel uiPanel = transform.GetComponent<UIPanel>();
 				Transform itemGrid = transform.Find ("Grid_Item");
-				// Unlike the parts list, clipOffset is not added, so the edges ignore the current
-				// scroll position.
-				float upEdge = uiPanel.baseClipRegion.y - uiPanel.baseClipRegion.w * 0.5f - itemGrid.localPosition.y;
-				float downEdge = uiPanel.baseClipRegion.y + uiPanel.baseClipRegion.w * 0.5f - itemGrid.localPosition.y;
+				// As in the parts list, clipOffset is added, so the edges follow the current scroll
+				// position.
+				float upEdge = uiPanel.baseClipRegion.y - uiPanel.baseClipRegion.w * 0.5f + uiPanel.clipOffset.y - itemGrid.localPosition.y;
+				float downEdge = uiPanel.baseClipRegion.y + uiPanel.baseClipRegion.w * 0.5f + uiPanel.clipOffset.y - itemGrid.localPosition.y;
 				BoxCollider boxCollider = slotIcon.GetComponent<BoxCollider>();
 				float item_top = slotIcon.transform.parent.localPosition.y + boxCollider.center.y - boxCollider.size.y * 0.5f;
 				float item_bottom = slotIcon.transform.parent.localPosition.y + boxCollider.center.y + boxCollider.size.y * 0.5f;
