@@ -99,6 +99,26 @@ public class StartFlowTests : ClientTest
 		Assert.Equal("[web] Packet_CharSelect {\"USERKEY\":1001,\"USERDB\":1,\"CLASS\":1}", lines().Last(line => line.StartsWith("[web] Packet_CharSelect")));
 	}
 
+	// A refused create (an error result) gives the button back; the next tap sends the request again and reaches the lobby.
+	[Fact]
+	public void RefusedCreate_TheNextTapSendsItAgain()
+	{
+		m_server.Dispose();
+		m_server = TestEnv.StartClient(m_log, "lobbyjobs/createretry", "lobbyjobs/charselect");
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(EngineLoop.RunUntil(() => SceneCharSelect_2D.instance != null, 3000));
+		Transform select = SceneCharSelect_2D.instance.transform;
+		select.Find("Button_Class/Knight").SendMessage("OnClick");
+		select.Find("Button_Class/Knight").SendMessage("OnClick");
+		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
+		Func<int> sent = () => m_log.ToString().Split('\n').Count(line => line.StartsWith("[web] Packet_CharCreate"));
+		Assert.True(EngineLoop.RunUntil(() => sent() == 1 && select.Find("ChoiseAfter/Button_Choise").GetComponent<UIButton>().isEnabled, 3000));
+		select.Find("ChoiseAfter/Button_Choise").SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(StartScenes.LobbyReady, 3000));
+		Assert.Equal(2, sent());
+	}
+
 	// The hero screen (SceneMain.heroStatusPanelPrefab) with the children its Awake finds, on every lobby built.
 	static void HoldHeroScreen()
 	{
