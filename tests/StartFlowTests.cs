@@ -119,6 +119,17 @@ public class StartFlowTests : ClientTest
 		Assert.Equal(2, sent());
 	}
 
+	// The CDN answers its settings with an error page (404, no XML): the login choice still shows.
+	[Fact]
+	public void CdnErrorPage_StillShowsTheLoginChoice()
+	{
+		string buildInfo = System.IO.File.ReadAllText(System.IO.Path.Combine(TestEnv.Root, "src/Resources/LocalString/BuildInfo.xml"));
+		buildInfo = buildInfo.Replace("18080/CDNInfo.xml", "18080/Missing.xml").Replace("http://127.0.0.1:18080/", m_server.Url);
+		Resources.Register(BuildInfo.Path, new TextAsset("BuildInfo", Encoding.UTF8.GetBytes(buildInfo)));
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		Assert.Contains("[cdn] /Missing.xml 404", m_log.ToString());
+	}
+
 	// The hero screen (SceneMain.heroStatusPanelPrefab) with the children its Awake finds, on every lobby built.
 	static void HoldHeroScreen()
 	{
