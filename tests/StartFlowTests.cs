@@ -130,6 +130,18 @@ public class StartFlowTests : ClientTest
 		Assert.Contains("[cdn] /Missing.xml 404", m_log.ToString());
 	}
 
+	// A guest login answered without the user object (result 0 starts the game without user data) goes on to character select.
+	[Fact]
+	public void GuestLoginWithoutUserData_GoesOnToCharacterSelect()
+	{
+		m_server.Dispose();
+		m_server = TestEnv.StartClient(m_log, "lobbyjobs/nouser", "lobbyjobs/charselect");
+		Assert.True(EngineLoop.RunUntil(() => LoadingSceneManager.kInst != null && LoadingSceneManager.kInst.FenretoLogin.activeSelf, 3000));
+		LoadingSceneManager.kInst.GuestLoginButton.GetComponent<GuestLogin>().OnClick_Guest();
+		Assert.True(EngineLoop.RunUntil(() => SceneCharSelect_2D.instance != null, 3000));
+		Assert.Equal(1001, RecvGlobalValue.g_iUserID);
+	}
+
 	// The hero screen (SceneMain.heroStatusPanelPrefab) with the children its Awake finds, on every lobby built.
 	static void HoldHeroScreen()
 	{
