@@ -168,12 +168,15 @@ public class SmartPopup_Set : MonoBehaviour
 
         //----- 1) 보유세트 다운 -------------------------------------------------------
         string[] pstrArray;
-        // With an empty inappset nothing is loaded and the timeout timer is never started, so the
-        // panel stays at alpha 0 and close stays blocked.
+        // With an empty inappset nothing loads; only the timeout timer is started, which closes
+        // the panel.
         if (DynamicUIManager.m_shopData.inappset.Length > 0)
             pstrArray = DynamicUIManager.m_shopData.inappset.Split(';');
         else
+        {
+            StartCoroutine(LoadPPLPicTimer());
             return;
+        }
         for (int i = 0; i < pstrArray.Length; i++)
         {
             if (pstrArray[i].Length > 0)
