@@ -97,4 +97,14 @@ public class TableTests
 		Assert.True(fw._NPCTable.GetDataFromTableID(1000011, out NPCData npc)); Assert.Equal(0.05f, npc.fCriticalProbability);
 		Assert.Equal(1.5f, fw._NPCPositionTable.getStageNpcList("Stage_020")[8101].scale);
 	}
+
+	// A VIP grade keeps the rewards of its five reward columns, in their order.
+	[Fact]
+	public void VipGrade_ListsTheRewardsOfItsRow()
+	{
+		GameFramework fw = StartWithTables();
+		Assert.True(fw._VIPTable.GetData(2, out VIPData vip));
+		Assert.Equal(5, vip.RewardList.Count);
+		Assert.Equal(2, vip.RewardList[1].rewardType); Assert.Equal(10000, vip.RewardList[1].RewardValue);
+	}
 }
