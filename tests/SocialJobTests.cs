@@ -175,6 +175,33 @@ public class SocialJobTests : ClientTest
 		Assert.Equal(gold + 500, RecvGlobalValue.g_kRecvUserData.iGold);
 	}
 
+	// Treasure box with an NPC reward (npc_result set): the reveal shows the NPC's card, and the NPC's portrait
+	// stays as the reward's icon.
+	[Fact]
+	public void TreasureBox_NpcRewardShowsTheNpc()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "social/treasurenpc", "social/treasure");
+		Transform prefab = TreasurePrefab();
+		GameObject npcCard = EngineLoop.NewPrefab("NPCCard");
+		StartScenes.Children<UILabel>(npcCard, "Label_HeroName", "UILabel_Level", "Label_Class", "Label_Enchant");
+		UIAtlas atlas = npcCard.AddComponent<UIAtlas>();
+		for (int i = 1; i <= 3; i++)
+		{
+			UISprite part = WebScene.Add<UISprite>(npcCard, "UISprite" + i);
+			part.atlas = atlas;
+			part.gameObject.AddComponent<BoxCollider>();
+		}
+		npcCard.AddComponent<NPCCard>();
+		prefab.GetComponent<TreasureBoxPanel>().npcCardObject = npcCard.transform;
+		SceneMain.instance.TreasureBoxPrefab = prefab;
+		GameObject.Find("Panel_Lobby").transform.Find("Group_Left/Grid_Button/Group_TreasureBox").GetChild(0).SendMessage("OnClick");
+		Assert.True(EngineLoop.RunUntil(() => Sent("Packet_TreasureSel").Length == 2 && !RecvGlobalValue.g_RecvTreasureBox.needLoad, 300));
+		TreasureBoxPanel panel = UnityEngine.Object.FindObjectOfType<TreasureBoxPanel>();
+		Assert.True(EngineLoop.RunUntil(() => panel.transform.Find("Group_ItemSelect").gameObject.activeSelf, 300));
+		Assert.True(GameFramework.Instance._NPCTable.GetDataFromTableID(81012, out NPCData npc));
+		Assert.Equal(npc.GetPrefabs(0), panel.transform.Find("Group_ItemSelect/Sprite_Item").GetComponent<UISprite>().spriteName);
+	}
+
 	// The friend list as its prefab holds it: the four tabs with their scroll views and backgrounds, the
 	// titles, the search box, and the row prefab (one for every list) whose buttons call its onButtonClick.
 	static Transform FriendPrefab()
