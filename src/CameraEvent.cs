@@ -41,6 +41,9 @@ public class CameraEvent : MonoBehaviour
 
     private string bossCameraEventName;
 
+    private Coroutine bgmVolumeFade;
+    private Coroutine envVolumeFade;
+
     public cActCamEvent ActCamEvent;
 
     private void Awake()
@@ -469,10 +472,9 @@ public class CameraEvent : MonoBehaviour
         if( bgmSource.volume < toVolume )
             return;
 
-        // String-based StopCoroutine does not stop fades started with an IEnumerator, so a
-        // previous fade may keep running alongside this one.
-        StopCoroutine("SetBGMVolumeFade");
-        StartCoroutine( SetBGMVolumeFade( bgmSource, toVolume, fFadeTime ) );
+        if (bgmVolumeFade != null)
+            StopCoroutine(bgmVolumeFade);
+        bgmVolumeFade = StartCoroutine( SetBGMVolumeFade( bgmSource, toVolume, fFadeTime ) );
     }
 
     void SetBGMVolumeUp(AnimationEvent animationEvent)
@@ -494,8 +496,9 @@ public class CameraEvent : MonoBehaviour
         if( bgmSource.volume > toVolume )
             return;
 
-        StopCoroutine("SetBGMVolumeFade");
-        StartCoroutine( SetBGMVolumeFade( bgmSource, toVolume, fFadeTime ) );
+        if (bgmVolumeFade != null)
+            StopCoroutine(bgmVolumeFade);
+        bgmVolumeFade = StartCoroutine( SetBGMVolumeFade( bgmSource, toVolume, fFadeTime ) );
     }
 
     void SetENVVolumeDown(AnimationEvent animationEvent)
@@ -519,8 +522,9 @@ public class CameraEvent : MonoBehaviour
         if( envSource.volume < toVolume )
             return;
 
-        StopCoroutine("SetENVVolumeFade");
-        StartCoroutine( SetENVVolumeFade( envSource, toVolume, fFadeTime )  );
+        if (envVolumeFade != null)
+            StopCoroutine(envVolumeFade);
+        envVolumeFade = StartCoroutine( SetENVVolumeFade( envSource, toVolume, fFadeTime ) );
     }
 
     void SetENVVolumeUp(AnimationEvent animationEvent)
@@ -544,8 +548,9 @@ public class CameraEvent : MonoBehaviour
         if (envSource.volume > toVolume )
             return;
 
-        StopCoroutine("SetENVVolumeFade");
-        StartCoroutine( SetENVVolumeFade( envSource, toVolume, fFadeTime ) );
+        if (envVolumeFade != null)
+            StopCoroutine(envVolumeFade);
+        envVolumeFade = StartCoroutine( SetENVVolumeFade( envSource, toVolume, fFadeTime ) );
     }
 
     void MoveToForward(AnimationEvent animationEvent)
