@@ -17,7 +17,7 @@ public class StringTests
 		GlobalVersionDefine.g_eSelectLanguage = Language.English;
 		var faults = new List<string>();
 		var scan = new FormatScan(Directory.GetFiles(Path.Combine(TestEnv.Root, "src"), "*.cs", SearchOption.AllDirectories));
-		// Entity.showHudMessage_ (Entity.4.cs:443) adds the effect time where its caller's flag says the effect
+		// Entity.showHudMessage_ (Entity.ApplyEffect.cs:443) adds the effect time where its caller's flag says the effect
 		// lasts, which its callers say with exactly these messages: the scan can't follow the flag.
 		foreach (string hud in new[] { "HUD_TYPE_38", "HUD_TYPE_40", "HUD_TYPE_42", "HUD_TYPE_43" })
 			scan.Args["eGameMessage." + hud] = 5;
