@@ -14,10 +14,10 @@ public class AnimStar : MonoBehaviour
 
 	private void Update()
 	{
-		Upata();
+		DestroyIfLobbyGone();
 	}
 
-	private void Upata()
+	private void DestroyIfLobbyGone()
 	{ 
 
 		if (Panel_GuildWarLobby.kInst == null || RecvGlobalValue.g_RecvGuildMainData.bOneScoreCnt == true)

@@ -333,7 +333,6 @@ public class ShopItem : MonoBehaviour
             // Real line breaks in the table message are turned into markers that GetLineFeed
             // converts back.
             string str = kData.strMessage.Replace("\n", "\\n");
-            str = str;
             if(eventString.Length > 0) { eventString = "\\n" + eventString; }
             str += eventString;
             // Finding no n at all means a single line, which is centred by resetting the label
