@@ -389,7 +389,7 @@ public class DungeonJobTests : ClientTest
 	{
 		m_server = TestEnv.EnterLobby(m_log, BattleTests.LobbyUnits, "dungeon/wave", "battle/wave");
 		WebScene.RegisterUiPrefabs();
-		MendTests.RegisterBalloon();
+		LobbyPanelTests.RegisterBalloon();
 		GameObject iconBox = Prefab("SingleIconBox", "Group_Item/Label_Discription");
 		WebScene.Add<UISprite>(iconBox, "Group_Item/Sprite_Item");
 		WebScene.Child(iconBox, "Group_OneButton");

@@ -5,10 +5,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs that hung or showed nothing until mended (issue 17), each run from the panel the lobby opens:
+/// Jobs run from the panels the lobby opens:
 /// the period missions and a quest with their rewards, the help balloon, the VIP level-up a shop purchase brings.
 /// </summary>
-public class MendTests : ClientTest
+public class LobbyPanelTests : ClientTest
 {
 	public override void Dispose()
 	{
