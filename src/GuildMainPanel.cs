@@ -90,7 +90,7 @@ public class GuildMainPanel : MonoBehaviour
 		
 		MarkName = new Dictionary<int, string>();
 		// Mark indexes 0 to 29 map to the labels "1" to "30".
-		for(int i = 0; i < (int)30; i++)
+		for(int i = 0; i < 30; i++)
 		{
 			MarkName.Add(i, (i+1).ToString());
 		}

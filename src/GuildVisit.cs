@@ -107,7 +107,7 @@ public class GuildVisit : MonoBehaviour
 		// Layout is computed with the rank sprite still visible, then the sprite is hidden, so the
 		// name keeps the offset it got beside the sprite.
 		GameUtil.RePostionSettonUISpriteAndUILabel(TiltleGuildRankGrade, TiltleGuildName, false, 
-			(float)5f, (float)10f, 1);
+			5f, 10f, 1);
 		GameUtil.SetActive(TiltleGuildRankGrade.gameObject, false); // 랭크 그레이드 UI 시스템 상 제외
 		
 		GameUtil.SetLabelText(GLabelGuildLv, string.Format(StringManager.GetUIString(eUIString.UISTRING_GUILD_MAIN_GLV), data.guild_level));

@@ -245,7 +245,7 @@ public class LoadingPanel : MonoBehaviour
 			{
 				// Moving up is eased: the lerp factor is 4 times the frame time. Moving down snaps
 				// at once.
-				loadingProgress.value =(float) Mathf.Lerp(loadingProgress.value, calculatorProgress,(currTime - prevTime) * 4);
+				loadingProgress.value = Mathf.Lerp(loadingProgress.value, calculatorProgress,(currTime - prevTime) * 4);
 			}
 			else
 			{

@@ -377,7 +377,7 @@ public class NPCAdmin : MonoBehaviour {
                 {
                     {"USERKEY", RecvGlobalValue.g_iUserID},
                     {"USERDB", (long)RecvGlobalValue.g_iUserDBID},
-                    {"FLAG", (int)1}
+                    {"FLAG", 1}
                 }.ToString();
 
             WebPacketModule.kInst.SendPacket("Packet_EventSelect", strPacket, Recv_Packet_EventSelect, Recv_Packet_EventSelect_Fail, true, true);

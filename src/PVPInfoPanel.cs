@@ -1300,8 +1300,8 @@ public class PVPInfoPanel : MonoBehaviour
 
 		// DestroyImmediate is used so childCount drops each pass; Destroy would defer removal and
 		// loop forever.
-		while (RankingList[(int)1].transform.childCount > 0)
-			DestroyImmediate(RankingList[(int)1].transform.GetChild(0).gameObject);
+		while (RankingList[1].transform.childCount > 0)
+			DestroyImmediate(RankingList[1].transform.GetChild(0).gameObject);
 
 		StartCoroutine(RankingListItemSet(recvData, RankingTab.Friend));
 
@@ -1312,8 +1312,8 @@ public class PVPInfoPanel : MonoBehaviour
 	{
 		RecvGlobalValue.g_lPVPWeeklyAllRanking.Sort(CompareByRanking);
 
-		while (RankingList[(int)0].transform.childCount > 0)
-			DestroyImmediate(RankingList[(int)0].transform.GetChild(0).gameObject);
+		while (RankingList[0].transform.childCount > 0)
+			DestroyImmediate(RankingList[0].transform.GetChild(0).gameObject);
 
 		StartCoroutine(RankingListItemSet(RecvGlobalValue.g_lPVPWeeklyAllRanking, RankingTab.All));
 

@@ -1337,7 +1337,7 @@ public class PartyStatusPanel : MonoBehaviour
                 {
                     // Tutorial step 11 is re-pointed at the freshly equipped card, because the
                     // card objects were rebuilt by UpdateList.
-                    tutorial_guide.tutorialList[(int)11].button_Background = GetTutorialMainNpcTarget().gameObject;
+                    tutorial_guide.tutorialList[11].button_Background = GetTutorialMainNpcTarget().gameObject;
                 }
 
                 if (m_lEquipTarget1 > 0)
