@@ -653,9 +653,9 @@ public class EnchantPanel: MonoBehaviour
 
 		float enchantBase = 0f;
 		GlobalData enchantBaseData;
-		// Same lookup pattern as GetPrice, but with bases 108 (by enchant) and 113 (by grade − 1).
+		// Same lookup pattern as GetPrice, but with bases NpcEnchant_SuccessRatio_Enchant1 (by enchant) and _Grade1 (by grade − 1).
 		// Any missing entry yields 0.
-		if(!GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)(108 + charKey.enchant), out enchantBaseData))
+		if(!GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)((int)GlobalContentsDefine.GLOBAL_NpcEnchant_SuccessRatio_Enchant1 + charKey.enchant), out enchantBaseData))
 		{
 			return 0;
 		}
@@ -666,7 +666,7 @@ public class EnchantPanel: MonoBehaviour
 
 		float gradePoint = 0f;
 		GlobalData gradePointData;
-		if(!GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)(113 + (int)charKey.grade - 1), out gradePointData))
+		if(!GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)((int)GlobalContentsDefine.GLOBAL_NpcEnchant_SuccessRatio_Grade1 + (int)charKey.grade - 1), out gradePointData))
 		{
 			return 0;
 		}

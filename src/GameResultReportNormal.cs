@@ -663,7 +663,7 @@ public class GameResultReportNormal : MonoBehaviour
 			// stage 1 plays the full guide.
 			if (num > 1u)
 			{
-				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(3, null);
+				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.PartyStatus, null);
 				base.StartCoroutine(this.TutorialStepSkipDelayCall());
 			}
 			else
@@ -684,8 +684,8 @@ public class GameResultReportNormal : MonoBehaviour
 			{
 				if (LocalDataUtil.TutorialStart(TutorialType.ForceMain_02))
 				{
-					CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(22, null);
-					CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(28, null);
+					CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ForceInGame_02, null);
+					CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ForceMain_02, null);
 				}
 				else
 				{
@@ -698,8 +698,8 @@ public class GameResultReportNormal : MonoBehaviour
 			}
 			else if (num > (uint)RecvGlobalValue.g_iForceTutorialStageForSkillLevelUp)
 			{
-				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(22, null);
-				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(28, null);
+				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ForceInGame_02, null);
+				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ForceMain_02, null);
 				base.StartCoroutine(this.TutorialStepSkipDelayCall());
 			}
 		}

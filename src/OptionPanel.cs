@@ -718,7 +718,7 @@ public class OptionPanel : MonoBehaviour
 		{
 			if (!LocalDataUtil.TutorialStart(TutorialType.ChannelingIngame_1))
 			{
-				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(45);				
+				CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ChannelingIngame_1);				
 			}
 
 			tutorialList = new List<TutorialProgress>();		
@@ -2098,12 +2098,12 @@ public class OptionPanel : MonoBehaviour
 	{
 		if (!LocalDataUtil.TutorialStart(TutorialType.ChannelingIngame_1))
 		{
-			CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(45);
+			CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ChannelingIngame_1);
 		}
 
 		if (!LocalDataUtil.TutorialStart(TutorialType.ChannelingMain_1))
 		{
-			CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag(46);
+			CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ChannelingMain_1);
 		}
 
 	}

@@ -653,7 +653,7 @@ public class SkillLevelUpPanel : MonoBehaviour
                 }
                 if (!LocalDataUtil.TutorialStart(TutorialType.ForceMain_02))
                 {
-                    CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)28, null);
+                    CommonWebPacketProcess.kInst.Send_Packet_TutorialEndFlag((int)TutorialType.ForceMain_02, null);
                 }
 
                 RecvGlobalValue.g_bNeedRefreshInfo = true;

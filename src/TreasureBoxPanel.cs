@@ -537,7 +537,7 @@ public class TreasureBoxPanel : MonoBehaviour
         // Global table keys for per-grade max level are laid out one after another from this
         // index, so grade 1 maps to 61, grade 2 to 62, grade 3 to 63. If no entry is found, the
         // max level falls back to 30.
-        int firstGradeMaxLevelIndex = 61;
+        int firstGradeMaxLevelIndex = (int)GlobalContentsDefine.GLOBAL_FirstGrade_MaxLevel;
 
 
         GlobalData MaxLevel;

@@ -683,7 +683,7 @@ public class UIPanel_ReadyMap : MonoBehaviour
         for (int i = 0; i < 4; ++i)
         {
             ConsumeItem item = null;
-            if (GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)((int)70 + i), out GlobalDataTemp))
+            if (GameFramework.Instance._GlobalTable.GetData((GlobalContentsDefine)((int)GlobalContentsDefine.GLOBAL_ConsumeItemID1 + i), out GlobalDataTemp))
             {
                 item = itemGrid.GetChild(i).GetComponent<ConsumeItem>();
                 if (item == null)
