@@ -66,6 +66,7 @@ public class ShopItem : MonoBehaviour
     [System.NonSerialized]
     public RecvFreeCash m_kFreeCash;
     Coroutine m_kFreeCashTimer;
+    Coroutine m_kEventTimer;
 
     Transform Button_GachaList;
     public GachaListPanel m_PanelGachaList;
@@ -316,15 +317,14 @@ public class ShopItem : MonoBehaviour
         
         // 이벤트
         m_kShopEvent = null;
-        // StopCoroutine with a fresh enumerator instance does not match a running one, so a timer
-        // started earlier can keep running alongside the new one.
-        StopCoroutine(EventTimer());
+        // The running timer is stopped through its stored handle.
+        if (m_kEventTimer != null) { StopCoroutine(m_kEventTimer); m_kEventTimer = null; }
         if( (SceneShop.instance != null) && (SceneShop.instance.m_dicEvent.ContainsKey(shopTableID) == true) )
         {
             m_kShopEvent = SceneShop.instance.m_dicEvent[shopTableID];
             // The timer removes the event once it is outside its start and end dates and then
             // calls UpdateItem again.
-            StartCoroutine(EventTimer());
+            m_kEventTimer = StartCoroutine(EventTimer());
         }
         string eventString = GetEventString();
         if(kData.strMessage.Length > 0)
