@@ -298,6 +298,11 @@ namespace CalnoLia
 					m_AsyncSendBuffer[i].m_iSendIndex = i;
 
 					m_AsyncSocket.BeginSend(m_AsyncSendBuffer[i].m_Buffer, 0, size, 0, out errorCode, new AsyncCallback(SendCallback), m_AsyncSendBuffer[i]);
+					if (SocketError.Success != errorCode)
+					{
+						m_AsyncSendBuffer[i].m_Buffer = null;
+						return;
+					}
 				}
 
 
