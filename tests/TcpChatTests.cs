@@ -272,6 +272,24 @@ public class TcpChatTests : IDisposable
 		Assert.False(Client.m_MasterConnected);
 	}
 
+	/// <summary>A server that stops reading, then resets the link: the sends left pending end without taking the client down.</summary>
+	[Fact]
+	public void SendsPendingWhenTheLinkDropsEndQuietly()
+	{
+		using TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		StartGame(((IPEndPoint)server.LocalEndpoint).Port);
+		TcpClient link = server.AcceptTcpClient();
+		Assert.True(SpinWait.SpinUntil(() => Client.m_MasterConnected, 5000));
+		Packet kPacket = new Packet(Protocol.ALL_CHATTING_REQ);
+		kPacket.Write(new byte[4000], 4000);
+		for (int i = 0; i < 5000; i++)
+			kPacket.Send();
+		link.Client.LingerState = new LingerOption(true, 0);
+		link.Close();
+		Assert.True(Until(() => !Client.IsConnected()));
+	}
+
 	static byte[] ChattingAck(string text)
 	{
 		Packet kPacket = new Packet(Protocol.CHATTING_ACK);

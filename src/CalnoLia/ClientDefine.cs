@@ -457,7 +457,14 @@ namespace CalnoLia
 			MyAsyncSocket client = (MyAsyncSocket)asyncResult.AsyncState;
 
 			// Complete sending the data to the remote device.
-			client.m_socket.EndSend(asyncResult);
+			try
+			{
+				client.m_socket.EndSend(asyncResult);
+			}
+			catch (Exception SendError)
+			{
+				UnityEngine.Debug.Log(SendError.ToString());
+			}
 
 			lock (m_AsyncSendBuffer)
 			{
@@ -471,7 +478,7 @@ namespace CalnoLia
 
 			m_bSendTry = false;
 
-			// Signal that all bytes have been sent.
+			// Signal that the send is over (all bytes sent, or failed).
 			m_clientDone.Set();
 		}
 
