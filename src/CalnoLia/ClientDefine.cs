@@ -331,7 +331,15 @@ namespace CalnoLia
 			byte[] recvBuffer = m_recvPacketBuffer;
 
 			// Begin Receive to get a response
-			m_AsyncSocket.BeginReceive(recvBuffer, m_iTotalRecvByte, (recvBuffer.Length - m_iTotalRecvByte), 0, new AsyncCallback(RecvCallback), m_AsyncSocket);
+			try
+			{
+				client.BeginReceive(recvBuffer, m_iTotalRecvByte, (recvBuffer.Length - m_iTotalRecvByte), 0, new AsyncCallback(RecvCallback), client);
+			}
+			catch (Exception ReceiveError)
+			{
+				UnityEngine.Debug.Log(ReceiveError.ToString());
+				return;
+			}
 
 
 			m_AsyncConnected = true;
@@ -356,7 +364,15 @@ namespace CalnoLia
 			byte[] recvBuffer = m_recvPacketBuffer;
 
 			// Begin Receive to get a response
-			m_AsyncSocket.BeginReceive(recvBuffer, m_iTotalRecvByte, (recvBuffer.Length - m_iTotalRecvByte), 0, new AsyncCallback(RecvCallback), m_AsyncSocket);
+			try
+			{
+				client.BeginReceive(recvBuffer, m_iTotalRecvByte, (recvBuffer.Length - m_iTotalRecvByte), 0, new AsyncCallback(RecvCallback), client);
+			}
+			catch (Exception ReceiveError)
+			{
+				UnityEngine.Debug.Log(ReceiveError.ToString());
+				return;
+			}
 
 
 			m_AsyncConnected = true;
@@ -434,7 +450,7 @@ namespace CalnoLia
 				try
 				{
 					byte[] recvBuffer = m_recvPacketBuffer;
-					m_AsyncSocket.BeginReceive(recvBuffer, m_iTotalRecvByte, (recvBuffer.Length - m_iTotalRecvByte), 0, new AsyncCallback(RecvCallback), m_AsyncSocket);
+					client.BeginReceive(recvBuffer, m_iTotalRecvByte, (recvBuffer.Length - m_iTotalRecvByte), 0, new AsyncCallback(RecvCallback), client);
 				}
 				catch (System.Net.Sockets.SocketException SockError)
 				{
