@@ -290,6 +290,23 @@ public class TcpChatTests : IDisposable
 		Assert.True(Until(() => !Client.IsConnected()));
 	}
 
+	/// <summary>The link without callbacks (ConnectServer, m_bAsync false): Recv reads the packet the stream brings.</summary>
+	[Fact]
+	public void TheBlockingLinkReadsEachPacketWhole()
+	{
+		using TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		ClientInfo.m_hostAdress = "127.0.0.1";
+		ClientInfo.m_port = ((IPEndPoint)server.LocalEndpoint).Port;
+		Assert.True(Client.ConnectServer());
+		using TcpClient link = server.AcceptTcpClient();
+		link.GetStream().Write(ChattingAck("hello"));
+
+		Packet kPacket = new Packet();
+		kPacket.Recv();
+		Assert.Equal(new object[] { "채팅", "hello", 0L }, new object[] { kPacket.ReadStringUTF(), kPacket.ReadStringUTF(), kPacket.ReadLong() });
+	}
+
 	static byte[] ChattingAck(string text)
 	{
 		Packet kPacket = new Packet(Protocol.CHATTING_ACK);

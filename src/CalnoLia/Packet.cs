@@ -363,7 +363,7 @@ namespace CalnoLia
                 {
                     try
                     {
-                        Client.m_stream.Read(m_packetBuffer, 0, 4096);
+                        m_iTotalRecvLength = (ushort)Client.m_stream.Read(m_packetBuffer, 0, 4096);
                         IsValidCRC();
                     }
                     catch (SocketException ex)
