@@ -290,7 +290,7 @@ public class TcpChatTests : IDisposable
 		Assert.True(Until(() => !Client.IsConnected()));
 	}
 
-	/// <summary>The link without callbacks (ConnectServer, m_bAsync false): Recv reads the packet the stream brings.</summary>
+	/// <summary>The link without callbacks (ConnectServer, m_bAsync false): Recv reads one whole packet at a time, however the stream splits or joins them.</summary>
 	[Fact]
 	public void TheBlockingLinkReadsEachPacketWhole()
 	{
@@ -300,11 +300,23 @@ public class TcpChatTests : IDisposable
 		ClientInfo.m_port = ((IPEndPoint)server.LocalEndpoint).Port;
 		Assert.True(Client.ConnectServer());
 		using TcpClient link = server.AcceptTcpClient();
-		link.GetStream().Write(ChattingAck("hello"));
+		link.NoDelay = true;
+		byte[] first = ChattingAck("split"), second = ChattingAck("next");
+		NetworkStream stream = link.GetStream();
+		stream.Write(ChattingAck("hello").Concat(first.Take(5)).ToArray());	// a packet and the next one's first bytes in one read
+		Task.Run(() =>
+		{
+			Thread.Sleep(100);
+			stream.Write(first.Skip(5).Concat(second).ToArray());	// its rest and a whole packet in one read
+			link.Client.Shutdown(SocketShutdown.Send);
+		});
 
 		Packet kPacket = new Packet();
-		kPacket.Recv();
-		Assert.Equal(new object[] { "채팅", "hello", 0L }, new object[] { kPacket.ReadStringUTF(), kPacket.ReadStringUTF(), kPacket.ReadLong() });
+		foreach (string text in new[] { "hello", "split", "next" })
+		{
+			kPacket.Recv();
+			Assert.Equal(new object[] { "채팅", text, 0L }, new object[] { kPacket.ReadStringUTF(), kPacket.ReadStringUTF(), kPacket.ReadLong() });
+		}
 	}
 
 	static byte[] ChattingAck(string text)

@@ -363,7 +363,18 @@ namespace CalnoLia
                 {
                     try
                     {
-                        m_iTotalRecvLength = (ushort)Client.m_stream.Read(m_packetBuffer, 0, 4096);
+                        int iRecv = 0;
+                        int iWant = 7;
+                        while (iRecv < iWant)
+                        {
+                            int iRead = Client.m_stream.Read(m_packetBuffer, iRecv, iWant - iRecv);
+                            if (iRead <= 0)
+                                break;
+                            iRecv += iRead;
+                            if (iRecv == 7)
+                                iWant = Math.Min(GetPacketLength(), m_packetBuffer.Length);
+                        }
+                        m_iTotalRecvLength = (ushort)iRecv;
                         IsValidCRC();
                     }
                     catch (SocketException ex)
