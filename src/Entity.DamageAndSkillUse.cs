@@ -327,9 +327,8 @@ public float DoDamage(DoDamageInfo damageParam)
       float num1 = 0.0f;
       float num2 = EntityStatusHelper.PropertyUpperFactorNormal;
       float num3 = EntityStatusHelper.PropertyLowerFactorNormal;
-      // The dungeon table is read here before its null check below, so the check cannot stop a
-      // null access.
-      if (GameManager.g_eGameMode == eGAMEMODE.Normal && RecvGlobalValue.g_kStartDungeonTable.dungeonType == 0)
+      // A normal-mode battle with no dungeon table set keeps the Normal factors.
+      if (GameManager.g_eGameMode == eGAMEMODE.Normal && (RecvGlobalValue.g_kStartDungeonTable == null || RecvGlobalValue.g_kStartDungeonTable.dungeonType == 0))
       {
         if (RecvGlobalValue.g_kStartDungeonTable != null)
         {

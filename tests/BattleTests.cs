@@ -301,6 +301,18 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void AHitInAStageWithNoStageTableSetStillLands()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+		RecvGlobalValue.g_kStartDungeonTable = null;
+
+		float hp = enemy.entity.hp;
+		enemy.entity.DoDamage(new Entity.DoDamageInfo(GameManager.instance.player, AttackDefenseType.Physical, 30));
+		Assert.True(enemy.entity.hp < hp);
+	}
+
+	[Fact]
 	public void ATroopsReservedSkillFiresWhenInRangeAndItsEffectHitsTheEnemy()
 	{
 		DummyEntity enemy = StartDungeon(GOBLIN);
