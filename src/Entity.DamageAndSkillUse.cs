@@ -881,18 +881,15 @@ public float DoDamage(DoDamageInfo damageParam)
     {
       if (this.summonedEntityList != null)
       {
-        // Removing while enumerating is only done right before breaking out of the loop. The first
-        // null entry stops the sweep, so live summons after it survive. Destroyed entries stay in
-        // the list.
+        // Already destroyed entries are skipped; every live summon is destroyed, then the list is
+        // emptied.
         foreach (Entity summoned in this.summonedEntityList)
         {
           if ((UnityEngine.Object) summoned == (UnityEngine.Object) null)
-          {
-            this.summonedEntityList.Remove(summoned);
-            break;
-          }
+            continue;
           UnityEngine.Object.DestroyImmediate((UnityEngine.Object) summoned.gameObject);
         }
+        this.summonedEntityList.Clear();
         if (this.summonedEntityList.Count == 0)
           this.summonedEntityList = (List<Entity>) null;
       }

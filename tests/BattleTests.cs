@@ -313,6 +313,22 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void ClearingSummonsDestroysTheLiveOnesAfterOneAlreadyGone()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+		Entity ogre = enemy.entity;
+		ogre.SummonEntity(GOBLIN, 1, 2, 3f);
+		EngineLoop.Run(1);
+		var summons = GameManager.instance.FindEntities().FindAll(e => e.leader == ogre);
+		Assert.Equal(2, summons.Count);
+
+		UnityEngine.Object.DestroyImmediate(summons[0].gameObject);
+		ogre.SummonEntityClear();
+		Assert.True(summons[1] == null);
+	}
+
+	[Fact]
 	public void ATroopsReservedSkillFiresWhenInRangeAndItsEffectHitsTheEnemy()
 	{
 		DummyEntity enemy = StartDungeon(GOBLIN);
