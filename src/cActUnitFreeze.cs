@@ -79,8 +79,6 @@ public class cActUnitFreeze : cBaseTrigger {
 				if( m_listTargetEntity[i] == GameManager.instance.player)
 					continue;
 
-				m_listTargetEntity[i].AllClearEffect();
-
 				if( m_listTargetEntity[i].m_bIsFreezeFromTrigger == false)
 				{
 					var bound = m_collFreezeArea.bounds;
@@ -95,6 +93,7 @@ public class cActUnitFreeze : cBaseTrigger {
 						}
 						else
 						{
+							m_listTargetEntity[i].AllClearEffect();
 							m_listTargetEntity[i].m_bIsFreezeFromTrigger = m_bEnabel;
 
 							if( m_bEnabel)

@@ -329,6 +329,24 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void AnAreaFreezeLeavesTheEffectsOfAUnitOutsideItsBox()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		cActUnitFreeze freeze = enemy.transform.parent.GetComponent<ScriptTrigger>()._ActionType._ActUnitFreeze;
+		freeze.__bUsed = freeze.m_bEnabel = true;
+		freeze.EntityTargets = new[] { enemy };
+		freeze.m_collFreezeArea = new GameObject("FreezeArea").AddComponent<BoxCollider>();
+		freeze.m_collFreezeArea.transform.position = new Vector3(100f, 0f, 100f);
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+
+		Entity ogre = enemy.entity;
+		ogre.ApplyEffect(GameManager.instance.player, new Skill(), new EffectInfo { type = EffectType.Stun, kind = EffectInfo.Kind.Duration, effectTime = 10f }, false, true, 1, true, null, ogre);
+		Assert.True(ogre.Stun);
+		EngineLoop.Run(10);
+		Assert.True(ogre.Stun);
+	}
+
+	[Fact]
 	public void ATroopsReservedSkillFiresWhenInRangeAndItsEffectHitsTheEnemy()
 	{
 		DummyEntity enemy = StartDungeon(GOBLIN);
