@@ -327,9 +327,8 @@ public float DoDamage(DoDamageInfo damageParam)
       float num1 = 0.0f;
       float num2 = EntityStatusHelper.PropertyUpperFactorNormal;
       float num3 = EntityStatusHelper.PropertyLowerFactorNormal;
-      // The dungeon table is read here before its null check below, so the check cannot stop a
-      // null access.
-      if (GameManager.g_eGameMode == eGAMEMODE.Normal && RecvGlobalValue.g_kStartDungeonTable.dungeonType == 0)
+      // A normal-mode battle with no dungeon table set keeps the Normal factors.
+      if (GameManager.g_eGameMode == eGAMEMODE.Normal && (RecvGlobalValue.g_kStartDungeonTable == null || RecvGlobalValue.g_kStartDungeonTable.dungeonType == 0))
       {
         if (RecvGlobalValue.g_kStartDungeonTable != null)
         {
@@ -882,18 +881,15 @@ public float DoDamage(DoDamageInfo damageParam)
     {
       if (this.summonedEntityList != null)
       {
-        // Removing while enumerating is only done right before breaking out of the loop. The first
-        // null entry stops the sweep, so live summons after it survive. Destroyed entries stay in
-        // the list.
+        // Already destroyed entries are skipped; every live summon is destroyed, then the list is
+        // emptied.
         foreach (Entity summoned in this.summonedEntityList)
         {
           if ((UnityEngine.Object) summoned == (UnityEngine.Object) null)
-          {
-            this.summonedEntityList.Remove(summoned);
-            break;
-          }
+            continue;
           UnityEngine.Object.DestroyImmediate((UnityEngine.Object) summoned.gameObject);
         }
+        this.summonedEntityList.Clear();
         if (this.summonedEntityList.Count == 0)
           this.summonedEntityList = (List<Entity>) null;
       }

@@ -301,6 +301,52 @@ public class BattleTests : IDisposable
 	}
 
 	[Fact]
+	public void AHitInAStageWithNoStageTableSetStillLands()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+		RecvGlobalValue.g_kStartDungeonTable = null;
+
+		float hp = enemy.entity.hp;
+		enemy.entity.DoDamage(new Entity.DoDamageInfo(GameManager.instance.player, AttackDefenseType.Physical, 30));
+		Assert.True(enemy.entity.hp < hp);
+	}
+
+	[Fact]
+	public void ClearingSummonsDestroysTheLiveOnesAfterOneAlreadyGone()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+		Entity ogre = enemy.entity;
+		ogre.SummonEntity(GOBLIN, 1, 2, 3f);
+		EngineLoop.Run(1);
+		var summons = GameManager.instance.FindEntities().FindAll(e => e.leader == ogre);
+		Assert.Equal(2, summons.Count);
+
+		UnityEngine.Object.DestroyImmediate(summons[0].gameObject);
+		ogre.SummonEntityClear();
+		Assert.True(summons[1] == null);
+	}
+
+	[Fact]
+	public void AnAreaFreezeLeavesTheEffectsOfAUnitOutsideItsBox()
+	{
+		DummyEntity enemy = StartDungeon(OGRE);
+		cActUnitFreeze freeze = enemy.transform.parent.GetComponent<ScriptTrigger>()._ActionType._ActUnitFreeze;
+		freeze.__bUsed = freeze.m_bEnabel = true;
+		freeze.EntityTargets = new[] { enemy };
+		freeze.m_collFreezeArea = new GameObject("FreezeArea").AddComponent<BoxCollider>();
+		freeze.m_collFreezeArea.transform.position = new Vector3(100f, 0f, 100f);
+		Assert.True(EngineLoop.RunUntil(() => enemy.entity != null && enemy.entity.IsAlive, 60));
+
+		Entity ogre = enemy.entity;
+		ogre.ApplyEffect(GameManager.instance.player, new Skill(), new EffectInfo { type = EffectType.Stun, kind = EffectInfo.Kind.Duration, effectTime = 10f }, false, true, 1, true, null, ogre);
+		Assert.True(ogre.Stun);
+		EngineLoop.Run(10);
+		Assert.True(ogre.Stun);
+	}
+
+	[Fact]
 	public void ATroopsReservedSkillFiresWhenInRangeAndItsEffectHitsTheEnemy()
 	{
 		DummyEntity enemy = StartDungeon(GOBLIN);
