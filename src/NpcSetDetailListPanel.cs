@@ -77,19 +77,19 @@ public class NpcSetDetailListPanel : MonoBehaviour
 						pListItem = pListItemObj.AddComponent<NpcSetDetailListItem>();
 					}
                     pListItem.SetItem(pSetDataPair.Value, bCondition);
+                }
 
-                    // Repositioning is done once, after the first row is added, and the grid is
-                    // shifted by the clip offset so the list starts at the top.
-                    if (bFirst == false)
-                    {
-                        bFirst = true;
-                        m_gridListObject.Reposition();
+                // Repositioning is done once, after every row is added, and the grid is
+                // shifted by the clip offset so the list starts at the top.
+                if (bFirst == false)
+                {
+                    bFirst = true;
+                    m_gridListObject.Reposition();
 
-                        m_scList.ResetPosition();
+                    m_scList.ResetPosition();
 
-                        Vector3 listTm = m_gridListObject.transform.localPosition;
-                        m_gridListObject.transform.localPosition = new Vector3( listTm.x, listTm.y + m_scList.GetComponent<UIPanel>().clipOffset.y, listTm.z );
-                    }
+                    Vector3 listTm = m_gridListObject.transform.localPosition;
+                    m_gridListObject.transform.localPosition = new Vector3( listTm.x, listTm.y + m_scList.GetComponent<UIPanel>().clipOffset.y, listTm.z );
                 }
             }
         }

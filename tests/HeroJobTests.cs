@@ -443,6 +443,32 @@ public class HeroJobTests : ClientTest
 		Assert.Empty(cards("Group_PartyList_Equip/UIPanel_Party/Grid/Slot1"));
 	}
 
+	[Fact]
+	public void PartyScreen_SetHelpListsEachSetInItsOwnRow()
+	{
+		// The set help's prefab: its list (scroll view, clip panel, one-column grid, switched off so the panel alone
+		// lays the rows out) and a row prefab.
+		OpenFromLobby("hero/party", lobby => lobby.partyStatusPanelPrefab = PartyStatusPrefab().transform, PanelType.PartyStatus, () => PartyStatusPanel.instance != null);
+		GameObject help = EngineLoop.NewPrefab("NpcSetDetailListPanel");
+		GameObject list = WebScene.Add<UIScrollView>(help, "Group_List").gameObject;
+		list.AddComponent<UIPanel>();
+		UIGrid listGrid = WebScene.Add<UIGrid>(list, "Grid");
+		listGrid.maxPerLine = 1;
+		listGrid.enabled = false;
+		GameObject row = EngineLoop.NewPrefab("SetRow");
+		WebScene.Add<UISprite>(row, "Sprite_ConditionIcon");
+		WebScene.Child(row, "Sprite_Apply");
+		help.AddComponent<NpcSetDetailListPanel>().m_objSetDetailListItem = row;
+		PartyStatusPanel.instance.m_objSetDetailList = help;
+
+		// Two sets in the table: each gets its own row.
+		GameFramework.Instance._SetTable.GetDataMap()[2] = GameFramework.Instance._SetTable.GetDataMap()[1];
+		PartyStatusPanel.instance.SendMessage("OnButtonSetHelp");
+		EngineLoop.Step();
+		Transform grid = UnityEngine.Object.FindObjectOfType<NpcSetDetailListPanel>().transform.Find("Group_List/Grid");
+		Assert.Equal(new[] { 0f, -200f }, new[] { 0, 1 }.Select(i => grid.GetChild(i).localPosition.y));
+	}
+
 	// The message box shows the text (as the box lays out its line feeds); the player answers it.
 	static void Said(string text, string button = "OnOkButton")
 	{
