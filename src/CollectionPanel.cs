@@ -879,8 +879,8 @@ public class CollectionPanel : MonoBehaviour
 
 				// Centres a partly filled last row. For example, 8 icons with maxPerLine 5 leave 3
 				// in the last row, which shift right by (5 - 3) * 0.5 = 1 cell width. The shift
-				// applies only when the icon count is even and fills more than one row.
-				if ( iChildCount > grid.maxPerLine && iChildCount % 2 == 0 )
+				// applies only when the icons fill more than one row and the last is not full.
+				if ( iChildCount > grid.maxPerLine && iChildCount % grid.maxPerLine != 0 )
 				{
 					int iremainNpcCount = iChildCount % grid.maxPerLine;
 					float fYPosition = ( lineCount - 1 ) * -cellHeight;

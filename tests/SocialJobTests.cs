@@ -120,6 +120,22 @@ public class SocialJobTests : ClientTest
 		Assert.Single(Sent("Packet_GuideNpcUpdate"));
 	}
 
+	// Collection in rows of two (the grid switched off, so the panel alone lays the icons out): the dark camp's
+	// five royal NPCs fill two rows, and the fifth, alone in the last row, is centred under the two above it.
+	[Fact]
+	public void Collection_CentresAPartlyFilledLastRow()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "social/collection");
+		SceneMain.instance.collectionPanelPrefab = CollectionPrefab();
+		UIGrid rows = SceneMain.instance.collectionPanelPrefab.GetComponent<CollectionPanel>().collectionListItemPrefab.Find("NPC/Grid_Npc").GetComponent<UIGrid>();
+		rows.maxPerLine = 2;
+		rows.enabled = false;
+		SceneMain.instance._OpenPanel(PanelType.Collection);
+		Assert.True(EngineLoop.RunUntil(() => CollectionPanel.instance != null && Sent("Packet_GuideNpcUpdate").Length == 1, 300));
+		Transform grid = CollectionPanel.instance.transform.Find("Group_Party/Panel_CollectionList").GetChild(0).Find("NPC/Grid_Npc");
+		Assert.Equal(new[] { -100f, 100f, -100f, 100f, 0f }, grid.Cast<Transform>().Select(n => n.localPosition.x));
+	}
+
 	// The treasure box panel as its prefab holds it: the reward's select group, the countdown group, the
 	// reveal's groups and the reward card.
 	static Transform TreasurePrefab()
