@@ -521,9 +521,10 @@ public class TopMenuPanel : MonoBehaviour
             this.friendPointGroup.gameObject.SetActive(isMyProfile);
         }
 
-        // A new, non-empty URL is downloaded and remembered, so the same URL is not loaded twice.
-        // An empty URL uses the Game Center picture when a Game Center ID exists, and the default
-        // texture otherwise.
+        // A new, non-empty URL is downloaded and remembered, so the same URL again keeps its
+        // portrait. An empty URL uses the Game Center picture when a Game Center ID exists, and the
+        // default texture otherwise; a null URL the default texture. Either is remembered, so the
+        // URL shown before it is loaded again.
         if (profileImageUrl != null && profileImageUrl.Equals(this.oldProfileURL) == false && profileImageUrl != string.Empty)
         {
             StartCoroutine(LoadProfileImage(profileImageUrl));
@@ -531,6 +532,7 @@ public class TopMenuPanel : MonoBehaviour
         }
         else if (profileImageUrl == string.Empty)
         {
+            this.oldProfileURL = profileImageUrl;
             if (NMSDKPlugin.instance.GetCID(NMChannel.AppleGameCenter) != null)
             {
                 if (RecvGlobalValue.g_AppleGameCenterProfile != null && RecvGlobalValue.g_AppleGameCenterProfile.ProfileImage != null)
@@ -547,8 +549,9 @@ public class TopMenuPanel : MonoBehaviour
                 this.portraitTexture.mainTexture = this.defaultProfileTexture;
             }
         }
-        else
+        else if (profileImageUrl == null)
         {
+            this.oldProfileURL = profileImageUrl;
             this.portraitTexture.mainTexture = this.defaultProfileTexture;
         }
     }

@@ -94,6 +94,29 @@ public class LobbyJobTests : ClientTest
 		Assert.True(EngineLoop.RunUntil(() => giftRequests() == 2, 300));
 	}
 
+	// The top menu's portrait as each lobby or map visit sets it: the same image link again keeps the downloaded picture,
+	// and so does the own link after a friend's visit without one (null, or empty from the friend list) showed the default.
+	[Fact]
+	public void TopMenu_KeepsTheProfilePortraitOnEachVisit()
+	{
+		m_server = TestEnv.EnterLobby(m_log);
+		TopMenuPanel top = TopMenuPanel.instance;
+		top.defaultProfileTexture = new Texture2D();
+		UITexture portrait = Find(top, "Group_Profile/Texture_Profile").GetComponent<UITexture>();
+		string url = m_server.Url + "CDNInfo.xml";
+		foreach (string friendUrl in new[] { null, string.Empty })
+		{
+			top.SetProfile(GameFramework.Instance.PlayerKey, RecvGlobalValue.g_strUserNickName, url);
+			Assert.True(EngineLoop.RunUntil(() => portrait.mainTexture != top.defaultProfileTexture, 300));
+			Texture picture = portrait.mainTexture;
+			top.SetProfile(GameFramework.Instance.PlayerKey, RecvGlobalValue.g_strUserNickName, url);
+			EngineLoop.Run(10);
+			Assert.Same(picture, portrait.mainTexture);
+			top.SetProfile(GameFramework.Instance.PlayerKey, "Friend", friendUrl, false);
+			Assert.Same(top.defaultProfileTexture, portrait.mainTexture);
+		}
+	}
+
 	// The lobby's guide prefab (GameResultGuide) with the panel of first NPCs and its card.
 	static GameObject GuidePrefab()
 	{
