@@ -858,10 +858,16 @@ public class BundleManager : MonoBehaviour
 				{
 					DeleteSourceFile(destFilePath, fileName);
                     patchInfo.isDecompressStep = PatchInfo.DoStep.None;
+					www.Dispose();
+					m_kNowLoadingWWW = null;
 
 					if( restart == true )
 					{
 						BundleDownloadRetry(eLocalString.LOCAL_MESSAGE_GOTO_FIRST_IN_BUNDLE_ERROR, "File size mismatch");
+					}
+					else
+					{
+						BundleDownloadRetry(eLocalString.LOCAL_MESSAGE_PATCHFAILED3, "File size mismatch");
 					}
 
 					yield break;
@@ -1231,6 +1237,7 @@ public class BundleManager : MonoBehaviour
 		{
 			DeleteSourceFile(destPath, fileName);
 			patchInfo.isDecompressStep = PatchInfo.DoStep.None;
+			BundleDownloadRetry(eLocalString.LOCAL_MESSAGE_PATCHFAILED3, "File size mismatch");
 			yield break;
 		}
 		

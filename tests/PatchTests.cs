@@ -84,5 +84,8 @@ public class PatchTests : IDisposable
 		Assert.False(File.Exists(PatchFile));
 		Assert.Equal(0, PlayerPrefs.GetInt("SCENE01"));
 		Assert.True(BundleManager.GetDecompressProgress() < 1f);
+		// shown, not passed over: its OK starts the download again
+		Assert.Equal(GameUtil.GetLineFeed(StringManager.GetLocalString(eLocalString.LOCAL_MESSAGE_PATCHFAILED3)), WebScene.MessageBox()?.MessageLabel.text);
+		WebScene.MessageBox().SendMessage("OnOkButton");
 	}
 }
