@@ -329,8 +329,8 @@ public class PacketProcess
         }
         else if (iType == (int)eShortChatType.ALL_CHAT_ENHANCE)
         {
-            strDisplay = string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_GLOBAL_COMPOSITION_GET_MESSAGE), strRecvNick, strRecvString, iParam);
-            strTooltip = string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_GLOBAL_COMPOSITION_GET_MESSAGE), strRecvNick, "<Tooltip>" + strRecvString + "</Tooltip>", iParam);
+            strDisplay = string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_GLOBAL_TROOP_INCHANT_MESSAGE), strRecvNick, strRecvString, iParam);
+            strTooltip = string.Format(StringManager.GetGameMessage(eGameMessage.MESSAGE_GLOBAL_TROOP_INCHANT_MESSAGE), strRecvNick, "<Tooltip>" + strRecvString + "</Tooltip>", iParam);
 
             RecvNpcData recvData = new RecvNpcData();
             recvData.iSeq = 999999L;

@@ -267,6 +267,19 @@ public class TcpChatTests : IDisposable
 	}
 
 	[Fact]
+	public void EnhanceNewsIsShownWithTheEnhanceMessage()
+	{
+		m_server = TestEnv.EnterLobby(m_log);
+		Assert.True(Until(() => RecvGlobalValue.g_iGameRoomID == 0));
+		TopMenuPanel.instance.OnClickChatting();
+		EngineLoop.Step();
+		m_list = ChattingPanel.instance.m_kCurrChatListBox;
+		TcpPacketSend.kInst.Send_ALL_CHATTING_REQ("Knight", (int)eShortChatType.ALL_CHAT_ENHANCE, 5);
+		Assert.True(Until(() => Lines().Length == 2));
+		Assert.Equal("Guest fully enchanted <Tooltip>Knight</Tooltip>!", Lines()[1]);
+	}
+
+	[Fact]
 	public void ALostChatServerIsRejoinedInTheWantedRoom()
 	{
 		m_server = TestEnv.StartServer();
