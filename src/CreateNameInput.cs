@@ -152,6 +152,12 @@ public class CreateNameInput : MonoBehaviour {
                                                             new GuildUpdateFunc(InviteSuccessCallBack),
                                                             new GuildUpdateFailFunc(NotFound) );
 			break;
+		case EditMode.GuildFind:
+			input_Name = input_field.value;
+			GuildMainPanel.instance.findSuccessCallBackFunc = GuildFindSuccessCallBack;
+			GuildMainPanel.instance.findFailCallBackFunc = NotFound;
+			GuildMainPanel.instance.Send_Packet_GuildSearch(GlobalUtils.Base64Incoding(input_Name));
+			break;
 		case EditMode.NoticeModify:
             input_Name = input_field.value;
 			if (string.IsNullOrEmpty(input_Name)) {

@@ -264,6 +264,23 @@ public class GuildJobTests : ClientTest
 	}
 
 	[Fact]
+	public void TheNameBoxInSearchModeSearchesAndShowsTheFoundGuild()
+	{
+		m_server = TestEnv.EnterLobby(m_log, "guild");
+		SceneMain.instance.GuildPrefab = GuildWindow();
+		SceneMain.instance._OpenPanel(PanelType.Guild);
+		Assert.True(Until(() => GuildMainPanel.instance != null && Shown("GroupGuildlList", "Label_Name").Length == 2));
+		GuildMainPanel.instance.OnInputBox(CreateNameInput.EditMode.GuildFind);
+		CreateNameInput nameBox = GuildMainPanel.instance.GetComponentInChildren<CreateNameInput>();
+		nameBox.transform.Find("Input_Field").GetComponent<UIInput>().value = "Wolves";
+		nameBox.SendMessage("OnButtonOk");
+		Assert.True(Until(() => Shown("GroupRankingList", "Label_Name").SequenceEqual(new[] { "Wolves" })));
+		Assert.Contains("[web] Packet_GuildSearch {\"USERKEY\":1001,\"USERDB\":1,\"GUILDSEQ\":0,\"GUILDNAME\":\"V29sdmVz\"}", m_log.ToString());
+		EngineLoop.Step();
+		Assert.Null(GuildMainPanel.instance.GetComponentInChildren<CreateNameInput>());
+	}
+
+	[Fact]
 	public void TheGuildShopListAnsweredTwiceHoldsEachWareOnce()
 	{
 		m_server = TestEnv.EnterLobby(m_log, "guild");
