@@ -70,6 +70,7 @@ public static class TestEnv
 		ServiceManager.ms_bCDNLoaded = false;
 		LoadingCharSelectScene.m_bRealFirst = LoadingCharSelectScene.m_bFirst = LoadingCharSelectScene.m_bFirstFriend = true;
 		RecvGlobalValue.g_loginReady = false;
+		RecvGlobalValue.g_bNeedCollectionDataLoad = true;	// the collection not loaded yet
 		DungeonMapPanel.isArea = DungeonMapPanel.isReady = false;	// set for a dungeon list that an earlier test loaded without its map
 		StartScenes.Register();
 		Application.LoadLevel("SceneStart");
