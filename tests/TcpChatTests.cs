@@ -256,7 +256,7 @@ public class TcpChatTests : IDisposable
 		Assert.Equal(new[] { "[u][3eff00]채팅[-][/u] : " + line, "[u][3eff00]채팅[-][/u] : next" }, Lines());
 	}
 
-	/// <summary>A server that resets the link at once: the first send (the info update) fails at its start and the frame goes on.</summary>
+	/// <summary>A server that resets the link once it is up: the first send (the info update) fails at its start and the frame goes on.</summary>
 	[Fact]
 	public void ASendThatFailsAtItsStartDoesNotHoldTheFrame()
 	{
@@ -264,8 +264,10 @@ public class TcpChatTests : IDisposable
 		server.Start();
 		StartGame(((IPEndPoint)server.LocalEndpoint).Port);
 		using (TcpClient link = server.AcceptTcpClient())
+		{
+			Assert.True(SpinWait.SpinUntil(() => Client.m_MasterConnected, 5000));
 			link.Client.LingerState = new LingerOption(true, 0);
-		Assert.True(SpinWait.SpinUntil(() => Client.m_MasterConnected, 5000));
+		}
 		Thread.Sleep(100);
 
 		Assert.True(Task.Run(() => EngineLoop.Step()).Wait(5000));
